@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class TangaroaCockpitLaunchPanel : MonoBehaviour
+{
+    void Start()
+    {
+        
+    }
+}

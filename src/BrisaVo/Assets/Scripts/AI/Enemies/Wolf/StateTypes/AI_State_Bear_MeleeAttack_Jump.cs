@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class AI_State_Bear_MeleeAttack_Jump : AI_State_MeleeAttack_Jump
+{
+    protected override float GetAttackDamage()
+    {
+        return base.GetAttackDamage() * GameModeValueManager.GetCurrentGameModeValue().bearVariables.damageMultiplier;
+    }
+}

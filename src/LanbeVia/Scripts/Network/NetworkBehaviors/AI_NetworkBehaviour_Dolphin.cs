@@ -1,0 +1,3 @@
+public class AI_NetworkBehaviour_Dolphin : AI_NetworkBehaviour_Animal
+{
+}

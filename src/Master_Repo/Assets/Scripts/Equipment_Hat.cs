@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class Equipment_Hat : Equipment_Model
+{
+    [SerializeField] private HairStyle hairStyle;
+
+    public override void SetModelState(bool state)
+    {
+        base.SetModelState(state);
+        if (!state)
+        {
+            playerNetwork.currentModel.ActivateHairStyle(HairStyle.Full, true);
+        }
+        else
+        {
+            playerNetwork.currentModel.ActivateHairStyle(hairStyle, true);
+        }
+    }
+}

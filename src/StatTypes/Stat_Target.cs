@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Stat_Target : Stat
+{
+    public Stat statTarget;
+}
