@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Reflection.Emit;
 using System.Runtime.InteropServices;
-using PathCreation;
 using Steamworks;
 using Unity.RemoteConfig;
 using UnityEngine;

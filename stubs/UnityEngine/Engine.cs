@@ -28,6 +28,7 @@ namespace UnityEngine
         private static double fixedTimeAccumulator;
 
         internal static readonly List<GameObject> SceneObjects = new List<GameObject>();
+        internal static readonly Dictionary<string, GameObject> Prefabs = new Dictionary<string, GameObject>();
         internal static bool InFixedUpdate;
         internal static event Action FixedStepDone;
 
@@ -48,6 +49,7 @@ namespace UnityEngine
         {
             GameObject prefab = new GameObject(name);
             prefab.isAsset = true;
+            Prefabs[name] = prefab;
             return prefab;
         }
 

@@ -231,6 +231,14 @@ namespace UnityEngine
             copy.layer = source.layer;
             copy.SetActiveFlag(source.activeSelf);
             map[source] = copy;
+            if (source.transform.GetType() != typeof(Transform))
+            {
+                copy.AddComponent(source.transform.GetType(), false);
+                foreach (FieldInfo field in InstanceFields(source.transform.GetType(), typeof(Transform)))
+                {
+                    field.SetValue(copy.transform, field.GetValue(source.transform));
+                }
+            }
             map[source.transform] = copy.transform;
             copy.transform.localPosition = source.transform.localPosition;
             copy.transform.localRotation = source.transform.localRotation;

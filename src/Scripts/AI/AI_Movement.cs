@@ -3,8 +3,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.AI;
 
-using Pomp.Animation;
-using Pomp.PlayerController;
 using Random = UnityEngine.Random;
 
 public class AI_Movement : MonoBehaviour {

@@ -1,6 +1,5 @@
 using System;
 using FMODUnity;
-using NodeCanvas.Framework;
 using UnityEngine;
 
 public class AI_StateMachine_Animal : AI_StateMachine

@@ -1,5 +1,4 @@
 using FMODUnity;
-using NodeCanvas.Framework;
 using UnityEngine;
 
 public class AI_StateMachine_Domestic : AI_StateMachine_Animal

@@ -1,5 +1,4 @@
 using System;
-using NodeCanvas.Framework;
 using UnityEngine;
 
 public class AI_StateMachine_BugSwarm : AI_StateMachine_Animal

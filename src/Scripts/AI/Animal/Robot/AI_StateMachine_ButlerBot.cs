@@ -1,5 +1,4 @@
 using FMODUnity;
-using NodeCanvas.Framework;
 using UnityEngine;
 
 public class AI_StateMachine_ButlerBot : AI_StateMachine_Animal

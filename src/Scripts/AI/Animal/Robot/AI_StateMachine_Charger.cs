@@ -1,4 +1,3 @@
-using NodeCanvas.Framework;
 using UnityEngine;
 
 public class AI_StateMachine_Charger : AI_StateMachine

@@ -1,4 +1,3 @@
-using DG.Tweening;
 using System;
 using System.Linq;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using System;
-using Rewired;
 using Steamworks;
 using TMPro;
 using UnityEngine;

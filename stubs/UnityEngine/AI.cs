@@ -1,0 +1,181 @@
+// Stand-in for Unity's navigation: no baked mesh, the whole world is walkable; an agent walks straight to its destination.
+using System;
+
+namespace UnityEngine.AI
+{
+    public enum NavMeshPathStatus
+    {
+        PathComplete,
+        PathPartial,
+        PathInvalid
+    }
+
+    public class NavMeshPath
+    {
+        public Vector3[] corners { get; internal set; } = new Vector3[0];
+
+        public NavMeshPathStatus status { get; internal set; } = NavMeshPathStatus.PathInvalid;
+
+        internal void Straight(Vector3 from, Vector3 to)
+        {
+            corners = new[] { from, to };
+            status = NavMeshPathStatus.PathComplete;
+        }
+    }
+
+    public struct NavMeshHit
+    {
+        public Vector3 position { get; set; }
+
+        public float distance { get; set; }
+
+        public bool hit { get; set; }
+    }
+
+    public static class NavMesh
+    {
+        public const int AllAreas = -1;
+
+        // Every point lies on the (imaginary) mesh, so the nearest point is the point itself.
+        public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
+        {
+            hit = new NavMeshHit { position = sourcePosition, distance = 0f, hit = maxDistance >= 0f };
+            return hit.hit;
+        }
+
+        public static bool CalculatePath(Vector3 sourcePosition, Vector3 targetPosition, int areaMask, NavMeshPath path)
+        {
+            path.Straight(sourcePosition, targetPosition);
+            return true;
+        }
+    }
+
+    // A MonoBehaviour inside the stand-in so that the player loop calls its Update.
+    public class NavMeshAgent : MonoBehaviour
+    {
+        private Vector3 target;
+        private bool hasTarget;
+        private Vector3 simulatedPosition;
+        private float currentSpeed;
+        private bool followTransform = true;
+
+        public float speed = 3.5f;
+        public float angularSpeed = 120f;
+        public float acceleration = 8f;
+        public float stoppingDistance;
+        public bool isStopped;
+        public bool updateRotation = true;
+
+        public bool updatePosition
+        {
+            get => followTransform;
+            set
+            {
+                if (followTransform && !value)
+                {
+                    simulatedPosition = transform.position;
+                }
+                followTransform = value;
+            }
+        }
+
+        public Vector3 velocity { get; set; }
+
+        public Vector3 destination { get => hasTarget ? target : nextPosition; set => SetDestination(value); }
+
+        public bool hasPath => hasTarget;
+
+        public bool pathPending => false;
+
+        public bool isOnNavMesh => isActiveAndEnabled;
+
+        public NavMeshPathStatus pathStatus => NavMeshPathStatus.PathComplete;
+
+        public float remainingDistance => hasTarget ? Vector3.Distance(nextPosition, target) : 0f;
+
+        public NavMeshPath path
+        {
+            get
+            {
+                NavMeshPath current = new NavMeshPath();
+                if (hasTarget)
+                {
+                    current.Straight(nextPosition, target);
+                }
+                return current;
+            }
+        }
+
+        public Vector3 nextPosition
+        {
+            get => updatePosition ? transform.position : simulatedPosition;
+            set
+            {
+                simulatedPosition = value;
+                if (updatePosition)
+                {
+                    transform.position = value;
+                }
+            }
+        }
+
+        public bool SetDestination(Vector3 target)
+        {
+            if (!isOnNavMesh)
+            {
+                return false;
+            }
+            this.target = target;
+            hasTarget = true;
+            return true;
+        }
+
+        public void ResetPath()
+        {
+            hasTarget = false;
+            velocity = Vector3.zero;
+        }
+
+        public bool Warp(Vector3 newPosition)
+        {
+            ResetPath();
+            simulatedPosition = newPosition;
+            transform.position = newPosition;
+            return true;
+        }
+
+        public bool CalculatePath(Vector3 targetPosition, NavMeshPath path)
+        {
+            path.Straight(nextPosition, targetPosition);
+            return true;
+        }
+
+        private void Update()
+        {
+            float dt = Time.deltaTime;
+            Vector3 from = nextPosition;
+            Vector3 toTarget = target - from;
+            float remaining = toTarget.magnitude - stoppingDistance;
+            if (!hasTarget || isStopped || remaining <= 1e-4f || dt <= 0f)
+            {
+                currentSpeed = 0f;
+                velocity = Vector3.zero;
+                return;
+            }
+            currentSpeed = Mathf.MoveTowards(currentSpeed, speed, acceleration * dt);
+            Vector3 direction = toTarget.normalized;
+            float step = Math.Min(currentSpeed * dt, remaining);
+            velocity = direction * (step / dt);
+            nextPosition = from + direction * step;
+            Vector3 flat = new Vector3(direction.x, 0f, direction.z);
+            if (updateRotation && flat.sqrMagnitude > 1e-8f)
+            {
+                transform.rotation = Quaternion.RotateTowards(transform.rotation, Quaternion.LookRotation(flat), angularSpeed * dt);
+            }
+        }
+    }
+
+    public class NavMeshLink : Behaviour
+    {
+    }
+}

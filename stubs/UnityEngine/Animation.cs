@@ -1,0 +1,122 @@
+// Stand-in for Unity's Animator: keeps parameters by name and the state last played on each layer (every state lasts one second); nothing is animated.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class RuntimeAnimatorController : Object
+    {
+    }
+
+    public struct AnimatorStateInfo
+    {
+        private readonly string layerName;
+        private readonly string stateName;
+
+        internal AnimatorStateInfo(string layerName, string stateName, float normalizedTime)
+        {
+            this.layerName = layerName;
+            this.stateName = stateName;
+            this.normalizedTime = normalizedTime;
+        }
+
+        public float normalizedTime { get; }
+
+        // Matches the state's name alone or as "Layer.State".
+        public bool IsName(string name)
+        {
+            return stateName != null && (name == stateName || name == layerName + "." + stateName);
+        }
+    }
+
+    public class Animator : Behaviour
+    {
+        private readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
+        private readonly List<string> layers = new List<string> { "Base Layer" };
+        private readonly Dictionary<int, float> layerWeights = new Dictionary<int, float>();
+        private readonly Dictionary<int, (string name, float start)> states = new Dictionary<int, (string, float)>();
+
+        public float speed = 1f;
+        public RuntimeAnimatorController runtimeAnimatorController;
+
+        public bool GetBool(string name)
+        {
+            return parameters.TryGetValue(name, out object value) && value is bool b && b;
+        }
+
+        public void SetBool(string name, bool value)
+        {
+            parameters[name] = value;
+        }
+
+        public float GetFloat(string name)
+        {
+            return parameters.TryGetValue(name, out object value) && value is float f ? f : 0f;
+        }
+
+        public void SetFloat(string name, float value)
+        {
+            parameters[name] = value;
+        }
+
+        public int GetInteger(string name)
+        {
+            return parameters.TryGetValue(name, out object value) && value is int i ? i : 0;
+        }
+
+        public void SetInteger(string name, int value)
+        {
+            parameters[name] = value;
+        }
+
+        // No transitions consume a trigger: it stays set (GetBool is true) until ResetTrigger.
+        public void SetTrigger(string name)
+        {
+            parameters[name] = true;
+        }
+
+        public void ResetTrigger(string name)
+        {
+            parameters[name] = false;
+        }
+
+        // Any layer name asked for exists; the first one asked for after the base layer gets index 1, and so on.
+        public int GetLayerIndex(string layerName)
+        {
+            if (!layers.Contains(layerName))
+            {
+                layers.Add(layerName);
+            }
+            return layers.IndexOf(layerName);
+        }
+
+        public void SetLayerWeight(int layerIndex, float weight)
+        {
+            layerWeights[layerIndex] = weight;
+        }
+
+        public float GetLayerWeight(int layerIndex)
+        {
+            return layerWeights.TryGetValue(layerIndex, out float weight) ? weight : layerIndex == 0 ? 1f : 0f;
+        }
+
+        public void Play(string stateName, int layer = -1, float normalizedTime = 0f)
+        {
+            states[layer < 0 ? 0 : layer] = (stateName, Time.time - normalizedTime / System.Math.Max(speed, 1e-6f));
+        }
+
+        public void CrossFade(string stateName, float normalizedTransitionDuration, int layer = -1)
+        {
+            Play(stateName, layer);
+        }
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+        {
+            string layerName = layerIndex >= 0 && layerIndex < layers.Count ? layers[layerIndex] : "";
+            if (!states.TryGetValue(layerIndex, out (string name, float start) state))
+            {
+                return new AnimatorStateInfo(layerName, null, 0f);
+            }
+            return new AnimatorStateInfo(layerName, state.name, (Time.time - state.start) * speed);
+        }
+    }
+}
