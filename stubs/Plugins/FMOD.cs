@@ -233,6 +233,30 @@ namespace FMODUnity
             Record(path, gameObject.transform.position, gameObject, null, 0f);
         }
 
+        public static void PlayOneShotSafe(string path, Vector3 position)
+        {
+            if (!string.IsNullOrEmpty(path))
+            {
+                PlayOneShot(path, position);
+            }
+        }
+
+        public static void PlayOneShotSafe(string path, Vector3 position, string parameterName, float parameterValue = 1f)
+        {
+            if (!string.IsNullOrEmpty(path))
+            {
+                PlayOneShot(path, parameterName, parameterValue, position);
+            }
+        }
+
+        public static void PlayOneShotAttachedSafe(string path, GameObject gameObject)
+        {
+            if (!string.IsNullOrEmpty(path) && gameObject != null)
+            {
+                PlayOneShotAttached(path, gameObject);
+            }
+        }
+
         public static void AttachInstanceToGameObject(EventInstance instance, Transform transform, Vector3 offset, bool rotateOffset)
         {
             instance.Attach(transform, offset, rotateOffset);

@@ -53,6 +53,11 @@ namespace UnityEngine
         }
 
         // t is clamped to [0, 1].
+        public static float InverseLerp(float a, float b, float value)
+        {
+            return a == b ? 0f : Clamp01((value - a) / (b - a));
+        }
+
         public static float Lerp(float a, float b, float t)
         {
             return a + (b - a) * Clamp01(t);
