@@ -18,6 +18,15 @@ public class RGD_MotorWheel : RGD_Block
         this.isRotatingForward = motor.rotatesForward;
     }
 
+    public override void RestoreBlock(Block block)
+    {
+        base.RestoreBlock(block);
+        MotorWheel motor = block.GetComponent<MotorWheel>();
+        this.rgdTank.RestoreTank(motor.FuelTank);
+        motor.engineSwitchOn = this.isEngineTurnedOn;
+        motor.rotatesForward = this.isRotatingForward;
+    }
+
     #region ISerializable
 
     public override void GetObjectData(SerializationInfo info, StreamingContext sc)

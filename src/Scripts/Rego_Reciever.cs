@@ -50,6 +50,12 @@ public class RGD_Reciever : RGD_Block
         reciever.Restore(this);
     }
 
+    public override void RestoreBlock(Block block)
+    {
+        base.RestoreBlock(block);
+        block.StartCoroutine(RestoreLate(0.5f, block.GetComponent<Reciever>()));
+    }
+
     #region ISerializable
 
     public override void GetObjectData(SerializationInfo info, StreamingContext sc)

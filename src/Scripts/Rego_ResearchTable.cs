@@ -24,6 +24,12 @@ public class RGD_ResearchTable : RGD_Block
         }
     }
 
+    public override void RestoreBlock(Block block)
+    {
+        base.RestoreBlock(block);
+        RestoreResearchTable(block.GetComponent<ResearchTable>());
+    }
+
     #region ISerializable
     public override void GetObjectData(SerializationInfo info, StreamingContext sc)
     {

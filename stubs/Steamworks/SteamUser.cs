@@ -21,6 +21,11 @@ namespace Steamworks
     {
         private static readonly Dictionary<string, string> presence = new Dictionary<string, string>();
 
+        public static int GetSmallFriendAvatar(CSteamID steamIDFriend)
+        {
+            return 0;
+        }
+
         public static string GetPersonaName()
         {
             string name = Environment.GetEnvironmentVariable("STEAM_NAME");
@@ -177,6 +182,21 @@ namespace Steamworks
                 Current.Achievements.Clear();
             }
             return StoreStats();
+        }
+    }
+
+    public static class SteamUtils
+    {
+        public static bool GetImageSize(int iImage, out uint pnWidth, out uint pnHeight)
+        {
+            pnWidth = 0;
+            pnHeight = 0;
+            return false;
+        }
+
+        public static bool GetImageRGBA(int iImage, byte[] pubDest, int nDestBufferSize)
+        {
+            return false;
         }
     }
 }

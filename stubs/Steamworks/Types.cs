@@ -24,6 +24,7 @@ namespace Steamworks
         public override bool Equals(object obj) => obj is CSteamID other && Equals(other);
         public override int GetHashCode() => m_SteamID.GetHashCode();
         public override string ToString() => m_SteamID.ToString();
+        public static explicit operator CSteamID(ulong value) => new CSteamID(value);
         public static bool operator ==(CSteamID a, CSteamID b) => a.m_SteamID == b.m_SteamID;
         public static bool operator !=(CSteamID a, CSteamID b) => a.m_SteamID != b.m_SteamID;
     }

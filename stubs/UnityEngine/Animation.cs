@@ -1,5 +1,6 @@
 // Stand-in for Unity's Animator: keeps parameters by name and the state last played on each layer (every state lasts one second); nothing is animated.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -28,55 +29,80 @@ namespace UnityEngine
         }
     }
 
+    public enum AnimatorControllerParameterType
+    {
+        Float,
+        Int,
+        Bool,
+        Trigger
+    }
+
+    public class AnimatorControllerParameter
+    {
+        public string name;
+        public AnimatorControllerParameterType type;
+    }
+
     public class Animator : Behaviour
     {
-        private readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
+        private readonly Dictionary<string, object> values = new Dictionary<string, object>();
         private readonly List<string> layers = new List<string> { "Base Layer" };
         private readonly Dictionary<int, float> layerWeights = new Dictionary<int, float>();
         private readonly Dictionary<int, (string name, float start)> states = new Dictionary<int, (string, float)>();
 
         public float speed = 1f;
+
+        public AnimatorControllerParameter[] parameters => values.Select(p => new AnimatorControllerParameter
+        {
+            name = p.Key,
+            type = p.Value is float ? AnimatorControllerParameterType.Float : p.Value is int ? AnimatorControllerParameterType.Int : AnimatorControllerParameterType.Bool
+        }).ToArray();
+
+        public void Rebind()
+        {
+            states.Clear();
+        }
         public RuntimeAnimatorController runtimeAnimatorController;
 
         public bool GetBool(string name)
         {
-            return parameters.TryGetValue(name, out object value) && value is bool b && b;
+            return values.TryGetValue(name, out object value) && value is bool b && b;
         }
 
         public void SetBool(string name, bool value)
         {
-            parameters[name] = value;
+            values[name] = value;
         }
 
         public float GetFloat(string name)
         {
-            return parameters.TryGetValue(name, out object value) && value is float f ? f : 0f;
+            return values.TryGetValue(name, out object value) && value is float f ? f : 0f;
         }
 
         public void SetFloat(string name, float value)
         {
-            parameters[name] = value;
+            values[name] = value;
         }
 
         public int GetInteger(string name)
         {
-            return parameters.TryGetValue(name, out object value) && value is int i ? i : 0;
+            return values.TryGetValue(name, out object value) && value is int i ? i : 0;
         }
 
         public void SetInteger(string name, int value)
         {
-            parameters[name] = value;
+            values[name] = value;
         }
 
         // No transitions consume a trigger: it stays set (GetBool is true) until ResetTrigger.
         public void SetTrigger(string name)
         {
-            parameters[name] = true;
+            values[name] = true;
         }
 
         public void ResetTrigger(string name)
         {
-            parameters[name] = false;
+            values[name] = false;
         }
 
         // Any layer name asked for exists; the first one asked for after the base layer gets index 1, and so on.

@@ -29,7 +29,11 @@ namespace UnityEngine
 
         public static void Quit()
         {
-            Engine.QuitRequested = true;
+            if (!Engine.QuitRequested)
+            {
+                Engine.QuitRequested = true;
+                Engine.SendToAll("OnApplicationQuit");
+            }
         }
 
         public static void OpenURL(string url)

@@ -154,6 +154,11 @@ namespace UnityEngine
             return coroutine;
         }
 
+        public Coroutine StartCoroutine(string methodName, object value)
+        {
+            return StartCoroutine((IEnumerator)Engine.Call(this, Engine.FindMethod(GetType(), methodName, value), new[] { value }));
+        }
+
         public void StopCoroutine(Coroutine coroutine)
         {
             if (coroutine != null)

@@ -205,6 +205,14 @@ namespace UnityEngine
             component.gameObject.RemoveComponent(component);
         }
 
+        internal static void SendToAll(string message)
+        {
+            foreach (MonoBehaviour behaviour in Live())
+            {
+                CallByName(behaviour, message);
+            }
+        }
+
         internal static void QueueDestroy(Object obj, float delay)
         {
             destroyQueue.Add((obj, Time.time + delay));

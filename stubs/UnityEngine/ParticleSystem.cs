@@ -8,6 +8,7 @@ namespace UnityEngine
     {
         private float durationValue = 5f;
         private bool loopValue = true;
+        private bool prewarmValue;
         private MinMaxCurve startLifetimeValue = 5f;
         private MinMaxCurve startSizeValue = 1f;
         private MinMaxCurve startSpeedValue = 5f;
@@ -158,6 +159,8 @@ namespace UnityEngine
             public float duration { get => system.durationValue; set => system.durationValue = Math.Max(0.05f, value); }
 
             public bool loop { get => system.loopValue; set => system.loopValue = value; }
+
+            public bool prewarm { get => system.prewarmValue; set => system.prewarmValue = value; }
 
             public MinMaxCurve startLifetime { get => system.startLifetimeValue; set => system.startLifetimeValue = value; }
 

@@ -146,6 +146,59 @@ namespace UnityEngine
 
     public sealed class Sprite : Object
     {
+        public Texture2D texture { get; private set; }
+
+        public Rect rect { get; private set; }
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
+        {
+            return new Sprite { texture = texture, rect = rect };
+        }
+    }
+
+    public enum TextureFormat
+    {
+        RGBA32
+    }
+
+    public class Texture2D : Object
+    {
+        private byte[] data;
+
+        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
+        {
+            this.width = width;
+            this.height = height;
+        }
+
+        public int width { get; }
+
+        public int height { get; }
+
+        public void LoadRawTextureData(byte[] data)
+        {
+            this.data = (byte[])data.Clone();
+        }
+
+        public void Apply()
+        {
+        }
+    }
+
+    public struct Rect
+    {
+        public float x;
+        public float y;
+        public float width;
+        public float height;
+
+        public Rect(float x, float y, float width, float height)
+        {
+            this.x = x;
+            this.y = y;
+            this.width = width;
+            this.height = height;
+        }
     }
 
     public class MeshFilter : Component

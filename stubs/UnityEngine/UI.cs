@@ -156,6 +156,11 @@ namespace UnityEngine.UI
         }
     }
 
+    public class GridLayoutGroup : UIBehaviour
+    {
+        public Vector2 cellSize = new Vector2(100f, 100f);
+    }
+
     public class Scrollbar : Selectable
     {
         [Serializable]

@@ -1051,7 +1051,7 @@ public class Network_Player : MonoBehaviour_NetworkTick
 
 				if (Dravelin_Network.IsHost)
 				{
-					network.RPCExclude(msgU, Target.Other, remoteID);
+					network.RPCExclude(msgU, Target.Other, remoteID, EP2PSend.k_EP2PSendUnreliable, NetworkChannel.Channel_Game);
 				}
 
 				return false;
@@ -1111,7 +1111,7 @@ public class Network_Player : MonoBehaviour_NetworkTick
 				return false;
 
 			case Messages.RessurectComponent_StopCarry:
-				RessurectComponent.StopCarryingPlayer();
+				RessurectComponent.StopCarryingPlayer(true);
 				return true;
 
 			case Messages.RessurectComponent_PlaceInBed:

@@ -40,7 +40,7 @@ public class ValidTerrainPointGenerator : MonoBehaviour
             List<Vector3> toReturn = new List<Vector3>();
             for (int i = 0; i < randomIndexes.Count; i++)
             {
-                toReturn.Add(validPoints[randomIndexes[i]]);
+                toReturn.Add(transform.TransformPoint(validPoints[randomIndexes[i]]));
             }
 
             return toReturn;
@@ -86,7 +86,7 @@ public class ValidTerrainPointGenerator : MonoBehaviour
 
             if (hasRequiredHitTag && hitsNormalViable && isWithinHeightViability)
             {
-                validPoints.Add(hit.point);
+                validPoints.Add(transform.InverseTransformPoint(hit.point));
             }
         }
     }

@@ -623,7 +623,7 @@ public partial class Dravelin_Network : MonoBehaviour, SceneEventInterface
                 Packet_Single packetSingle = null;
                 Packet_Multiple packetMulti = null;
 
-                if (packet.PacketType == PacketType.Packet_Single)
+                if (packet.PacketType == PacketType.Single)
                 {
                     packetSingle = packet as Packet_Single;
                     packetMulti = new Packet_Multiple(packetSingle.SendType);
@@ -775,7 +775,7 @@ public partial class Dravelin_Network : MonoBehaviour, SceneEventInterface
                 Packet_Single packetSingle = null;
                 Packet_Multiple packetMulti = null;
 
-                if (packet.PacketType == PacketType.Packet_Single)
+                if (packet.PacketType == PacketType.Single)
                 {
                     packetSingle = packet as Packet_Single;
 

@@ -24,6 +24,12 @@ public class RGD_Sail : RGD_Block
 		sail.SetRotation(this.rotation);
 	}
 
+	public override void RestoreBlock(Block block)
+	{
+		base.RestoreBlock(block);
+		RestoreSail(block.GetComponent<Sail>());
+	}
+
 	public override void GetObjectData(SerializationInfo info, StreamingContext sc)
 	{
 		base.GetObjectData(info, sc);

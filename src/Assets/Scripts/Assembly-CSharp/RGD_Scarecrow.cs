@@ -23,6 +23,12 @@ public class RGD_Scarecrow : RGD_Block
 		}
 	}
 
+	public override void RestoreBlock(Block block)
+	{
+		base.RestoreBlock(block);
+		RestoreScarecrow(block.GetComponent<Scarecrow>());
+	}
+
 	public override void GetObjectData(SerializationInfo info, StreamingContext sc)
 	{
 		base.GetObjectData(info, sc);

@@ -18,6 +18,12 @@ public class RGD_Sharkbait : RGD_Block
 		sharkbait.OnHitWater();
 	}
 
+	public override void RestoreBlock(Block block)
+	{
+		base.RestoreBlock(block);
+		RestoreSharbait(block as SharkBait);
+	}
+
 	public override void GetObjectData(SerializationInfo info, StreamingContext sc)
 	{
 		base.GetObjectData(info, sc);

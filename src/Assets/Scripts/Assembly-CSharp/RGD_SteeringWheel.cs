@@ -12,6 +12,12 @@ public class RGD_SteeringWheel : RGD_Block
 		this.currentRotation = steeringWheel.targetLocalEulerZ;
 	}
 
+	public override void RestoreBlock(Block block)
+	{
+		base.RestoreBlock(block);
+		block.GetComponent<SteeringWheel>().targetLocalEulerZ = this.currentRotation;
+	}
+
 	public override void GetObjectData(SerializationInfo info, StreamingContext sc)
 	{
 		base.GetObjectData(info, sc);

@@ -73,13 +73,13 @@ public class PickupItem_Networked : MonoBehaviour_ID_Network
 			Object.Destroy(base.gameObject);
 			break;
 		case ObjectSpawnType.GameObject:
-			base.gameObject.SetActiveSafe(state: false);
+			base.gameObject.SetActiveSafe(value: false);
 			break;
 		case ObjectSpawnType.Pool:
 			PoolManager.ReturnObject(base.gameObject);
 			break;
 		case ObjectSpawnType.AssetBundleScene:
-			base.gameObject.SetActiveSafe(state: false);
+			base.gameObject.SetActiveSafe(value: false);
 			base.transform.SetParent(null);
 			SceneManager.MoveGameObjectToScene(base.gameObject, originalScene);
 			break;

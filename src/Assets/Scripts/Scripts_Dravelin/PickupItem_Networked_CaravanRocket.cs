@@ -20,7 +20,7 @@ public class PickupItem_Networked_CaravanRocket : PickupItem_Networked_SeparateM
 		base.OnRestored();
 		if (spawnType == ObjectSpawnType.GameObject && !base.gameObject.activeSelf)
 		{
-			ropeModel.SetActiveSafe(state: false);
+			ropeModel.SetActiveSafe(value: false);
 		}
 	}
 }

@@ -81,7 +81,7 @@ public class PlayerEquipment : MonoBehaviour
 
     public bool EquipItemNetwork(int equipmentIndex)
     {
-        if (equipmentIndex < 0 || equipmentIndex >= equipment.Length) { return false; }
+        if (equipmentIndex < 0 || equipmentIndex >= this.equipment.Length) { return false; }
         Equipment equipment = this.equipment[equipmentIndex];
         if (equipment == null || equipment.Equipped) { return false; }
 
@@ -96,7 +96,7 @@ public class PlayerEquipment : MonoBehaviour
 
     public bool UnEquipItemNetwork(int equipmentIndex)
     {
-        if (equipmentIndex < 0 || equipmentIndex >= equipment.Length) { return false; }
+        if (equipmentIndex < 0 || equipmentIndex >= this.equipment.Length) { return false; }
         Equipment equipment = this.equipment[equipmentIndex];
         if (equipment == null || !equipment.Equipped) { return false; }
         equipment.UnEquip();

@@ -36,7 +36,7 @@ public class AI_StateMachine_Domestic : AI_StateMachine_Animal
 
 	protected override void OnSwitchDamageTakenState()
 	{
-		if ((bool)networkBehaviourDomestic && networkBehaviourDomestic.DomesticState == AI_NetworkBehaviour_Domestic.DomesticStates.Wild && !networkBehaviourDomestic.carryScript.IsBeingCarried && !networkBehaviourDomestic.captureScript.IsCaptured)
+		if ((bool)networkBehaviourDomestic && !networkBehaviourDomestic.IsTamed && !networkBehaviourDomestic.carryScript.IsBeingCarried && !networkBehaviourDomestic.captureScript.IsCaptured)
 		{
 			base.OnSwitchDamageTakenState();
 		}

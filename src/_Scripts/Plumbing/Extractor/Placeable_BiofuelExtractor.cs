@@ -51,7 +51,7 @@ public class Placeable_BiofuelExtractor : Placeable_Extractor
 
 	private void HoneyTankChangedCall()
 	{
-		fillContainer_honey.SetNormalizedValue(honeyTank.NormalizedTankAmount, bypassLocked: false);
+		fillContainer_honey.SetNormalizedValue(honeyTank.NormalizedTankAmount, instant: false);
 	}
 
 	protected override void HandleSounds(bool isActive)

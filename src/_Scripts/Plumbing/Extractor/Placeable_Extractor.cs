@@ -160,7 +160,7 @@ public class Placeable_Extractor : MonoBehaviour_ID_Network
 
 	private void ProcessingTankChangedCall()
 	{
-		fillContainer_processing.SetNormalizedValue(processingTank.NormalizedTankAmount, bypassLocked: false);
+		fillContainer_processing.SetNormalizedValue(processingTank.NormalizedTankAmount, instant: false);
 	}
 
 	protected virtual void OutputChangedCall()
@@ -173,7 +173,7 @@ public class Placeable_Extractor : MonoBehaviour_ID_Network
 		{
 			SetOutPutEnabled(value: false);
 		}
-		fillContainer_processedResourceTank.SetNormalizedValue(outputTank.NormalizedTankAmount, bypassLocked: false);
+		fillContainer_processedResourceTank.SetNormalizedValue(outputTank.NormalizedTankAmount, instant: false);
 	}
 
 	protected virtual void OnBlockPlaced()
@@ -236,7 +236,7 @@ public class Placeable_Extractor : MonoBehaviour_ID_Network
 			player.Inventory.AddItem(itemTypeOnHarvest.UniqueName, HarvestAmount());
 		}
 		outputTank.ModifyTankRPC(-outputTank.CurrentTankAmount, player);
-		fillContainer_processedResourceTank.SetNormalizedValue(0f, bypassLocked: true);
+		fillContainer_processedResourceTank.SetNormalizedValue(0f, instant: true);
 	}
 
 	private void SetOutPutEnabled(bool value)

@@ -169,7 +169,7 @@ public class Landmark : MonoBehaviour
             if (treasurePointManager != null && terrainPointGenerator != null)
             {
 
-                Vector3[] points = terrainPointGenerator.GetValidPoints(treasureLootSetting.numberOfTreasures.GetRandomValue());
+                List<Vector3> points = terrainPointGenerator.GetValidPoints(treasureLootSetting.numberOfTreasures.GetRandomValue());
                 foreach (var point in points)
                 {
                     TreasurePoint item = treasureLootSetting.lootTable.GetRandomItem<TreasurePoint>();

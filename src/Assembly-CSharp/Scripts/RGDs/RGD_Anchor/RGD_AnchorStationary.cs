@@ -56,6 +56,12 @@ public class RGD_AnchorStationary : RGD_Block
 		}
 	}
 
+	public override void RestoreBlock(Block block)
+	{
+		base.RestoreBlock(block);
+		RestoreAnchor(block.GetComponent<Anchor_Stationary>());
+	}
+
 	public override void GetObjectData(SerializationInfo info, StreamingContext sc)
 	{
 		base.GetObjectData(info, sc);

@@ -57,6 +57,12 @@ public class RGD_AnchorThrowable : RGD_Block
 		}
 	}
 
+	public override void RestoreBlock(Block block)
+	{
+		base.RestoreBlock(block);
+		RestoreAnchorThrowable(block, block.GetComponent<Anchor_Throwable_Stand>());
+	}
+
 	public override void GetObjectData(SerializationInfo info, StreamingContext sc)
 	{
 		base.GetObjectData(info, sc);

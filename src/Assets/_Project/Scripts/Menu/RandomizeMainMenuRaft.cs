@@ -141,7 +141,7 @@ public class RandomizeMainMenuRaft : MonoBehaviour
             {
                 if(block != null)
                 {
-                    bounds.AddWalkableBlock(block);
+                    bounds.AddWalkableBlock(block, replicating: false, updateBounds: false);
                 }
             }
             bounds.UpdateBounds();

@@ -143,7 +143,7 @@ public class Shovel : UseableItem
 		if (playerNetwork.IsLocalPlayer)
 		{
 			PlayDirtParticles(currentTarget.transform.position, Quaternion.LookRotation(currentTarget.transform.up));
-			playerNetwork.PickupScript.PickupItem(currentTarget, destroyNetworkObject: true);
+			playerNetwork.PickupScript.PickupItem(currentTarget, forcePickup: true);
 			playerNetwork.Inventory.RemoveDurabillityFromHotSlot(1);
 		}
 	}

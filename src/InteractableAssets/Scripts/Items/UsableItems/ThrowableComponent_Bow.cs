@@ -36,7 +36,7 @@ public class ThrowableComponent_Bow : ThrowableComponent
 			{
 				emitter_drawBow.Play();
 			}
-			for (int i = 0; i < msg.anim_triggers.Count; i++)
+			for (int i = 0; i < msg.anim_triggers.Length; i++)
 			{
 				if (msg.anim_triggers[i] == "ItemHitTrigger")
 				{

@@ -35,7 +35,7 @@ public class AI_NetworkBehaviour_Boar : AI_NetworkBehaviour_Animal
 		case Messages.Boar_Depale_Player:
 			if (boarSM.attachPlayer.HasPlayerAttached)
 			{
-				boarSM.attachPlayer.StopCarryingPlayer(playSound: true);
+				boarSM.attachPlayer.StopCarryingPlayer(true);
 				return true;
 			}
 			return false;

@@ -61,7 +61,7 @@ public class LandmarkItem_WaterLoggedHatch : LandmarkItem_Quest
 
     public void StartFilling()
     {
-        fillComponent.SetNormalizedValue(1f);
+        fillComponent.SetNormalizedValue(1f, false);
         waterPlane.SetActiveSafe(true);
     }
 

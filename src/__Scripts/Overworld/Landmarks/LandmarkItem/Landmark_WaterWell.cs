@@ -39,7 +39,7 @@ public class Landmark_WaterWell : MonoBehaviour_ID_Network
                     }
                 }
 
-                fill.SetNormalizedValue(fillCounter.NormalizedAmount);
+                fill.SetNormalizedValue(fillCounter.NormalizedAmount, false);
             }
 
 			waterCollisionCollider.gameObject.SetActiveSafe(!normalWaterActive);

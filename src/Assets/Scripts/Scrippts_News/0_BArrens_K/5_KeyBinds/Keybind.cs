@@ -3,14 +3,9 @@ using UnityEngine.UI;
 using System.Runtime.Serialization;
 
 [System.Serializable]
-public class Keybind : SerializableBehaviour
+public class Keybind : ButtonSettings
 {
     string identifier;
-    KeyCode mainKey;
-    KeyCode altKey;
-
-    public KeyCode MainKey { get => mainKey; set => mainKey = value; }
-    public KeyCode AltKey { get => altKey; set => altKey = value; }
 
     public string Identifier => identifier;
 

@@ -105,7 +105,7 @@ public class AI_NetworkBehaviour_Domestic : AI_NetworkBehaviour_Animal
                 rareMaterialScript.AssignRandomRareMaterial();
                 Network.RPC(
                 new Message_RareMaterial(Messages.RareMaterial, Network.NetworkIDManager, ObjectIndex, rareMaterialScript),
-                Target.Other, SendMethod.Reliable, NetworkChannel.Channel_Game);
+                Target.Other, EP2PSend.k_EP2PSendReliable, NetworkChannel.Channel_Game);
             }
 
             HungerTimer = GameModeValueManager.GetCurrentGameModeValue().domesticVariables.startHunger;
@@ -266,14 +266,14 @@ public class AI_NetworkBehaviour_Domestic : AI_NetworkBehaviour_Animal
 
             if (Network != null)
             {
-                Network.RPC(msgCaptured, Target.Other, SendMethod.Reliable, NetworkChannel.Channel_Game);
+                Network.RPC(msgCaptured, Target.Other, EP2PSend.k_EP2PSendReliable, NetworkChannel.Channel_Game);
             }
         }
         else
         {
             if (Network != null)
             {
-                Network.SendP2P(Network.HostID, msgCaptured, SendMethod.Reliable, NetworkChannel.Channel_Game);
+                Network.SendP2P(Network.HostID, msgCaptured, EP2PSend.k_EP2PSendReliable, NetworkChannel.Channel_Game);
             }
         }
 
@@ -293,14 +293,14 @@ public class AI_NetworkBehaviour_Domestic : AI_NetworkBehaviour_Animal
 
             if (Network != null)
             {
-                Network.RPC(msg, Target.Other, SendMethod.Reliable, NetworkChannel.Channel_Game);
+                Network.RPC(msg, Target.Other, EP2PSend.k_EP2PSendReliable, NetworkChannel.Channel_Game);
             }
         }
         else
         {
             if (Network != null)
             {
-                Network.SendP2P(Network.HostID, msg, SendMethod.Reliable, NetworkChannel.Channel_Game);
+                Network.SendP2P(Network.HostID, msg, EP2PSend.k_EP2PSendReliable, NetworkChannel.Channel_Game);
             }
         }
     }
@@ -319,14 +319,14 @@ public class AI_NetworkBehaviour_Domestic : AI_NetworkBehaviour_Animal
 
             if (Network != null)
             {
-                Network.RPC(msg, Target.Other, SendMethod.Reliable, NetworkChannel.Channel_Game);
+                Network.RPC(msg, Target.Other, EP2PSend.k_EP2PSendReliable, NetworkChannel.Channel_Game);
             }
         }
         else
         {
             if (Network != null)
             {
-                Network.SendP2P(Network.HostID, msg, SendMethod.Reliable, NetworkChannel.Channel_Game);
+                Network.SendP2P(Network.HostID, msg, EP2PSend.k_EP2PSendReliable, NetworkChannel.Channel_Game);
             }
         }
     }
@@ -351,7 +351,7 @@ public class AI_NetworkBehaviour_Domestic : AI_NetworkBehaviour_Animal
         if (Dravelin_Network.IsHost)
         {
             Message_NetworkBehaviour_ID msgTamed = new Message_NetworkBehaviour_ID(Messages.QuickTameAnimal, Network.NetworkIDManager, ObjectIndex);
-            Network.RPC(msgTamed, Target.Other, SendMethod.Reliable, NetworkChannel.Channel_Game);
+            Network.RPC(msgTamed, Target.Other, EP2PSend.k_EP2PSendReliable, NetworkChannel.Channel_Game);
         }
     }
 

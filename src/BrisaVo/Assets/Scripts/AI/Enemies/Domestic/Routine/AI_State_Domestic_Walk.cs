@@ -37,7 +37,7 @@ public class AI_State_Domestic_Walk : AI_State
         base.UpdateState();
         if (Dravelin_Network.IsHost)
         {
-            stateMachine.movement.ChangeMovementSpeedTowards(targetMovementSpeed);
+            stateMachine.movement.ChangeMovementSpeedTowards(targetMovementSpeed, 5f);
 
             stateMachine.movement.MoveDirection_CharacterController(currentDirection, stateMachine.movement.MovementSpeed);
 

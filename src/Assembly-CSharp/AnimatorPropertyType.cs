@@ -1,0 +1,7 @@
+public enum AnimatorPropertyType
+{
+	Float,
+	Int,
+	Bool,
+	Trigger
+}

@@ -1,0 +1,11 @@
+public enum Axis
+{
+	None,
+	X,
+	Y,
+	Z,
+	NX,
+	NY,
+	NZ,
+	All
+}

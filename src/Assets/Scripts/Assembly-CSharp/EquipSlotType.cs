@@ -1,0 +1,9 @@
+public enum EquipSlotType
+{
+	None,
+	Head,
+	Chest,
+	Legs,
+	Backpack,
+	ZiplineTool
+}

@@ -1,0 +1,7 @@
+public enum FuelValue_FiltrationType
+{
+	Fuel,
+	Water,
+	Honey,
+	Organic
+}

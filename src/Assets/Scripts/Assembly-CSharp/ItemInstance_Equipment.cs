@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class ItemInstance_Equipment
+{
+	public EquipSlotType EquipType;
+}

@@ -1,0 +1,7 @@
+public enum SharkState
+{
+	PassiveSurface,
+	AttackRaft,
+	Dead,
+	DeadSink
+}

@@ -1,0 +1,7 @@
+public enum SlotType
+{
+	Hotbar,
+	Normal,
+	Backpack,
+	Equipment
+}

@@ -1,0 +1,9 @@
+public partial class Reciever_Antenna
+{
+    private enum AntennaLightState
+    {
+        Off,
+        Green,
+        Red
+    }
+}

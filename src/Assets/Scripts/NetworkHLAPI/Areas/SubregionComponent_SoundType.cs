@@ -1,0 +1,6 @@
+public enum SubregionComponent_SoundType
+{
+    None,
+    Island,
+    Cave
+}

@@ -1,0 +1,10 @@
+public partial class RemoteConfigManager
+{
+    public struct userAttributes
+    {
+    }
+
+    public struct appAttributes
+    {
+    }
+}

@@ -1,0 +1,8 @@
+public enum EnvironmentProbeBoundsType
+{
+    Sphere,
+    Box,
+    Cylinder,
+    Hemisphere,
+    Collider
+}

@@ -1,0 +1,6 @@
+public enum ControllerType
+{
+    Default,
+    Ground,
+    Water
+}

@@ -1,0 +1,5 @@
+public enum HairStyle
+{
+    None,
+    Full
+}

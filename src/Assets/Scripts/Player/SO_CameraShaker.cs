@@ -1,0 +1,7 @@
+using FirstGearGames.SmoothCameraShaker;
+using UnityEngine;
+
+public class SO_CameraShaker : ScriptableObject
+{
+    public ShakeData shakeData;
+}

@@ -1,0 +1,7 @@
+public enum QuestType
+{
+    None,
+    RadioTowerReached,
+    MamaBearLurePlaced,
+    MamaBearKilled
+}

@@ -1,0 +1,4 @@
+public interface LocalizeEventInterface
+{
+    void OnLocalizeEvent();
+}

@@ -1,0 +1,8 @@
+public enum AimSprite
+{
+	Default,
+	Choppable,
+	Macheteable,
+	Mineable,
+	Shovelable
+}

@@ -1,0 +1,4 @@
+public class ItemNet : PickupItem
+{
+	public ItemCollector itemCollector;
+}

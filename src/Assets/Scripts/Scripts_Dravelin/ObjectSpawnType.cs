@@ -1,0 +1,9 @@
+public enum ObjectSpawnType
+{
+	Prefab,
+	GameObject,
+	Pool,
+	NetworkBehaviour,
+	AssetBundleScene,
+	Addressable
+}

@@ -1,0 +1,7 @@
+public enum PickupItemType
+{
+	Default,
+	DomesticAnimal,
+	ItemNet,
+	NoteBookNote
+}

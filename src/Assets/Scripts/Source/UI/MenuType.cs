@@ -1,0 +1,9 @@
+public enum MenuType
+{
+    None,
+    Inventory,
+    BuildMenu,
+    PaintMenu,
+    TextWriter,
+    PauseMenu
+}

@@ -1,0 +1,7 @@
+public enum UniqueWeatherType
+{
+    Default,
+    Calm,
+    Rain,
+    Storm
+}

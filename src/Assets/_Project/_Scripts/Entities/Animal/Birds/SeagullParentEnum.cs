@@ -1,0 +1,6 @@
+public enum SeagullParentEnum
+{
+    None,
+    RaftFollow,
+    LockedPivot
+}

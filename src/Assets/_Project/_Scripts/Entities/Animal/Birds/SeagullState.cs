@@ -1,0 +1,10 @@
+public enum SeagullState
+{
+    None,
+    Hover,
+    Dive,
+    Peck,
+    Ruva,
+    FlyAway,
+    Dead
+}

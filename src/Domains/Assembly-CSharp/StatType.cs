@@ -1,0 +1,24 @@
+public enum StatType
+{
+    stat_build_foundationCount,
+    stat_build_paintCount,
+    stat_build_removeCount,
+    stat_player_birdKills,
+    stat_player_sharkKills,
+    stat_player_deaths,
+    stat_player_hookCount,
+    stat_player_pufferKills,
+    stat_player_stoneBirdKills,
+    stat_player_boarKills,
+    stat_player_capturedAnimals,
+    stat_player_ratKills,
+    stat_player_bearKills,
+    stat_player_captures_bee,
+    stat_player_excevations_treasure,
+    stat_player_botKills,
+    stat_player_zipline_distance,
+    stat_player_zipline_distanceOneGo,
+    stat_player_token_spend_tangaroa,
+    stat_player_instrumentNotes_played,
+    stat_player_fireworks_launched
+}

@@ -1,0 +1,8 @@
+public enum EntityType
+{
+    None,
+    Player,
+    Enemy,
+    Environment,
+    FallDamage
+}

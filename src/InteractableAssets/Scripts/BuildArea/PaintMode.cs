@@ -1,0 +1,5 @@
+public enum PaintMode
+{
+	CameraPosition,
+	LocalNormal
+}

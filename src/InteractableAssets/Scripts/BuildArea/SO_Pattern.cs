@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class SO_Pattern : ScriptableObject
+{
+	public uint uniquePatternIndex;
+}

@@ -1,0 +1,25 @@
+public enum AI_NetworkBehaviourType
+{
+	None,
+	Shark,
+	Boar,
+	Bear,
+	MamaBear,
+	Rat,
+	Rat_Tangaroa,
+	StoneBird,
+	StoneBird_Caravan,
+	PufferFish,
+	BugSwarm_Bee,
+	ButlerBot,
+	Llama,
+	Goat,
+	Chicken,
+	Pig,
+	Dolphin,
+	Turtle,
+	Stingray,
+	Whale,
+	BirdPack,
+	TEST
+}

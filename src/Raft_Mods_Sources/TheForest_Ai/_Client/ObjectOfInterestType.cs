@@ -1,0 +1,5 @@
+public enum ObjectOfInterestType
+{
+    MamaBear_Lure,
+    MamaBear_Cave
+}

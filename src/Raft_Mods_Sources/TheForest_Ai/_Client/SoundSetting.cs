@@ -1,0 +1,5 @@
+public enum SoundSetting
+{
+    Play,
+    Stop
+}

@@ -1,0 +1,6 @@
+public enum ReflectionType {
+    None,
+    Resolution8,
+    Resolution16,
+    Resolution32
+}

@@ -1,0 +1,9 @@
+public enum RGDSortingOrder : byte
+{
+	Base,
+	NetworkBehaviour,
+	Pickups,
+	Entities,
+	TextWriterObjects,
+	TreasurePoints
+}

@@ -1,0 +1,14 @@
+using System;
+
+[Serializable]
+public class RGD_Game
+{
+    public string worldGuid;
+    public GameMode gameMode;
+    public bool friendlyFire;
+    public float timePlayed;
+    public uint objectIndexCounter;
+    public int shiftCount;
+    public RGD[] behaviours;
+    public RGD_Player player;
+}

@@ -1,0 +1,5 @@
+public enum AIStateEvent
+{
+	EnterState,
+	ExitState
+}

@@ -1,0 +1,5 @@
+public enum NavCheckType
+{
+	BEFORE,
+	AFTER
+}

@@ -1,0 +1,11 @@
+public enum MovementType
+{
+    None,
+    Translate,
+    Translate_Simple,
+    NavmeshAgent,
+    CharacterController,
+    Rigidbody,
+    Rigidbody_LookObstruction,
+    GoldenRule
+}

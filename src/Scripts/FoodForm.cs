@@ -1,0 +1,5 @@
+public enum FoodForm
+{
+    Solid,
+    Fluid
+}

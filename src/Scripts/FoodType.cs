@@ -1,0 +1,8 @@
+public enum FoodType
+{
+    None,
+    Food,
+    Cookable,
+    Fresh,
+    SaltWater
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public abstract class ParticleCollisionReciever : MonoBehaviour
+{
+    public abstract void OnParticleCollision(GameObject other);
+}

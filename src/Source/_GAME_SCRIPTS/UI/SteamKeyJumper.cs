@@ -1,0 +1,4 @@
+public static class SteamKeyJumper
+{
+    public static string STEAMKEY = string.Empty;
+}

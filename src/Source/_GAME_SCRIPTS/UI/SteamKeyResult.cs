@@ -1,0 +1,8 @@
+public enum SteamKeyResult
+{
+    Valid,
+    NoMatch,
+    NoKeysAvailable,
+    WrongFormat,
+    Error
+}

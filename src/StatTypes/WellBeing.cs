@@ -1,0 +1,6 @@
+public enum WellBeing
+{
+    Bad,
+    Normal,
+    Good
+}

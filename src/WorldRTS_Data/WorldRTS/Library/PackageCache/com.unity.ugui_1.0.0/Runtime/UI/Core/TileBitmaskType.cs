@@ -1,0 +1,5 @@
+public enum TileBitmaskType
+{
+    Pipe_Water,
+    Pipe_Fuel
+}

@@ -1,0 +1,6 @@
+public enum DisconnectReason
+{
+    SelfDisconnected,
+    HostDisconnected,
+    Timeout
+}

@@ -1,0 +1,5 @@
+public enum NetworkChannel
+{
+    Channel_Game,
+    Channel_Session
+}

@@ -1,0 +1,6 @@
+public enum RequestJoinAuthSetting
+{
+    ALLOW_NONE,
+    ALLOW_FRIENDS,
+    ALLOW_ALL
+}

@@ -1,0 +1,4 @@
+public interface SceneEventInterface
+{
+    void OnSceneEvent(SceneEvent sceneEvent);
+}

@@ -1,0 +1,6 @@
+public enum SceneName
+{
+    None,
+    Lobby,
+    Exit
+}

@@ -1,0 +1,5 @@
+public enum Target
+{
+    Everyone,
+    Other
+}

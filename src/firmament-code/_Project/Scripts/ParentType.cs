@@ -1,0 +1,5 @@
+public enum ParentType
+{
+	None,
+	LockedPivot
+}

@@ -1,0 +1,6 @@
+public enum DomesticStateType
+{
+    Raft,
+    Landmark,
+    Water
+}
