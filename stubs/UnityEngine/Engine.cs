@@ -398,9 +398,13 @@ namespace UnityEngine
         private static Action Delegate(MonoBehaviour target, string name)
         {
             MethodInfo method = FindMethod(target.GetType(), name, null);
-            if (method == null || method.GetParameters().Length != 0 || method.ReturnType != typeof(void))
+            if (method == null || method.GetParameters().Length != 0)
             {
                 return null;
+            }
+            if (method.ReturnType != typeof(void))
+            {
+                return () => Call(target, method, null);
             }
             return (Action)System.Delegate.CreateDelegate(typeof(Action), target, method);
         }

@@ -28,7 +28,7 @@ public class LoadGameVersionControlBox : MenuBox
         versionSelections.Clear();
 
         string worldFolder = SaveAndLoad.WorldPath + loadGameBox.selectedGame.WorldName;
-        foreach (string versionFolder in Directory.GetDirectories(worldFolder).OrderByDescending(Directory.GetLastWriteTime))
+        foreach (string versionFolder in Directory.GetDirectories(worldFolder).OrderByDescending(folder => folder, System.StringComparer.Ordinal))
         {
             LoadGame_VersionSelection selection = Instantiate(versionSelectionPrefab, versionSelectionParent);
             selection.gameObject.SetActive(true);
