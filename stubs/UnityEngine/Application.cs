@@ -4,8 +4,26 @@ using System.IO;
 
 namespace UnityEngine
 {
+    public enum LogType
+    {
+        Error,
+        Assert,
+        Warning,
+        Log,
+        Exception
+    }
+
     public static class Application
     {
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+
+        public static event LogCallback logMessageReceived;
+
+        internal static void RaiseLog(string message, LogType type)
+        {
+            logMessageReceived?.Invoke(message, "", type);
+        }
+
         public static bool isPlaying => true;
 
         public static bool isEditor => false;

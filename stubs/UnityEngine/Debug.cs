@@ -9,6 +9,7 @@ namespace UnityEngine
         public static void Log(object message)
         {
             Console.Out.WriteLine(Format(message));
+            Application.RaiseLog(Format(message), LogType.Log);
         }
 
         public static void Log(object message, UnityEngine.Object context)
@@ -19,6 +20,7 @@ namespace UnityEngine
         public static void LogWarning(object message)
         {
             Console.Error.WriteLine("Warning: " + Format(message));
+            Application.RaiseLog(Format(message), LogType.Warning);
         }
 
         public static void LogWarning(object message, UnityEngine.Object context)
@@ -29,6 +31,7 @@ namespace UnityEngine
         public static void LogError(object message)
         {
             Console.Error.WriteLine("Error: " + Format(message));
+            Application.RaiseLog(Format(message), LogType.Error);
         }
 
         public static void LogError(object message, UnityEngine.Object context)
@@ -40,6 +43,7 @@ namespace UnityEngine
         public static void LogException(Exception exception)
         {
             Console.Error.WriteLine("Error: " + Format(exception));
+            Application.RaiseLog(Format(exception), LogType.Exception);
         }
 
         // Unity prints a null message as "Null".

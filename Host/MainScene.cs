@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public static partial class Scenes
+{
+    private static void BuildMainScene()
+    {
+    }
+}

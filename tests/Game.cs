@@ -1,0 +1,52 @@
+// Starts the program as Host does, once for the whole test run, and drives its player loop.
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public static class Game
+{
+    private static bool started;
+
+    /// <summary>The errors and exceptions the game logged since the last Load.</summary>
+    public static readonly System.Collections.Generic.List<string> Errors = new System.Collections.Generic.List<string>();
+
+    public static readonly string DataPath = Path.Combine(Path.GetTempPath(), "raft-tests-" + Environment.ProcessId);
+
+    /// <summary>Loads the scene as the player does (registering the scenes the first time) and runs its first frames.</summary>
+    public static void Load(string scene, int frames = 5)
+    {
+        if (!started)
+        {
+            started = true;
+            Environment.SetEnvironmentVariable("RAFT_DATA_PATH", DataPath);
+            Scenes.Register();
+            Application.logMessageReceived += (message, stackTrace, type) =>
+            {
+                if (type == LogType.Error || type == LogType.Exception)
+                {
+                    Errors.Add(message);
+                }
+            };
+        }
+        Errors.Clear();
+        SceneManager.LoadScene(scene);
+        Frames(frames);
+    }
+
+    public static void Frames(int count)
+    {
+        for (int i = 0; i < count; i++)
+        {
+            Engine.RunFrame();
+        }
+    }
+
+    public static void Seconds(float seconds)
+    {
+        Frames(Mathf.CeilToInt(seconds / Engine.FrameTime));
+    }
+}
