@@ -1,8 +1,131 @@
+using UltimateWater;
 using UnityEngine;
+using UnityEngine.UI;
 
 public static partial class Scenes
 {
     private static void BuildMainScene()
     {
+        CreateNetwork();
+        CreateSettings();
+        Water water = new GameObject("Water").AddComponent<Water>();
+        Raft raft = MainRaft();
+        GameManagerPart(raft, water);
+        new GameObject("ChunkManager").AddComponent<ChunkManager>();
+        Canvas canvas = new GameObject("Canvas").AddComponent<Canvas>();
+        CanvasHelper helper = canvas.gameObject.AddComponent<CanvasHelper>();
+        helper.displayTextManager = DisplayTexts(canvas.transform);
+        GameObject pauseMenu = PauseMenuPart(canvas.transform);
+        helper.Set("menus", Menus((MenuType.PauseMenu, pauseMenu)));
+        InventoryPart(canvas.transform);
+    }
+
+    private static void GameManagerPart(Raft raft, Water water)
+    {
+        GameObject go = new GameObject("GameManager");
+        GameManager gameManager = go.AddComponent<GameManager>();
+        gameManager.lockedPivot = raft.transform.Find("LockedPivot");
+        gameManager.raftFollowParent = raft.transform;
+        gameManager.buoyancyPivot = raft.transform;
+        gameManager.buoyancy = raft.GetComponent<Buoyancy>();
+        gameManager.water = water;
+        go.AddComponent<SaveAndLoad>();
+        go.AddComponent<SceneLoader>();
+        go.AddComponent<NetworkIDManager>();
+        Network_Host host = go.AddComponent<Network_Host>();
+        host.worldShiftManager = go.AddComponent<WorldShiftManager>();
+    }
+
+    private static Raft MainRaft()
+    {
+        GameObject go = new GameObject("Raft");
+        Buoyancy buoyancy = go.AddComponent<Buoyancy>();
+        Raft raft = go.AddComponent<Raft>();
+        Rigidbody body = go.AddComponent<Rigidbody>();
+        body.useGravity = false;
+        raft.Set("body", body);
+        raft.Set("buoyancy", buoyancy);
+        raft.Set("eventEmitter_idle", Add<FMODUnity.StudioEventEmitter>(go.transform, "IdleSound"));
+        GameObject lockedPivot = Child(go.transform, "LockedPivot");
+        GameObject bed = Child(lockedPivot.transform, "RespawnPoint");
+        bed.tag = "RespawnPointBed";
+        bed.transform.localPosition = new Vector3(0f, 1.5f, 0f);
+        return raft;
+    }
+
+    private static System.Array Menus(params (MenuType type, GameObject menuObject)[] entries)
+    {
+        System.Type menuClass = typeof(CanvasHelper).GetNestedType("Menu", System.Reflection.BindingFlags.NonPublic);
+        System.Array menus = System.Array.CreateInstance(menuClass, entries.Length);
+        for (int i = 0; i < entries.Length; i++)
+        {
+            menus.SetValue(System.Activator.CreateInstance(menuClass).Set("menuType", entries[i].type).Set("menuObject", entries[i].menuObject), i);
+        }
+        return menus;
+    }
+
+    private static Text UIText(Transform parent, string name)
+    {
+        return Add<Text>(parent, name);
+    }
+
+    private static DisplayTextManager DisplayTexts(Transform canvas)
+    {
+        DisplayTextManager manager = Add<DisplayTextManager>(canvas, "DisplayTexts");
+        Text[] Texts(string name)
+        {
+            Text[] texts = { UIText(manager.transform, name + "0"), UIText(manager.transform, name + "1") };
+            foreach (Text text in texts)
+            {
+                text.gameObject.SetActive(false);
+            }
+            return texts;
+        }
+        manager.Set("texts", Texts("Text")).Set("keyTexts", Texts("Key"));
+        return manager;
+    }
+
+    private static GameObject PauseMenuPart(Transform canvas)
+    {
+        PauseMenu menu = Add<PauseMenu>(canvas, "PauseMenu");
+        menu.pausePanel = Child(menu.transform, "PausePanel");
+        Transform t = menu.pausePanel.transform;
+        menu.buttonHolderPanel = Child(t, "Buttons");
+        menu.yesNoPanel = Child(t, "YesNoPanel");
+        menu.yesNoPanelUnstuck = Child(t, "YesNoUnstuckPanel");
+        menu.savePanel = Child(t, "SavePanel");
+        menu.unstuckPanel = Child(t, "UnstuckPanel");
+        Button save = Add<Button>(menu.buttonHolderPanel.transform, "SaveButton");
+        save.onClick.AddPersistentListener(menu, "Button_SaveGame");
+        menu.Set("button_save", save).Set("text_save", UIText(save.transform, "Text"));
+        menu.Set("text_gamemode", UIText(t, "GameMode")).Set("text_host", UIText(t, "Host"));
+        return menu.pausePanel;
+    }
+
+    private static void InventoryPart(Transform canvas)
+    {
+        GameObject inventory = Child(canvas, "Inventory");
+        Hotbar hotbar = Add<Hotbar>(inventory.transform, "Hotbar");
+        for (int i = 0; i < 10; i++)
+        {
+            InventorySlot(hotbar.transform, "HotSlot" + i, SlotType.Hotbar);
+        }
+        PlayerInventory player = Add<PlayerInventory>(inventory.transform, "PlayerInventory");
+        for (int i = 0; i < 20; i++)
+        {
+            InventorySlot(player.transform, "Slot" + i, SlotType.Normal);
+        }
+        player.itemNameText = UIText(player.transform, "ItemName");
+        player.itemDescriptionText = UIText(player.transform, "ItemDescription");
+        player.itemImage = Add<Image>(player.transform, "ItemImage");
+        Add<InventoryPickup>(canvas, "InventoryPickup").Set("pickupText", UIText(canvas, "PickupText"));
+    }
+
+    private static void InventorySlot(Transform parent, string name, SlotType type)
+    {
+        Slot slot = Add<Slot>(parent, name);
+        slot.slotType = type;
+        slot.imageComponent = Add<Image>(slot.transform, "Image");
+        slot.textComponent = UIText(slot.transform, "Amount");
     }
 }

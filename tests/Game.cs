@@ -33,8 +33,31 @@ public static class Game
             };
         }
         Errors.Clear();
+        NewRun(scene);
         SceneManager.LoadScene(scene);
         Frames(frames);
+    }
+
+    /// <summary>As a new run would: the game the last test left running ends, and started on MainScene, the persistent
+    /// network hosts a new single-player game again, as Dravelin_Network.OnEnable does at the program's start.</summary>
+    private static void NewRun(string scene)
+    {
+        Dravelin_Network network = ComponentManager<Dravelin_Network>.Value;
+        if (network == null)
+        {
+            return;
+        }
+        Time.timeScale = 1f;
+        if (network.IsConnectedToHost)
+        {
+            network.LeaveGame(DisconnectReason.SelfDisconnected, SceneName.None, false);
+            Seconds(0.2f);
+        }
+        if (scene == Scenes.MainScene)
+        {
+            GameManager.IsInNewGame = true;
+            network.HostGame(RequestJoinAuthSetting.ALLOW_NONE, string.Empty);
+        }
     }
 
     public static void Frames(int count)

@@ -1011,7 +1011,7 @@ public partial class Dravelin_Network : MonoBehaviour, SceneEventInterface
 
         whitelistedUsers.AddUniqueOnly(LocalSteamID);
 
-        if (startScene.name != GameSceneName)
+        if (SceneManager.GetActiveScene().name != GameSceneName)
         {
             LoadScene(GameSceneName);
         }
