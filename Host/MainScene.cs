@@ -18,7 +18,23 @@ public static partial class Scenes
         GameObject pauseMenu = PauseMenuPart(canvas.transform);
         helper.Set("menus", Menus((MenuType.PauseMenu, pauseMenu)));
         InventoryPart(canvas.transform);
+        MainScenePlayer(canvas, helper);
+        MainSceneRaft(raft, canvas, helper);
+        MainSceneCreatures(raft);
+        MainSceneWorld(raft, water);
+        MainSceneUI(canvas, helper);
     }
+
+    // Each part of the game adds its objects in a file of its own (Host/<Part>.cs).
+    static partial void MainScenePlayer(Canvas canvas, CanvasHelper helper);
+
+    static partial void MainSceneRaft(Raft raft, Canvas canvas, CanvasHelper helper);
+
+    static partial void MainSceneCreatures(Raft raft);
+
+    static partial void MainSceneWorld(Raft raft, Water water);
+
+    static partial void MainSceneUI(Canvas canvas, CanvasHelper helper);
 
     private static void GameManagerPart(Raft raft, Water water)
     {

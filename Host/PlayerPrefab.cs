@@ -32,9 +32,19 @@ public static partial class Scenes
         PlayerStatsPart(root, controller);
         PlayerScripts(player, camera);
         PlayerInteractions(player);
+        PlayerPrefabItems(player);
+        PlayerPrefabRaft(player);
+        PlayerPrefabUI(player);
         playerPrefab = player;
         return player;
     }
+
+    // The parts of the player that each part of the game adds, in its own file.
+    static partial void PlayerPrefabItems(Network_Player player);
+
+    static partial void PlayerPrefabRaft(Network_Player player);
+
+    static partial void PlayerPrefabUI(Network_Player player);
 
     private static T Add<T>(Transform parent, string name) where T : Component
     {
