@@ -11,7 +11,6 @@ public static partial class Scenes
         Water water = new GameObject("Water").AddComponent<Water>();
         Raft raft = MainRaft();
         GameManagerPart(raft, water);
-        new GameObject("ChunkManager").AddComponent<ChunkManager>();
         Canvas canvas = new GameObject("Canvas").AddComponent<Canvas>();
         CanvasHelper helper = canvas.gameObject.AddComponent<CanvasHelper>();
         helper.displayTextManager = DisplayTexts(canvas.transform);
@@ -59,6 +58,7 @@ public static partial class Scenes
         Raft raft = go.AddComponent<Raft>();
         Rigidbody body = go.AddComponent<Rigidbody>();
         body.useGravity = false;
+        body.drag = 1f;
         raft.Set("body", body);
         raft.Set("buoyancy", buoyancy);
         raft.Set("eventEmitter_idle", Add<FMODUnity.StudioEventEmitter>(go.transform, "IdleSound"));
@@ -111,9 +111,26 @@ public static partial class Scenes
         menu.yesNoPanelUnstuck = Child(t, "YesNoUnstuckPanel");
         menu.savePanel = Child(t, "SavePanel");
         menu.unstuckPanel = Child(t, "UnstuckPanel");
-        Button save = Add<Button>(menu.buttonHolderPanel.transform, "SaveButton");
-        save.onClick.AddPersistentListener(menu, "Button_SaveGame");
-        menu.Set("button_save", save).Set("text_save", UIText(save.transform, "Text"));
+        foreach ((GameObject panel, string name, string method) in new[]
+        {
+            (menu.buttonHolderPanel, "SaveButton", nameof(PauseMenu.Button_SaveGame)),
+            (menu.buttonHolderPanel, "ContinueButton", nameof(PauseMenu.ContinuePlaying)),
+            (menu.buttonHolderPanel, "OptionsButton", nameof(PauseMenu.OpenOptionMenu)),
+            (menu.buttonHolderPanel, "ExitToMenuButton", nameof(PauseMenu.ExitToMainMenuButton)),
+            (menu.buttonHolderPanel, "ExitGameButton", nameof(PauseMenu.ExitApplicationButton)),
+            (menu.unstuckPanel, "UnstuckButton", nameof(PauseMenu.Button_Unstuck)),
+            (menu.yesNoPanelUnstuck, "YesUnstuckButton", nameof(PauseMenu.Button_YesUnstuck)),
+            (menu.yesNoPanelUnstuck, "NoUnstuckButton", nameof(PauseMenu.Button_NoUnstuck)),
+            (menu.yesNoPanel, "YesExitButton", nameof(PauseMenu.Button_YesExit)),
+            (menu.yesNoPanel, "NoExitButton", nameof(PauseMenu.Button_NoExit)),
+            (menu.savePanel, "ExitWithSaveButton", nameof(PauseMenu.Button_Exit_WithSave)),
+            (menu.savePanel, "ExitWithoutSaveButton", nameof(PauseMenu.Button_Exit_WithoutSave)),
+        })
+        {
+            Add<Button>(panel.transform, name).onClick.AddPersistentListener(menu, method);
+        }
+        Transform save = menu.buttonHolderPanel.transform.Find("SaveButton");
+        menu.Set("button_save", save.GetComponent<Button>()).Set("text_save", UIText(save, "Text"));
         menu.Set("text_gamemode", UIText(t, "GameMode")).Set("text_host", UIText(t, "Host"));
         return menu.pausePanel;
     }
@@ -131,6 +148,10 @@ public static partial class Scenes
         {
             InventorySlot(player.transform, "Slot" + i, SlotType.Normal);
         }
+        for (int i = 0; i < 3; i++)
+        {
+            InventorySlot(player.transform, "EquipSlot" + i, SlotType.Equipment);
+        }
         player.itemNameText = UIText(player.transform, "ItemName");
         player.itemDescriptionText = UIText(player.transform, "ItemDescription");
         player.itemImage = Add<Image>(player.transform, "ItemImage");
@@ -139,7 +160,7 @@ public static partial class Scenes
 
     private static void InventorySlot(Transform parent, string name, SlotType type)
     {
-        Slot slot = Add<Slot>(parent, name);
+        Slot slot = type == SlotType.Equipment ? Add<Slot_Equip>(parent, name) : Add<Slot>(parent, name);
         slot.slotType = type;
         slot.imageComponent = Add<Image>(slot.transform, "Image");
         slot.textComponent = UIText(slot.transform, "Amount");

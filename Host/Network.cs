@@ -1,4 +1,9 @@
+using System;
+using System.Collections.Concurrent;
+using System.Linq;
+using System.Threading;
 using UnityEngine;
+using UnityEngine.UI;
 
 public static partial class Scenes
 {
@@ -15,5 +20,66 @@ public static partial class Scenes
         network.connectTimeoutTime = 10f;
         go.AddComponent<LoadSceneManager>();
         go.AddComponent<NetworkUpdateManager>();
+        if (Environment.GetCommandLineArgs().Any(arg => arg.Contains(Dravelin_Network.CONNECT) && arg.EndsWith(":PW")))
+        {
+            go.AddComponent<Keyboard>();
+        }
+    }
+
+    /// <summary>The menu's box for joining a game, with the password box and the connecting box it opens.</summary>
+    private static JoinGameBox JoinGameBoxPart(Transform canvas)
+    {
+        JoinGameBox join = Box<JoinGameBox>("JoinGameBox");
+        JoinPasswordBox password = Box<JoinPasswordBox>("JoinPasswordBox");
+        Add<Button>(password.transform, "Join").onClick.AddPersistentListener(password, nameof(JoinPasswordBox.Button_Join));
+        password.Set("inputfield_Password", Add<InputField>(password.transform, "Password")).Set("joinGameBox", join);
+        ConnectingBox connecting = Box<ConnectingBox>("ConnectingBox");
+        connecting.button_ok = Child(connecting.transform, "Ok");
+        connecting.button_cancel = Child(connecting.transform, "Cancel");
+        connecting.connectingText = UIText(connecting.transform, "Text");
+        connecting.Set("joinGameBox", join);
+        join.joinPasswordBox = password;
+        join.connectingBox = connecting;
+        Button button = Add<Button>(join.transform, "Join");
+        button.onClick.AddPersistentListener(join, nameof(JoinGameBox.Button_Join));
+        return join.Set("inputfield_HostID", Add<InputField>(join.transform, "HostID"))
+            .Set("inputfield_Password", Add<InputField>(join.transform, "Password"))
+            .Set("joinButton", button)
+            .Set("text_hostName", UIText(join.transform, "HostName"));
+
+        T Box<T>(string name) where T : Component
+        {
+            GameObject go = Child(canvas, name);
+            go.SetActive(false);
+            return go.AddComponent<T>();
+        }
+    }
+
+    /// <summary>The keyboard of a process started with the connect argument of a password-protected game: each line
+    /// read from standard input is typed into the open join password box, whose Join button is then clicked.</summary>
+    private class Keyboard : MonoBehaviour
+    {
+        private static readonly ConcurrentQueue<string> lines = new ConcurrentQueue<string>();
+
+        private void Awake()
+        {
+            new Thread(() =>
+            {
+                for (string line; (line = Console.ReadLine()) != null;)
+                {
+                    lines.Enqueue(line);
+                }
+            }) { IsBackground = true }.Start();
+        }
+
+        private void Update()
+        {
+            JoinPasswordBox box = FindObjectOfType<JoinPasswordBox>();
+            if (box != null && box.IsOpen && lines.TryDequeue(out string line))
+            {
+                box.GetComponentInChildren<InputField>().text = line;
+                box.GetComponentInChildren<Button>().onClick.Invoke();
+            }
+        }
     }
 }

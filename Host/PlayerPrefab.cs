@@ -16,6 +16,7 @@ public static partial class Scenes
             return playerPrefab;
         }
         GameObject root = Engine.CreatePrefab("Player");
+        root.tag = "Player";
         Transform pivot = Child(root.transform, "PlayerPivot").transform;
         Camera camera = PlayerCamera(pivot);
         PlayerAnimatorPart(pivot);
@@ -151,6 +152,12 @@ public static partial class Scenes
                 Stat_Consumable consumable = Stat<Stat_Consumable>(name + part);
                 consumable.autoHandle = false;
                 consumable.statTarget = Stat<Stat>(name + part + "Target");
+                consumable.Set("rawManipulator", new YieldManipulator()).Set("cookedManipulator", new YieldManipulator());
+                if (part == "Bonus")
+                {
+                    consumable.Set("startValue", 0f);
+                    consumable.statTarget.Set("startValue", 0f);
+                }
                 stat.Set(part, consumable);
             }
             return stat;

@@ -1,6 +1,6 @@
 // The start: does what the Unity player does. It registers the game's scenes, loads one and runs the player
 // loop in real time until Application.Quit or until the game time given on the command line has passed.
-// Usage: Host [MainMenuScene|MainScene] [seconds]
+// Usage: Host [MainMenuScene|MainScene] [seconds] [Con:<host's Steam id>[:PW]], in any order (the game reads the connect argument)
 using System.Diagnostics;
 using System.Globalization;
 using System.Threading;
@@ -11,8 +11,19 @@ public static class Program
 {
     public static int Main(string[] args)
     {
-        string scene = args.Length > 0 && !args[0].Contains(":") ? args[0] : Scenes.MainMenuScene;
-        float seconds = args.Length > 1 ? float.Parse(args[1], CultureInfo.InvariantCulture) : float.PositiveInfinity;
+        string scene = Scenes.MainMenuScene;
+        float seconds = float.PositiveInfinity;
+        foreach (string arg in args)
+        {
+            if (float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out float value))
+            {
+                seconds = value;
+            }
+            else if (!arg.Contains(':'))
+            {
+                scene = arg;
+            }
+        }
         Scenes.Register();
         SceneManager.LoadScene(scene);
         Stopwatch clock = Stopwatch.StartNew();

@@ -23,12 +23,19 @@ public class Carry_Item : MonoBehaviour_ID_Network
     [SerializeField]
     protected Vector3 thirdPcarryRotOffset = new Vector3(0f, 0f, 0f);
 
+    [SerializeField]
+    private uint sceneObjectIndex;
+
     private Dravelin_Network network;
     private bool hasBeenInitialized = false;
 
     private void Start()
     {
         network = ComponentManager<Dravelin_Network>.Value;
+        if (sceneObjectIndex != 0)
+        {
+            Initialize(sceneObjectIndex);
+        }
     }
 
     public void OnPreDestroy()

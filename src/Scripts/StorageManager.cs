@@ -41,6 +41,11 @@ public class StorageManager : MonoBehaviour_Network
     {
         currentStorage = storage;
         storage.Open(playerNetwork);
+        if (playerNetwork != null && playerNetwork.IsLocalPlayer)
+        {
+            playerNetwork.Inventory.secondInventory = storage.GetInventoryReference();
+            storage.GetInventoryReference().secondInventory = playerNetwork.Inventory;
+        }
     }
 
     public void CloseStorage(Storage_Small storage)
@@ -50,6 +55,10 @@ public class StorageManager : MonoBehaviour_Network
             currentStorage = null;
         }
         storage.Close(playerNetwork);
+        if (playerNetwork != null && playerNetwork.IsLocalPlayer)
+        {
+            playerNetwork.Inventory.secondInventory = null;
+        }
     }
 
     private static Storage_Small GetStorageByObjectIndex(uint objectIndex)

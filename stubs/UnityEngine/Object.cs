@@ -347,7 +347,9 @@ namespace UnityEngine
             {
                 return value;
             }
-            object clone = type.IsValueType ? value : Activator.CreateInstance(type, true);
+            // Unity's serializer needs no constructor: a class without a parameterless one is made uninitialized.
+            object clone = type.IsValueType ? value : type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null
+                ? Activator.CreateInstance(type, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
             CopySerializedFields(value, clone, map, depth + 1);
             return clone;
         }

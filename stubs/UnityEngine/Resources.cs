@@ -12,7 +12,8 @@ using System.Text.Json;
 namespace UnityEngine
 {
     // A file holds one object: an optional "$type" (class name) and its serialized fields by name. A field that
-    // holds an asset names its path; a GameObject or Component field names a prefab of Engine.Prefabs.
+    // holds an asset names its path; a GameObject or Component field names a prefab of Engine.Prefabs ("Prefab:Component"
+    // for a component where the field holds any Object).
     public static class Resources
     {
         private static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
@@ -37,6 +38,12 @@ namespace UnityEngine
         public static Object Load(string path, Type type)
         {
             path = Normalize(path);
+            int colon = path.IndexOf(':');
+            if (colon > 0)
+            {
+                // "Prefab:Component": a component of a host prefab, for a field that holds any Object.
+                return Prefab(path.Substring(0, colon), FindType(path.Substring(colon + 1)));
+            }
             if (typeof(GameObject) == type || typeof(Component).IsAssignableFrom(type))
             {
                 return Prefab(path, type);

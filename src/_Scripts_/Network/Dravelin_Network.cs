@@ -192,6 +192,7 @@ public partial class Dravelin_Network : MonoBehaviour, SceneEventInterface
         {
             initialized = true;
             isHost = true;
+            ComponentManager<Dravelin_Network>.Value = this;
             HandleCommandArgs();
         }
         else

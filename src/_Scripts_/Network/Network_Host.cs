@@ -14,6 +14,7 @@ public class Network_Host : MonoBehaviour_Network
     private void Awake()
     {
         ComponentManager<Network_Host>.Value = this;
+        ComponentManager<AzureSkyController>.Value = skyController;
     }
 
     private void Start()

@@ -77,6 +77,10 @@ public class Block : MonoBehaviour_ID_Network
 
 	protected virtual void Start()
 	{
+		if (!hasBeenPlaced && GameManager.Singleton != null && base.transform.parent == GameManager.Singleton.lockedPivot)
+		{
+			BlockCreator.PlaceSceneBlock(this);
+		}
 	}
 
 	protected override void OnDestroy()

@@ -228,6 +228,22 @@ public class BlockCreator : MonoBehaviour_Network
 		SnapBuildPosition(ref position);
 	}
 
+	public static void PlaceSceneBlock(Block block)
+	{
+		if (!Dravelin_Network.IsHost || !GameManager.IsInNewGame)
+		{
+			Destroy(block.gameObject);
+			return;
+		}
+		SetIndexes(block, new RGD_Block(block.buildableItem, block.transform.localPosition, block.transform.localEulerAngles));
+		placedBlocks.Add(block);
+		block.OnFinishedPlacement();
+		if (PlaceBlockCallStack != null)
+		{
+			PlaceBlockCallStack(block, null, false, -1);
+		}
+	}
+
 	public static void RemoveBlockNetwork(Block block, Network_Player playerRemoving = null)
 	{
 		if (block == null)

@@ -287,7 +287,14 @@ public class Inventory : MonoBehaviour
 	{
 		ItemInstance moved = fromSlot.itemInstance.Clone();
 		moved.Amount = amount;
-		fromSlot.RemoveItem(amount);
+		if (amount >= fromSlot.itemInstance.Amount)
+		{
+			fromSlot.SetItem(null);
+		}
+		else
+		{
+			fromSlot.RemoveItem(amount);
+		}
 		toSlot.SetItem(moved);
 	}
 

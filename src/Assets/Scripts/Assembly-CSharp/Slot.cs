@@ -141,7 +141,7 @@ public class Slot : MonoBehaviour, IPointerExitHandler, IEventSystemHandler, IPo
 				Cost itemAfterUse = itemInstance.settings_consumeable.ItemAfterUse;
 				if (addItemAfterUseToInventory && itemAfterUse.item != null)
 				{
-					SetItem(itemAfterUse.item, itemAfterUse.amount);
+					inventory.AddItem(itemAfterUse.item.UniqueName, itemAfterUse.amount);
 				}
 			}
 			else

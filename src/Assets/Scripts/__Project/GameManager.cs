@@ -42,6 +42,10 @@ public class GameManager : SingletonGeneric<GameManager>
         {
             ComponentManager<SaveAndLoad>.Value.RestoreGame();
         }
+        else if (Dravelin_Network.IsHost)
+        {
+            ComponentManager<PlayerInventory>.Value.GiveStartingItems();
+        }
 
         ComponentManager<Dravelin_Network>.Value.gameManagerStartCalled = true;
     }

@@ -148,6 +148,7 @@ public class PaintBrush : UsableTool
 		{
 			colorMenu = ComponentManager<ColorMenu>.Value;
 		}
+		base.Update();
 		if (!colorMenu.cursorCostCollection.gameObject.activeInHierarchy)
 		{
 			colorMenu.cursorCostCollection.gameObject.SetActive(value: true);

@@ -38,7 +38,7 @@ public static class ExtensionMethods
 
     public static void AddUniqueOnly<T>(this List<T> list, T item)
     {
-        if (!list.Contains(item))
+        if (item != null && !list.Contains(item))
         {
             list.Add(item);
         }

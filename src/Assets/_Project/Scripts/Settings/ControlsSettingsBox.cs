@@ -122,7 +122,7 @@ public class ControlsSettingsBox : OptionsMenuBox
 
     private void InitializeKeybindInterfaces()
     {
-        keybindInterfaces = GetComponentsInChildren<KeybindInterface>();
+        keybindInterfaces = GetComponentsInChildren<KeybindInterface>(true);
         for (int i = 0; i < keybindInterfaces.Length; i++)
         {
             keybindInterfaces[i].Initialize(colorblock);

@@ -10,21 +10,6 @@ public class Network_Host_Entities : MonoBehaviour_Network
 	private AI_NetworkBehaviour[] aiPrefabs;
 
 	[SerializeField]
-	private Seagull seagullPrefab;
-
-	[SerializeField]
-	private int maxSeagulls = 3;
-
-	[SerializeField]
-	private Interval_Float seagullSpawnInterval = new Interval_Float(120f, 60f);
-
-	[SerializeField]
-	private float seagullSpawnDistance = 60f;
-
-	[SerializeField]
-	private float seagullSpawnHeight = 25f;
-
-	[SerializeField]
 	private float sharkSpawnDistance = 40f;
 
 	[SerializeField]
@@ -42,15 +27,12 @@ public class Network_Host_Entities : MonoBehaviour_Network
 	[HideInInspector]
 	public int SeagullCount;
 
-	private float seagullSpawnTimer;
-
 	private Vector3 RaftPosition => ComponentManager<Raft>.Value.transform.position;
 
 	private void Awake()
 	{
 		ComponentManager<Network_Host_Entities>.Value = this;
 		ObjectIndex = sceneObjectIndex;
-		seagullSpawnTimer = seagullSpawnInterval.GetRandomValue();
 	}
 
 	private void Start()
@@ -61,23 +43,6 @@ public class Network_Host_Entities : MonoBehaviour_Network
 	protected override void OnDestroy()
 	{
 		NetworkIDManager.RemoveNetworkID(this);
-	}
-
-	private void Update()
-	{
-		if (!Dravelin_Network.IsHost || seagullPrefab == null || SeagullCount >= maxSeagulls)
-		{
-			return;
-		}
-		seagullSpawnTimer -= Time.deltaTime;
-		if (seagullSpawnTimer <= 0f)
-		{
-			seagullSpawnTimer = seagullSpawnInterval.GetRandomValue();
-			Vector3 direction = Quaternion.Euler(0f, Random.Range(0f, 360f), 0f) * Vector3.forward;
-			Seagull seagull = CreateSeagull(RaftPosition + direction * seagullSpawnDistance + Vector3.up * seagullSpawnHeight, SaveAndLoad.GetUniqueObjectIndex(), SaveAndLoad.GetUniqueObjectIndex());
-			Dravelin_Network network = ComponentManager<Dravelin_Network>.Value;
-			network.RPC(new Message_Seagull_Create(Messages.Seagull_Create, network.NetworkIDManager, ObjectIndex, seagull), Target.Other, EP2PSend.k_EP2PSendReliable, NetworkChannel.Channel_Game);
-		}
 	}
 
 	public AI_NetworkBehaviour CreateAINetworkBehaviour(AI_NetworkBehaviourType type, Vector3 position, LandmarkEntitySpawner spawner = null)
@@ -142,16 +107,6 @@ public class Network_Host_Entities : MonoBehaviour_Network
 		return true;
 	}
 
-	private Seagull CreateSeagull(Vector3 position, uint objectIndex, uint entityObjectIndex)
-	{
-		Seagull seagull = Instantiate(seagullPrefab, position, Quaternion.identity);
-		seagull.ObjectIndex = objectIndex;
-		seagull.entityComponent.ObjectIndex = entityObjectIndex;
-		NetworkIDManager.AddNetworkID(seagull);
-		NetworkIDManager.AddNetworkID(seagull.entityComponent);
-		return seagull;
-	}
-
 	public override bool Deserialize(Message_NetworkBehaviour msg, CSteamID remoteID)
 	{
 		switch (msg.Type)
@@ -161,12 +116,6 @@ public class Network_Host_Entities : MonoBehaviour_Network
 			Message_CreateAINetworkBehaviour msgCreate = msg as Message_CreateAINetworkBehaviour;
 			RGD_AI_NetworkBehaviour rgd = msgCreate.rgdBehaviour;
 			rgd.RestoreAINetworkBehaviour(CreateAINetworkBehaviour(rgd.networkBehaviourType, msgCreate.position.Value, rgd.scaleSize, rgd.aiObjectIndex, rgd.aiEntityObjectIndex, null));
-			return false;
-		}
-		case Messages.Seagull_Create:
-		{
-			Message_Seagull_Create msgSeagull = msg as Message_Seagull_Create;
-			CreateSeagull(msgSeagull.Position, msgSeagull.seagullObjectIndex, msgSeagull.seagullEntityObjectIndex).BehaviourIndex = msgSeagull.seagullBehaviourIndex;
 			return false;
 		}
 		default:

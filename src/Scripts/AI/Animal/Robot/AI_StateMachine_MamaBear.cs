@@ -16,6 +16,7 @@ public class AI_StateMachine_MamaBear : AI_StateMachine_Bear
 	public override void Start()
 	{
 		base.Start();
+		FindObjectOfInterests();
 		if (Dravelin_Network.IsHost)
 		{
 			Quest questByType = QuestProgressTracker.GetQuestByType(QuestType.MamaBearLurePlaced);

@@ -77,8 +77,8 @@ public class Bed : Block, IRaycastable
         {
             return;
         }
-        attachPlayer.StopCarryingPlayer(true);
         sleepingPlayer.BedComponent.Sleeping = false;
+        attachPlayer.StopCarryingPlayer(true);
         sleepingPlayer.BedComponent.CurrentBed = null;
         sleepingPlayer = null;
     }

@@ -17,7 +17,7 @@ public class Settings : MenuBox, SceneEventInterface
     [SerializeField] RectTransform inGamePos;
 
     #region Fields
-    public static int AppBuildID;
+    public static int AppBuildID = Steamworks.SteamApps.GetAppBuildId();
 
     //subscribe to know when to force reapply for infinite health
     public static Action OnSettingsChanged;

@@ -77,7 +77,8 @@ public class AreaZone_PlayerCounter : AreaZone
                     if (GetNormalizedDistanceToPoint(checkPos) > 0)
                     {
                         temp.Add(item);
-                        OnAddNewPlayer(item);
+                        if (!playersInArea.Contains(item))
+                            OnAddNewPlayer(item);
                     }
                 }
             }

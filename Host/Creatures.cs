@@ -1,0 +1,224 @@
+using System.Linq;
+using FMODUnity;
+using UnityEngine;
+using UnityEngine.AI;
+
+public static partial class Scenes
+{
+    private static AI_NetworkBehaviour[] creaturePrefabs;
+
+    static partial void MainSceneCreatures(Raft raft)
+    {
+        GameObject go = new GameObject("Entities");
+        go.AddComponent<Network_Host_Entities>().Set("sceneObjectIndex", 9000u).Set("aiPrefabs", creaturePrefabs ??= new AI_NetworkBehaviour[] { BoarPrefab(), MeleePrefab<AI_NetworkBehaviour_Bear, AI_StateMachine_Bear>("Bear", AI_NetworkBehaviourType.Bear, 200f, 3f, 20f).network, RatPrefab(), MamaBearPrefab(), SharkPrefab(), ButlerBotPrefab(), PufferFishPrefab(), StoneBirdPrefab(), BeeSwarmPrefab() });
+        go.AddComponent<ObjectManager>().Set("objectsOfInterest", new[] { Interest(go, ObjectOfInterestType.MamaBear_Cave, new Vector3(100f, 0f, 0f)), Interest(go, ObjectOfInterestType.MamaBear_Lure, new Vector3(100f, 0f, 30f)) });
+        CanvasHelper helper = Object.FindObjectOfType<CanvasHelper>();
+        helper.Set("loadCircle", Add<UnityEngine.UI.Image>(helper.transform, "LoadCircle"));
+        helper.Set("loadCircleAnimator", Add<Animator>(helper.transform, "LoadCircleAnimator")).Set("aimCircleAnimator", Add<Animator>(helper.transform, "AimCircleAnimator"));
+        CarryItem(go.transform);
+        ParticleManager particles = go.AddComponent<ParticleManager>();
+        particles.Set("particleSystems", new[] { "Blood_Spear", "Particle_DamageDeflect" }.Select(n => Add<ParticleSystem>(particles.transform, n)).ToArray());
+    }
+
+    private static T State<T>(Transform states, string name, params (string field, object value)[] fields) where T : AI_State
+    {
+        T state = Add<T>(states, name);
+        foreach ((string field, object value) in fields)
+        {
+            state.Set(field, value);
+        }
+        return state;
+    }
+
+    /// <summary>The parts every animal has: its network behaviour, entity with health, movement, animator, states and
+    /// the body that is butchered (yielding the given item) once it is dead.</summary>
+    private static (T network, S machine, Transform states) Animal<T, S>(string name, AI_NetworkBehaviourType type, float health, string meat)
+        where T : AI_NetworkBehaviour_Animal where S : AI_StateMachine_Animal
+    {
+        GameObject root = Engine.CreatePrefab(name);
+        Transform states = Child(root.transform, "States").transform;
+        Transform model = Child(root.transform, "Model").transform;
+        Stat_Health stat = Add<Stat_Health>(root.transform, "Health").Set("maxValue", health).Set("startValue", health);
+        root.AddComponent<BoxCollider>();
+        AI_Movement movement = root.AddComponent<AI_Movement>();
+        movement.agent = root.AddComponent<NavMeshAgent>();
+        movement.model = model;
+        AnimatorController anim = root.AddComponent<AnimatorController>();
+        anim.animator = root.AddComponent<Animator>();
+        Network_Entity entity = root.AddComponent<Network_Entity>();
+        entity.entityType = EntityType.Enemy;
+        entity.stat_health = stat;
+        YieldHandler yield = root.AddComponent<YieldHandler>();
+        yield.Set("yieldAsset", new[] { new Cost { item = Resources.Load<Item_Base>("IItems/" + meat) }, new Cost { item = Resources.Load<Item_Base>("IItems/" + meat) } });
+        root.AddComponent<RaycastInteractable>();
+        PickupItem pickup = root.AddComponent<PickupItem>();
+        pickup.yieldHandler = yield;
+        pickup.networkID = root.AddComponent<PickupItem_Networked>();
+        pickup.networkID.spawnType = ObjectSpawnType.NetworkBehaviour;
+        PickupChanneling channeling = root.AddComponent<PickupChanneling>();
+        channeling.pickupItem = pickup;
+        channeling.Set("collectLastYieldFromPickupScript", true);
+        S machine = root.AddComponent<S>();
+        machine.movement = movement;
+        machine.animController = anim;
+        machine.pickupItem = pickup;
+        machine.eventRef_footStep = root.AddComponent<StudioEventEmitter>();
+        machine.deadState = State<AI_State_Dead>(states, "Dead");
+        T network = root.AddComponent<T>();
+        network.behaviourType = type;
+        network.networkEntity = entity;
+        network.pickupItemChanneling = channeling;
+        machine.networkBehaviour = network;
+        return (network, machine, states);
+    }
+
+    private static AI_NetworkBehaviour_Boar BoarPrefab()
+    {
+        (AI_NetworkBehaviour_Boar boar, AI_StateMachine_Boar machine, Transform states) = Animal<AI_NetworkBehaviour_Boar, AI_StateMachine_Boar>("Boar", AI_NetworkBehaviourType.Boar, 100f, "Raw_Meat");
+        boar.boarSM = machine;
+        machine.attachPlayer = machine.gameObject.AddComponent<AttachPlayer>();
+        machine.attachPlayer.firstPersonParent = machine.movement.model;
+        DamageBox horn = Add<DamageBox>(machine.movement.model, "Horn");
+        BoxCollider hornCollider = horn.gameObject.AddComponent<BoxCollider>();
+        hornCollider.isTrigger = true;
+        hornCollider.center = new Vector3(0f, 0f, 1f);
+        horn.Set("colliders", new Collider[] { hornCollider }).Set("damage", 10);
+        var walk = State<AI_State_Boar_Circulate_Walk>(states, "Walk", ("playerDistance", 15f), ("circulationRadius", 10f), ("pointDistance", 1f), ("targetMovementSpeed", 2f), ("movementType", MovementType.NavmeshAgent));
+        var chase = State<AI_State_Boar_Chase>(states, "Chase", ("inRangeDistance", 10f), ("detectPlayerDistance", 25f), ("lostTargetState", walk));
+        var chargeUp = State<AI_State_Boar_ChargeUp>(states, "ChargeUp", ("movement", machine.movement), ("chargeUpTime", 1f));
+        var charge = State<AI_State_Boar_ChargeTowards>(states, "Charge", ("hornDamageBox", horn), ("chargeInterruptedState", walk), ("minChargeDistance", 12f), ("maxChargeDistance", 14f), ("distanceToPointStartSliding", 3f), ("keepChargingWhileCloseToTarget", true));
+        var slide = State<AI_State_Boar_Slide>(states, "Slide", ("slideEmitter", machine.eventRef_footStep), ("slideMovementSpeed", 10f));
+        var stunned = State<AI_State_Stunned>(states, "Stunned");
+        var runaway = State<AI_State_Runaway>(states, "Runaway", ("reachTargetState", walk));
+        walk.Set("nextState", chase).Set("damageTakenState", chase).Set("runAwayState", runaway);
+        chase.Set("chargeChannelState", chargeUp).Set("runAwayState", runaway).Set("inRangeState", chargeUp);
+        chargeUp.Set("chargeDoneState", charge);
+        charge.Set("chargeDoneState", stunned).Set("boarSlideState", slide);
+        slide.stunState = stunned;
+        slide.boarRunState = runaway;
+        stunned.Set("unStunnedState", runaway);
+        machine.damageTakenState = runaway;
+        machine.defaultState = walk;
+        machine.Set("startState", walk);
+        return boar;
+    }
+
+    /// <summary>A beast that wanders, chases the player, bites in melee and jumps after a player that steps away.</summary>
+    private static (T network, S machine) MeleePrefab<T, S>(string name, AI_NetworkBehaviourType type, float health, float reach, float damage)
+        where T : AI_NetworkBehaviour_Animal where S : AI_StateMachine_Animal
+    {
+        (T network, S machine, Transform states) = Animal<T, S>(name, type, health, "Raw_Meat");
+        var walk = State<AI_State_CirculateSpawn>(states, "Walk", ("playerDistance", 10f), ("circulationRadius", 5f), ("pointDistance", 0.5f), ("movementType", MovementType.Translate_Simple));
+        var chase = State<AI_State_Chase>(states, "Chase", ("inRangeDistance", reach), ("lostTargetState", walk));
+        var attack = State<AI_State_MeleeAttack>(states, "Attack", ("startAttackRange", reach + 2f), ("effectiveAttackRange", reach + 2.5f), ("abortAttackRange", reach + 2f), ("attackAngle", 0f), ("attackDamage", damage), ("noTargetState", walk), ("animatorController", machine.animController));
+        var jump = State<AI_State_Jump>(states, "Jump", ("length", 4f), ("jumpTime", 1f), ("movementType", MovementType.Translate_Simple), ("heightCurve", new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 1f), new Keyframe(1f, 0f))), ("timeCurve", AnimationCurve.Linear(0f, 0f, 1f, 1f)), ("nextState", chase));
+        walk.Set("nextState", chase);
+        chase.Set("inRangeState", attack);
+        attack.Set("outOfRangeState", jump);
+        machine.damageTakenState = chase;
+        machine.Set("startState", walk);
+        return (network, machine);
+    }
+
+    private static AI_NetworkBehaviour_Animal RatPrefab()
+    {
+        (AI_NetworkBehaviour_Animal rat, AI_StateMachine_Rat machine) = MeleePrefab<AI_NetworkBehaviour_Animal, AI_StateMachine_Rat>("Rat", AI_NetworkBehaviourType.Rat, 30f, 1.5f, 5f);
+        machine.landJumpParticles = Add<ParticleSystem>(machine.transform, "LandJump");
+        machine.takeDamageParticles = Add<ParticleSystem>(machine.transform, "TakeDamage");
+        return rat;
+    }
+
+    private static ObjectManager.ObjectOfInterest Interest(GameObject parent, ObjectOfInterestType type, Vector3 position)
+    {
+        Transform point = Child(parent.transform, type.ToString()).transform;
+        point.position = position;
+        Add<ParticleSystem>(point, "Particles");
+        return new ObjectManager.ObjectOfInterest { type = type, transform = point };
+    }
+
+    private static AI_NetworkBehaviour MamaBearPrefab()
+    {
+        (AI_NetworkBehaviour_Bear bear, AI_StateMachine_MamaBear machine) = MeleePrefab<AI_NetworkBehaviour_Bear, AI_StateMachine_MamaBear>("MamaBear", AI_NetworkBehaviourType.MamaBear, 400f, 3f, 30f);
+        Transform states = machine.transform.Find("States");
+        var moveTo = State<AI_State_MoveToPoint_MamaBear>(states, "MoveToPoint", ("movementSpeed", 4f), ("reachPointDistance", 2f), ("movementType", MovementType.NavmeshAgent),
+            ("reachCaveState", State<AI_State_MamaBear_GuardCave>(states, "GuardCave")), ("reachLureState", State<AI_State_MamaBear_EatLure>(states, "EatLure")));
+        machine.Set("moveToPointState", moveTo).Set("startState", moveTo);
+        return bear;
+    }
+
+    private static AI_NetworkBehaviour SharkPrefab()
+    {
+        (AI_NetworkBehavior_Shark shark, AI_StateMachine_Shark machine, Transform states) = Animal<AI_NetworkBehavior_Shark, AI_StateMachine_Shark>("Shark", AI_NetworkBehaviourType.Shark, 200f, "Raw_Meat");
+        shark.stateMachineShark = machine;
+        var circle = State<AI_State_CirculateSpawn_Water>(states, "Circle", ("circulationRadius", 15f), ("pointDistance", 2f), ("targetMovementSpeed", 4f), ("minYPoint", -3f), ("maxYPoint", -1.5f), ("movementType", MovementType.Translate_Simple));
+        machine.biteRaftState = State<AI_State_Attack_Block_Shark>(states, "BiteRaft", ("attackDoneState", circle), ("attackBlockDamage", 10));
+        machine.biteBaitState = State<AI_State_Attack_Block_Shark>(states, "BiteBait", ("attackDoneState", circle), ("attackSharkBait", true));
+        machine.Set("attackRaftInterval", new Interval_Float(4f, 4f)).Set("startState", circle);
+        machine.damageTakenState = circle;
+        return shark;
+    }
+
+    private static AI_NetworkBehaviour ButlerBotPrefab()
+    {
+        (AI_NetworkBehaviour_ButlerBot bot, AI_StateMachine_ButlerBot machine) = MeleePrefab<AI_NetworkBehaviour_ButlerBot, AI_StateMachine_ButlerBot>("ButlerBot", AI_NetworkBehaviourType.ButlerBot, 50f, 1.5f, 5f);
+        foreach (string face in new[] { "Help", "Damaged", "Normal", "Stunned" })
+        {
+            machine.Set("screen_" + face, Child(machine.transform, "Screen_" + face));
+        }
+        machine.Set("tracksRenderer", Add<MeshRenderer>(machine.transform, "Tracks"));
+        Transform states = machine.transform.Find("States");
+        machine.deadState = State<AI_State_Revive>(states, "Revive", ("reviveTimer", new TimerEventer(5f)), ("doneRevivingState", states.Find("Walk").GetComponent<AI_State>()));
+        return bot;
+    }
+
+    private static AI_NetworkBehaviour PufferFishPrefab()
+    {
+        (AI_NetworkBehaviour_Animal fish, AI_StateMachine_PufferFish machine, Transform states) = Animal<AI_NetworkBehaviour_Animal, AI_StateMachine_PufferFish>("PufferFish", AI_NetworkBehaviourType.PufferFish, 10f, "Raw_Meat");
+        machine.gameObject.AddComponent<AI_Movement_Lean>();
+        machine.Set("particleEmitInterval", new Interval_Float(3f, 1f));
+        GameObject cloud = Engine.CreatePrefab("PoisonCloud");
+        cloud.AddComponent<PufferFishParticleCloud>().Set("cloudRadius", 3f).Set("buff_poison", Resources.Load<SO_Buff_DOT>("BuffAssets/Poison")).Set("cloudEmitter", cloud.AddComponent<StudioEventEmitter>());
+        var circle = State<AI_State_PufferFish_CirculateWater>(states, "Circle", ("playerDistance", 12f), ("circulationRadius", 5f), ("pointDistance", 1f), ("targetMovementSpeed", 1f), ("minYPoint", -3f), ("maxYPoint", -1f), ("movementType", MovementType.Translate_Simple));
+        machine.state_explode = State<AI_State_PufferFish_Explode>(states, "Explode", ("particlePrefab", cloud), ("explosionDamage", 10f));
+        var chase = State<AI_State_Chase_Water_PufferFish>(states, "Chase", ("reachTargetState", machine.state_explode), ("lostTargetState", circle));
+        circle.Set("nextState", chase);
+        machine.damageTakenState = machine.state_explode;
+        machine.Set("startState", circle);
+        return fish;
+    }
+
+    private static AI_NetworkBehaviour StoneBirdPrefab()
+    {
+        (AI_NetworkBehaviour_StoneBird bird, AI_StateMachine_StoneBird machine, Transform states) = Animal<AI_NetworkBehaviour_StoneBird, AI_StateMachine_StoneBird>("StoneBird", AI_NetworkBehaviourType.StoneBird, 50f, "Raw_Meat");
+        bird.stateMachineStoneBird = machine;
+        GameObject stone = Engine.CreatePrefab("Stone");
+        stone.AddComponent<SphereCollider>();
+        stone.AddComponent<Rigidbody>();
+        var grab = State<AI_State_StoneBird_GrabStone>(states, "GrabStone");
+        machine.dropStoneState = State<AI_State_StoneBird_DropStone>(states, "DropStone", ("stoneModel", Child(machine.movement.model, "StoneModel")), ("stonePrefab", stone), ("stoneDroppedState", grab));
+        machine.damageTakenState = grab;
+        machine.Set("startState", grab);
+        return bird;
+    }
+
+    private static AI_NetworkBehaviour BeeSwarmPrefab()
+    {
+        (AI_NetworkBehaviour_BugSwarm swarm, AI_StateMachine_BugSwarm machine, Transform states) = Animal<AI_NetworkBehaviour_BugSwarm, AI_StateMachine_BugSwarm>("BeeSwarm", AI_NetworkBehaviourType.BugSwarm_Bee, 20f, "Raw_Meat");
+        swarm.damageFrequency = 5f;
+        machine.particleController = machine.gameObject.AddComponent<ParticleController>();
+        machine.particleController.particleParent = Child(machine.transform, "Particles").transform;
+        Add<ParticleSystem>(machine.particleController.particleParent, "Bees");
+        machine.Set("startState", State<AI_State_CirculateSpawn>(states, "Hover", ("circulationRadius", 1f), ("targetMovementSpeed", 1f), ("movementType", MovementType.Translate_Simple)));
+        return swarm;
+    }
+
+    private static void CarryItem(Transform parent)
+    {
+        GameObject crate = Child(parent, "Crate");
+        crate.transform.position = new Vector3(0f, 1f, -40f);
+        crate.AddComponent<Rigidbody>().isKinematic = true;
+        Carry carry = crate.AddComponent<Carry>().Set("colliders", new Collider[] { crate.AddComponent<BoxCollider>() });
+        Carry_Item item = crate.AddComponent<Carry_Item>().Set("objectToParent", crate.transform).Set("sceneObjectIndex", 9001u);
+        item.carryScript = carry;
+    }
+}

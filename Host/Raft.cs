@@ -1,0 +1,419 @@
+using System.Linq;
+using UnityEngine;
+
+public static partial class Scenes
+{
+    private static Block[] blockPrefabs;
+
+    static partial void MainSceneRaft(Raft raft, Canvas canvas, CanvasHelper helper)
+    {
+        Child(raft.transform, "RaftBounds").AddComponent<RaftBounds>();
+        raft.gameObject.AddComponent<RaftVelocityManager>();
+        new GameObject("PipeGroupManager").AddComponent<PipeGroupManager>();
+        new GameObject("LiquidFuelManager").AddComponent<LiquidFuelManager>().fuelTypes = Resources.LoadAll<SO_FuelValue>("FuelValues");
+        LayerMasks masks = new GameObject("LayerMasks").AddComponent<LayerMasks>();
+        masks.groundMask = masks.groundMask_Raft = masks.blockcreatorOverlap = LayerMask.GetMask("Block");
+        ResearchInventory(canvas.transform);
+        Add<TextWriterManager>(canvas.transform, "TextWriter").Set("inputField", Add<UnityEngine.UI.InputField>(canvas.transform, "TextWriterInput"));
+        Transform lockedPivot = raft.transform.Find("LockedPivot");
+        for (int i = 0; i < 4; i++)
+        {
+            Object.Instantiate(BlockPrefabs()[0], lockedPivot).transform.localPosition = new Vector3(i % 2, 0f, i / 2) * BlockCreator.BlockSize;
+        }
+    }
+
+    static partial void PlayerPrefabRaft(Network_Player player)
+    {
+        BlockCreator creator = player.GetComponentInChildren<BlockCreator>(true).Set("blockPrefabs", BlockPrefabs());
+        creator.gameObject.AddComponent<CookingStandManager>();
+        Firework firework = Engine.CreatePrefab("FireworkRocket").AddComponent<Rigidbody>().gameObject.AddComponent<Firework>();
+        firework.GetComponent<Rigidbody>().useGravity = false;
+        firework.lifeTimeInterval = new Interval_Float(1f, 1f);
+        firework.Set("fireworkCollider", firework.gameObject.AddComponent<BoxCollider>()).Set("defaultColor", Resources.Load<SO_ColorValue>("ColorValues/White"))
+            .Set("particleSystemPrefabs", new[] { Engine.CreatePrefab("FireworkExplosion").AddComponent<ParticleSystem>() });
+        Add<Firework_Hand>(player.transform, "FireworkHand").Set("fireworkPrefab", firework);
+        Plant potato = Engine.CreatePrefab("PotatoPlant").AddComponent<Plant>().Set("growTimeSeconds", 3f).Set("waterDurationSeconds", 10f);
+        potato.item = ItemAsset("Seed_Potato");
+        potato.yieldItems = new[] { new Cost { item = ItemAsset("Raw_Potato"), amount = 2 } };
+        Add<StorageManager>(player.transform, "StorageManager");
+        Anchor anchor = Engine.CreatePrefab("ThrownAnchor").AddComponent<Rigidbody>().gameObject.AddComponent<Anchor>();
+        anchor.gameObject.AddComponent<SphereCollider>().isTrigger = true;
+        anchor.Set("waterFloat", anchor.gameObject.AddComponent<WaterFloatDravelin2>().Set("setToSurface", false));
+        Anchor_Throwable throwable = Add<Anchor_Throwable>(player.transform, "AnchorThrowable").Set("anchorPrefab", anchor);
+        throwable.anchorParent = throwable.transform;
+        Add<PlantManager>(player.transform, "PlantManager").Set("plantPrefabs", new[] { potato });
+    }
+
+    private static Block[] BlockPrefabs()
+    {
+        return blockPrefabs ??= new[] { Foundation(), Sail(), StationaryAnchor(), SteeringWheel(), MotorWheel(), EngineControls(), CookingStand<CookingStand>("CookingStand", "Raw_Mackerel"), CookingStand<CookingStand_Purifier>("PurifierStand", "Cup_SaltWater"), CookingPot(), FuelTank(), PipeBlock(), BiofuelExtractor(), ElectricPurifier(), BatteryCharger(), Reciever(), Antenna(), Door(), Cupboard(), WetBrick(), Firework(), Scarecrow(), Sprinkler(), Cropplot(), ResearchTable(), Storage(), Chair(), Sign(), ThrowableAnchorStand() };
+    }
+
+    private static T BlockPrefab<T>(string item, Vector3 size, bool walkable = false) where T : Block
+    {
+        GameObject go = Engine.CreatePrefab(item);
+        go.layer = LayerMask.NameToLayer("Block");
+        go.AddComponent<BoxCollider>().size = size;
+        go.AddComponent<MeshRenderer>();
+        T block = go.AddComponent<T>();
+        block.buildableItem = ItemAsset(item);
+        block.Set("walkable", walkable);
+        return block;
+    }
+
+    private static T Part<T>(Block block, string name = null) where T : Component
+    {
+        return name == null ? block.gameObject.AddComponent<T>() : Add<T>(block.transform, name);
+    }
+
+    private static Block Sail()
+    {
+        Block block = BlockPrefab<Block>("Sail", new Vector3(1f, 2f, 0.5f));
+        Part<Sail>(block).Set("animator", Part<Animator>(block)).Set("rotationTransform", Child(block.transform, "Rotation").transform)
+            .Set("paintCollider", Child(block.transform, "PaintCollider")).Set("eventEmitter_sailFlap", Part<FMODUnity.StudioEventEmitter>(block))
+            .Set("backwardAngle", new Interval_Float(225f, 135f)).Set("forwardAngle", new Interval_Float(315f, 45f));
+        return block;
+    }
+
+    private static Block StationaryAnchor()
+    {
+        Block block = BlockPrefab<Block>("Anchor_Stationary", new Vector3(1f, 1f, 1f));
+        Rigidbody anchor = Part<Rigidbody>(block, "Anchor");
+        Part<Anchor_Stationary>(block).Set("anchorBody", anchor).Set("joint", Part<SpringJoint>(block)).Set("anim", Part<Animator>(block))
+            .Set("rope", Part<Rope>(block, "Rope").Set("lineRenderer", Part<LineRenderer>(block, "Line")))
+            .Set("ropeConnectionPoint", Child(block.transform, "RopePoint").transform).Set("usePoint", block.transform)
+            .Set("eventEmitter_WeighLoop", Part<FMODUnity.StudioEventEmitter>(block));
+        Part<RaycastInteractable>(block);
+        return block;
+    }
+
+    private static Block SteeringWheel()
+    {
+        Block block = BlockPrefab<Block>("SteeringWheel", new Vector3(1f, 1.5f, 0.5f));
+        Part<SteeringWheel>(block).Set("wheelTransform", Child(block.transform, "Wheel").transform).Set("rudders", new Rudder[0]);
+        return block;
+    }
+
+    private static Block MotorWheel()
+    {
+        Block block = BlockPrefab<Block>("MotorWheel", new Vector3(1f, 1f, 1.5f));
+        Tank tank = Part<Tank>(block, "FuelTank");
+        tank.maxCapacity = 50f;
+        tank.Set("messageReciever", block);
+        Part<MotorWheel>(block).Set("fuelTank", tank).Set("wheelTransform", Child(block.transform, "Wheel").transform);
+        return block;
+    }
+
+    private static Block EngineControls()
+    {
+        Block block = BlockPrefab<Block>("EngineControls", new Vector3(0.5f, 1f, 0.5f));
+        EngineControls controls = Part<EngineControls>(block);
+        controls.button_reversal = Part<InteractableButton_Networked>(block, "Reverse");
+        controls.button_invertPower = Part<InteractableButton_Networked>(block, "Power");
+        controls.button_invertPower.buttonIndex = 1;
+        return block;
+    }
+
+    private static Block CookingStand<T>(string item, string cookable) where T : CookingStand
+    {
+        T stand = BlockPrefab<T>(item, new Vector3(1f, 1f, 1f));
+        Part<RaycastInteractable>(stand);
+        stand.fuel = FuelPart(stand.transform, 2);
+        stand.particleController = Child(stand.transform, "Fire");
+        CookingSlot slot = Part<CookingSlot>(stand, "Slot");
+        slot.gameObject.layer = LayerMask.NameToLayer("Item");
+        slot.transform.localPosition = new Vector3(0f, 0.5f, 0f);
+        slot.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.4f, 0.2f, 0.4f);
+        slot.Set("itemConnections", new System.Collections.Generic.List<CookItemConnection>
+        {
+            new CookItemConnection { cookableItem = ItemAsset(cookable), rawItem = Child(slot.transform, "Raw"), cookedItem = Child(slot.transform, "Cooked") }
+        });
+        return stand;
+    }
+
+    private static Item_Base ItemAsset(string name)
+    {
+        return Resources.Load<Item_Base>("IItems/" + name);
+    }
+
+    private static Fuel FuelPart(Transform parent, int maxFuel)
+    {
+        Fuel fuel = Add<Fuel>(parent, "Fuel").Set("fuelModels", new System.Collections.Generic.List<GameObject>()).Set("maxFuel", maxFuel);
+        fuel.fuelItem = ItemAsset("Plank");
+        return fuel;
+    }
+
+    private static Block CookingPot()
+    {
+        Block block = BlockPrefab<Block>("CookingPot", new Vector3(1f, 1f, 1f));
+        CookingTable_Pot pot = Part<CookingTable_Pot>(block, "Pot");
+        pot.Set("finishedModel", Child(pot.transform, "Food")).Set("gooModel", Child(pot.transform, "Goo")).Set("pickupFoodItem", ItemAsset("Bowl_Empty"))
+            .Set("anim", Part<Animator>(block)).Set("eventEmitter_cooking", Part<FMODUnity.StudioEventEmitter>(block));
+        string[] ingredients = { "Raw_Mackerel", "Raw_Potato" };
+        for (int i = 0; i < ingredients.Length; i++)
+        {
+            CookingTable_Slot slot = Add<CookingTable_Slot>(pot.transform, "Slot" + i).Set("index", i);
+            slot.gameObject.AddComponent<RaycastInteractable>();
+            ItemModelConnection model = new ItemModelConnection { item = ItemAsset(ingredients[i]), model = Child(slot.transform, ingredients[i]) };
+            slot.Set("objectEnabler", slot.gameObject.AddComponent<ItemObjectEnabler>().Set("itemConnections", new[] { model }));
+        }
+        FuelPart(pot.transform, 2).gameObject.AddComponent<FuelNetwork>().Set("reciever", pot);
+        return block;
+    }
+
+    private static System.Collections.Generic.List<Item_Base> ItemList(string name)
+    {
+        return name == null ? new System.Collections.Generic.List<Item_Base>() : new System.Collections.Generic.List<Item_Base> { ItemAsset(name) };
+    }
+
+    private static Tank TankPart(Transform parent, string name, MonoBehaviour_ID_Network reciever, FuelValue_FiltrationType type, float capacity, string input = null, string output = null)
+    {
+        Tank tank = Add<Tank>(parent, name);
+        tank.maxCapacity = capacity;
+        tank.tankFiltrationType = type;
+        tank.Set("messageReciever", reciever).Set("acceptableTypes", ItemList(input)).Set("acceptableOutputTypes", ItemList(output));
+        if (output != null)
+        {
+            tank.Set("outputButton", Add<InteractableButton_Tank>(tank.transform, "Output").Set("tank", tank));
+        }
+        return tank;
+    }
+
+    private static Block FuelTank()
+    {
+        Block_Pipe block = BlockPrefab<Block_Pipe>("FuelTank", new Vector3(1f, 1f, 1f));
+        TankPart(block.transform, "Tank", block, FuelValue_FiltrationType.Fuel, 20f, "BioFuel", "Canister_Empty");
+        Part<Pipe>(block, "Pipe");
+        return block;
+    }
+
+    private static Block PipeBlock()
+    {
+        Block_Pipe block = BlockPrefab<Block_Pipe>("Pipe", new Vector3(0.3f, 0.3f, 1.5f));
+        Part<Pipe>(block, "Pipe");
+        return block;
+    }
+
+    private static FillContainerComponent Fill(Transform parent, string name)
+    {
+        return Add<FillContainerComponent>(parent, name).Set("transformToMove", Child(parent, name + "Level").transform).Set("localAxisValueInterval", new Interval_Float(1f, 0f));
+    }
+
+    private static Block BiofuelExtractor()
+    {
+        Block block = BlockPrefab<Block>("BiofuelExtractor", new Vector3(1f, 1f, 1f));
+        Placeable_Extractor extractor = Part<Placeable_Extractor>(block, "Extractor");
+        extractor.processingTank = TankPart(extractor.transform, "Processing", extractor, FuelValue_FiltrationType.Organic, 20f, "Raw_Potato");
+        extractor.outputTank = TankPart(extractor.transform, "Output", extractor, FuelValue_FiltrationType.Fuel, 1f);
+        extractor.outputTank.harvestSetting = Tank.HarvestSetting.FULL;
+        extractor.outputButton = Add<BlockButton>(extractor.transform, "OutputButton");
+        extractor.itemTypeOnHarvest = ItemAsset("BioFuel");
+        extractor.Set("outputCollider", extractor.outputButton.gameObject.AddComponent<BoxCollider>()).Set("emitter_processTank", Part<FMODUnity.StudioEventEmitter>(block))
+            .Set("fillContainer_processedResourceTank", Fill(extractor.transform, "OutputFill")).Set("fillContainer_processing", Fill(extractor.transform, "ProcessingFill"));
+        return block;
+    }
+
+    private static Battery BatteryPart(Transform parent, string name, MonoBehaviour_ID_Network reciever, int index = 0)
+    {
+        Battery battery = Add<Battery>(parent, name);
+        return battery.Set("batteryIndex", index).Set("networkBehaviourID", reciever).Set("batteryItem", ItemAsset("Battery")).Set("batteryObj", Child(battery.transform, "Model"));
+    }
+
+    private static Block ElectricPurifier()
+    {
+        Block_ElectricPurifier block = BlockPrefab<Block_ElectricPurifier>("ElectricPurifier", new Vector3(1f, 1f, 1f));
+        Electric_Purifier purifier = block.purifier = Part<Electric_Purifier>(block, "Purifier");
+        purifier.tank = TankPart(purifier.transform, "Tank", purifier, FuelValue_FiltrationType.Water, 10f);
+        purifier.battery = BatteryPart(purifier.transform, "Battery", purifier);
+        purifier.waterGaugeFill = Add<ObjectScaler>(purifier.transform, "Gauge");
+        purifier.waterGaugeFill.Set("transformToScale", purifier.waterGaugeFill.transform);
+        purifier.pumpTimer = new TimerEventer(2f);
+        return block;
+    }
+
+    private static Block BatteryCharger()
+    {
+        Block block = BlockPrefab<Block>("BatteryCharger", new Vector3(1f, 1f, 1f));
+        BatteryCharger charger = Part<BatteryCharger>(block, "Charger");
+        charger.chargeTriggerRate = 2f;
+        charger.batteryL = BatteryPart(charger.transform, "BatteryL", charger);
+        charger.batteryR = BatteryPart(charger.transform, "BatteryR", charger, 1);
+        ObjectEnabler Lights(string name)
+        {
+            ObjectEnabler lights = Add<ObjectEnabler>(charger.transform, name);
+            lights.objectsToToggle = new[] { Child(lights.transform, "Off"), Child(lights.transform, "Full"), Child(lights.transform, "Charging") };
+            return lights;
+        }
+        charger.lightAlternatorL = Lights("LightL");
+        charger.lightAlternatorR = Lights("LightR");
+        charger.fuelTank = TankPart(charger.transform, "Tank", charger, FuelValue_FiltrationType.Fuel, 10f, "BioFuel");
+        charger.animator = Part<Animator>(block);
+        charger.smokeParticles = Part<ParticleSystem>(block, "Smoke");
+        charger.Set("eventEmitter_charging", new StudioEventEmitterSustain { eventEmitter = Part<FMODUnity.StudioEventEmitter>(block) });
+        return block;
+    }
+
+    private static Block Reciever()
+    {
+        Block block = BlockPrefab<Block>("Reciever", new Vector3(1f, 1f, 1f));
+        Reciever reciever = Part<Reciever>(block, "Reciever");
+        reciever.battery = BatteryPart(reciever.transform, "Battery", reciever);
+        reciever.sockets = new[] { 0, 1, 2 }.Select(i => Child(reciever.transform, "Socket" + i).transform).ToArray();
+        for (int i = 0; i < 3; i++)
+        {
+            Add<InteractableButton_Networked>(reciever.transform, "Button" + i).buttonIndex = i;
+        }
+        Reciever_Dot dot = Engine.CreatePrefab("RecieverDot").AddComponent<Reciever_Dot>();
+        dot.gameObject.AddComponent<RectTransform>();
+        dot.Set("dotNumberText", Add<UnityEngine.UI.Text>(dot.transform, "Number")).Set("dotImage", dot.gameObject.AddComponent<UnityEngine.UI.Image>());
+        reciever.Set("dotPrefab", dot).Set("radarParent", Add<RectTransform>(reciever.transform, "Radar"));
+        return block;
+    }
+
+    private static Block Antenna()
+    {
+        Block block = BlockPrefab<Block>("Antenna", new Vector3(0.5f, 2f, 0.5f));
+        Part<Reciever_Antenna>(block).Set("wire", Part<Rope>(block, "Wire").Set("lineRenderer", Part<LineRenderer>(block, "WireLine")))
+            .Set("light_Off", Child(block.transform, "Off")).Set("light_Green", Child(block.transform, "Green")).Set("light_Red", Child(block.transform, "Red"));
+        return block;
+    }
+
+    private static Block Door()
+    {
+        Block block = BlockPrefab<Block>("Door", new Vector3(1.5f, 2f, 0.2f));
+        Part<Door>(block, "Door").Set("animator", Part<Animator>(block)).Set("doorCollider", Part<BoxCollider>(block, "DoorCollider"));
+        Part<RaycastInteractable>(block);
+        return block;
+    }
+
+    private static Block Cupboard()
+    {
+        Block_Interactable block = BlockPrefab<Block_Interactable>("Cupboard", new Vector3(1f, 1f, 0.5f));
+        Part<Placeable_Interactable_OpenClose>(block).Set("blockInteractable", block).Set("button", Part<InteractableButton_Networked>(block, "Button"))
+            .Set("currentIndex", 1).Set("animator", Part<Animator>(block)).Set("boolParameter", "Open");
+        return block;
+    }
+
+    private static Block WetBrick()
+    {
+        Brick_Wet brick = BlockPrefab<Brick_Wet>("Brick_Wet", new Vector3(0.4f, 0.2f, 0.4f));
+        Part<RaycastInteractable>(brick);
+        brick.Set("filter", Part<MeshFilter>(brick)).Set("dryMesh", new Mesh());
+        brick.dryTimeSeconds = 3f;
+        brick.pickup = new Cost { item = ItemAsset("Brick_Dry"), amount = 1 };
+        return brick;
+    }
+
+    private static Block Firework()
+    {
+        Block_Firework block = BlockPrefab<Block_Firework>("Firework", new Vector3(0.3f, 1f, 0.3f));
+        block.Set("fireworkModel", Child(block.transform, "Rocket")).Set("fuseParticle", Part<ParticleSystem>(block, "Fuse"))
+            .Set("emitter_fuse", Part<FMODUnity.StudioEventEmitter>(block)).Set("fuseTime", 1f);
+        return block;
+    }
+
+    private static Block Scarecrow()
+    {
+        Block block = BlockPrefab<Block>("Scarecrow", new Vector3(0.5f, 2f, 0.5f));
+        Rigidbody Part(int i)
+        {
+            Rigidbody body = Add<Rigidbody>(block.transform, "Part" + i);
+            body.isKinematic = true;
+            body.gameObject.AddComponent<OnCollisionPlaySound>();
+            body.gameObject.AddComponent<WaterFloatDravelin_Rigidbody>().Set("body", body).enabled = false;
+            return body;
+        }
+        Part<Scarecrow>(block).Set("parts", new System.Collections.Generic.List<Rigidbody> { Part(0), Part(1), Part(2) });
+        return block;
+    }
+
+    private static Block Sprinkler()
+    {
+        Block block = BlockPrefab<Block>("Sprinkler", new Vector3(0.5f, 1f, 0.5f));
+        Sprinkler sprinkler = Part<Sprinkler>(block, "Sprinkler").Set("sprinkleInterval", 2f);
+        sprinkler.battery = BatteryPart(sprinkler.transform, "Battery", sprinkler);
+        sprinkler.waterTank = TankPart(sprinkler.transform, "Tank", sprinkler, FuelValue_FiltrationType.Water, 5f, "Cup_Water");
+        return block;
+    }
+
+    private static Block Cropplot()
+    {
+        Block block = BlockPrefab<Block>("Cropplot", new Vector3(1.5f, 0.5f, 1.5f));
+        Part<Cropplot>(block).plantationSlots.Add(Part<PlantationSlot>(block, "Slot"));
+        return block;
+    }
+
+    private static void ResearchInventory(Transform canvas)
+    {
+        Inventory_ResearchTable inventory = Add<Inventory_ResearchTable>(canvas.Find("Inventory") ?? canvas, "ResearchTable");
+        inventory.gridLayoutGroup = Add<UnityEngine.UI.GridLayoutGroup>(inventory.transform, "Grid");
+        Slot slot = Engine.CreatePrefab("ResearchSlot").AddComponent<RectTransform>().gameObject.AddComponent<Slot>();
+        slot.imageComponent = Add<UnityEngine.UI.Image>(slot.transform, "Image");
+        slot.textComponent = Add<UnityEngine.UI.Text>(slot.transform, "Amount");
+        inventory.slotPrefab = slot.gameObject;
+        ResearchMenuItem item = Engine.CreatePrefab("ResearchMenuItem").AddComponent<ResearchMenuItem>();
+        item.Set("itemNameText", Add<UnityEngine.UI.Text>(item.transform, "Name")).Set("itemImage", Add<UnityEngine.UI.Image>(item.transform, "Image"))
+            .Set("learnButton", Add<UnityEngine.UI.Button>(item.transform, "Learn")).Set("learnedObject", Child(item.transform, "Learned"));
+        item.GetComponentInChildren<UnityEngine.UI.Button>().onClick.AddPersistentListener(item, nameof(ResearchMenuItem.Button_Learn));
+        UnityEngine.UI.Button research = Add<UnityEngine.UI.Button>(inventory.transform, "Research");
+        research.onClick.AddPersistentListener(inventory, nameof(Inventory_ResearchTable.Button_Research));
+        inventory.Set("menuItemPrefab", item).Set("menuItemParent", Child(inventory.transform, "MenuItems").transform);
+    }
+
+    private static Block ResearchTable()
+    {
+        Block block = BlockPrefab<Block>("ResearchTable", new Vector3(1.5f, 1f, 1f));
+        Part<ResearchTable>(block).Set("animator", Part<Animator>(block));
+        Part<RaycastInteractable>(block);
+        return block;
+    }
+
+    private static Block Storage()
+    {
+        Storage_Small storage = BlockPrefab<Storage_Small>("Storage_Small", new Vector3(1f, 0.8f, 0.6f));
+        Part<RaycastInteractable>(storage);
+        storage.anim = Part<Animator>(storage);
+        storage.inventoryPrefab = Engine.CreatePrefab("StorageInventory").AddComponent<Inventory>();
+        for (int i = 0; i < 10; i++)
+        {
+            InventorySlot(storage.inventoryPrefab.transform, "Slot" + i, SlotType.Normal);
+        }
+        return storage;
+    }
+
+    private static Block Chair()
+    {
+        Block block = BlockPrefab<Block>("Chair", new Vector3(0.6f, 1f, 0.6f));
+        AttachPlayer seat = Part<AttachPlayer>(block, "Seat");
+        seat.firstPersonParent = seat.thirdPersonParent = seat.transform;
+        seat.stopCarryPlayerTransform = Child(block.transform, "ExitPoint").transform;
+        Part<RaycastInteractable>(block);
+        Part<PlayerSeat>(block).Set("networkBehaviour", Part<Chair>(block)).Set("seats", new[] { seat });
+        block.GetComponent<Chair>().Set("multiplePlayerSeat", block.GetComponent<PlayerSeat>());
+        return block;
+    }
+
+    private static Block Sign()
+    {
+        Block block = BlockPrefab<Block>("Sign", new Vector3(1f, 1f, 0.2f));
+        Part<RaycastInteractable>(block);
+        Part<TrophyTextwriter>(block).Set("textMesh", Part<TMPro.TextMeshPro>(block, "Text"));
+        return block;
+    }
+
+    private static Block ThrowableAnchorStand()
+    {
+        Block block = BlockPrefab<Block>("Anchor_Throwable", new Vector3(0.5f, 0.5f, 0.5f));
+        Part<Anchor_Throwable_Stand>(block).Set("pickupModel", Child(block.transform, "Hook")).Set("ropeConnectionTransform", Child(block.transform, "RopePoint").transform)
+            .Set("rope", Part<Rope>(block, "Rope").Set("lineRenderer", Part<LineRenderer>(block, "Line")));
+        return block;
+    }
+
+    private static Block Foundation()
+    {
+        Block block = BlockPrefab<Block>("Foundation", new Vector3(1.5f, 0.2f, 1.5f), true);
+        block.tag = "Foundation";
+        block.itemToReturnOnDestroy = ItemAsset("Plank");
+        return block;
+    }
+}

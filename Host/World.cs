@@ -1,0 +1,189 @@
+using System.Collections.Generic;
+using System.Linq;
+using UltimateWater;
+using UnityEngine;
+using UnityEngine.AzureSky;
+
+public static partial class Scenes
+{
+    static partial void MainSceneWorld(Raft raft, Water water)
+    {
+        SoundManagerPart();
+        GameObject world = new GameObject("World");
+        world.AddComponent<WorldManager>();
+        world.AddComponent<PickupObjectManager>();
+        world.AddComponent<QuestProgressTracker>();
+        world.AddComponent<WorldEventManager>();
+        ObjectSpawnerManager debris = Add<ObjectSpawnerManager>(world.transform, "ObjectSpawnerManager");
+        debris.gameObject.AddComponent<FloatingObjectRotator>();
+        debris.itemSpawner = new ObjectSpawner { spawnInterval = 2f, maxSpawnedObjects = 3, spawnables = new Randomizer { items = new[] { new RandomItem { obj = DebrisPrefab() } } } };
+        debris.plankSpawner = new ObjectSpawner { maxSpawnedObjects = 0 };
+        world.AddComponent<RegionManager>();
+        AzureSkyController sky = world.AddComponent<AzureSkyController>();
+        Object.FindObjectOfType<Network_Host>().skyController = sky;
+        world.AddComponent<SkyManager>().skyController = sky;
+        WeatherPart(world);
+        Add<TreasurePointManager>(world.transform, "TreasurePointManager").Set("treasurePointPrefabs", new[] { TreasurePrefab() });
+        ChunkManager chunks = new GameObject("ChunkManager").AddComponent<ChunkManager>();
+        Landmark landmark = SmallIsland(chunks.transform);
+        TreasureTools(PlayerPrefab());
+        chunks.Set("spawnRules", new List<ChunkSpawnRule> { new ChunkSpawnRule { spawnChancePerChunk = 1f, landmarks = { landmark } } });
+    }
+
+    private static void WeatherPart(GameObject world)
+    {
+        WeatherManager manager = Add<WeatherManager>(world.transform, "WeatherManager");
+        Weather[] weathers = { Add<Weather>(manager.transform, "Calm"), Add<Weather>(manager.transform, "Storm") };
+        foreach (Weather weather in weathers)
+        {
+            weather.so_weather = Resources.Load<SO_Weather>("Weather/" + weather.name);
+        }
+        Randomizer randomizer = new Randomizer { items = weathers.Select(w => new RandomItem { obj = w }).ToArray() };
+        manager.Set("weatherPools", new List<WeatherPool> { new WeatherPool { randomizer = randomizer } }).Set("startingWeather", weathers[0]);
+        WaterProfileBlend blend = world.AddComponent<WaterProfileBlend>();
+        blend._Profiles = weathers.Select(w => w.so_weather.waterProfile).ToList();
+        blend._Weights = new List<float> { 1f, 0f };
+        world.AddComponent<WaterRoughnessManager>();
+    }
+
+    private static void SoundManagerPart()
+    {
+        SoundManager sound = new GameObject("SoundManager").AddComponent<SoundManager>();
+        sound.eventEmitter_Music = Add<FMODUnity.StudioEventEmitter>(sound.transform, "Music");
+        sound.Set("eventEmitter_Ocean", Add<FMODUnity.StudioEventEmitter>(sound.transform, "Ocean"))
+            .Set("eventEmitter_PlayerUnderWater", Add<FMODUnity.StudioEventEmitter>(sound.transform, "PlayerUnderWater"))
+            .Set("ambientSounds", new[] { new StudioEventEmitterSustain_Ambient { soundType = SubregionComponent_SoundType.Island, eventEmitter = Emitter(sound.transform, "IslandAmbience") } }).Set("ambientSnapshots", new SoundManagerSnaphshot_Ambient[0]);
+    }
+
+    private static FMODUnity.StudioEventEmitter Emitter(Transform parent, string name)
+    {
+        FMODUnity.StudioEventEmitter emitter = Add<FMODUnity.StudioEventEmitter>(parent, name);
+        emitter.Event = "event:/" + name;
+        return emitter;
+    }
+
+    private static Landmark SmallIsland(Transform parent)
+    {
+        Landmark landmark = Add<Landmark>(parent, "Landmark_SmallIsland");
+        landmark.uniqueLandmarkIndex = 1;
+        landmark.treasureLootSetting = Resources.Load<SO_TreasureLootSettings>("TreasureLoot/SmallIsland");
+        landmark.terrainPointGenerator = Add<ValidTerrainPointGenerator>(landmark.transform, "TreasurePoints");
+        landmark.terrainPointGenerator.Set("validPoints", new List<Vector3> { new Vector3(5f, 1f, 0f), new Vector3(-5f, 1f, 3f), new Vector3(0f, 1f, -6f) });
+        GameObject ground = Child(landmark.transform, "Ground");
+        ground.layer = LayerMask.NameToLayer("Obstruction");
+        ground.AddComponent<BoxCollider>().size = new Vector3(40f, 2f, 40f);
+        IslandRegion(landmark.transform);
+        DamageArea_Tick thorns = Add<DamageArea_Tick>(landmark.transform, "Thorns").Set("boundsType", EnvironmentProbeBoundsType.Box);
+        thorns.transform.localPosition = new Vector3(-10f, 2f, -10f);
+        thorns.transform.localScale = new Vector3(4f, 4f, 4f);
+        LandmarkAchievement achievement = Add<LandmarkAchievement>(landmark.transform, "Achievement");
+        achievement.checkDistance = 20f;
+        achievement.achievementType = AchievementType.ach_radiotower;
+        Light lamp = Add<Light>(landmark.transform, "Lamp");
+        lamp.gameObject.AddComponent<LightNightNDayToggler>().Set("lightComponent", lamp);
+        KeypadDoor(landmark.transform);
+        LandmarkItem barrel = Pickup(Child(landmark.transform, "Barrel"), ObjectSpawnType.GameObject).gameObject.AddComponent<LandmarkItem_PickupItem>();
+        barrel.connectedBehaviourID = barrel.GetComponent<PickupItem_Networked>();
+        barrel.transform.localPosition = new Vector3(2f, 1f, 2f);
+        LandmarkEntityCollection spawners = Add<LandmarkEntityCollection>(landmark.transform, "Spawners");
+        spawners.spawners = new[]
+        {
+            Spawner<LandmarkEntitySpawner>(spawners.transform, 1, true),
+            Spawner<LandmarkEntitySpawner_Repeating>(spawners.transform, 2, false).Set("trySpawnInterval", 5f),
+            Spawner<LandmarkEntitySpawner_Repeating_QuestRequirement>(spawners.transform, 3, false).Set("questRequirement", QuestType.RadioTowerReached).Set("trySpawnInterval", 1f),
+        };
+        return landmark;
+    }
+
+    private static void TreasureTools(Network_Player player)
+    {
+        if (player.rightHandParent.Find("Shovel") != null)
+        {
+            return;
+        }
+        ItemInHand<MetalDetector>(player, "MetalDetector").Set("lampRenderer", Add<MeshRenderer>(player.rightHandParent.Find("MetalDetector"), "Lamps"));
+        Shovel shovel = ItemInHand<Shovel>(player, "Shovel");
+        shovel.shovelHead = Child(shovel.transform, "Head");
+    }
+
+    private static LandmarkEntitySpawner Spawner<T>(Transform parent, uint index, bool spawnOnLandmarkReset) where T : LandmarkEntitySpawner
+    {
+        T spawner = Add<T>(parent, typeof(T).Name);
+        spawner.spawnerIndex = index;
+        spawner.spawnabeEntityTypes = new[] { AI_NetworkBehaviourType.Boar };
+        spawner.transform.localPosition = new Vector3(index * 4f, 1f, -3f);
+        return spawner.Set("spawnOnLandmarkReset", spawnOnLandmarkReset);
+    }
+
+    private static void KeypadDoor(Transform landmark)
+    {
+        QuestEventBase door = Add<QuestEventBase>(landmark, "Door");
+        door.Set("objectStates", new[] { Child(door.transform, "Closed"), Child(door.transform, "Open") });
+        door.gameObject.AddComponent<LandmarkItem_Quest>().connectedBehaviourID = door;
+        Keypad keypad = Add<Keypad>(landmark, "Keypad");
+        keypad.transform.localPosition = new Vector3(6f, 1.5f, 0f);
+        keypad.Set("codeTextMesh", Add<TMPro.TextMeshPro>(keypad.transform, "Code")).Set("correctString", "1234").Set("errorTerm", "Wrong").Set("successTerm", "Right");
+        for (int i = 0; i < 10; i++)
+        {
+            Add<InteractableButton_Networked>(keypad.transform, "Button" + i).buttonIndex = i;
+        }
+        keypad.gameObject.AddComponent<LandmarkItem_Keypad>().connectedBehaviourID = keypad;
+        keypad.gameObject.AddComponent<KeypadCompleteInteractQuest>().Set("connectedKeypad", keypad).Set("questEventBase", door);
+    }
+
+    private static void IslandRegion(Transform landmark)
+    {
+        Region region = Add<Region>(landmark, "Region");
+        region.transform.localScale = new Vector3(60f, 40f, 60f);
+        region.regionArea = Area(region.gameObject);
+        Subregion subregion = Add<Subregion>(region.transform, "Island");
+        subregion.regionArea = Area(subregion.gameObject);
+        subregion.gameObject.AddComponent<SubregionComponent_Sound>().soundTypes.Add(SubregionComponent_SoundType.Island);
+        subregion.gameObject.AddComponent<SubregionComponent_EnvironmentProbe>().probeSettings = Resources.Load<SO_EnvironmentProbe>("EnvironmentProbes/Island");
+        subregion.gameObject.AddComponent<SubRegionComponent_Weather>();
+        System.Type connection = typeof(SubRegionComponent_ObjectEnabler).GetNestedType("ObjectConnection", System.Reflection.BindingFlags.NonPublic);
+        System.Collections.IList objects = (System.Collections.IList)System.Activator.CreateInstance(typeof(List<>).MakeGenericType(connection));
+        objects.Add(System.Activator.CreateInstance(connection).Set("obj", Child(landmark, "Fireflies")));
+        subregion.gameObject.AddComponent<SubRegionComponent_ObjectEnabler>().Set("objects", objects);
+    }
+
+    private static AreaZone Area(GameObject go)
+    {
+        return go.AddComponent<AreaZone>().Set("boundsType", EnvironmentProbeBoundsType.Box);
+    }
+
+    private static PickupItem_Networked Pickup(GameObject go, ObjectSpawnType spawnType)
+    {
+        PickupItem_Networked pickup = go.AddComponent<PickupItem_Networked>();
+        pickup.spawnType = spawnType;
+        YieldHandler yield = pickup.gameObject.AddComponent<YieldHandler>();
+        yield.Set("yieldAsset", new[] { new Cost { item = Resources.Load<Item_Base>("IItems/Plank"), amount = 3 } });
+        PickupItem item = pickup.gameObject.AddComponent<PickupItem>();
+        item.networkID = pickup;
+        item.yieldHandler = yield;
+        return pickup;
+    }
+
+    private static PickupItem_Networked DebrisPrefab()
+    {
+        PickupItem_Networked barrel = Pickup(Engine.CreatePrefab("Barrel"), ObjectSpawnType.Prefab);
+        barrel.gameObject.AddComponent<WaterPointGetter>();
+        barrel.gameObject.AddComponent<WaterFloatDravelin>().updatePerSecond = 10f;
+        return barrel;
+    }
+
+    private static TreasurePoint TreasurePrefab()
+    {
+        GameObject prefab = Engine.CreatePrefab("TreasurePoint_Chest");
+        PickupItem_Networked chest = Pickup(Child(prefab.transform, "Chest"), ObjectSpawnType.Prefab);
+        TreasurePoint treasure = prefab.AddComponent<TreasurePoint>();
+        treasure.pickupNetworked = chest;
+        treasure.treasureChestAnimator = chest.gameObject.AddComponent<Animator>();
+        treasure.revelationRadiusBuried = 30f;
+        treasure.innerRadiusBuried = 1f;
+        treasure.revelationRadiusGround = 60f;
+        treasure.innerRadiusGround = 1f;
+        treasure.Set("dirt", Add<TreasurePointDirt>(prefab.transform, "Dirt"));
+        return treasure;
+    }
+}

@@ -1,0 +1,307 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class CreatureTests
+{
+    private static Network_Player Player => ComponentManager<Dravelin_Network>.Value.GetLocalPlayer();
+
+    private static T Spawn<T>(AI_NetworkBehaviourType type, Vector3 position) where T : AI_NetworkBehaviour
+    {
+        Game.Load(Scenes.MainScene);
+        Game.Seconds(1f);
+        T behaviour = (T)ComponentManager<Network_Host_Entities>.Value.CreateAINetworkBehaviour(type, position);
+        Game.Frames(2);
+        return behaviour;
+    }
+
+    private static void Damage(AI_NetworkBehaviour behaviour, float damage)
+    {
+        ComponentManager<Network_Host>.Value.DamageEntity(behaviour.networkEntity, null, damage, behaviour.transform.position, Vector3.up, EntityType.Player);
+    }
+
+    [Fact]
+    public void AnAnimalTakesDamageDiesIsButcheredAndRemoved()
+    {
+        AI_NetworkBehaviour_Boar boar = Spawn<AI_NetworkBehaviour_Boar>(AI_NetworkBehaviourType.Boar, new Vector3(60f, 0f, 0f));
+        AI_StateMachine_Boar machine = boar.boarSM;
+        Assert.Same(boar, NetworkIDManager.GetNetworkIDFromObjectIndex<AI_NetworkBehaviour>(boar.ObjectIndex));
+        Assert.Equal("Walk", machine.currentState.name);
+
+        Damage(boar, 40f);
+        Assert.Equal(60f, boar.networkEntity.stat_health.Value);
+        Assert.Equal("Runaway", machine.currentState.name);
+        Damage(boar, 80f);
+        Assert.True(boar.networkEntity.IsDead);
+        Assert.Same(machine.deadState, machine.currentState);
+
+        int meat = Player.Inventory.GetItemCount("Raw_Meat");
+        Input.SetKey(KeyCode.E, true);
+        Game.Frames(1);
+        for (int i = 0; i < 200 && boar != null; i++)
+        {
+            boar.pickupItemChanneling.OnIsRayed();
+            Game.Frames(1);
+        }
+        Input.ResetAll();
+        Game.Frames(2);
+        Assert.True(boar == null);
+        Assert.Equal(meat + 2, Player.Inventory.GetItemCount("Raw_Meat"));
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
+    public void TheBoarWandersSpotsChasesChargesImpalesIsStunnedAndFlees()
+    {
+        Game.Load(Scenes.MainScene);
+        Game.Seconds(1f);
+        Network_Player player = Player;
+        AI_NetworkBehaviour_Boar boar = (AI_NetworkBehaviour_Boar)ComponentManager<Network_Host_Entities>.Value.CreateAINetworkBehaviour(AI_NetworkBehaviourType.Boar, player.transform.position + new Vector3(40f, 0f, 0f));
+        AI_StateMachine_Boar machine = boar.boarSM;
+        List<string> states = new List<string>();
+        machine.OnEnterState += state => states.Add(state.name);
+        Network_Player impaled = null;
+        machine.attachPlayer.OnStartCarryPlayer += carried => impaled = carried;
+        Game.Seconds(3f);
+        Assert.Equal(new[] { "Walk" }, states);
+        Assert.True(Vector3.Distance(boar.transform.position, player.transform.position + new Vector3(40f, 0f, 0f)) > 0.5f);
+
+        player.transform.position = machine.transform.position + new Vector3(0f, 0f, 13f);
+        Game.Seconds(7f);
+        Assert.Equal(new[] { "Walk", "Chase", "ChargeUp", "Charge", "Slide", "Stunned", "Runaway" }, states);
+        Assert.Same(player, impaled);
+        Assert.False(machine.attachPlayer.HasPlayerAttached);
+        Assert.True(player.PersonController.enabled);
+        float distance = Vector3.Distance(machine.transform.position, player.transform.position);
+        Game.Seconds(1f);
+        Assert.True(Vector3.Distance(machine.transform.position, player.transform.position) > distance + 2f);
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
+    public void ACreatureAndItsStateMachineAreSavedAndRestoredWithTheWorld()
+    {
+        AI_NetworkBehaviour_Boar boar = Spawn<AI_NetworkBehaviour_Boar>(AI_NetworkBehaviourType.Boar, new Vector3(60f, 0f, 20f));
+        string world = SaveAndLoad.CurrentGameFileName = "World with a boar";
+        Damage(boar, 30f);
+        Game.Seconds(0.5f);
+        PauseMenu menu = ComponentManager<PauseMenu>.Value;
+        Input.SetKey(KeyCode.Escape, true);
+        Game.Frames(1);
+        Input.ResetAll();
+        (uint index, Vector3 position, string state) = (boar.ObjectIndex, boar.transform.position, boar.boarSM.currentState.name);
+        menu.ExitToMainMenuButton();
+        menu.Button_YesExit();
+        menu.Button_Exit_WithSave();
+        Game.Seconds(0.5f);
+        Assert.True(boar == null);
+
+        Dravelin_Network network = ComponentManager<Dravelin_Network>.Value;
+        GameManager.IsInNewGame = false;
+        SaveAndLoad.CurrentGameFileName = world;
+        network.HostGame(RequestJoinAuthSetting.ALLOW_NONE, string.Empty);
+        Game.Frames(2);
+        boar = NetworkIDManager.GetNetworkIDFromObjectIndex<AI_NetworkBehaviour>(index) as AI_NetworkBehaviour_Boar;
+        Assert.NotNull(boar);
+        Assert.Equal(position, boar.transform.position);
+        Assert.Equal(70f, boar.networkEntity.stat_health.Value);
+        Assert.Equal(state, boar.boarSM.currentState.name);
+        Assert.Empty(Game.Errors);
+    }
+
+    /// <summary>The player stands still at the point (as on the ground) for the given time.</summary>
+    private static void Stand(Network_Player player, Vector3 point, float seconds)
+    {
+        for (int i = 0; i < seconds / Engine.FrameTime; i++)
+        {
+            player.transform.position = point;
+            Game.Frames(1);
+        }
+    }
+
+    [Fact]
+    public void TheBearAndTheRatAttackInMeleeAndJump()
+    {
+        foreach (AI_NetworkBehaviourType type in new[] { AI_NetworkBehaviourType.Bear, AI_NetworkBehaviourType.Rat })
+        {
+            Game.Load(Scenes.MainScene);
+            Game.Seconds(1f);
+            Network_Player player = Player;
+            AI_StateMachine machine = ComponentManager<Network_Host_Entities>.Value.CreateAINetworkBehaviour(type, player.transform.position + new Vector3(30f, 0f, 0f)).GetComponent<AI_StateMachine>();
+            List<(string name, Vector3 position)> states = new List<(string, Vector3)>();
+            machine.OnEnterState += state => states.Add((state.name, machine.transform.position));
+            Game.Seconds(1f);
+            Stand(player, machine.transform.position + new Vector3(0f, 0f, 8f), 5f);
+            Assert.Equal(new[] { "Walk", "Chase", "Attack" }, states.ConvertAll(s => s.name));
+            Assert.True(player.Stats.stat_health.Value < 95f);
+
+            Stand(player, machine.transform.position + new Vector3(0f, 0f, 8f), 1.5f);
+            Assert.Equal(new[] { "Jump", "Chase" }, states.GetRange(3, 2).ConvertAll(s => s.name));
+            Vector3 leap = states[4].position - states[3].position;
+            Assert.InRange(new Vector3(leap.x, 0f, leap.z).magnitude, 3.9f, 4.1f);
+            Assert.Empty(Game.Errors);
+        }
+    }
+
+    [Fact]
+    public void TheMamaBearGuardsItsCaveAndGoesForTheLure()
+    {
+        AI_StateMachine machine = Spawn<AI_NetworkBehaviour_Bear>(AI_NetworkBehaviourType.MamaBear, new Vector3(100f, 0f, -20f)).GetComponent<AI_StateMachine>();
+        Vector3 cave = ObjectManager.GetObjectOfInterest(ObjectOfInterestType.MamaBear_Cave).position;
+        Game.Seconds(8f);
+        Assert.Equal("GuardCave", machine.currentState.name);
+        Assert.InRange(Vector3.Distance(machine.transform.position, cave), 0f, 2f);
+
+        QuestProgressTracker.FinishQuestRPC(QuestType.MamaBearLurePlaced);
+        Assert.Equal("MoveToPoint", machine.currentState.name);
+        Game.Seconds(10f);
+        Assert.Equal("EatLure", machine.currentState.name);
+        Assert.InRange(Vector3.Distance(machine.transform.position, ObjectManager.GetObjectOfInterest(ObjectOfInterestType.MamaBear_Lure).position), 0f, 2f);
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
+    public void TheSharkCirclesAndBitesTheRaft()
+    {
+        Game.Load(Scenes.MainScene);
+        Network_Host_Entities entities = ComponentManager<Network_Host_Entities>.Value;
+        AI_StateMachine_Shark machine = ((AI_NetworkBehavior_Shark)entities.CreateAINetworkBehaviour(AI_NetworkBehaviourType.Shark, entities.GetSharkSpawnPosition())).stateMachineShark;
+        Vector3 start = machine.transform.position;
+        float swum = 0f;
+        for (int i = 0; i < 3f / Engine.FrameTime; i++)
+        {
+            Vector3 position = machine.transform.position;
+            Game.Frames(1);
+            swum += Vector3.Distance(position, machine.transform.position);
+            Assert.InRange(Vector3.Distance(start, machine.transform.position), 0f, 16f);
+        }
+        Assert.Equal("Circle", machine.currentState.name);
+        Assert.True(swum > 6f);
+
+        Game.Seconds(2f);
+        Assert.Same(machine.biteRaftState, machine.currentState);
+        Block target = machine.biteRaftState.currentTargetBlock;
+        Assert.Equal("Foundation", target.buildableItem.UniqueName);
+        Game.Seconds(12f);
+        Assert.True(machine.biteRaftState.isBitingRaft);
+        Assert.Same(GameManager.Singleton.lockedPivot, machine.transform.parent);
+        Assert.True(target.Health < target.MaxHealth);
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
+    public void TheButlerBotIsKnockedDownAndRevives()
+    {
+        AI_NetworkBehaviour_ButlerBot bot = Spawn<AI_NetworkBehaviour_ButlerBot>(AI_NetworkBehaviourType.ButlerBot, new Vector3(60f, 0f, 0f));
+        AI_StateMachine_Animal machine = bot.GetComponent<AI_StateMachine_Animal>();
+        Damage(bot, 60f);
+        Assert.Equal("Revive", machine.currentState.name);
+        Assert.True(bot.networkEntity.IsDead);
+        Assert.True(machine.transform.Find("Screen_Stunned").gameObject.activeSelf);
+        Game.Seconds(5.5f);
+        Assert.Equal("Walk", machine.currentState.name);
+        Assert.Equal(50f, bot.networkEntity.stat_health.Value);
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
+    public void ThePufferFishChasesASwimmerAndExplodesIntoAPoisonCloud()
+    {
+        Game.Load(Scenes.MainScene);
+        Game.Seconds(1f);
+        Network_Player player = Player;
+        player.transform.SetParent(null);
+        player.transform.position = new Vector3(40f, -2f, 0f);
+        AI_StateMachine_PufferFish machine = ComponentManager<Network_Host_Entities>.Value.CreateAINetworkBehaviour(AI_NetworkBehaviourType.PufferFish, new Vector3(50f, -2f, 0f)).GetComponent<AI_StateMachine_PufferFish>();
+        List<string> states = new List<string>();
+        machine.OnEnterState += state => states.Add(state.name);
+        float health = player.Stats.stat_health.Value;
+        Game.Seconds(5f);
+        Assert.Equal(new[] { "Circle", "Chase", "Explode" }, states);
+        Assert.True(machine == null);
+        Assert.InRange(player.Stats.stat_health.Value, health - 11f, health - 8f);
+        Assert.NotNull(Object.FindObjectOfType<PufferFishParticleCloud>());
+        health = player.Stats.stat_health.Value;
+        Game.Seconds(3f);
+        Assert.True(player.Stats.stat_health.Value < health);
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
+    public void TheStoneBirdGrabsAStoneAndDropsItOnThePlayer()
+    {
+        Game.Load(Scenes.MainScene);
+        Game.Seconds(1f);
+        Network_Player player = Player;
+        AI_StateMachine_StoneBird machine = ((AI_NetworkBehaviour_StoneBird)ComponentManager<Network_Host_Entities>.Value.CreateAINetworkBehaviour(AI_NetworkBehaviourType.StoneBird, player.transform.position + new Vector3(30f, 15f, 0f))).stateMachineStoneBird;
+        Game.Seconds(3.5f);
+        Assert.Same(machine.dropStoneState, machine.currentState);
+        Assert.True(machine.dropStoneState.HasStone);
+        Assert.Same(player, machine.target);
+        Vector3 dropAt = Vector3.zero;
+        machine.OnEnterState += state => dropAt = player.transform.position;
+        Game.Seconds(8f);
+        Assert.Equal("GrabStone", machine.currentState.name);
+        Assert.False(machine.dropStoneState.HasStone);
+        Rigidbody stone = Object.FindObjectsOfType<Rigidbody>().First(body => body.name.StartsWith("Stone"));
+        Assert.InRange(stone.transform.position.DistanceXZ(dropAt), 0f, 2.5f);
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
+    public void TheBeeSwarmStingsThePlayerNearItAndScattersWhenKilled()
+    {
+        Game.Load(Scenes.MainScene);
+        Game.Seconds(1f);
+        Network_Player player = Player;
+        Vector3 point = player.transform.position;
+        AI_NetworkBehaviour_BugSwarm swarm = (AI_NetworkBehaviour_BugSwarm)ComponentManager<Network_Host_Entities>.Value.CreateAINetworkBehaviour(AI_NetworkBehaviourType.BugSwarm_Bee, point + new Vector3(2f, 1f, 0f));
+        float health = player.Stats.stat_health.Value;
+        Stand(player, point, 6.5f);
+        Assert.InRange(player.Stats.stat_health.Value, health - 5.2f, health - 3.5f);
+        health = player.Stats.stat_health.Value;
+        Stand(player, point + new Vector3(0f, 0f, 20f), 4.5f);
+        Assert.True(player.Stats.stat_health.Value >= health);
+
+        Transform particles = swarm.GetComponent<AI_StateMachine_BugSwarm>().particleController.particleParent;
+        Damage(swarm, 20f);
+        Assert.Null(particles.parent);
+        Assert.True(particles.GetComponentInChildren<ParticleSystem>().isPlaying);
+        Game.Seconds(2.5f);
+        Assert.True(particles == null);
+        Assert.Empty(Game.Errors);
+    }
+
+    private static void Interact(System.Action rayed = null)
+    {
+        Input.SetKey(KeyCode.E, true);
+        Game.Frames(1);
+        rayed?.Invoke();
+        Input.ResetAll();
+        Game.Seconds(0.5f);
+    }
+
+    [Fact]
+    public void ACarriedNetworkedItemIsDropped()
+    {
+        Game.Load(Scenes.MainScene);
+        Game.Seconds(1f);
+        Network_Player player = Player;
+        Carry_Item item = Object.FindObjectOfType<Carry_Item>();
+        Assert.Same(item, NetworkIDManager.GetNetworkIDFromObjectIndex<Carry_Item>(9001u));
+        player.transform.position = item.transform.position + new Vector3(1f, 0f, 0f);
+        Interact(item.carryScript.OnIsRayed);
+        Assert.Same(player.rightHandParent, item.transform.parent);
+        Assert.Same(item.carryScript, player.CarryingComponent.CarriedObject);
+        Assert.True(item.GetComponent<Rigidbody>().isKinematic);
+        Assert.False(item.GetComponent<Collider>().enabled);
+
+        Interact();
+        Assert.Null(player.CarryingComponent.CarriedObject);
+        Assert.Same(player.transform.parent, item.transform.parent);
+        Assert.False(item.GetComponent<Rigidbody>().isKinematic);
+        Assert.True(item.GetComponent<Collider>().enabled);
+        Assert.Empty(Game.Errors);
+    }
+}

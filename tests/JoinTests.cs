@@ -1,0 +1,165 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using Steamworks;
+using UnityEngine;
+using Xunit;
+
+public class JoinTests
+{
+    private static Dravelin_Network Network => ComponentManager<Dravelin_Network>.Value;
+
+    [Fact]
+    public void ASecondProcessJoinsThroughTheConnectArgument()
+    {
+        Game.Load(Scenes.MainScene);
+        using (Joiner single = new Joiner(31001, null))
+        {
+            single.WaitFor("InitiateResult recieved = Fail_AllowNoFriends");
+        }
+
+        Game.Load(Scenes.MainMenuScene);
+        GameManager.IsInNewGame = true;
+        SaveAndLoad.CurrentGameFileName = "Joined world";
+        Network.HostGame(RequestJoinAuthSetting.ALLOW_ALL, "pw");
+        Game.Frames(5);
+        using (Joiner wrong = new Joiner(31002, "nope"))
+        {
+            wrong.WaitFor("InitiateResult recieved = Fail_WrongPassword");
+        }
+        Assert.Single(Network.remoteUsers);
+
+        double timeout = SteamNetworking.SessionTimeout;
+        try
+        {
+            using (Joined(31003))
+            {
+                SteamNetworking.SessionTimeout = 1;
+            }
+            // The joiner's game is closed: the host sees it gone when the save it tells the joiners of goes unanswered.
+            ComponentManager<PauseMenu>.Value.Button_SaveGame();
+            Until(() => Network.remoteUsers.Count == 1, "the host to see the closed joiner leave");
+        }
+        finally
+        {
+            SteamNetworking.SessionTimeout = timeout;
+        }
+
+        using (Joiner joiner = Joined(31004))
+        {
+            string saved = Path.Combine(joiner.DataPath, "User", "RemoteWorlds", SaveAndLoad.WorldGuid + ".rgd");
+            Network.LeaveGame(DisconnectReason.SelfDisconnected, SceneName.Lobby, true);
+            Until(() => File.Exists(saved), "the joiner to save its player as the host leaves", () => joiner.Output);
+        }
+        Assert.Empty(Game.Errors);
+    }
+
+    /// <summary>A joiner that typed the right password: both sides see both players and the joiner has the world.</summary>
+    private static Joiner Joined(ulong id)
+    {
+        Joiner joiner = new Joiner(id, "pw");
+        try
+        {
+            joiner.WaitFor("Calling OnWorldReceivedEvent");
+            joiner.WaitFor("Adding " + joiner.Name + "(" + joiner.Id + ")");
+            joiner.WaitFor("Adding Player(" + Network.LocalSteamID + ")");
+            Assert.Equal(2, Network.remoteUsers.Count);
+            Assert.Equal(joiner.Name, Network.remoteUsers[joiner.Id].characterSettings.Name);
+            Assert.False(Network.remoteUsers[joiner.Id].IsLocalPlayer);
+        }
+        catch
+        {
+            joiner.Dispose();
+            throw;
+        }
+        return joiner;
+    }
+
+    /// <summary>Runs the host's frames in real time until the condition holds (at most 20 seconds).</summary>
+    private static void Until(Func<bool> done, string what, Func<string> output = null)
+    {
+        Stopwatch clock = Stopwatch.StartNew();
+        while (!done())
+        {
+            Assert.True(clock.Elapsed.TotalSeconds < 20, "Waited in vain for " + what + ".\n" + output?.Invoke());
+            Engine.RunFrame();
+            Thread.Sleep((int)(Engine.FrameTime * 1000));
+        }
+    }
+
+    /// <summary>A second Host process started on the menu with the game's connect argument for this host; the password
+    /// (if the argument says the game has one) is typed into the password box that the argument opens.</summary>
+    private sealed class Joiner : IDisposable
+    {
+        public readonly CSteamID Id;
+        public readonly string Name, DataPath;
+        private readonly Process process;
+        private readonly List<string> lines = new List<string>();
+
+        public Joiner(ulong id, string password)
+        {
+            Id = new CSteamID(76561198000000000UL + id);
+            Name = "Joiner" + id;
+            DataPath = Path.Combine(Game.DataPath, Name);
+            string connect = Dravelin_Network.CONNECT + Network.LocalSteamID + (password == null ? "" : ":PW");
+            ProcessStartInfo start = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, RedirectStandardError = true, RedirectStandardInput = true };
+            foreach (string arg in new[] { Path.Combine(AppContext.BaseDirectory, "Host.dll"), connect, Scenes.MainMenuScene, "60" })
+            {
+                start.ArgumentList.Add(arg);
+            }
+            start.Environment["STEAM_ID"] = Id.ToString();
+            start.Environment["STEAM_NAME"] = Name;
+            start.Environment["RAFT_DATA_PATH"] = DataPath;
+            process = Process.Start(start);
+            process.OutputDataReceived += (sender, e) => Add(e.Data);
+            process.ErrorDataReceived += (sender, e) => Add(e.Data);
+            process.BeginOutputReadLine();
+            process.BeginErrorReadLine();
+            if (password != null)
+            {
+                process.StandardInput.WriteLine(password);
+            }
+        }
+
+        public string Output
+        {
+            get
+            {
+                lock (lines)
+                {
+                    return string.Join("\n", lines);
+                }
+            }
+        }
+
+        public void WaitFor(string text)
+        {
+            Until(() => Output.Contains(text) || process.HasExited, "the joiner to print \"" + text + "\"", () => Output);
+            Assert.Contains(text, Output);
+            Assert.DoesNotContain("Error:", Output);
+        }
+
+        public void Dispose()
+        {
+            if (!process.HasExited)
+            {
+                process.Kill(true);
+            }
+            process.WaitForExit();
+            process.Dispose();
+        }
+
+        private void Add(string line)
+        {
+            if (line != null)
+            {
+                lock (lines)
+                {
+                    lines.Add(line);
+                }
+            }
+        }
+    }
+}

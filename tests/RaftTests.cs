@@ -1,0 +1,603 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+public class RaftTests
+{
+    private static Network_Player Player => ComponentManager<Dravelin_Network>.Value.GetLocalPlayer();
+
+    private static RaftBounds Bounds => ComponentManager<RaftBounds>.Value;
+
+    private static Raft Raft => ComponentManager<Raft>.Value;
+
+    private static T Place<T>(string item, Vector3 localPosition) where T : Component
+    {
+        BlockCreator creator = Player.BlockCreator;
+        RGD_Block data = new RGD_Block(ItemManager.GetItemByName(item), localPosition, Vector3.zero);
+        creator.Deserialize(new Message_BlockCreator_Create(Messages.BlockCreator_Create, creator, data, -1, false), Player.steamID);
+        return BlockCreator.GetPlacedBlocks()[^1].GetComponentInChildren<T>();
+    }
+
+    /// <summary>Holds the key through a frame, as the player does while aiming at the object, whose handler then runs.</summary>
+    private static void Press(KeyCode key, System.Action onIsRayed, float seconds = 0f)
+    {
+        Input.SetKey(key, true);
+        Game.Frames(1);
+        onIsRayed();
+        for (float time = 0f; time < seconds; time += Engine.FrameTime)
+        {
+            Game.Frames(1);
+            onIsRayed();
+        }
+        Input.SetKey(key, false);
+        Game.Frames(1);
+        onIsRayed();
+    }
+
+    /// <summary>Places the block so that its part at the given local offset is right in front of the player's eyes.</summary>
+    private static T PlaceInView<T>(string item, Vector3 partOffset) where T : Component
+    {
+        Transform camera = Network_Player.LocalPlayerCameraTransform;
+        return Place<T>(item, GameManager.Singleton.lockedPivot.InverseTransformPoint(camera.position + camera.forward * 1.2f) - partOffset);
+    }
+
+    /// <summary>Puts just these items into the last hotbar slot (none: selects an empty slot) and selects it with its key.</summary>
+    private static void Hold(string item = null, int amount = 1)
+    {
+        if (item != null)
+        {
+            Player.Inventory.GetSlot(9).Reset();
+            Player.Inventory.AddItem(item, Player.Inventory.GetSlot(9), amount);
+        }
+        Input.SetKey(item == null ? KeyCode.Alpha9 : KeyCode.Alpha0, true);
+        Game.Frames(1);
+        Input.SetKey(item == null ? KeyCode.Alpha9 : KeyCode.Alpha0, false);
+        Game.Frames(1);
+    }
+
+    private static Vector3 Drift(float seconds)
+    {
+        Vector3 start = Raft.transform.position;
+        Game.Seconds(seconds);
+        return Raft.transform.position - start;
+    }
+
+    [Fact]
+    public void TheRaftFloatsWithItsFoundationsAndDrifts()
+    {
+        Game.Load(Scenes.MainScene);
+        Game.Seconds(3f);
+        Assert.True(Drift(2f).z > 1f);
+        Assert.Equal(4, BlockCreator.FoundationCount);
+        Assert.Equal(4, Bounds.FoundationCount);
+        Assert.Equal(3f, Bounds.Width);
+        Assert.Same(GameManager.Singleton.lockedPivot, Player.transform.parent);
+        Assert.True(Player.PersonController.controller.isGrounded);
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
+    public void BlocksArePlacedDamagedAndRemovedByTheBlockCreator()
+    {
+        Game.Load(Scenes.MainScene);
+        BlockCreator creator = Player.BlockCreator;
+        Player.Inventory.AddItem("Plank", 5);
+        Item_Base foundation = ItemManager.GetItemByName("Foundation");
+        creator.Deserialize(new Message_BlockCreator_Create(Messages.BlockCreator_Create, creator, new RGD_Block(foundation, new Vector3(3f, 0f, 0f), Vector3.zero), 0, false), Player.steamID);
+        Block block = BlockCreator.GetPlacedBlocks()[^1];
+        Assert.Equal(new Vector3(3f, 0f, 0f), block.transform.localPosition);
+        Assert.Equal(3, Player.Inventory.GetItemCount("Plank"));
+        Assert.Equal(5, RaftWeightManager.FoundationWeight);
+        Assert.Equal(4.5f, Bounds.Width);
+
+        block.SetHealth(40f);
+        BlockCreator.UpdateHealthNetwork(block);
+        Assert.Equal(40f, block.Health);
+        block.SetHealth(0f);
+        BlockCreator.UpdateHealthNetwork(block);
+        Game.Frames(1);
+        Assert.True(block == null);
+        Assert.Equal(4, BlockCreator.FoundationCount);
+        Assert.Equal(3f, Bounds.Width);
+
+        creator.Deserialize(new Message_BlockCreator_RemoveBlock(Messages.BlockCreator_RemoveBlock, creator, BlockCreator.GetPlacedBlocks()[0]) { playerRemoved = true }, Player.steamID);
+        Assert.Equal(3, BlockCreator.FoundationCount);
+        Assert.Equal(4, Player.Inventory.GetItemCount("Plank"));
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
+    public void SailsEnginesSteeringAndAnchorsMoveAndHoldTheRaft()
+    {
+        Game.Load(Scenes.MainScene);
+        Game.Seconds(1f);
+        Sail sail = Place<Sail>("Sail", new Vector3(1.5f, 0.6f, 0f));
+        Press(KeyCode.E, sail.OnIsRayed);
+        Assert.True(sail.open);
+        Input.SetAxis("Mouse X", 3f);
+        Press(KeyCode.R, sail.OnIsRayed, 0.5f);
+        Input.SetAxis("Mouse X", 0f);
+        Assert.InRange(sail.LocalRotation, 60f, 120f);
+        Vector3 drift = Drift(2f);
+        Assert.True(drift.x > 0.5f && drift.z > 0.5f, drift.ToString());
+        Press(KeyCode.E, sail.OnIsRayed);
+        Assert.False(sail.open);
+
+        SteeringWheel wheel = Place<SteeringWheel>("SteeringWheel", new Vector3(0f, 0.6f, 0f));
+        float heading = Raft.transform.eulerAngles.y;
+        Press(KeyCode.Mouse0, wheel.OnIsRayed, 1f);
+        Assert.True(wheel.SteeringRotation > 0f);
+        Game.Seconds(1f);
+        Assert.NotEqual(heading, Raft.transform.eulerAngles.y);
+
+        MotorWheel motor = Place<MotorWheel>("MotorWheel", new Vector3(0f, 0.6f, 1.5f));
+        EngineControls controls = Place<EngineControls>("EngineControls", new Vector3(1.5f, 0.6f, 1.5f));
+        motor.FuelTank.SetTankAmount(2f);
+        Press(KeyCode.E, controls.button_invertPower.OnIsRayed);
+        Assert.True(motor.MotorIsRunning);
+        Game.Seconds(0.5f);
+        Assert.Equal(motor.PushDirection, RaftVelocityManager.MotorDirection);
+        Press(KeyCode.E, controls.button_reversal.OnIsRayed);
+        Assert.False(motor.rotatesForward);
+
+        Anchor_Stationary anchor = Place<Anchor_Stationary>("Anchor_Stationary", new Vector3(0f, 0.6f, 0f));
+        Press(KeyCode.E, anchor.OnIsRayed);
+        Assert.True(Raft.IsAnchored);
+        Assert.True(Drift(10f).magnitude < 6f);
+        Assert.True(anchor.AtBottom);
+        Press(KeyCode.E, anchor.OnIsRayed);
+        Assert.False(Raft.IsAnchored);
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
+    public void AThrownAnchorHoldsTheRaft()
+    {
+        Game.Load(Scenes.MainScene);
+        Game.Seconds(1f);
+        Anchor_Throwable_Stand stand = Place<Anchor_Throwable_Stand>("Anchor_Throwable", new Vector3(1.5f, 0.6f, 1.5f));
+        Game.Frames(1);
+        Assert.True(stand.Deserialize(new Message_NetworkBehaviour_SteamID(Messages.ConnectThrowableAnchorStand, stand, Player.steamID), Player.steamID));
+        Assert.False(stand.PickupModel.activeSelf);
+        Press(KeyCode.Mouse0, () => { });
+        Assert.True(stand.HasThrownAnchor);
+        Assert.False(Raft.IsAnchored);
+        Game.Seconds(4f);
+        Assert.True(stand.FullyAnchored);
+        Assert.True(Raft.IsAnchored);
+        Assert.True(Drift(10f).magnitude < 6f);
+        Assert.False(stand.block.canBeRemoved);
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
+    public void RawFoodCooksOnAStandWithFuelAndIsCollected()
+    {
+        Game.Load(Scenes.MainScene);
+        Game.Seconds(1f);
+        CookingStand stand = PlaceInView<CookingStand>("CookingStand", new Vector3(0f, 0.5f, 0f));
+        Player.Inventory.AddItem("Plank", 2);
+        Hold();
+        Press(KeyCode.E, stand.OnIsRayed);
+        Assert.Equal(1, stand.fuel.GetFuelCount());
+        Assert.Equal(1, Player.Inventory.GetItemCount("Plank"));
+
+        Hold("Raw_Mackerel");
+        Press(KeyCode.E, stand.OnIsRayed);
+        Assert.Equal(0, Player.Inventory.GetItemCount("Raw_Mackerel"));
+        Game.Seconds(1f);
+        Assert.True(stand.fuel.IsBurning());
+        Game.Seconds(2.5f);
+        Assert.True(stand.cookingSlots[0].IsComplete);
+        Press(KeyCode.E, stand.OnIsRayed);
+        Assert.Equal(1, Player.Inventory.GetItemCount("Cooked_Mackerel"));
+        Assert.False(stand.cookingSlots[0].IsBusy);
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
+    public void ARecipeCooksInThePotWithFuelAndItsPortionsAreCollected()
+    {
+        Game.Load(Scenes.MainScene);
+        Game.Seconds(1f);
+        CookingTable_Pot pot = Place<CookingTable_Pot>("CookingPot", new Vector3(0f, 0.6f, 1.5f));
+        CookingTable_Slot[] slots = pot.GetComponentsInChildren<CookingTable_Slot>();
+        FuelNetwork fuel = pot.GetComponentInChildren<FuelNetwork>();
+        Player.Inventory.AddItem("Plank", 1);
+        Press(KeyCode.E, fuel.OnIsRayed);
+        Assert.Equal(1, pot.Fuel.GetFuelCount());
+        Hold("Raw_Mackerel");
+        Press(KeyCode.E, slots[1].OnIsRayed);
+        Assert.False(slots[1].HasItem);
+        Press(KeyCode.E, slots[0].OnIsRayed);
+        Hold("Raw_Potato");
+        Press(KeyCode.E, slots[1].OnIsRayed);
+        Assert.True(slots[0].HasItem && slots[1].HasItem);
+
+        Press(KeyCode.E, pot.OnIsRayed);
+        Assert.Equal(1u, pot.CurrentRecipe.RecipeIndex);
+        Game.Seconds(3.5f);
+        Assert.Equal(2u, pot.Portions);
+        Hold("Bowl_Empty", 3);
+        Press(KeyCode.E, pot.OnIsRayed);
+        Press(KeyCode.E, pot.OnIsRayed);
+        Press(KeyCode.E, pot.OnIsRayed);
+        Assert.Equal(2, Player.Inventory.GetItemCount("Bowl_FishStew"));
+        Assert.Equal(1, Player.Inventory.GetItemCount("Bowl_Empty"));
+        Assert.Null(pot.CurrentRecipe);
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
+    public void SaltWaterIsPurifiedOnAStandIntoAnEmptyCup()
+    {
+        Game.Load(Scenes.MainScene);
+        Game.Seconds(1f);
+        CookingStand_Purifier stand = PlaceInView<CookingStand_Purifier>("PurifierStand", new Vector3(0f, 0.5f, 0f));
+        Player.Inventory.AddItem("Plank", 1);
+        Hold();
+        Press(KeyCode.E, stand.OnIsRayed);
+        Hold("Cup_SaltWater");
+        Press(KeyCode.E, stand.OnIsRayed);
+        Assert.Equal("Cup_Empty", Player.Inventory.GetSelectedHotbarItem().UniqueName);
+        Game.Seconds(3.5f);
+        Assert.True(stand.cookingSlots[0].IsComplete);
+        Press(KeyCode.E, stand.OnIsRayed);
+        Assert.Equal("Cup_Water", Player.Inventory.GetSelectedHotbarItem().UniqueName);
+        Assert.False(stand.cookingSlots[0].IsBusy);
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
+    public void TheElectricPurifierPumpsFreshWaterWhileItsBatteryLasts()
+    {
+        Game.Load(Scenes.MainScene);
+        Game.Seconds(1f);
+        Electric_Purifier purifier = Place<Electric_Purifier>("ElectricPurifier", new Vector3(0f, 0.6f, 1.5f));
+        Game.Seconds(3f);
+        Assert.Equal(0f, purifier.tank.CurrentTankAmount);
+        Hold("Battery");
+        Player.Inventory.GetSelectedHotbarSlot().SetUses(3);
+        Press(KeyCode.E, purifier.battery.OnIsRayed);
+        Assert.Equal(0, Player.Inventory.GetItemCount("Battery"));
+        Game.Seconds(4.2f);
+        Assert.Equal(2f, purifier.tank.CurrentTankAmount);
+        Assert.Equal(1, purifier.battery.BatteryUses);
+        Game.Seconds(6f);
+        Assert.Equal(3f, purifier.tank.CurrentTankAmount);
+        Assert.False(purifier.battery.CanGiveElectricity);
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
+    public void FuelIsPouredIntoTanksExtractedAndTakenOutAndPipesJoinTanks()
+    {
+        Game.Load(Scenes.MainScene);
+        Game.Seconds(1f);
+        Tank tank = Place<Tank>("FuelTank", new Vector3(0f, 0.6f, 1.5f));
+        Tank other = Place<Tank>("FuelTank", new Vector3(3f, 0.6f, 1.5f));
+        Pipe Pipe(Tank t) => t.GetComponentInParent<Block>().GetComponentInChildren<Pipe>();
+        Assert.NotSame(Pipe(tank).pipeGroup, Pipe(other).pipeGroup);
+        Block pipe = Place<Block>("Pipe", new Vector3(1.5f, 0.6f, 1.5f));
+        Assert.Same(Pipe(tank).pipeGroup, Pipe(other).pipeGroup);
+        BlockCreator.RemoveBlockNetwork(pipe);
+        Game.Frames(1);
+        Assert.NotSame(Pipe(tank).pipeGroup, Pipe(other).pipeGroup);
+
+        Hold("BioFuel", 2);
+        Press(KeyCode.E, tank.OnIsRayed);
+        Press(KeyCode.E, tank.OnIsRayed);
+        Assert.Equal(4f, tank.CurrentTankAmount);
+        Assert.Equal(0, Player.Inventory.GetItemCount("BioFuel"));
+        Hold("Canister_Empty");
+        Press(KeyCode.E, tank.GetComponentInChildren<InteractableButton_Tank>().OnIsRayed);
+        Assert.Equal(2f, tank.CurrentTankAmount);
+        Assert.Equal(1, Player.Inventory.GetItemCount("BioFuel"));
+
+        Placeable_Extractor extractor = Place<Placeable_Extractor>("BiofuelExtractor", new Vector3(1.5f, 0.6f, 0f));
+        Hold("Raw_Potato", 2);
+        Press(KeyCode.E, extractor.processingTank.OnIsRayed);
+        Game.Seconds(1.5f);
+        Assert.Equal(0f, extractor.outputTank.CurrentTankAmount);
+        Press(KeyCode.E, extractor.processingTank.OnIsRayed);
+        Game.Seconds(1.5f);
+        Assert.Equal(0f, extractor.processingTank.CurrentTankAmount);
+        Assert.True(extractor.outputTank.IsFull);
+        int fuel = Player.Inventory.GetItemCount("BioFuel");
+        Press(KeyCode.E, extractor.outputButton.OnIsRayed);
+        Assert.Equal(fuel + 1, Player.Inventory.GetItemCount("BioFuel"));
+        Assert.Equal(0f, extractor.outputTank.CurrentTankAmount);
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
+    public void BatteriesAreInsertedDrainedTakenOutAndChargedFromFuel()
+    {
+        Game.Load(Scenes.MainScene);
+        Game.Seconds(1f);
+        BatteryCharger charger = Place<BatteryCharger>("BatteryCharger", new Vector3(0f, 0.6f, 1.5f));
+        Hold("Battery");
+        Player.Inventory.GetSelectedHotbarSlot().SetUses(10);
+        Press(KeyCode.E, charger.batteryL.OnIsRayed);
+        Assert.Equal(10, charger.batteryL.BatteryUses);
+        Dravelin_Network network = ComponentManager<Dravelin_Network>.Value;
+        Assert.True(charger.batteryL.OnBatteryMessage(new Message_Battery_OnOff(Messages.Battery_OnOff, network.NetworkIDManager, Player.steamID, charger.ObjectIndex, 10, true)));
+        Game.Seconds(10.5f);
+        Assert.Equal(9, charger.batteryL.BatteryUses);
+
+        Hold("BioFuel");
+        Press(KeyCode.E, charger.fuelTank.OnIsRayed);
+        Assert.Equal(2f, charger.fuelTank.CurrentTankAmount);
+        Game.Seconds(5f);
+        Assert.Equal(17, charger.batteryL.BatteryUses);
+        Assert.Equal(0f, charger.fuelTank.CurrentTankAmount);
+        Hold();
+        Press(KeyCode.E, charger.batteryL.OnIsRayed);
+        Assert.True(charger.batteryL.BatterySlotIsEmpty);
+        Assert.False(charger.batteryL.On);
+        Slot slot = Player.Inventory.GetSlot(0);
+        Assert.Equal(17, System.Array.Find(new[] { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11 }.Select(Player.Inventory.GetSlot).ToArray(), s => s.GetItemBase()?.UniqueName == "Battery").itemInstance.Uses);
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
+    public void BlocksAreSavedAndRestoredWithTheWorld()
+    {
+        Game.Load(Scenes.MainScene);
+        string world = SaveAndLoad.CurrentGameFileName = "Raft world";
+        Game.Seconds(1f);
+        Sail sail = Place<Sail>("Sail", new Vector3(1.5f, 0.6f, 0f));
+        Press(KeyCode.E, sail.OnIsRayed);
+        CookingStand stand = Place<CookingStand>("CookingStand", new Vector3(0f, 0.6f, 1.5f));
+        stand.fuel.AddFuel(1);
+        Block damaged = Place<Block>("Foundation", new Vector3(3f, 0f, 0f));
+        damaged.SetHealth(30f);
+        BlockCreator.RemoveBlockNetwork(BlockCreator.GetPlacedBlocks()[0]);
+        Game.Frames(1);
+        ComponentManager<PauseMenu>.Value.Button_SaveGame();
+
+        Game.Load(Scenes.MainMenuScene);
+        GameManager.IsInNewGame = false;
+        SaveAndLoad.CurrentGameFileName = world;
+        ComponentManager<Dravelin_Network>.Value.HostGame(RequestJoinAuthSetting.ALLOW_NONE, string.Empty);
+        Game.Frames(5);
+
+        Assert.Equal(6, BlockCreator.GetPlacedBlocks().Count);
+        Assert.Equal(4, Bounds.FoundationCount);
+        Assert.Equal(30f, BlockCreator.GetPlacedBlocks().Find(b => b.transform.localPosition == new Vector3(3f, 0f, 0f)).Health);
+        Assert.True(Object.FindObjectOfType<Sail>().open);
+        Assert.Equal(1, Object.FindObjectOfType<CookingStand>().fuel.GetFuelCount());
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
+    public void AntennasConnectToTheRecieverWhichFindsAFrequency()
+    {
+        Game.Load(Scenes.MainScene);
+        Game.Seconds(1f);
+        Reciever reciever = Place<Reciever>("Reciever", new Vector3(0f, 0.6f, 1.5f));
+        Reciever_Antenna[] antennas = { Place<Reciever_Antenna>("Antenna", new Vector3(4.5f, 0.6f, 1.5f)), Place<Reciever_Antenna>("Antenna", new Vector3(-4.5f, 0.6f, 1.5f)) };
+        Game.Frames(2);
+        Assert.All(antennas, antenna => Assert.True(antenna.ConnectedToReciever));
+        Assert.False(reciever.HasMaxAntennas());
+        Reciever_Antenna third = Place<Reciever_Antenna>("Antenna", new Vector3(0f, 0.6f, 7.5f));
+        Game.Frames(2);
+        Assert.True(reciever.HasMaxAntennas());
+
+        InteractableButton_Networked[] buttons = reciever.GetComponentsInChildren<InteractableButton_Networked>();
+        Press(KeyCode.E, buttons[2].OnIsRayed);
+        Assert.False(reciever.battery.On);
+        Hold("Battery");
+        Press(KeyCode.E, reciever.battery.OnIsRayed);
+        Press(KeyCode.E, buttons[2].OnIsRayed);
+        Assert.True(reciever.battery.On);
+        RecieverFrequency frequency = RecieverFrequency.AllFrequencies[2];
+        foreach (int number in frequency.numbers)
+        {
+            for (int i = 0; i < number; i++)
+            {
+                Press(KeyCode.E, buttons[1].OnIsRayed);
+            }
+            Press(KeyCode.E, buttons[0].OnIsRayed);
+        }
+        Game.Frames(1);
+        Assert.Same(frequency, reciever.TargetedFrequency);
+        Assert.All(antennas, antenna => Assert.True(antenna.HasValidConnection));
+
+        third.transform.localPosition = new Vector3(0f, 3f, 7.5f);
+        Game.Frames(1);
+        Assert.False(third.HasValidConnection);
+        Assert.Null(reciever.TargetedFrequency);
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
+    public void DoorsAndCupboardsOpenAndCloseBricksDryAndFireworksExplode()
+    {
+        Game.Load(Scenes.MainScene);
+        Game.Seconds(1f);
+        Door door = Place<Door>("Door", new Vector3(0f, 0.6f, 1.5f));
+        Press(KeyCode.E, door.OnIsRayed);
+        Assert.True(door.open);
+        Press(KeyCode.E, door.OnIsRayed);
+        Assert.False(door.open);
+
+        Placeable_Interactable_OpenClose cupboard = Place<Placeable_Interactable_OpenClose>("Cupboard", new Vector3(1.5f, 0.6f, 1.5f));
+        InteractableButton_Networked button = cupboard.GetComponentInChildren<InteractableButton_Networked>();
+        Press(KeyCode.E, button.OnIsRayed);
+        Assert.True(cupboard.GetComponent<Animator>().GetBool("Open"));
+        Press(KeyCode.E, button.OnIsRayed);
+        Assert.False(cupboard.GetComponent<Animator>().GetBool("Open"));
+
+        Brick_Wet brick = Place<Brick_Wet>("Brick_Wet", new Vector3(1.5f, 0.2f, 0f));
+        Press(KeyCode.E, brick.OnIsRayed);
+        Assert.False(brick.Complete);
+        Game.Seconds(3f);
+        Assert.True(brick.Complete);
+        Press(KeyCode.E, brick.OnIsRayed);
+        Assert.Equal(1, Player.Inventory.GetItemCount("Brick_Dry"));
+        Assert.True(brick == null);
+
+        Block_Firework firework = Place<Block_Firework>("Firework", new Vector3(0f, 0.6f, -1.5f));
+        Press(KeyCode.E, ((IRaycastable)firework).OnIsRayed);
+        Game.Seconds(1.2f);
+        Firework rocket = Object.FindObjectOfType<Firework>();
+        Assert.NotNull(rocket);
+        Game.Seconds(1.2f);
+        Assert.True(rocket == null);
+        Assert.NotNull(Object.FindObjectOfType<ParticleSystem>());
+        Game.Seconds(5f);
+        Assert.True(firework == null);
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
+    public void ACropIsPlantedWateredBySprinklerGrowsAndIsHarvestedAndAScarecrowWearsDown()
+    {
+        Game.Load(Scenes.MainScene);
+        Game.Seconds(1f);
+        Cropplot cropplot = Place<Cropplot>("Cropplot", new Vector3(1.5f, 0.6f, 0f));
+        PlantationSlot slot = cropplot.plantationSlots[0];
+        Hold("Seed_Potato");
+        Press(KeyCode.E, slot.OnIsRayed);
+        Assert.True(slot.busy);
+        Assert.Equal(0, Player.Inventory.GetItemCount("Seed_Potato"));
+        Game.Seconds(4f);
+        Assert.False(slot.plant.FullyGrown());
+
+        Sprinkler sprinkler = Place<Sprinkler>("Sprinkler", new Vector3(0f, 0.6f, -1.5f));
+        Hold("Cup_Water");
+        Press(KeyCode.E, sprinkler.waterTank.OnIsRayed);
+        Assert.Equal(1f, sprinkler.waterTank.CurrentTankAmount);
+        Game.Seconds(3f);
+        Assert.False(slot.plant.IsWatered);
+        Hold("Battery");
+        Press(KeyCode.E, sprinkler.battery.OnIsRayed);
+        Game.Seconds(2.2f);
+        Assert.True(slot.plant.IsWatered);
+        Assert.Equal(0f, sprinkler.waterTank.CurrentTankAmount);
+        Game.Seconds(3.2f);
+        Assert.True(slot.plant.FullyGrown());
+        Press(KeyCode.E, slot.OnIsRayed);
+        Assert.False(slot.busy);
+        Assert.Equal(2, Player.Inventory.GetItemCount("Raw_Potato"));
+
+        Scarecrow scarecrow = Place<Scarecrow>("Scarecrow", new Vector3(3f, 0.6f, 0f));
+        Game.Frames(1);
+        for (int i = 0; i < 3; i++)
+        {
+            Assert.False(scarecrow.Destroyed);
+            scarecrow.DamageScarecrow();
+        }
+        Assert.True(scarecrow.Destroyed);
+        Assert.Null(scarecrow.GetComponent<Block>().itemToReturnOnDestroy);
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
+    public void TheBlockLookedAtIsPaintedWithThePaintBrush()
+    {
+        Game.Load(Scenes.MainScene);
+        Game.Seconds(1f);
+        Hold("PaintBrush");
+        Input.SetAxis("Mouse Y", -100f);
+        Game.Frames(1);
+        Input.SetAxis("Mouse Y", 0f);
+        Game.Seconds(2f);
+        Assert.True(Helper.HitAtCursor(out RaycastHit hit, global::Player.UseDistance, LayerMasks.MASK_Block));
+        Block block = hit.transform.GetComponentInParent<Block>();
+        Press(KeyCode.Mouse0, () => { });
+        Hold();
+        Assert.Equal(1u, block.currentColorA.uniqueColorIndex);
+        Assert.True(block.HasColor(block.currentColorA, block.currentColorA, 3, 0u));
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
+    public void AnItemIsResearchedAtTheTableAndABlueprintLearned()
+    {
+        Game.Load(Scenes.MainScene);
+        Game.Seconds(1f);
+        ResearchTable table = Place<ResearchTable>("ResearchTable", new Vector3(0f, 0.6f, 1.5f));
+        Inventory_ResearchTable research = table.InventoryReference;
+        ResearchMenuItem cupboard = research.GetMenuItems().Find(menuItem => menuItem.GetItem().UniqueName == "Cupboard");
+        Assert.DoesNotContain(research.GetMenuItems(), menuItem => menuItem.GetItem().UniqueName == "Foundation");
+        Hold("Plank", 3);
+        Press(KeyCode.E, table.OnIsRayed);
+        Assert.Equal(MenuType.Inventory, CanvasHelper.ActiveMenu);
+        Input.SetKey(KeyCode.LeftShift, true);
+        ExecuteEvents.Execute(Player.Inventory.GetSlot(9).gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerDownHandler);
+        Input.SetKey(KeyCode.LeftShift, false);
+        Assert.Equal(3, table.Slot.itemInstance.Amount);
+        Assert.False(cupboard.CanLearn());
+
+        research.transform.Find("Research").GetComponent<Button>().onClick.Invoke();
+        Assert.True(research.HasBeenResearched(ItemManager.GetItemByName("Plank")));
+        Assert.Equal(2, table.Slot.itemInstance.Amount);
+        research.transform.Find("Research").GetComponent<Button>().onClick.Invoke();
+        Assert.Equal(2, table.Slot.itemInstance.Amount);
+        Assert.True(cupboard.CanLearn());
+        cupboard.GetComponentInChildren<Button>().onClick.Invoke();
+        Assert.True(cupboard.Learned);
+
+        Game.Seconds(0.2f);
+        Press(KeyCode.E, () => { });
+        Assert.Equal(MenuType.None, CanvasHelper.ActiveMenu);
+        Assert.False(table.IsOccupied);
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
+    public void AStorageIsOpenedFilledAndClosedAndAChairSatOn()
+    {
+        Game.Load(Scenes.MainScene);
+        Game.Seconds(1f);
+        Storage_Small storage = Place<Storage_Small>("Storage_Small", new Vector3(0f, 0.6f, 1.5f));
+        Hold("Plank", 5);
+        storage.OnIsRayed();
+        Press(KeyCode.E, storage.OnIsRayed);
+        Assert.True(storage.IsOpen);
+        Assert.Equal(MenuType.Inventory, CanvasHelper.ActiveMenu);
+        Input.SetKey(KeyCode.LeftShift, true);
+        ExecuteEvents.Execute(Player.Inventory.GetSlot(9).gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerDownHandler);
+        Input.SetKey(KeyCode.LeftShift, false);
+        Assert.Equal(5, storage.GetInventoryReference().GetItemCount("Plank"));
+        Assert.Equal(0, Player.Inventory.GetItemCount("Plank"));
+        Game.Seconds(0.2f);
+        Press(KeyCode.E, () => { });
+        Assert.False(storage.IsOpen);
+        Assert.Equal(MenuType.None, CanvasHelper.ActiveMenu);
+        Assert.False(storage.GetInventoryReference().gameObject.activeSelf);
+        PlayerSeat chair = Place<PlayerSeat>("Chair", new Vector3(1.5f, 0.6f, 0f));
+        Game.Frames(1);
+        Press(KeyCode.E, chair.OnIsRayed);
+        AttachPlayer seat = chair.GetComponentInChildren<AttachPlayer>();
+        Assert.Same(Player, seat.carriedPlayer);
+        Press(KeyCode.E, chair.OnIsRayed);
+        Assert.Same(Player, seat.carriedPlayer);
+        Press(KeyCode.Space, () => { });
+        Assert.Null(seat.carriedPlayer);
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
+    public void ASignIsWrittenOnWithinItsLimits()
+    {
+        Game.Load(Scenes.MainScene);
+        Game.Seconds(1f);
+        TrophyTextwriter sign = Place<TrophyTextwriter>("Sign", new Vector3(0f, 0.6f, 1.5f));
+        Game.Frames(1);
+        Press(KeyCode.E, ((IRaycastable)sign).OnIsRayed);
+        Assert.True(sign.GetIsBeingEdited());
+        Assert.Equal(MenuType.TextWriter, CanvasHelper.ActiveMenu);
+        InputField input = GameObject.Find("TextWriterInput").GetComponent<InputField>();
+        input.text = "Hello raft world";
+        ComponentManager<TextWriterManager>.Value.Button_Done();
+        Assert.Equal("Hello raft", sign.GetText());
+        Assert.False(sign.GetIsBeingEdited());
+        Assert.Equal(MenuType.None, CanvasHelper.ActiveMenu);
+        Assert.Empty(Game.Errors);
+    }
+}

@@ -1,0 +1,274 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class WorldTests
+{
+    private static Network_Player Player => ComponentManager<Dravelin_Network>.Value.GetLocalPlayer();
+
+    private static TreasurePoint[] TreasuresOf(Landmark landmark) => landmark.GetComponentsInChildren<TreasurePoint>();
+
+    private static Landmark Load()
+    {
+        GameModeValueManager.SelectCurrentGameMode(GameMode.Normal);
+        Game.Load(Scenes.MainScene);
+        return WorldManager.AllLandmarks.Single();
+    }
+
+    /// <summary>Runs frames until the condition holds, for at most the given game time; tells whether it came to hold.</summary>
+    private static bool Within(float seconds, System.Func<bool> condition)
+    {
+        for (float t = 0f; t < seconds && !condition(); t += Engine.FrameTime)
+        {
+            Game.Frames(1);
+        }
+        return condition();
+    }
+
+    private static void SailToTheNearestChunkPoint(Transform raft)
+    {
+        ChunkPoint point = ComponentManager<ChunkManager>.Value.ChunkPoints.OrderBy(p => p.worldPosition.DistanceXZ(raft.position)).First();
+        raft.position = point.worldPosition + new Vector3(100f, 0f, 0f);
+    }
+
+    [Fact]
+    public void ALandmarkSpawnsNearTheRaftIsRemovedBehindItAndResetsWhenItSpawnsAgain()
+    {
+        Landmark landmark = Load();
+        Transform raft = ComponentManager<Raft>.Value.transform;
+        SailToTheNearestChunkPoint(raft);
+        Assert.True(Within(2.1f, () => landmark.isSpawned));
+        Assert.True(landmark.gameObject.activeSelf);
+        Assert.Contains(ComponentManager<ChunkManager>.Value.ChunkPoints, p => p.landmark == landmark && p.worldPosition == landmark.transform.position);
+        TreasurePoint[] treasures = TreasuresOf(landmark);
+        Assert.Equal(2, treasures.Length);
+        Assert.All(treasures, t => Assert.True(t.IsBuried));
+
+        PickupItem barrel = landmark.transform.Find("Barrel").GetComponent<PickupItem>();
+        Player.PickupScript.PickupItem(barrel);
+        Assert.Equal(3, Player.Inventory.GetItemCount("Plank"));
+        Assert.False(barrel.gameObject.activeSelf);
+
+        raft.position += new Vector3(2000f, 0f, 0f);
+        Assert.True(Within(1.1f, () => !landmark.isSpawned));
+        Assert.False(landmark.gameObject.activeSelf);
+        Game.Frames(1);
+        Assert.All(treasures, t => Assert.True(t == null));
+        SailToTheNearestChunkPoint(raft);
+        Assert.True(Within(2.1f, () => landmark.isSpawned));
+        Assert.InRange(landmark.transform.position.DistanceXZ(raft.position), 0f, 600f);
+        Assert.True(barrel.gameObject.activeSelf);
+        Assert.Equal(2, TreasuresOf(landmark).Length);
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
+    public void ALandmarksSpawnersSpawnOnResetRepeatingAndByQuestAndItIsSavedAndRestoredWithTheWorld()
+    {
+        Landmark landmark = Load();
+        Transform raft = ComponentManager<Raft>.Value.transform;
+        SailToTheNearestChunkPoint(raft);
+        Assert.True(Within(2.1f, () => landmark.isSpawned));
+        LandmarkEntitySpawner[] spawners = landmark.spawners.OrderBy(s => s.spawnerIndex).ToArray();
+        Assert.NotNull(spawners[0].spawnedEntityBehaviour);
+        Assert.Null(spawners[1].spawnedEntityBehaviour);
+        Assert.True(Within(5.1f, () => spawners[1].spawnedEntityBehaviour != null));
+        Game.Seconds(1.1f);
+        Assert.Null(spawners[2].spawnedEntityBehaviour);
+        QuestProgressTracker.FinishQuestRPC(QuestType.RadioTowerReached);
+        Assert.True(Within(1.1f, () => spawners[2].spawnedEntityBehaviour != null));
+        Assert.All(spawners, s => Assert.Equal(AI_NetworkBehaviourType.Boar, s.spawnedEntityBehaviour.behaviourType));
+
+        PickupItem barrel = landmark.transform.Find("Barrel").GetComponent<PickupItem>();
+        Player.PickupScript.PickupItem(barrel);
+        Vector3 position = landmark.transform.position;
+        Vector3[] treasures = TreasuresOf(landmark).Select(t => t.transform.position).ToArray();
+        SaveAndLoad.CurrentGameFileName = "Landmark world";
+        ComponentManager<SaveAndLoad>.Value.SaveGame(false);
+
+        Dravelin_Network network = ComponentManager<Dravelin_Network>.Value;
+        network.LeaveGame(DisconnectReason.SelfDisconnected, SceneName.None, false);
+        Game.Seconds(0.2f);
+        GameManager.IsInNewGame = false;
+        network.HostGame(RequestJoinAuthSetting.ALLOW_NONE, string.Empty);
+        UnityEngine.SceneManagement.SceneManager.LoadScene(Scenes.MainScene);
+        Game.Frames(10);
+        landmark = WorldManager.AllLandmarks.Single();
+        Assert.True(landmark.isSpawned && landmark.gameObject.activeSelf);
+        Assert.Equal(position, landmark.transform.position);
+        Assert.False(landmark.transform.Find("Barrel").gameObject.activeSelf);
+        Assert.Equal(treasures, TreasuresOf(landmark).Select(t => t.transform.position).ToArray());
+        Assert.True(QuestProgressTracker.HasFinishedQuest(QuestType.RadioTowerReached));
+        Assert.All(landmark.spawners, s => Assert.NotNull(s.spawnedEntityBehaviour));
+        Assert.Empty(Game.Errors);
+    }
+
+    private static void Press(KeyCode key, float seconds = 0f)
+    {
+        Input.SetKey(key, true);
+        Game.Frames(1);
+        Game.Seconds(seconds);
+        Input.SetKey(key, false);
+        Game.Frames(1);
+    }
+
+    private static void Hold(string item)
+    {
+        Player.Inventory.AddItem(item, 1);
+        Press(KeyCode.Alpha1 + System.Array.FindIndex(Player.Inventory.hotbar.GetComponentsInChildren<Slot>(), s => s.HasValidItemInstance() && s.itemInstance.UniqueName == item));
+    }
+
+    [Fact]
+    public void TheMetalDetectorFindsATreasureAndTheShovelDigsUpItsLoot()
+    {
+        Landmark landmark = Load();
+        SailToTheNearestChunkPoint(ComponentManager<Raft>.Value.transform);
+        Assert.True(Within(2.1f, () => landmark.isSpawned));
+        TreasurePoint treasure = TreasuresOf(landmark).OrderBy(t => t.transform.localPosition.x).Last();
+        Player.transform.SetParent(null);
+        Player.transform.position = treasure.transform.position + new Vector3(8f, 0.5f, 0f);
+        Hold("MetalDetector");
+        Press(KeyCode.Mouse0, 0.5f);
+        Assert.False(treasure.isRevealedViaDetector);
+        Player.transform.position = treasure.transform.position + new Vector3(2f, 0.5f, 0f);
+        Press(KeyCode.Mouse0, 0.5f);
+        Assert.True(treasure.isRevealedViaDetector);
+
+        Hold("Shovel");
+        Input.SetAxis("Mouse Y", -0.5f);
+        Assert.True(Within(3f, () => Network_Player.LocalPlayerCameraTransform.forward.y < -0.7f));
+        Input.SetAxis("Mouse Y", 0f);
+        Player.transform.position = treasure.transform.position + new Vector3(1.5f, 0.5f, 0f);
+        Shovel shovel = Player.GetComponentInChildren<Shovel>();
+        int excavations = AchievementHandler.Stat_player_excevations_treasure;
+        for (int dig = 1; dig <= treasure.excevationCount; dig++)
+        {
+            shovel.DigDown();
+            Assert.Equal(dig, treasure.currentExcevationProgress);
+        }
+        Assert.False(treasure.IsBuried);
+        Assert.Equal(excavations + 1, AchievementHandler.Stat_player_excevations_treasure);
+        Assert.True(Steamworks.SteamUserStats.GetStat("stat_player_excevations_treasure", out int stored) && stored == excavations + 1);
+        Assert.Equal(49, Player.Inventory.GetSelectedHotbarSlot().itemInstance.Uses);
+        Player.PickupScript.PickupItem(treasure.pickupNetworked.PickupItem);
+        Assert.Equal(3, Player.Inventory.GetItemCount("Plank"));
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
+    public void TheRegionTheWeatherTheSeaTheDayCounterAndTheLightsFollowWhereAndWhenThePlayerIs()
+    {
+        Landmark landmark = Load();
+        Transform raft = ComponentManager<Raft>.Value.transform;
+        SailToTheNearestChunkPoint(raft);
+        Assert.True(Within(2.1f, () => landmark.isSpawned));
+        GameObject fireflies = landmark.transform.Find("Fireflies").gameObject;
+        FMODUnity.StudioEventEmitter ambience = ComponentManager<SoundManager>.Value.transform.Find("IslandAmbience").GetComponent<FMODUnity.StudioEventEmitter>();
+        Player.transform.SetParent(null);
+        Player.transform.position = landmark.transform.position + Vector3.up * 2f;
+        Game.Seconds(3f);
+        Assert.Equal("Island", RegionManager.CurrentSubregions.Single().name);
+        Assert.True(Game.Errors.Count == 0, string.Join("\n", Game.Errors.Take(1)));
+        Assert.True(fireflies.activeSelf);
+        Assert.True(ambience.IsPlaying());
+        Assert.InRange(RenderSettings.ambientSkyColor.r, 0.25f, 0.5f);
+        Player.transform.position = raft.position + Vector3.up * 2f;
+        Game.Seconds(4.5f);
+        Assert.Empty(RegionManager.CurrentSubregions);
+        Assert.False(ambience.IsPlaying());
+
+        WeatherManager weather = ComponentManager<WeatherManager>.Value;
+        Assert.Equal(UniqueWeatherType.Calm, weather.GetCurrentWeatherType());
+        Assert.Equal(2f / 14f, WaterRoughnessManager.Roughness, 3);
+        Game.Seconds(26f);
+        Assert.Equal(UniqueWeatherType.Storm, weather.GetCurrentWeatherType());
+        Game.Seconds(5f);
+        Assert.Equal(12f / 14f, WaterRoughnessManager.Roughness, 2);
+
+        Light lamp = landmark.transform.Find("Lamp").GetComponent<Light>();
+        Assert.Equal(0f, lamp.intensity);
+        Assert.Equal(0, WorldManager.DayCounter);
+        ComponentManager<UnityEngine.AzureSky.AzureSkyController>.Value.timeOfDay.hour = 23.9f;
+        Game.Seconds(6f);
+        Assert.Equal(1, WorldManager.DayCounter);
+        Assert.Equal(1f, lamp.intensity);
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
+    public void DebrisFloatsAndSpinsAheadOfTheRaftAndAWorldEventStartsAndStops()
+    {
+        Load();
+        ObjectSpawner spawner = ComponentManager<ObjectSpawnerManager>.Value.itemSpawner;
+        Game.Seconds(6.1f);
+        Assert.Equal(3, spawner.spawnedObjects.Count);
+        PickupItem_Networked barrel = spawner.spawnedObjects[0];
+        Assert.InRange(barrel.transform.position.DistanceXZ(ComponentManager<Raft>.Value.transform.position), 40f, 150f);
+        barrel.transform.position += Vector3.down * 3f;
+        Quaternion rotation = barrel.transform.rotation;
+        Game.Seconds(0.5f);
+        Assert.Equal(0f, barrel.transform.position.y, 2);
+        Assert.NotEqual(rotation, barrel.transform.rotation);
+
+        WorldEvent dolphins = WorldEventManager.GetWorldEventFromType(SO_WorldEvent.WorldEventType.Dolphins);
+        Assert.True(dolphins.isActive);
+        Assert.Equal(AI_NetworkBehaviourType.PufferFish, dolphins.spawnedEntity.behaviourType);
+        AI_NetworkBehaviour pufferFish = dolphins.spawnedEntity;
+        Game.Seconds(10f);
+        Assert.False(dolphins.isActive);
+        Assert.True(pufferFish == null || pufferFish.networkEntity.IsDead);
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
+    public void ThornsHurtThePlayerAndReachingTheLandmarkUnlocksItsAchievement()
+    {
+        Landmark landmark = Load();
+        SailToTheNearestChunkPoint(ComponentManager<Raft>.Value.transform);
+        Assert.True(Within(2.1f, () => landmark.isSpawned));
+        Player.transform.SetParent(null);
+        Player.transform.position = landmark.transform.Find("Thorns").position;
+        Game.Seconds(2.1f);
+        Assert.InRange(Player.Stats.stat_health.Value, 65f, 75f);
+        Assert.True(AchievementHandler.HasUnlocked(AchievementType.ach_radiotower));
+        Assert.True(Steamworks.SteamUserStats.GetAchievement("ach_radiotower", out bool achieved) && achieved);
+
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
+    public void AWrongKeypadCodeIsRefusedAndTheRightOneOpensTheDoor()
+    {
+        Landmark landmark = Load();
+        SailToTheNearestChunkPoint(ComponentManager<Raft>.Value.transform);
+        Assert.True(Within(2.1f, () => landmark.isSpawned));
+        Keypad keypad = landmark.GetComponentInChildren<Keypad>();
+        Transform door = landmark.transform.Find("Door");
+        Player.transform.SetParent(null);
+        void Enter(string code)
+        {
+            Player.transform.position = keypad.transform.position + Vector3.right;
+            foreach (char digit in code)
+            {
+                Input.SetKey(KeyCode.E, true);
+                Game.Frames(1);
+                keypad.transform.Find("Button" + digit).GetComponent<InteractableButton_Networked>().OnIsRayed();
+                Input.SetKey(KeyCode.E, false);
+                Game.Frames(1);
+            }
+        }
+        Enter("9");
+        Assert.Equal("9", keypad.CurrentCode);
+        Enter("999");
+        Assert.Equal("Wrong", keypad.CurrentCode);
+        Enter("1");
+        Assert.Equal("Wrong", keypad.CurrentCode);
+        Game.Seconds(1.1f);
+        Assert.Equal(string.Empty, keypad.CurrentCode);
+        Assert.True(door.Find("Closed").gameObject.activeSelf);
+        Enter("1234");
+        Assert.Equal("Right", keypad.CurrentCode);
+        Assert.True(door.Find("Open").gameObject.activeSelf && !door.Find("Closed").gameObject.activeSelf);
+        Assert.Empty(Game.Errors);
+    }
+}
