@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 
 public static partial class Scenes
 {
@@ -14,7 +16,7 @@ public static partial class Scenes
         LayerMasks masks = new GameObject("LayerMasks").AddComponent<LayerMasks>();
         masks.groundMask = masks.groundMask_Raft = masks.blockcreatorOverlap = LayerMask.GetMask("Block");
         ResearchInventory(canvas.transform);
-        Add<TextWriterManager>(canvas.transform, "TextWriter").Set("inputField", Add<UnityEngine.UI.InputField>(canvas.transform, "TextWriterInput"));
+        Add<TextWriterManager>(canvas.transform, "TextWriter").Set("inputField", Add<InputField>(canvas.transform, "TextWriterInput"));
         Transform lockedPivot = raft.transform.Find("LockedPivot");
         for (int i = 0; i < 4; i++)
         {
@@ -26,27 +28,37 @@ public static partial class Scenes
     {
         BlockCreator creator = player.GetComponentInChildren<BlockCreator>(true).Set("blockPrefabs", BlockPrefabs());
         creator.gameObject.AddComponent<CookingStandManager>();
+        Add<StorageManager>(player.transform, "StorageManager");
+        Plant potato = Engine.CreatePrefab("PotatoPlant").AddComponent<Plant>().Set("growTimeSeconds", 3f).Set("waterDurationSeconds", 10f);
+        potato.item = ItemAsset("Seed_Potato");
+        potato.yieldItems = new[] { new Cost { item = ItemAsset("Raw_Potato"), amount = 2 } };
+        Add<PlantManager>(player.transform, "PlantManager").Set("plantPrefabs", new[] { potato });
+
         Firework firework = Engine.CreatePrefab("FireworkRocket").AddComponent<Rigidbody>().gameObject.AddComponent<Firework>();
         firework.GetComponent<Rigidbody>().useGravity = false;
         firework.lifeTimeInterval = new Interval_Float(1f, 1f);
         firework.Set("fireworkCollider", firework.gameObject.AddComponent<BoxCollider>()).Set("defaultColor", Resources.Load<SO_ColorValue>("ColorValues/White"))
             .Set("particleSystemPrefabs", new[] { Engine.CreatePrefab("FireworkExplosion").AddComponent<ParticleSystem>() });
         Add<Firework_Hand>(player.transform, "FireworkHand").Set("fireworkPrefab", firework);
-        Plant potato = Engine.CreatePrefab("PotatoPlant").AddComponent<Plant>().Set("growTimeSeconds", 3f).Set("waterDurationSeconds", 10f);
-        potato.item = ItemAsset("Seed_Potato");
-        potato.yieldItems = new[] { new Cost { item = ItemAsset("Raw_Potato"), amount = 2 } };
-        Add<StorageManager>(player.transform, "StorageManager");
+
         Anchor anchor = Engine.CreatePrefab("ThrownAnchor").AddComponent<Rigidbody>().gameObject.AddComponent<Anchor>();
         anchor.gameObject.AddComponent<SphereCollider>().isTrigger = true;
         anchor.Set("waterFloat", anchor.gameObject.AddComponent<WaterFloatDravelin2>().Set("setToSurface", false));
         Anchor_Throwable throwable = Add<Anchor_Throwable>(player.transform, "AnchorThrowable").Set("anchorPrefab", anchor);
         throwable.anchorParent = throwable.transform;
-        Add<PlantManager>(player.transform, "PlantManager").Set("plantPrefabs", new[] { potato });
     }
 
+    /// <summary>The blocks BlockCreator builds, the foundation first.</summary>
     private static Block[] BlockPrefabs()
     {
-        return blockPrefabs ??= new[] { Foundation(), Sail(), StationaryAnchor(), SteeringWheel(), MotorWheel(), EngineControls(), CookingStand<CookingStand>("CookingStand", "Raw_Mackerel"), CookingStand<CookingStand_Purifier>("PurifierStand", "Cup_SaltWater"), CookingPot(), FuelTank(), PipeBlock(), BiofuelExtractor(), ElectricPurifier(), BatteryCharger(), Reciever(), Antenna(), Door(), Cupboard(), WetBrick(), Firework(), Scarecrow(), Sprinkler(), Cropplot(), ResearchTable(), Storage(), Chair(), Sign(), ThrowableAnchorStand() };
+        return blockPrefabs ??= new[]
+        {
+            Foundation(), Sail(), StationaryAnchor(), ThrowableAnchorStand(), SteeringWheel(), MotorWheel(), EngineControls(),
+            CookingStand<CookingStand>("CookingStand", "Raw_Mackerel"), CookingStand<CookingStand_Purifier>("PurifierStand", "Cup_SaltWater"), CookingPot(),
+            FuelTank(), PipeBlock(), BiofuelExtractor(), ElectricPurifier(), BatteryCharger(), Reciever(), Antenna(), ResearchTable(),
+            Door(), Cupboard(), Storage(), Chair(), WetBrick(), Firework(), Scarecrow(), Sprinkler(), Cropplot(), Sign(),
+            TikiPiece<TikiPole_Piece>("Tiki_Feet", 0).block, TikiPiece<TikiPole_Piece>("Tiki_Mid1", 1).block, TikiPiece<TikiPole_Piece>("Tiki_Mid2", 2).block, TikiHead(), TikiTotem()
+        };
     }
 
     private static T BlockPrefab<T>(string item, Vector3 size, bool walkable = false) where T : Block
@@ -124,7 +136,7 @@ public static partial class Scenes
         slot.gameObject.layer = LayerMask.NameToLayer("Item");
         slot.transform.localPosition = new Vector3(0f, 0.5f, 0f);
         slot.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.4f, 0.2f, 0.4f);
-        slot.Set("itemConnections", new System.Collections.Generic.List<CookItemConnection>
+        slot.Set("itemConnections", new List<CookItemConnection>
         {
             new CookItemConnection { cookableItem = ItemAsset(cookable), rawItem = Child(slot.transform, "Raw"), cookedItem = Child(slot.transform, "Cooked") }
         });
@@ -138,7 +150,7 @@ public static partial class Scenes
 
     private static Fuel FuelPart(Transform parent, int maxFuel)
     {
-        Fuel fuel = Add<Fuel>(parent, "Fuel").Set("fuelModels", new System.Collections.Generic.List<GameObject>()).Set("maxFuel", maxFuel);
+        Fuel fuel = Add<Fuel>(parent, "Fuel").Set("fuelModels", new List<GameObject>()).Set("maxFuel", maxFuel);
         fuel.fuelItem = ItemAsset("Plank");
         return fuel;
     }
@@ -161,9 +173,9 @@ public static partial class Scenes
         return block;
     }
 
-    private static System.Collections.Generic.List<Item_Base> ItemList(string name)
+    private static List<Item_Base> ItemList(string name)
     {
-        return name == null ? new System.Collections.Generic.List<Item_Base>() : new System.Collections.Generic.List<Item_Base> { ItemAsset(name) };
+        return name == null ? new List<Item_Base>() : new List<Item_Base> { ItemAsset(name) };
     }
 
     private static Tank TankPart(Transform parent, string name, MonoBehaviour_ID_Network reciever, FuelValue_FiltrationType type, float capacity, string input = null, string output = null)
@@ -265,7 +277,7 @@ public static partial class Scenes
         }
         Reciever_Dot dot = Engine.CreatePrefab("RecieverDot").AddComponent<Reciever_Dot>();
         dot.gameObject.AddComponent<RectTransform>();
-        dot.Set("dotNumberText", Add<UnityEngine.UI.Text>(dot.transform, "Number")).Set("dotImage", dot.gameObject.AddComponent<UnityEngine.UI.Image>());
+        dot.Set("dotNumberText", Add<Text>(dot.transform, "Number")).Set("dotImage", dot.gameObject.AddComponent<Image>());
         reciever.Set("dotPrefab", dot).Set("radarParent", Add<RectTransform>(reciever.transform, "Radar"));
         return block;
     }
@@ -323,7 +335,7 @@ public static partial class Scenes
             body.gameObject.AddComponent<WaterFloatDravelin_Rigidbody>().Set("body", body).enabled = false;
             return body;
         }
-        Part<Scarecrow>(block).Set("parts", new System.Collections.Generic.List<Rigidbody> { Part(0), Part(1), Part(2) });
+        Part<Scarecrow>(block).Set("parts", new List<Rigidbody> { Part(0), Part(1), Part(2) });
         return block;
     }
 
@@ -346,16 +358,16 @@ public static partial class Scenes
     private static void ResearchInventory(Transform canvas)
     {
         Inventory_ResearchTable inventory = Add<Inventory_ResearchTable>(canvas.Find("Inventory") ?? canvas, "ResearchTable");
-        inventory.gridLayoutGroup = Add<UnityEngine.UI.GridLayoutGroup>(inventory.transform, "Grid");
+        inventory.gridLayoutGroup = Add<GridLayoutGroup>(inventory.transform, "Grid");
         Slot slot = Engine.CreatePrefab("ResearchSlot").AddComponent<RectTransform>().gameObject.AddComponent<Slot>();
-        slot.imageComponent = Add<UnityEngine.UI.Image>(slot.transform, "Image");
-        slot.textComponent = Add<UnityEngine.UI.Text>(slot.transform, "Amount");
+        slot.imageComponent = Add<Image>(slot.transform, "Image");
+        slot.textComponent = Add<Text>(slot.transform, "Amount");
         inventory.slotPrefab = slot.gameObject;
         ResearchMenuItem item = Engine.CreatePrefab("ResearchMenuItem").AddComponent<ResearchMenuItem>();
-        item.Set("itemNameText", Add<UnityEngine.UI.Text>(item.transform, "Name")).Set("itemImage", Add<UnityEngine.UI.Image>(item.transform, "Image"))
-            .Set("learnButton", Add<UnityEngine.UI.Button>(item.transform, "Learn")).Set("learnedObject", Child(item.transform, "Learned"));
-        item.GetComponentInChildren<UnityEngine.UI.Button>().onClick.AddPersistentListener(item, nameof(ResearchMenuItem.Button_Learn));
-        UnityEngine.UI.Button research = Add<UnityEngine.UI.Button>(inventory.transform, "Research");
+        item.Set("itemNameText", Add<Text>(item.transform, "Name")).Set("itemImage", Add<Image>(item.transform, "Image"))
+            .Set("learnButton", Add<Button>(item.transform, "Learn")).Set("learnedObject", Child(item.transform, "Learned"));
+        item.GetComponentInChildren<Button>().onClick.AddPersistentListener(item, nameof(ResearchMenuItem.Button_Learn));
+        Button research = Add<Button>(inventory.transform, "Research");
         research.onClick.AddPersistentListener(inventory, nameof(Inventory_ResearchTable.Button_Research));
         inventory.Set("menuItemPrefab", item).Set("menuItemParent", Child(inventory.transform, "MenuItems").transform);
     }
@@ -398,6 +410,34 @@ public static partial class Scenes
         Block block = BlockPrefab<Block>("Sign", new Vector3(1f, 1f, 0.2f));
         Part<RaycastInteractable>(block);
         Part<TrophyTextwriter>(block).Set("textMesh", Part<TMPro.TextMeshPro>(block, "Text"));
+        return block;
+    }
+
+    private static T TikiPiece<T>(string item, int index) where T : TikiPole_Piece
+    {
+        Block block = BlockPrefab<Block>(item, new Vector3(0.5f, 0.2f, 0.5f));
+        BoxCollider model = Part<BoxCollider>(block, "Model");
+        model.size = new Vector3(0.5f, 0.9f, 0.5f);
+        model.center = new Vector3(0f, 0.5f, 0f);
+        model.gameObject.layer = block.gameObject.layer;
+        T piece = Part<T>(block).Set("tikiPoleIndex", (TikiPole_Piece.TIKIPIECEINDEX)index);
+        piece.block = block;
+        return piece;
+    }
+
+    private static Block TikiHead()
+    {
+        TikiPole_Head head = TikiPiece<TikiPole_Head>("Tiki_Head", 3).Set("completedTotem", ItemAsset("TikiTotem")).Set("tikiMask", ItemAsset("TikiMask"));
+        head.Set("emitter_spin", new StudioEventEmitterSustain { eventEmitter = Part<FMODUnity.StudioEventEmitter>(head.block) });
+        return head.block;
+    }
+
+    private static Block TikiTotem()
+    {
+        Block block = BlockPrefab<Block>("TikiTotem", new Vector3(0.5f, 4f, 0.5f));
+        TrophyHolder.TrophyModel mask = new TrophyHolder.TrophyModel { item = ItemAsset("TikiMask"), model = Child(block.transform, "Mask") };
+        mask.model.SetActive(false);
+        Part<TrophyHolder>(block, "Holder").Set("trophyModels", new[] { mask });
         return block;
     }
 

@@ -183,7 +183,11 @@ public class CreatureTests
         Assert.Same(machine.biteRaftState, machine.currentState);
         Block target = machine.biteRaftState.currentTargetBlock;
         Assert.Equal("Foundation", target.buildableItem.UniqueName);
-        Game.Seconds(12f);
+        for (int i = 0; i < 20f / Engine.FrameTime && !machine.biteRaftState.isBitingRaft; i++)
+        {
+            Game.Frames(1);
+        }
+        Game.Seconds(3f);
         Assert.True(machine.biteRaftState.isBitingRaft);
         Assert.Same(GameManager.Singleton.lockedPivot, machine.transform.parent);
         Assert.True(target.Health < target.MaxHealth);

@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -11,6 +10,14 @@ public class RaftTests
     private static RaftBounds Bounds => ComponentManager<RaftBounds>.Value;
 
     private static Raft Raft => ComponentManager<Raft>.Value;
+
+    /// <summary>A new normal game, a second after its start.</summary>
+    private static void Load()
+    {
+        GameManager.GameMode = GameMode.Normal;
+        Game.Load(Scenes.MainScene);
+        Game.Seconds(1f);
+    }
 
     private static T Place<T>(string item, Vector3 localPosition) where T : Component
     {
@@ -67,8 +74,8 @@ public class RaftTests
     [Fact]
     public void TheRaftFloatsWithItsFoundationsAndDrifts()
     {
-        Game.Load(Scenes.MainScene);
-        Game.Seconds(3f);
+        Load();
+        Game.Seconds(2f);
         Assert.True(Drift(2f).z > 1f);
         Assert.Equal(4, BlockCreator.FoundationCount);
         Assert.Equal(4, Bounds.FoundationCount);
@@ -81,7 +88,7 @@ public class RaftTests
     [Fact]
     public void BlocksArePlacedDamagedAndRemovedByTheBlockCreator()
     {
-        Game.Load(Scenes.MainScene);
+        Load();
         BlockCreator creator = Player.BlockCreator;
         Player.Inventory.AddItem("Plank", 5);
         Item_Base foundation = ItemManager.GetItemByName("Foundation");
@@ -111,8 +118,7 @@ public class RaftTests
     [Fact]
     public void SailsEnginesSteeringAndAnchorsMoveAndHoldTheRaft()
     {
-        Game.Load(Scenes.MainScene);
-        Game.Seconds(1f);
+        Load();
         Sail sail = Place<Sail>("Sail", new Vector3(1.5f, 0.6f, 0f));
         Press(KeyCode.E, sail.OnIsRayed);
         Assert.True(sail.open);
@@ -155,8 +161,7 @@ public class RaftTests
     [Fact]
     public void AThrownAnchorHoldsTheRaft()
     {
-        Game.Load(Scenes.MainScene);
-        Game.Seconds(1f);
+        Load();
         Anchor_Throwable_Stand stand = Place<Anchor_Throwable_Stand>("Anchor_Throwable", new Vector3(1.5f, 0.6f, 1.5f));
         Game.Frames(1);
         Assert.True(stand.Deserialize(new Message_NetworkBehaviour_SteamID(Messages.ConnectThrowableAnchorStand, stand, Player.steamID), Player.steamID));
@@ -175,8 +180,7 @@ public class RaftTests
     [Fact]
     public void RawFoodCooksOnAStandWithFuelAndIsCollected()
     {
-        Game.Load(Scenes.MainScene);
-        Game.Seconds(1f);
+        Load();
         CookingStand stand = PlaceInView<CookingStand>("CookingStand", new Vector3(0f, 0.5f, 0f));
         Player.Inventory.AddItem("Plank", 2);
         Hold();
@@ -200,8 +204,7 @@ public class RaftTests
     [Fact]
     public void ARecipeCooksInThePotWithFuelAndItsPortionsAreCollected()
     {
-        Game.Load(Scenes.MainScene);
-        Game.Seconds(1f);
+        Load();
         CookingTable_Pot pot = Place<CookingTable_Pot>("CookingPot", new Vector3(0f, 0.6f, 1.5f));
         CookingTable_Slot[] slots = pot.GetComponentsInChildren<CookingTable_Slot>();
         FuelNetwork fuel = pot.GetComponentInChildren<FuelNetwork>();
@@ -233,8 +236,7 @@ public class RaftTests
     [Fact]
     public void SaltWaterIsPurifiedOnAStandIntoAnEmptyCup()
     {
-        Game.Load(Scenes.MainScene);
-        Game.Seconds(1f);
+        Load();
         CookingStand_Purifier stand = PlaceInView<CookingStand_Purifier>("PurifierStand", new Vector3(0f, 0.5f, 0f));
         Player.Inventory.AddItem("Plank", 1);
         Hold();
@@ -253,8 +255,7 @@ public class RaftTests
     [Fact]
     public void TheElectricPurifierPumpsFreshWaterWhileItsBatteryLasts()
     {
-        Game.Load(Scenes.MainScene);
-        Game.Seconds(1f);
+        Load();
         Electric_Purifier purifier = Place<Electric_Purifier>("ElectricPurifier", new Vector3(0f, 0.6f, 1.5f));
         Game.Seconds(3f);
         Assert.Equal(0f, purifier.tank.CurrentTankAmount);
@@ -274,8 +275,7 @@ public class RaftTests
     [Fact]
     public void FuelIsPouredIntoTanksExtractedAndTakenOutAndPipesJoinTanks()
     {
-        Game.Load(Scenes.MainScene);
-        Game.Seconds(1f);
+        Load();
         Tank tank = Place<Tank>("FuelTank", new Vector3(0f, 0.6f, 1.5f));
         Tank other = Place<Tank>("FuelTank", new Vector3(3f, 0.6f, 1.5f));
         Pipe Pipe(Tank t) => t.GetComponentInParent<Block>().GetComponentInChildren<Pipe>();
@@ -315,8 +315,7 @@ public class RaftTests
     [Fact]
     public void BatteriesAreInsertedDrainedTakenOutAndChargedFromFuel()
     {
-        Game.Load(Scenes.MainScene);
-        Game.Seconds(1f);
+        Load();
         BatteryCharger charger = Place<BatteryCharger>("BatteryCharger", new Vector3(0f, 0.6f, 1.5f));
         Hold("Battery");
         Player.Inventory.GetSelectedHotbarSlot().SetUses(10);
@@ -337,17 +336,15 @@ public class RaftTests
         Press(KeyCode.E, charger.batteryL.OnIsRayed);
         Assert.True(charger.batteryL.BatterySlotIsEmpty);
         Assert.False(charger.batteryL.On);
-        Slot slot = Player.Inventory.GetSlot(0);
-        Assert.Equal(17, System.Array.Find(new[] { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11 }.Select(Player.Inventory.GetSlot).ToArray(), s => s.GetItemBase()?.UniqueName == "Battery").itemInstance.Uses);
+        Assert.Equal(17, Player.Inventory.allSlots.Find(s => s.GetItemBase()?.UniqueName == "Battery").itemInstance.Uses);
         Assert.Empty(Game.Errors);
     }
 
     [Fact]
     public void BlocksAreSavedAndRestoredWithTheWorld()
     {
-        Game.Load(Scenes.MainScene);
+        Load();
         string world = SaveAndLoad.CurrentGameFileName = "Raft world";
-        Game.Seconds(1f);
         Sail sail = Place<Sail>("Sail", new Vector3(1.5f, 0.6f, 0f));
         Press(KeyCode.E, sail.OnIsRayed);
         CookingStand stand = Place<CookingStand>("CookingStand", new Vector3(0f, 0.6f, 1.5f));
@@ -375,8 +372,7 @@ public class RaftTests
     [Fact]
     public void AntennasConnectToTheRecieverWhichFindsAFrequency()
     {
-        Game.Load(Scenes.MainScene);
-        Game.Seconds(1f);
+        Load();
         Reciever reciever = Place<Reciever>("Reciever", new Vector3(0f, 0.6f, 1.5f));
         Reciever_Antenna[] antennas = { Place<Reciever_Antenna>("Antenna", new Vector3(4.5f, 0.6f, 1.5f)), Place<Reciever_Antenna>("Antenna", new Vector3(-4.5f, 0.6f, 1.5f)) };
         Game.Frames(2);
@@ -416,8 +412,7 @@ public class RaftTests
     [Fact]
     public void DoorsAndCupboardsOpenAndCloseBricksDryAndFireworksExplode()
     {
-        Game.Load(Scenes.MainScene);
-        Game.Seconds(1f);
+        Load();
         Door door = Place<Door>("Door", new Vector3(0f, 0.6f, 1.5f));
         Press(KeyCode.E, door.OnIsRayed);
         Assert.True(door.open);
@@ -456,8 +451,7 @@ public class RaftTests
     [Fact]
     public void ACropIsPlantedWateredBySprinklerGrowsAndIsHarvestedAndAScarecrowWearsDown()
     {
-        Game.Load(Scenes.MainScene);
-        Game.Seconds(1f);
+        Load();
         Cropplot cropplot = Place<Cropplot>("Cropplot", new Vector3(1.5f, 0.6f, 0f));
         PlantationSlot slot = cropplot.plantationSlots[0];
         Hold("Seed_Potato");
@@ -499,8 +493,7 @@ public class RaftTests
     [Fact]
     public void TheBlockLookedAtIsPaintedWithThePaintBrush()
     {
-        Game.Load(Scenes.MainScene);
-        Game.Seconds(1f);
+        Load();
         Hold("PaintBrush");
         Input.SetAxis("Mouse Y", -100f);
         Game.Frames(1);
@@ -518,8 +511,7 @@ public class RaftTests
     [Fact]
     public void AnItemIsResearchedAtTheTableAndABlueprintLearned()
     {
-        Game.Load(Scenes.MainScene);
-        Game.Seconds(1f);
+        Load();
         ResearchTable table = Place<ResearchTable>("ResearchTable", new Vector3(0f, 0.6f, 1.5f));
         Inventory_ResearchTable research = table.InventoryReference;
         ResearchMenuItem cupboard = research.GetMenuItems().Find(menuItem => menuItem.GetItem().UniqueName == "Cupboard");
@@ -552,8 +544,7 @@ public class RaftTests
     [Fact]
     public void AStorageIsOpenedFilledAndClosedAndAChairSatOn()
     {
-        Game.Load(Scenes.MainScene);
-        Game.Seconds(1f);
+        Load();
         Storage_Small storage = Place<Storage_Small>("Storage_Small", new Vector3(0f, 0.6f, 1.5f));
         Hold("Plank", 5);
         storage.OnIsRayed();
@@ -585,8 +576,7 @@ public class RaftTests
     [Fact]
     public void ASignIsWrittenOnWithinItsLimits()
     {
-        Game.Load(Scenes.MainScene);
-        Game.Seconds(1f);
+        Load();
         TrophyTextwriter sign = Place<TrophyTextwriter>("Sign", new Vector3(0f, 0.6f, 1.5f));
         Game.Frames(1);
         Press(KeyCode.E, ((IRaycastable)sign).OnIsRayed);
@@ -598,6 +588,23 @@ public class RaftTests
         Assert.Equal("Hello raft", sign.GetText());
         Assert.False(sign.GetIsBeingEdited());
         Assert.Equal(MenuType.None, CanvasHelper.ActiveMenu);
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
+    public void ATikiTotemStackedInOrderIsCompleted()
+    {
+        Load();
+        string[] pieces = { "Tiki_Feet", "Tiki_Mid1", "Tiki_Mid2", "Tiki_Head" };
+        for (int i = 0; i < pieces.Length; i++)
+        {
+            Place<Block>(pieces[i], new Vector3(3f, 0.5f + i, 0f));
+        }
+        Game.Seconds(10f);
+        Assert.DoesNotContain(BlockCreator.GetPlacedBlocks(), block => System.Array.IndexOf(pieces, block.buildableItem.UniqueName) >= 0);
+        Block totem = BlockCreator.GetPlacedBlocks().Find(block => block.buildableItem.UniqueName == "TikiTotem");
+        Assert.Equal(new Vector3(3f, 0.5f, 0f), totem.transform.localPosition);
+        Assert.True(totem.transform.Find("Mask").gameObject.activeSelf);
         Assert.Empty(Game.Errors);
     }
 }

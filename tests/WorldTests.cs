@@ -25,9 +25,9 @@ public class WorldTests
         return condition();
     }
 
-    private static void SailToTheNearestChunkPoint(Transform raft)
+    private static void SailToTheLandmarkOrNearestChunkPoint(Transform raft)
     {
-        ChunkPoint point = ComponentManager<ChunkManager>.Value.ChunkPoints.OrderBy(p => p.worldPosition.DistanceXZ(raft.position)).First();
+        ChunkPoint point = ComponentManager<ChunkManager>.Value.ChunkPoints.OrderBy(p => p.landmark == null).ThenBy(p => p.worldPosition.DistanceXZ(raft.position)).First();
         raft.position = point.worldPosition + new Vector3(100f, 0f, 0f);
     }
 
@@ -36,7 +36,7 @@ public class WorldTests
     {
         Landmark landmark = Load();
         Transform raft = ComponentManager<Raft>.Value.transform;
-        SailToTheNearestChunkPoint(raft);
+        SailToTheLandmarkOrNearestChunkPoint(raft);
         Assert.True(Within(2.1f, () => landmark.isSpawned));
         Assert.True(landmark.gameObject.activeSelf);
         Assert.Contains(ComponentManager<ChunkManager>.Value.ChunkPoints, p => p.landmark == landmark && p.worldPosition == landmark.transform.position);
@@ -54,7 +54,7 @@ public class WorldTests
         Assert.False(landmark.gameObject.activeSelf);
         Game.Frames(1);
         Assert.All(treasures, t => Assert.True(t == null));
-        SailToTheNearestChunkPoint(raft);
+        SailToTheLandmarkOrNearestChunkPoint(raft);
         Assert.True(Within(2.1f, () => landmark.isSpawned));
         Assert.InRange(landmark.transform.position.DistanceXZ(raft.position), 0f, 600f);
         Assert.True(barrel.gameObject.activeSelf);
@@ -67,7 +67,7 @@ public class WorldTests
     {
         Landmark landmark = Load();
         Transform raft = ComponentManager<Raft>.Value.transform;
-        SailToTheNearestChunkPoint(raft);
+        SailToTheLandmarkOrNearestChunkPoint(raft);
         Assert.True(Within(2.1f, () => landmark.isSpawned));
         LandmarkEntitySpawner[] spawners = landmark.spawners.OrderBy(s => s.spawnerIndex).ToArray();
         Assert.NotNull(spawners[0].spawnedEntityBehaviour);
@@ -122,7 +122,7 @@ public class WorldTests
     public void TheMetalDetectorFindsATreasureAndTheShovelDigsUpItsLoot()
     {
         Landmark landmark = Load();
-        SailToTheNearestChunkPoint(ComponentManager<Raft>.Value.transform);
+        SailToTheLandmarkOrNearestChunkPoint(ComponentManager<Raft>.Value.transform);
         Assert.True(Within(2.1f, () => landmark.isSpawned));
         TreasurePoint treasure = TreasuresOf(landmark).OrderBy(t => t.transform.localPosition.x).Last();
         Player.transform.SetParent(null);
@@ -160,7 +160,7 @@ public class WorldTests
     {
         Landmark landmark = Load();
         Transform raft = ComponentManager<Raft>.Value.transform;
-        SailToTheNearestChunkPoint(raft);
+        SailToTheLandmarkOrNearestChunkPoint(raft);
         Assert.True(Within(2.1f, () => landmark.isSpawned));
         GameObject fireflies = landmark.transform.Find("Fireflies").gameObject;
         FMODUnity.StudioEventEmitter ambience = ComponentManager<SoundManager>.Value.transform.Find("IslandAmbience").GetComponent<FMODUnity.StudioEventEmitter>();
@@ -224,7 +224,7 @@ public class WorldTests
     public void ThornsHurtThePlayerAndReachingTheLandmarkUnlocksItsAchievement()
     {
         Landmark landmark = Load();
-        SailToTheNearestChunkPoint(ComponentManager<Raft>.Value.transform);
+        SailToTheLandmarkOrNearestChunkPoint(ComponentManager<Raft>.Value.transform);
         Assert.True(Within(2.1f, () => landmark.isSpawned));
         Player.transform.SetParent(null);
         Player.transform.position = landmark.transform.Find("Thorns").position;
@@ -240,7 +240,7 @@ public class WorldTests
     public void AWrongKeypadCodeIsRefusedAndTheRightOneOpensTheDoor()
     {
         Landmark landmark = Load();
-        SailToTheNearestChunkPoint(ComponentManager<Raft>.Value.transform);
+        SailToTheLandmarkOrNearestChunkPoint(ComponentManager<Raft>.Value.transform);
         Assert.True(Within(2.1f, () => landmark.isSpawned));
         Keypad keypad = landmark.GetComponentInChildren<Keypad>();
         Transform door = landmark.transform.Find("Door");
