@@ -17,7 +17,7 @@ public static class Game
     public static readonly string DataPath = Path.Combine(Path.GetTempPath(), "raft-tests-" + Environment.ProcessId);
 
     /// <summary>Loads the scene as the player does (registering the scenes the first time) and runs its first frames.</summary>
-    public static void Load(string scene, int frames = 5)
+    public static void Load(string scene, int frames = 5, GameMode mode = GameMode.Normal)
     {
         if (!started)
         {
@@ -33,15 +33,16 @@ public static class Game
             };
         }
         Errors.Clear();
-        NewRun(scene);
+        NewRun(scene, mode);
         SceneManager.LoadScene(scene);
         Frames(frames);
     }
 
     /// <summary>As a new run would: the game the last test left running ends, and started on MainScene, the persistent
     /// network hosts a new single-player game again, as Dravelin_Network.OnEnable does at the program's start.</summary>
-    private static void NewRun(string scene)
+    private static void NewRun(string scene, GameMode mode)
     {
+        GameManager.GameMode = mode;
         Dravelin_Network network = ComponentManager<Dravelin_Network>.Value;
         if (network == null)
         {

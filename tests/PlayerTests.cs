@@ -7,8 +7,7 @@ public class PlayerTests
 {
     private static Network_Player LoadPlayer(GameMode mode = GameMode.Normal)
     {
-        GameModeValueManager.SelectCurrentGameMode(mode);
-        Game.Load(Scenes.MainScene);
+        Game.Load(Scenes.MainScene, mode: mode);
         Game.Seconds(1f);
         return ComponentManager<Dravelin_Network>.Value.GetLocalPlayer();
     }

@@ -14,7 +14,6 @@ public class RaftTests
     /// <summary>A new normal game, a second after its start.</summary>
     private static void Load()
     {
-        GameManager.GameMode = GameMode.Normal;
         Game.Load(Scenes.MainScene);
         Game.Seconds(1f);
     }

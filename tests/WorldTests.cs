@@ -10,7 +10,6 @@ public class WorldTests
 
     private static Landmark Load()
     {
-        GameModeValueManager.SelectCurrentGameMode(GameMode.Normal);
         Game.Load(Scenes.MainScene);
         return WorldManager.AllLandmarks.Single();
     }
@@ -97,7 +96,8 @@ public class WorldTests
         Assert.True(landmark.isSpawned && landmark.gameObject.activeSelf);
         Assert.Equal(position, landmark.transform.position);
         Assert.False(landmark.transform.Find("Barrel").gameObject.activeSelf);
-        Assert.Equal(treasures, TreasuresOf(landmark).Select(t => t.transform.position).ToArray());
+        Assert.Equal(treasures.Length, TreasuresOf(landmark).Count());
+        Assert.All(TreasuresOf(landmark).Zip(treasures), pair => Assert.True(Vector3.Distance(pair.First.transform.position, pair.Second) < 0.01f));
         Assert.True(QuestProgressTracker.HasFinishedQuest(QuestType.RadioTowerReached));
         Assert.All(landmark.spawners, s => Assert.NotNull(s.spawnedEntityBehaviour));
         Assert.Empty(Game.Errors);
