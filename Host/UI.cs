@@ -12,7 +12,8 @@ public static partial class Scenes
         ChatPart(canvas.transform);
         NotificationsPart(canvas.transform);
         DisplayTextSlots(helper.displayTextManager, 4);
-        AddMenus(helper, (MenuType.BuildMenu, BuildMenuPart(canvas.transform)), (MenuType.PaintMenu, ColorMenuPart(canvas.transform)));
+        AddMenus(helper, (MenuType.BuildMenu, BuildMenuPart(canvas.transform)), (MenuType.PaintMenu, ColorMenuPart(canvas.transform)),
+            (MenuType.Inventory, canvas.GetComponentInChildren<PlayerInventory>().gameObject));
         new GameObject("NoteBook").AddComponent<NoteBook>();
         NoteBookNotePickup note = new GameObject("NoteBookNote_1").AddComponent<NoteBookNotePickup>();
         note.pickupItemType = PickupItemType.NoteBookNote;

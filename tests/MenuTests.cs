@@ -327,6 +327,29 @@ public class MenuTests
         Assert.Empty(Game.Errors);
     }
 
+    [Fact]
+    public void TheResearchMenuOpensAtTheTableAndClosesWithCancel()
+    {
+        Game.Load(Scenes.MainScene);
+        Game.Seconds(1f);
+        Network_Player player = ComponentManager<Network_Player>.Value;
+        RGD_Block data = new RGD_Block(ItemManager.GetItemByName("ResearchTable"), new Vector3(0f, 0.6f, 1.5f), Vector3.zero);
+        player.BlockCreator.Deserialize(new Message_BlockCreator_Create(Messages.BlockCreator_Create, player.BlockCreator, data, -1, false), player.steamID);
+        ResearchTable table = BlockCreator.GetPlacedBlocks()[^1].GetComponentInChildren<ResearchTable>();
+        Input.SetKey(KeyCode.E, true);
+        Game.Frames(1);
+        table.OnIsRayed();
+        Input.SetKey(KeyCode.E, false);
+        Assert.Equal(MenuType.Inventory, CanvasHelper.ActiveMenu);
+        Assert.True(GameObject.Find("PlayerInventory") && GameObject.Find("Research"));
+        Game.Seconds(0.2f);
+        Press(KeyCode.Escape);
+        Assert.Equal(MenuType.None, CanvasHelper.ActiveMenu);
+        Assert.False(table.IsOccupied);
+        Assert.False(GameObject.Find("PlayerInventory") || GameObject.Find("Research"));
+        Assert.Empty(Game.Errors);
+    }
+
     private static void Hold(Network_Player player, string item)
     {
         player.Inventory.AddItem(item, 1);
