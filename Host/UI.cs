@@ -86,7 +86,7 @@ public static partial class Scenes
         Transform panel = Child(menu.transform, "BuildPanel").transform;
         menu.Set("buildPanel", panel.gameObject).Set("selectedBlockImage", Add<Image>(panel, "SelectedBlockImage"))
             .Set("selectedBlockName", UIText(panel, "SelectedBlockName")).Set("selectedBlockDescription", UIText(panel, "SelectedBlockDescription"))
-            .Set("costColletionPanel", Costs(panel, "PanelCost")).Set("costColletionCursor", Costs(menu.transform, "CursorCost"));
+            .Set("costColletionPanel", Costs(panel, "PanelCost", true)).Set("costColletionCursor", Costs(menu.transform, "CursorCost", false));
         foreach ((string category, string[] blocks) in new[] { ("Foundations", new[] { "Foundation" }), ("Navigation", new[] { "Sail", "SteeringWheel" }) })
         {
             BuildMenuItem_SelectMainCategory main = Add<BuildMenuItem_SelectMainCategory>(panel, category);
@@ -100,17 +100,30 @@ public static partial class Scenes
         }
         return panel.gameObject;
 
-        static CostCollection Costs(Transform parent, string name)
+        static CostCollection Costs(Transform parent, string name, bool crafting)
         {
             CostCollection costs = Add<CostCollection>(parent, name);
             GameObject sub = Engine.CreatePrefab(name + "Item");
             sub.AddComponent<RectTransform>();
             Image image = Add<Image>(sub.transform, "Icon");
-            sub.AddComponent<BuildingUI_CostBox_Sub>().itemImage = image;
+            BuildingUI_CostBox_Sub subPart = crafting ? sub.AddComponent<BuildingUI_Costbox_Sub_Crafting>() : sub.AddComponent<BuildingUI_CostBox_Sub>();
+            subPart.itemImage = image;
+            if (crafting)
+            {
+                Button quickCraft = Add<Button>(sub.transform, "QuickCraft");
+                quickCraft.gameObject.SetActive(false);
+                quickCraft.onClick.AddPersistentListener(subPart, nameof(BuildingUI_Costbox_Sub_Crafting.OnQuickCraft));
+                subPart.Set("quickCraftButton", quickCraft);
+            }
             BuildingUI_CostBox[] boxes = new BuildingUI_CostBox[2];
             for (int i = 0; i < boxes.Length; i++)
             {
-                boxes[i] = Add<BuildingUI_CostBox>(costs.transform, "Cost" + i).Set("subPrefab", sub.GetComponent<BuildingUI_CostBox_Sub>());
+                boxes[i] = crafting ? Add<BuildingUI_CostBox_CraftingCost>(costs.transform, "Cost" + i) : Add<BuildingUI_CostBox>(costs.transform, "Cost" + i);
+                boxes[i].Set("subPrefab", subPart);
+                if (crafting)
+                {
+                    boxes[i].Set("canvasGroup", boxes[i].gameObject.AddComponent<CanvasGroup>());
+                }
                 boxes[i].Set("subParent", Child(boxes[i].transform, "Items").transform).Set("label", UIText(boxes[i].transform, "Amount"))
                     .Set("displayName", UIText(boxes[i].transform, "Name")).Set("radialImage", Add<Image>(boxes[i].transform, "Radial"));
             }

@@ -508,6 +508,41 @@ public class RaftTests
     }
 
     [Fact]
+    public void TheBuildMenuShowsABlocksCostsAndAMaterialIsQuickCraftedFromTheInventory()
+    {
+        Load();
+        Hold("Hammer");
+        Player.Inventory.AddItem("Plank", 6);
+        Player.Inventory.AddItem("Thatch", 2);
+        Assert.True(ComponentManager<CanvasHelper>.Value.OpenMenuCloseOther(MenuType.BuildMenu, true));
+        ExecuteEvents.Execute(GameObject.Find("Navigation"), new PointerEventData(EventSystem.current), ExecuteEvents.pointerEnterHandler);
+        ExecuteEvents.Execute(GameObject.Find("SelectSteeringWheel"), new PointerEventData(EventSystem.current), ExecuteEvents.pointerEnterHandler);
+        Game.Frames(2);
+        BuildingUI_CostBox[] boxes = GameObject.Find("PanelCost").GetComponentsInChildren<BuildingUI_CostBox>();
+        Text Amount(int box) => boxes[box].transform.Find("Amount").GetComponent<Text>();
+        Assert.Equal("6/6", Amount(0).text);
+        Assert.Equal("0/2", Amount(1).text);
+        Assert.Equal(0.5f, boxes[1].GetComponent<CanvasGroup>().alpha);
+
+        BuildingUI_Costbox_Sub_Crafting plank = boxes[0].GetComponentInChildren<BuildingUI_Costbox_Sub_Crafting>();
+        ExecuteEvents.Execute(plank.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerEnterHandler);
+        Assert.Null(plank.GetComponentInChildren<Button>());
+        BuildingUI_Costbox_Sub_Crafting rope = boxes[1].GetComponentInChildren<BuildingUI_Costbox_Sub_Crafting>();
+        ExecuteEvents.Execute(rope.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerEnterHandler);
+        Assert.Equal("Rope", Player.Inventory.itemNameText.text);
+        Game.Frames(1);
+        Button quickCraft = rope.GetComponentInChildren<Button>();
+        Assert.True(quickCraft.interactable);
+        ExecuteEvents.Execute(quickCraft.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+        Game.Frames(1);
+        Assert.Equal(1, Player.Inventory.GetItemCount("Rope"));
+        Assert.Equal(0, Player.Inventory.GetItemCount("Thatch"));
+        Assert.Equal("1/2", Amount(1).text);
+        Assert.False(quickCraft.interactable);
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
     public void AnItemIsResearchedAtTheTableAndABlueprintLearned()
     {
         Load();
