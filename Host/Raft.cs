@@ -57,7 +57,7 @@ public static partial class Scenes
             CookingStand<CookingStand>("CookingStand", "Raw_Mackerel"), CookingStand<CookingStand_Purifier>("PurifierStand", "Cup_SaltWater"), CookingPot(),
             FuelTank(), PipeBlock(), BiofuelExtractor(), ElectricPurifier(), BatteryCharger(), Reciever(), Antenna(), ResearchTable(),
             Door(), Cupboard(), Storage(), Chair(), WetBrick(), Firework(), Scarecrow(), Sprinkler(), Cropplot(), Sign(),
-            TikiPiece<TikiPole_Piece>("Tiki_Feet", 0).block, TikiPiece<TikiPole_Piece>("Tiki_Mid1", 1).block, TikiPiece<TikiPole_Piece>("Tiki_Mid2", 2).block, TikiHead(), TikiTotem()
+            TikiPiece<TikiPole_Piece>("Tiki_Feet", 0).block, TikiPiece<TikiPole_Piece>("Tiki_Mid1", 1).block, TikiPiece<TikiPole_Piece>("Tiki_Mid2", 2).block, TikiHead(), TikiTotem(), Recipe()
         };
     }
 
@@ -438,6 +438,24 @@ public static partial class Scenes
         TrophyHolder.TrophyModel mask = new TrophyHolder.TrophyModel { item = ItemAsset("TikiMask"), model = Child(block.transform, "Mask") };
         mask.model.SetActive(false);
         Part<TrophyHolder>(block, "Holder").Set("trophyModels", new[] { mask });
+        return block;
+    }
+
+    private static Block Recipe()
+    {
+        Block block = BlockPrefab<Block>("Recipe_FishStew", new Vector3(0.5f, 0.7f, 0.1f));
+        CostCollection costs = Part<CostCollection>(block, "Ingredients");
+        BuildingUI_CostBox_Sub sub = Engine.CreatePrefab("RecipeIngredient").AddComponent<RectTransform>().gameObject.AddComponent<BuildingUI_CostBox_Sub>();
+        sub.itemImage = Add<Image>(sub.transform, "Icon");
+        BuildingUI_CostBox[] boxes = Enumerable.Range(0, 2).Select(i => (BuildingUI_CostBox)Add<BuildingUI_CostBox_CookingpotRecipe>(costs.transform, "Cost" + i)).ToArray();
+        foreach (BuildingUI_CostBox box in boxes)
+        {
+            box.Set("subPrefab", sub).Set("subParent", box.transform).Set("labelTextMeshPro", Add<TMPro.TextMeshProUGUI>(box.transform, "Amount"));
+        }
+        costs.Set("costBoxes", boxes);
+        Part<CookingTable_Recipe_UI>(block).Set("showRecipeInStart", true).Set("recipe", Resources.Load<SO_CookingTable_Recipe>("CookingPot_RecipeAssets/FishStew"))
+            .Set("costCollection", costs).Set("recipeTypeLabel", Part<TMPro.TextMeshProUGUI>(block, "Type")).Set("recipeLabel", Part<TMPro.TextMeshProUGUI>(block, "Name"))
+            .Set("recipeImage", Part<Image>(block, "Image"));
         return block;
     }
 

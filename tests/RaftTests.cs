@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -508,9 +509,15 @@ public class RaftTests
     }
 
     [Fact]
-    public void TheBuildMenuShowsABlocksCostsAndAMaterialIsQuickCraftedFromTheInventory()
+    public void TheCostsOfARecipeAndABlockAreShownAndAMaterialIsQuickCraftedFromTheInventory()
     {
         Load();
+        CookingTable_Recipe_UI recipe = Place<CookingTable_Recipe_UI>("Recipe_FishStew", new Vector3(0f, 0.6f, 1.5f));
+        Game.Frames(1);
+        Assert.Equal("Fish stew", recipe.transform.Find("Name").GetComponent<TMPro.TextMeshProUGUI>().text);
+        Assert.Equal(new[] { "Raw_Mackerel", "Raw_Potato" }, recipe.GetComponentsInChildren<BuildingUI_CostBox_Sub>().Select(sub => sub.item.UniqueName));
+        Assert.All(recipe.GetComponentsInChildren<BuildingUI_CostBox>(), box => Assert.Equal("x1", box.transform.Find("Amount").GetComponent<TMPro.TextMeshProUGUI>().text));
+
         Hold("Hammer");
         Player.Inventory.AddItem("Plank", 6);
         Player.Inventory.AddItem("Thatch", 2);
