@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Concurrent;
 using System.Linq;
 using System.Threading;
@@ -20,7 +21,7 @@ public static partial class Scenes
         network.connectTimeoutTime = 10f;
         go.AddComponent<LoadSceneManager>();
         go.AddComponent<NetworkUpdateManager>();
-        if (Environment.GetCommandLineArgs().Any(arg => arg.Contains(Dravelin_Network.CONNECT) && arg.EndsWith(":PW")))
+        if (Environment.GetCommandLineArgs().Any(arg => arg.Contains(Dravelin_Network.CONNECT)))
         {
             go.AddComponent<Keyboard>();
         }
@@ -55,11 +56,14 @@ public static partial class Scenes
         }
     }
 
-    /// <summary>The keyboard of a process started with the connect argument of a password-protected game: each line
-    /// read from standard input is typed into the open join password box, whose Join button is then clicked.</summary>
+    /// <summary>The keyboard of a process started with the connect argument: each line read from standard input is typed
+    /// into the open join password box, whose Join button is then clicked, or in the game into the chat, opened and sent
+    /// with Return.</summary>
     private class Keyboard : MonoBehaviour
     {
         private static readonly ConcurrentQueue<string> lines = new ConcurrentQueue<string>();
+
+        private bool typing;
 
         private void Awake()
         {
@@ -75,11 +79,33 @@ public static partial class Scenes
         private void Update()
         {
             JoinPasswordBox box = FindObjectOfType<JoinPasswordBox>();
+            ChatTextFieldController chat = ComponentManager<ChatTextFieldController>.Value;
             if (box != null && box.IsOpen && lines.TryDequeue(out string line))
             {
                 box.GetComponentInChildren<InputField>().text = line;
                 box.GetComponentInChildren<Button>().onClick.Invoke();
             }
+            else if (chat != null && !typing && lines.TryDequeue(out line))
+            {
+                StartCoroutine(Chat(chat.GetComponentInChildren<InputField>(true), line));
+            }
+        }
+
+        private IEnumerator Chat(InputField field, string line)
+        {
+            typing = true;
+            yield return Press(KeyCode.Return);
+            field.text = line;
+            yield return Press(KeyCode.Return);
+            typing = false;
+        }
+
+        private static IEnumerator Press(KeyCode key)
+        {
+            Input.SetKey(key, true);
+            yield return null;
+            Input.SetKey(key, false);
+            yield return null;
         }
     }
 }

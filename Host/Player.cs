@@ -87,9 +87,17 @@ public static partial class Scenes
         meshPathBase.pathPrefab = path.AddComponent<MeshPath_Zipline>();
     }
 
-    private static void BedPrefab()
+    private static Bed bedPrefab;
+
+    /// <summary>The bed, a block that BlockCreator builds too.</summary>
+    private static Bed BedPrefab()
     {
+        if (bedPrefab != null)
+        {
+            return bedPrefab;
+        }
         GameObject go = Engine.CreatePrefab("Bed");
+        go.tag = "Bed";
         go.layer = LayerMask.NameToLayer("Block");
         go.AddComponent<BoxCollider>().size = new Vector3(1f, 0.5f, 2f);
         go.AddComponent<RaycastInteractable>();
@@ -97,8 +105,9 @@ public static partial class Scenes
         attach.firstPersonParent = attach.thirdPersonParent = Child(go.transform, "SleepPoint").transform;
         attach.stopCarryPlayerTransform = Child(go.transform, "ExitPoint").transform;
         attach.stopCarryPlayerTransform.localPosition = Vector3.up;
-        Bed bed = go.AddComponent<Bed>().Set("attachPlayer", attach);
-        bed.buildableItem = Item("Bed");
+        bedPrefab = go.AddComponent<Bed>().Set("attachPlayer", attach);
+        bedPrefab.buildableItem = Item("Bed");
+        return bedPrefab;
     }
 
     private static MonoBehaviour_NetworkTick_Physics BeachBallPrefab()

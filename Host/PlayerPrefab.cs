@@ -17,6 +17,7 @@ public static partial class Scenes
         }
         GameObject root = Engine.CreatePrefab("Player");
         root.tag = "Player";
+        root.layer = LayerMask.NameToLayer("RemotePlayer");
         Transform pivot = Child(root.transform, "PlayerPivot").transform;
         Camera camera = PlayerCamera(pivot);
         PlayerAnimatorPart(pivot);
@@ -176,7 +177,9 @@ public static partial class Scenes
 
     private static void PlayerInteractions(Network_Player player)
     {
-        player.gameObject.AddComponent<RessurectComponent>().Set("playerNetwork", player);
+        Transform carry = Child(player.transform, "CarryPoint").transform;
+        carry.localPosition = new Vector3(0f, 0.5f, 0.5f);
+        player.gameObject.AddComponent<RessurectComponent>().Set("playerNetwork", player).Set("firstPersonCarryTransform", carry).Set("thirdPersonCarryTransform", carry);
         player.gameObject.AddComponent<BedComponent>();
         player.gameObject.AddComponent<CarryingComponent>();
         player.gameObject.AddComponent<PlayerEquipment>().Set("playerNetwork", player);

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using Steamworks;
 using UnityEngine;
@@ -54,6 +55,63 @@ public class JoinTests
             Until(() => File.Exists(saved), "the joiner to save its player as the host leaves", () => joiner.Output);
         }
         Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
+    public void TheJoinerHasTheHostsBlocksChatsAndIsCarriedDownedToTheHostsBed()
+    {
+        Game.Load(Scenes.MainMenuScene);
+        GameManager.IsInNewGame = true;
+        SaveAndLoad.CurrentGameFileName = "Joined world";
+        Network.HostGame(RequestJoinAuthSetting.ALLOW_ALL, "pw");
+        Game.Frames(5);
+        Network_Player host = Network.GetLocalPlayer();
+        BlockCreator creator = host.BlockCreator;
+        creator.Deserialize(new Message_BlockCreator_Create(Messages.BlockCreator_Create, creator,
+            new RGD_Block(ItemManager.GetItemByName("Bed"), new Vector3(1.5f, 0.8f, 3f), Vector3.zero), -1, false), host.steamID);
+        Bed bed = (Bed)BlockCreator.GetPlacedBlocks()[^1];
+
+        using (Joiner joiner = Joined(31005))
+        {
+            Network_Player remote = Network.remoteUsers[joiner.Id];
+            joiner.Type("Ahoy from the raft");
+            Until(() => Chats().Contains((joiner.Name, "Ahoy from the raft")), "the joiner's chat line", () => joiner.Output);
+
+            Network.hostNetwork.DamageEntity(remote.Stats, null, 200f, remote.transform.position);
+            Until(() => remote.PlayerScript.IsDead, "the joiner to go down", () => joiner.Output);
+            Face(host, remote.transform.position);
+            Press(KeyCode.E);
+            Assert.Same(remote, host.RessurectComponent.CarriedPlayer);
+            Face(host, bed.transform.position);
+            Press(KeyCode.E);
+            // The joiner finds the bed by the index the host gave it and is revived in it.
+            Until(() => !remote.PlayerScript.IsDead && remote.BedComponent.Sleeping && bed.Busy, "the joiner to be revived in the bed", () => joiner.Output);
+            Assert.False(host.RessurectComponent.IsCarrying);
+            Assert.DoesNotContain("Error:", joiner.Output);
+        }
+        Assert.Empty(Game.Errors);
+    }
+
+    private static (string, string)[] Chats()
+    {
+        return ComponentManager<ChatManager>.Value.GetComponentsInChildren<ChatMessagePanel>().Select(panel => (panel.usernameText.text, panel.chatText.text)).ToArray();
+    }
+
+    /// <summary>Stands the player a step from the point, on its level, looking at it.</summary>
+    private static void Face(Network_Player player, Vector3 point)
+    {
+        Vector3 eye = Network_Player.LocalPlayerCameraTransform.position - player.transform.position;
+        player.transform.position = point - eye + Vector3.back * 1.5f;
+        player.transform.rotation = Quaternion.identity;
+        Game.Frames(1);
+    }
+
+    private static void Press(KeyCode key)
+    {
+        Input.SetKey(key, true);
+        Game.Frames(1);
+        Input.SetKey(key, false);
+        Game.Frames(1);
     }
 
     /// <summary>A joiner that typed the right password: both sides see both players and the joiner has the world.</summary>
@@ -132,6 +190,12 @@ public class JoinTests
                     return string.Join("\n", lines);
                 }
             }
+        }
+
+        /// <summary>Types the line on the joiner's keyboard.</summary>
+        public void Type(string line)
+        {
+            process.StandardInput.WriteLine(line);
         }
 
         public void WaitFor(string text)
