@@ -70,6 +70,7 @@ public class JoinTests
         creator.Deserialize(new Message_BlockCreator_Create(Messages.BlockCreator_Create, creator,
             new RGD_Block(ItemManager.GetItemByName("Bed"), new Vector3(1.5f, 0.8f, 3f), Vector3.zero), -1, false), host.steamID);
         Bed bed = (Bed)BlockCreator.GetPlacedBlocks()[^1];
+        ComponentManager<Network_Host_Entities>.Value.CreateAINetworkBehaviour(AI_NetworkBehaviourType.Boar, new Vector3(200f, 0f, 0f));
 
         using (Joiner joiner = Joined(31005))
         {
@@ -84,7 +85,7 @@ public class JoinTests
             Assert.Same(remote, host.RessurectComponent.CarriedPlayer);
             Face(host, bed.transform.position);
             Press(KeyCode.E);
-            // The joiner finds the bed by the index the host gave it and is revived in it.
+            // The joiner finds the bed by the index the host gave it and is revived in it; it made the boar without a fault.
             Until(() => !remote.PlayerScript.IsDead && remote.BedComponent.Sleeping && bed.Busy, "the joiner to be revived in the bed", () => joiner.Output);
             Assert.False(host.RessurectComponent.IsCarrying);
             Assert.DoesNotContain("Error:", joiner.Output);
