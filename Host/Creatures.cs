@@ -48,6 +48,7 @@ public static partial class Scenes
         Network_Entity entity = root.AddComponent<Network_Entity>();
         entity.entityType = EntityType.Enemy;
         entity.stat_health = stat;
+        root.AddComponent<Network_Entity_Redirect>().entity = entity;
         YieldHandler yield = root.AddComponent<YieldHandler>();
         yield.Set("yieldAsset", new[] { new Cost { item = Resources.Load<Item_Base>("IItems/" + meat) }, new Cost { item = Resources.Load<Item_Base>("IItems/" + meat) } });
         root.AddComponent<RaycastInteractable>();

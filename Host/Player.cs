@@ -39,6 +39,14 @@ public static partial class Scenes
         binoculars.Set("binocularModel", binoculars.gameObject.AddComponent<MeshRenderer>()).Set("minFOV", 10f).Set("zoomAmount", 100f).Set("zoomSpeed", 5f);
         ItemInHand<BeachBallThrower>(player, "BeachBall").Set("chargeMeter", new ChargeMeter())
             .Set("throwForceMultiplier", new Vector3(0f, 200f, 500f)).Set("beachBallPrefab", BeachBallPrefab());
+        Transform throwPoint = Child(player.GetComponentInChildren<Camera>(true).transform, "ThrowPoint").transform;
+        throwPoint.localPosition = Vector3.forward;
+        ItemInHand<ThrowableComponent>(player, "Stone").Set("throwPoint", throwPoint).Set("throwablePrefab", ThrowablePrefab<Throwable_Stone>("Throwable_Stone", 10f)
+            .Set("particlesBreak", Engine.CreatePrefab("StoneBreak").AddComponent<ParticleSystem>()));
+        ThrowableComponent_Bow bow = ItemInHand<ThrowableComponent_Bow>(player, "Bow");
+        bow.Set("throwPoint", throwPoint).Set("ammoItem", Item("Arrow_Stone")).Set("throwablePrefab", ThrowablePrefab<Arrow>("Throwable_Arrow", 25f))
+            .Set("bowAnimator", bow.gameObject.AddComponent<Animator>()).Set("emitter_drawBow", bow.gameObject.AddComponent<FMODUnity.StudioEventEmitter>())
+            .Set("emitter_fireBow", bow.gameObject.AddComponent<FMODUnity.StudioEventEmitter>());
 
         CharacterModelModifications model = player.modelPrefabs[0];
         model.Set("hairStyleModels", new[] { Child(model.transform, "HairNone"), Child(model.transform, "HairFull") })
@@ -111,6 +119,12 @@ public static partial class Scenes
         ball.body = body;
         ball.renderer = renderer;
         return ball;
+    }
+
+    private static T ThrowablePrefab<T>(string name, float damage) where T : Throwable_Object
+    {
+        GameObject go = Engine.CreatePrefab(name);
+        return go.AddComponent<T>().Set("body", go.AddComponent<Rigidbody>()).Set("physicsCollider", go.AddComponent<SphereCollider>().Set("radius", 0.2f)).Set("damage", damage);
     }
 
     private static Item_Base Item(string name) => ItemManager.GetItemByName(name);

@@ -352,6 +352,35 @@ public class PlayerTests
     }
 
     [Fact]
+    public void AThrownStoneAndAnArrowFromTheBowHitAnAnimal()
+    {
+        Network_Player player = LoadPlayer();
+        foreach (string item in new[] { "Stone", "Bow", "Arrow_Stone" })
+        {
+            player.Inventory.AddItem(item, 2);
+        }
+        Transform camera = player.Camera.transform;
+        AI_NetworkBehaviour boar = ComponentManager<Network_Host_Entities>.Value.CreateAINetworkBehaviour(AI_NetworkBehaviourType.Boar, camera.position + camera.forward * 5f);
+        Stat_Health health = boar.networkEntity.stat_health;
+        Press(KeyCode.Alpha2);
+        Press(KeyCode.Mouse0, 0.5f);
+        Game.Seconds(0.5f);
+        Assert.Equal(90f, health.Value);
+        Assert.Equal(1, player.Inventory.GetItemCount("Stone"));
+        Assert.Null(Object.FindObjectOfType<Throwable_Stone>());
+
+        boar.transform.position = camera.position + camera.forward * 5f;
+        Press(KeyCode.Alpha3);
+        Press(KeyCode.Mouse0, 1f);
+        Game.Seconds(0.5f);
+        Assert.Equal(65f, health.Value);
+        Assert.Equal(1, player.Inventory.GetItemCount("Arrow_Stone"));
+        Assert.Equal(49, player.Inventory.GetSlot(2).itemInstance.Uses);
+        Assert.True(Object.FindObjectOfType<Arrow>().IsExpended);
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
     public void SleepingInABedAndRespawningAtIt()
     {
         Network_Player player = LoadPlayer();
