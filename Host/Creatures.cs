@@ -206,6 +206,7 @@ public static partial class Scenes
     {
         (AI_NetworkBehaviour_BugSwarm swarm, AI_StateMachine_BugSwarm machine, Transform states) = Animal<AI_NetworkBehaviour_BugSwarm, AI_StateMachine_BugSwarm>("BeeSwarm", AI_NetworkBehaviourType.BugSwarm_Bee, 20f, "Raw_Meat");
         swarm.damageFrequency = 5f;
+        swarm.tag = "BeeSwarm";
         machine.particleController = machine.gameObject.AddComponent<ParticleController>();
         machine.particleController.particleParent = Child(machine.transform, "Particles").transform;
         Add<ParticleSystem>(machine.particleController.particleParent, "Bees");

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -41,10 +42,20 @@ public static partial class Scenes
             .Set("throwForceMultiplier", new Vector3(0f, 200f, 500f)).Set("beachBallPrefab", BeachBallPrefab());
         Transform throwPoint = Child(player.GetComponentInChildren<Camera>(true).transform, "ThrowPoint").transform;
         throwPoint.localPosition = Vector3.forward;
-        ItemInHand<ThrowableComponent>(player, "Stone").Set("throwPoint", throwPoint).Set("throwablePrefab", ThrowablePrefab<Throwable_Stone>("Throwable_Stone", 10f)
+        ItemInHand<ThrowableComponent>(player, "Stone").Set("throwPoint", throwPoint).Set("throwablePrefab", ThrowablePrefab<Throwable_Stone>("Throwable_Stone", 5f)
             .Set("particlesBreak", Engine.CreatePrefab("StoneBreak").AddComponent<ParticleSystem>()));
+        SweepNet net = ItemInHand<SweepNet>(player, "SweepNet");
+        net.useRange = 3f;
+        net.captureLayer = ~LayerMask.GetMask("LocalPlayer");
+        net.captureTag = "BeeSwarm";
+        Animator animator = player.GetComponentInChildren<PlayerAnimator>(true).anim;
+        animator.AddTransition("Sweep", 0, ("AnimationIndex", 3), ("ItemHit", true));
+        animator.gameObject.AddComponent<AnimationEventCaller>().Set("anim", animator).Set("connections", new List<AnimationConnection>
+        {
+            new AnimationConnection { layerName = "Base Layer", stateName = "Sweep", timeOfEvent = 0.5f, functionName = "AnimationEvent", functionParameter = "AnimationSweep", objectReciever = animator.gameObject }
+        });
         ThrowableComponent_Bow bow = ItemInHand<ThrowableComponent_Bow>(player, "Bow");
-        bow.Set("throwPoint", throwPoint).Set("ammoItem", Item("Arrow_Stone")).Set("throwablePrefab", ThrowablePrefab<Arrow>("Throwable_Arrow", 25f))
+        bow.Set("throwPoint", throwPoint).Set("ammoItem", Item("Arrow_Stone")).Set("throwablePrefab", ThrowablePrefab<Arrow>("Throwable_Arrow", 10f))
             .Set("bowAnimator", bow.gameObject.AddComponent<Animator>()).Set("emitter_drawBow", bow.gameObject.AddComponent<FMODUnity.StudioEventEmitter>())
             .Set("emitter_fireBow", bow.gameObject.AddComponent<FMODUnity.StudioEventEmitter>());
 

@@ -360,23 +360,46 @@ public class PlayerTests
             player.Inventory.AddItem(item, 2);
         }
         Transform camera = player.Camera.transform;
-        AI_NetworkBehaviour boar = ComponentManager<Network_Host_Entities>.Value.CreateAINetworkBehaviour(AI_NetworkBehaviourType.Boar, camera.position + camera.forward * 5f);
-        Stat_Health health = boar.networkEntity.stat_health;
-        Press(KeyCode.Alpha2);
-        Press(KeyCode.Mouse0, 0.5f);
-        Game.Seconds(0.5f);
-        Assert.Equal(90f, health.Value);
+        AI_NetworkBehaviour swarm = ComponentManager<Network_Host_Entities>.Value.CreateAINetworkBehaviour(AI_NetworkBehaviourType.BugSwarm_Bee, camera.position + camera.forward * 5f);
+        Stat_Health health = swarm.networkEntity.stat_health;
+        void Shoot(KeyCode slot, float charge)
+        {
+            Press(slot);
+            Input.SetKey(KeyCode.Mouse0, true);
+            Game.Seconds(charge);
+            swarm.transform.position = camera.position + camera.forward * 5f;
+            Input.SetKey(KeyCode.Mouse0, false);
+            Game.Seconds(0.5f);
+        }
+        Shoot(KeyCode.Alpha2, 0.5f);
+        Assert.Equal(15f, health.Value);
         Assert.Equal(1, player.Inventory.GetItemCount("Stone"));
         Assert.Null(Object.FindObjectOfType<Throwable_Stone>());
 
-        boar.transform.position = camera.position + camera.forward * 5f;
-        Press(KeyCode.Alpha3);
-        Press(KeyCode.Mouse0, 1f);
-        Game.Seconds(0.5f);
-        Assert.Equal(65f, health.Value);
+        Shoot(KeyCode.Alpha3, 1f);
+        Assert.Equal(5f, health.Value);
         Assert.Equal(1, player.Inventory.GetItemCount("Arrow_Stone"));
-        Assert.Equal(49, player.Inventory.GetSlot(2).itemInstance.Uses);
+        Assert.Equal(49, player.Inventory.GetSelectedHotbarSlot().itemInstance.Uses);
         Assert.True(Object.FindObjectOfType<Arrow>().IsExpended);
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
+    public void TheSweepNetCatchesABeeSwarmInFrontOfIt()
+    {
+        Network_Player player = LoadPlayer();
+        player.Inventory.AddItem("SweepNet", 1);
+        Transform camera = player.Camera.transform;
+        AI_NetworkBehaviour swarm = ComponentManager<Network_Host_Entities>.Value.CreateAINetworkBehaviour(AI_NetworkBehaviourType.BugSwarm_Bee, camera.position + camera.forward * 6f);
+        Press(KeyCode.Alpha2);
+        Press(KeyCode.Mouse0, 0.6f);
+        Assert.False(swarm.networkEntity.IsDead);
+
+        swarm.transform.position = camera.position + camera.forward * 2f;
+        Press(KeyCode.Mouse0, 0.6f);
+        Assert.True(swarm.networkEntity.IsDead);
+        Assert.Equal(2, player.Inventory.GetItemCount("Raw_Meat"));
+        Assert.Equal(19, player.Inventory.GetSelectedHotbarSlot().itemInstance.Uses);
         Assert.Empty(Game.Errors);
     }
 

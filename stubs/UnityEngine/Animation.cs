@@ -1,4 +1,5 @@
-// Stand-in for Unity's Animator: keeps parameters by name and the state last played on each layer (every state lasts one second); nothing is animated.
+// Stand-in for Unity's Animator: keeps parameters by name and the state last played on each layer (every state lasts one second),
+// or entered while the parameter values the host gave it for that state hold (the controller's transitions); nothing is animated.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -49,6 +50,7 @@ namespace UnityEngine
         private readonly List<string> layers = new List<string> { "Base Layer" };
         private readonly Dictionary<int, float> layerWeights = new Dictionary<int, float>();
         private readonly Dictionary<int, (string name, float start)> states = new Dictionary<int, (string, float)>();
+        private List<(string state, int layer, (string parameter, object value)[] conditions)> transitions = new List<(string, int, (string, object)[])>();
 
         public float speed = 1f;
 
@@ -72,6 +74,7 @@ namespace UnityEngine
         public void SetBool(string name, bool value)
         {
             values[name] = value;
+            Transition();
         }
 
         public float GetFloat(string name)
@@ -82,6 +85,7 @@ namespace UnityEngine
         public void SetFloat(string name, float value)
         {
             values[name] = value;
+            Transition();
         }
 
         public int GetInteger(string name)
@@ -92,17 +96,20 @@ namespace UnityEngine
         public void SetInteger(string name, int value)
         {
             values[name] = value;
+            Transition();
         }
 
         // No transitions consume a trigger: it stays set (GetBool is true) until ResetTrigger.
         public void SetTrigger(string name)
         {
             values[name] = true;
+            Transition();
         }
 
         public void ResetTrigger(string name)
         {
             values[name] = false;
+            Transition();
         }
 
         // Any layer name asked for exists; the first one asked for after the base layer gets index 1, and so on.
@@ -133,6 +140,29 @@ namespace UnityEngine
         public void CrossFade(string stateName, float normalizedTransitionDuration, int layer = -1)
         {
             Play(stateName, layer);
+        }
+
+        /// <summary>Host: the state is played on its layer when all the parameters come to hold these values, and left when one no longer does.</summary>
+        public void AddTransition(string stateName, int layer, params (string parameter, object value)[] conditions)
+        {
+            transitions.Add((stateName, layer, conditions));
+        }
+
+        private void Transition()
+        {
+            foreach ((string state, int layer, (string parameter, object value)[] conditions) in transitions)
+            {
+                bool holds = conditions.All(c => values.TryGetValue(c.parameter, out object value) && Equals(value, c.value));
+                bool current = states.TryGetValue(layer, out (string name, float start) playing) && playing.name == state;
+                if (holds && !current)
+                {
+                    Play(state, layer);
+                }
+                else if (!holds && current)
+                {
+                    states.Remove(layer);
+                }
+            }
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)

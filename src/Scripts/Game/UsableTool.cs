@@ -48,6 +48,7 @@ public class UsableTool : MonoBehaviour
         if (holding && !isHoldingUseButton)
         {
             isHoldingUseButton = true;
+            playerAnimator.anim.SetBool("ItemHit", true);
             OnToolUse();
         }
         else if (!holding)
@@ -75,6 +76,7 @@ public class UsableTool : MonoBehaviour
         if (isHoldingUseButton)
         {
             isHoldingUseButton = false;
+            playerAnimator.anim.SetBool("ItemHit", false);
             OnReleaseUseButton?.Invoke();
         }
     }
