@@ -68,7 +68,7 @@ public class NetworkUpdateManager : MonoBehaviour, SceneEventInterface
 
             if (behaviour.Deserialize(msg, remoteID) && Dravelin_Network.IsHost)
             {
-                network.RPCExclude(msg, Target.Other, remoteID, packet.SendType, NetworkChannel.Channel_Game);
+                network.RPC(msg, Target.Other, packet.SendType, NetworkChannel.Channel_Game);
             }
         }
     }
