@@ -84,6 +84,7 @@ public static partial class Scenes
         PersonController controller = root.AddComponent<PersonController>();
         controller.enabled = false;
         controller.controllerType = ControllerType.Ground;
+        controller.maxExternalGroundedVelocity = controller.maxExternalWaterVelocity = 15f;
         controller.terrainRaycaster = Add<Terrain_GroundRaycaster>(root.transform, "GroundRaycaster");
         foreach (string emitter in new[] { "eventEmitter_footstep", "eventEmitter_swim", "eventEmitter_fall3D", "eventEmitter_fall2D" })
         {

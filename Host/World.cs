@@ -26,7 +26,7 @@ public static partial class Scenes
         Add<TreasurePointManager>(world.transform, "TreasurePointManager").Set("treasurePointPrefabs", new[] { TreasurePrefab() });
         ChunkManager chunks = new GameObject("ChunkManager").AddComponent<ChunkManager>();
         Landmark landmark = SmallIsland(chunks.transform);
-        TreasureTools(PlayerPrefab());
+        PlayerWorldParts(PlayerPrefab());
         chunks.Set("spawnRules", new List<ChunkSpawnRule> { new ChunkSpawnRule { spawnChancePerChunk = 1f, landmarks = { landmark } } });
     }
 
@@ -91,16 +91,38 @@ public static partial class Scenes
             Spawner<LandmarkEntitySpawner>(spawners.transform, 1, true),
             Spawner<LandmarkEntitySpawner_Repeating>(spawners.transform, 2, false).Set("trySpawnInterval", 5f),
             Spawner<LandmarkEntitySpawner_Repeating_QuestRequirement>(spawners.transform, 3, false).Set("questRequirement", QuestType.RadioTowerReached).Set("trySpawnInterval", 1f),
+            Spawner<LandmarkEntitySpawner_Trigger>(spawners.transform, 4, false),
         };
+        BoxCollider trigger = spawners.spawners[3].gameObject.AddComponent<BoxCollider>();
+        trigger.isTrigger = true;
+        trigger.size = new Vector3(4f, 4f, 4f);
+        Spikes(landmark.transform);
+        foreach (Vector3 point in new[] { new Vector3(-15f, 1f, 15f), new Vector3(15f, 1f, 15f) })
+        {
+            Child(landmark.transform, "UnstuckPoint").AddComponent<Unstuck_Point>().transform.localPosition = point;
+        }
         return landmark;
     }
 
-    private static void TreasureTools(Network_Player player)
+    private static void Spikes(Transform landmark)
+    {
+        DamageBox spikes = Add<DamageBox>(landmark, "Spikes");
+        spikes.transform.localPosition = new Vector3(-15f, 2f, 15f);
+        BoxCollider collider = spikes.gameObject.AddComponent<BoxCollider>();
+        collider.isTrigger = true;
+        collider.size = new Vector3(2f, 2f, 2f);
+        spikes.Set("colliders", new Collider[] { collider }).Set("damage", 20).Set("resetCanDamageTime", 1f);
+        spikes.gameObject.AddComponent<DamageBoxComponent_Knockback>().Set("damageBox", spikes).Set("localKnockbackDirection", Vector3.forward).Set("knockbackMultiplier", 10f);
+    }
+
+    private static void PlayerWorldParts(Network_Player player)
     {
         if (player.rightHandParent.Find("Shovel") != null)
         {
             return;
         }
+        player.gameObject.AddComponent<WaterSplash>().Set("waterPointGetter", player.gameObject.AddComponent<WaterPointGetter>()).Set("particleSystem", Add<ParticleSystem>(player.transform, "Splash"))
+            .Set("eventRef_upSound", "event:/Splash_Up").Set("eventRef_downSound", "event:/Splash_Down");
         ItemInHand<MetalDetector>(player, "MetalDetector").Set("lampRenderer", Add<MeshRenderer>(player.rightHandParent.Find("MetalDetector"), "Lamps"));
         Shovel shovel = ItemInHand<Shovel>(player, "Shovel");
         shovel.shovelHead = Child(shovel.transform, "Head");
@@ -145,6 +167,14 @@ public static partial class Scenes
         System.Collections.IList objects = (System.Collections.IList)System.Activator.CreateInstance(typeof(List<>).MakeGenericType(connection));
         objects.Add(System.Activator.CreateInstance(connection).Set("obj", Child(landmark, "Fireflies")));
         subregion.gameObject.AddComponent<SubRegionComponent_ObjectEnabler>().Set("objects", objects);
+        Subregion pocket = Add<Subregion>(region.transform, "AirPocket");
+        pocket.transform.localPosition = new Vector3(0.2f, -0.15f, 0.2f);
+        pocket.transform.localScale = new Vector3(0.1f, 0.1f, 0.1f);
+        pocket.regionArea = Area(pocket.gameObject);
+        pocket.gameObject.AddComponent<SubRegionComponent_OxygenBounds>().Set("surfaceOffset", 1f);
+        GameObject crate = Child(landmark, "Crate");
+        crate.transform.localPosition = new Vector3(12f, -7f, 12f);
+        crate.AddComponent<WaterFloatOxygenBounds>();
     }
 
     private static AreaZone Area(GameObject go)

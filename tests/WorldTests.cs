@@ -76,6 +76,10 @@ public class WorldTests
         Assert.Null(spawners[2].spawnedEntityBehaviour);
         QuestProgressTracker.FinishQuestRPC(QuestType.RadioTowerReached);
         Assert.True(Within(1.1f, () => spawners[2].spawnedEntityBehaviour != null));
+        Assert.Null(spawners[3].spawnedEntityBehaviour);
+        Player.transform.SetParent(null);
+        Player.transform.position = spawners[3].transform.position;
+        Assert.True(Within(0.1f, () => spawners[3].spawnedEntityBehaviour != null));
         Assert.All(spawners, s => Assert.Equal(AI_NetworkBehaviourType.Boar, s.spawnedEntityBehaviour.behaviourType));
 
         PickupItem barrel = landmark.transform.Find("Barrel").GetComponent<PickupItem>();
@@ -233,6 +237,49 @@ public class WorldTests
         Assert.True(AchievementHandler.HasUnlocked(AchievementType.ach_radiotower));
         Assert.True(Steamworks.SteamUserStats.GetAchievement("ach_radiotower", out bool achieved) && achieved);
 
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
+    public void SpikesHurtAndThrowBackThePlayerAndAStuckPlayerIsMovedToTheNearestUnstuckPoint()
+    {
+        Landmark landmark = Load();
+        Game.Seconds(5f);
+        SailToTheLandmarkOrNearestChunkPoint(ComponentManager<Raft>.Value.transform);
+        Assert.True(Within(2.1f, () => landmark.isSpawned));
+        Transform spikes = landmark.transform.Find("Spikes");
+        Player.transform.SetParent(null);
+        Player.transform.position = spikes.position;
+        Game.Frames(2);
+        Assert.InRange(Player.Stats.stat_health.Value, 79.9f, 80.5f);
+        Assert.True(Vector3.Dot(Player.PersonController.externalVelocity, spikes.forward) > 8f);
+
+        Player.transform.position = landmark.transform.TransformPoint(new Vector3(-60f, -1f, 60f));
+        Game.Seconds(31f);
+        Assert.True(Player.UnstuckTracker.IsConsideredStuck);
+        ComponentManager<PauseMenu>.Value.Button_YesUnstuck();
+        Assert.True(Vector3.Distance(landmark.transform.Find("UnstuckPoint").position + Vector3.up, Player.transform.position) < 0.01f);
+        Assert.False(Player.UnstuckTracker.IsConsideredStuck);
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
+    public void ACrateInAnAirPocketFloatsAtThePocketsSurfaceAndThePlayerSplashesIntoTheSea()
+    {
+        Landmark landmark = Load();
+        SailToTheLandmarkOrNearestChunkPoint(ComponentManager<Raft>.Value.transform);
+        Assert.True(Within(2.1f, () => landmark.isSpawned));
+        Transform crate = landmark.transform.Find("Crate");
+        Game.Seconds(1f);
+        Assert.Equal(landmark.transform.Find("Region/AirPocket").position.y + 1f, crate.position.y, 2);
+        Assert.True(crate.GetComponent<WaterFloatOxygenBounds>().HasOxygenRegion);
+
+        float jumped = Time.time;
+        Player.transform.SetParent(null);
+        Player.transform.position = ComponentManager<Raft>.Value.transform.position + new Vector3(0f, 3f, 10f);
+        Game.Seconds(1.5f);
+        Assert.True(Player.transform.Find("Splash").GetComponent<ParticleSystem>().isPlaying);
+        Assert.Single(FMODUnity.RuntimeManager.PlayedOneShots, s => s.path == "event:/Splash_Down" && s.time >= jumped);
         Assert.Empty(Game.Errors);
     }
 
