@@ -23,6 +23,12 @@ public static partial class Scenes
         Object.FindObjectOfType<Network_Host>().skyController = sky;
         world.AddComponent<SkyManager>().skyController = sky;
         WeatherPart(world);
+        LightSingularity singularity = Engine.CreatePrefab("LightSingularity").AddComponent<Light>().gameObject.AddComponent<LightSingularity>();
+        LightFlickering flickering = singularity.gameObject.AddComponent<LightFlickering>();
+        flickering.maxReduction = flickering.maxIncrease = 0.2f;
+        flickering.rateDamping = new Interval_Float(0.3f, 0.1f);
+        flickering.strength = 5f;
+        Add<LightSingularityManager>(world.transform, "LightSingularityManager").Set("singularityPrefab", singularity).Set("viewObstructionMask", (LayerMask)LayerMask.GetMask("Obstruction"));
         Add<TreasurePointManager>(world.transform, "TreasurePointManager").Set("treasurePointPrefabs", new[] { TreasurePrefab() });
         ChunkManager chunks = new GameObject("ChunkManager").AddComponent<ChunkManager>();
         Landmark landmark = SmallIsland(chunks.transform);
@@ -121,6 +127,13 @@ public static partial class Scenes
         {
             return;
         }
+        BlockCreator creator = player.GetComponentInChildren<BlockCreator>(true);
+        Block lantern = BlockPrefab<Block>("Lantern", new Vector3(0.3f, 0.5f, 0.3f));
+        LightSingularityExternal light = lantern.gameObject.AddComponent<LightSingularityExternal>();
+        light.lightOffsetPosition = Child(lantern.transform, "LightPoint").transform;
+        light.lightOffsetPosition.localPosition = new Vector3(0f, 0.3f, 0f);
+        light.lightColor = new Color(1f, 0.8f, 0.5f);
+        creator.Set("blockPrefabs", BlockPrefabs().Append(lantern).ToArray());
         player.gameObject.AddComponent<WaterSplash>().Set("waterPointGetter", player.gameObject.AddComponent<WaterPointGetter>()).Set("particleSystem", Add<ParticleSystem>(player.transform, "Splash"))
             .Set("eventRef_upSound", "event:/Splash_Up").Set("eventRef_downSound", "event:/Splash_Down");
         ItemInHand<MetalDetector>(player, "MetalDetector").Set("lampRenderer", Add<MeshRenderer>(player.rightHandParent.Find("MetalDetector"), "Lamps"));

@@ -200,6 +200,34 @@ public class WorldTests
     }
 
     [Fact]
+    public void LanternsPlacedNearEachOtherMergeIntoOneFlickeringLight()
+    {
+        Load();
+        LightSingularityExternal Place(float x)
+        {
+            BlockCreator creator = Player.BlockCreator;
+            creator.Deserialize(new Message_BlockCreator_Create(Messages.BlockCreator_Create, creator, new RGD_Block(ItemManager.GetItemByName("Lantern"), new Vector3(x, 0.6f, 0f), Vector3.zero), -1, false), Player.steamID);
+            return BlockCreator.GetPlacedBlocks()[^1].GetComponent<LightSingularityExternal>();
+        }
+        LightSingularityExternal[] lanterns = { Place(0f), Place(1.5f), Place(7.5f) };
+        Assert.Same(lanterns[0].MorphedLightSingularity, lanterns[1].MorphedLightSingularity);
+        LightSingularity apart = lanterns[2].MorphedLightSingularity;
+        Assert.NotSame(lanterns[0].MorphedLightSingularity, apart);
+        lanterns = lanterns.Append(Place(4.5f)).ToArray();
+        LightSingularity merged = lanterns[0].MorphedLightSingularity;
+        Assert.All(lanterns, l => Assert.Same(merged, l.MorphedLightSingularity));
+        Assert.Equal(4, merged.GetExternals().Count);
+        Assert.Equal(2.5f, merged.LightComponent.intensity);
+        Game.Frames(1);
+        Assert.True(apart == null);
+
+        float[] intensities = Enumerable.Range(0, 50).Select(_ => { Game.Frames(1); return merged.LightComponent.intensity; }).ToArray();
+        Assert.All(intensities, i => Assert.InRange(i, 2.29f, 2.71f));
+        Assert.True(intensities.Distinct().Count() > 10);
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
     public void DebrisFloatsAndSpinsAheadOfTheRaftAndAWorldEventStartsAndStops()
     {
         Load();
