@@ -107,6 +107,33 @@ public class WorldTests
         Assert.Empty(Game.Errors);
     }
 
+    [Fact]
+    public void ALoadedWorldWithTheCaravanIslandNoteGetsItsBlueprintResearched()
+    {
+        Load();
+        SaveAndLoad.CurrentGameFileName = "Early access world";
+        ComponentManager<SaveAndLoad>.Value.SaveGame(false);
+        Item_Base blueprint = ItemManager.GetItemByIndex(373);
+        foreach (bool hasNote in new[] { false, true })
+        {
+            Dravelin_Network network = ComponentManager<Dravelin_Network>.Value;
+            network.LeaveGame(DisconnectReason.SelfDisconnected, SceneName.None, false);
+            Game.Seconds(0.2f);
+            GameManager.IsInNewGame = false;
+            network.HostGame(RequestJoinAuthSetting.ALLOW_NONE, string.Empty);
+            UnityEngine.SceneManagement.SceneManager.LoadScene(Scenes.MainScene);
+            Game.Frames(1);
+            if (hasNote)
+            {
+                ComponentManager<NoteBook>.Value.UnlockSpecificNoteWithUniqueNoteIndex(43, true, false);
+            }
+            Game.Frames(10);
+            Assert.Equal(hasNote, ComponentManager<Inventory_ResearchTable>.Value.HasBeenResearched(blueprint));
+        }
+        Assert.True(blueprint.settings_recipe.BlueprintItem.settings_recipe.Learned);
+        Assert.Empty(Game.Errors);
+    }
+
     private static void Press(KeyCode key, float seconds = 0f)
     {
         Input.SetKey(key, true);
