@@ -76,6 +76,10 @@ public class WorldTests
         Assert.Null(spawners[2].spawnedEntityBehaviour);
         QuestProgressTracker.FinishQuestRPC(QuestType.RadioTowerReached);
         Assert.True(Within(1.1f, () => spawners[2].spawnedEntityBehaviour != null));
+        Assert.Null(spawners[3].spawnedEntityBehaviour);
+        Player.transform.SetParent(null);
+        Player.transform.position = spawners[3].transform.position;
+        Assert.True(Within(0.1f, () => spawners[3].spawnedEntityBehaviour != null));
         Assert.All(spawners, s => Assert.Equal(AI_NetworkBehaviourType.Boar, s.spawnedEntityBehaviour.behaviourType));
 
         PickupItem barrel = landmark.transform.Find("Barrel").GetComponent<PickupItem>();
@@ -100,6 +104,33 @@ public class WorldTests
         Assert.All(TreasuresOf(landmark).Zip(treasures), pair => Assert.True(Vector3.Distance(pair.First.transform.position, pair.Second) < 0.01f));
         Assert.True(QuestProgressTracker.HasFinishedQuest(QuestType.RadioTowerReached));
         Assert.All(landmark.spawners, s => Assert.NotNull(s.spawnedEntityBehaviour));
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
+    public void ALoadedWorldWithTheCaravanIslandNoteGetsItsBlueprintResearched()
+    {
+        Load();
+        SaveAndLoad.CurrentGameFileName = "Early access world";
+        ComponentManager<SaveAndLoad>.Value.SaveGame(false);
+        Item_Base blueprint = ItemManager.GetItemByIndex(373);
+        foreach (bool hasNote in new[] { false, true })
+        {
+            Dravelin_Network network = ComponentManager<Dravelin_Network>.Value;
+            network.LeaveGame(DisconnectReason.SelfDisconnected, SceneName.None, false);
+            Game.Seconds(0.2f);
+            GameManager.IsInNewGame = false;
+            network.HostGame(RequestJoinAuthSetting.ALLOW_NONE, string.Empty);
+            UnityEngine.SceneManagement.SceneManager.LoadScene(Scenes.MainScene);
+            Game.Frames(1);
+            if (hasNote)
+            {
+                ComponentManager<NoteBook>.Value.UnlockSpecificNoteWithUniqueNoteIndex(43, true, false);
+            }
+            Game.Frames(10);
+            Assert.Equal(hasNote, ComponentManager<Inventory_ResearchTable>.Value.HasBeenResearched(blueprint));
+        }
+        Assert.True(blueprint.settings_recipe.BlueprintItem.settings_recipe.Learned);
         Assert.Empty(Game.Errors);
     }
 
@@ -196,6 +227,34 @@ public class WorldTests
     }
 
     [Fact]
+    public void LanternsPlacedNearEachOtherMergeIntoOneFlickeringLight()
+    {
+        Load();
+        LightSingularityExternal Place(float x)
+        {
+            BlockCreator creator = Player.BlockCreator;
+            creator.Deserialize(new Message_BlockCreator_Create(Messages.BlockCreator_Create, creator, new RGD_Block(ItemManager.GetItemByName("Lantern"), new Vector3(x, 0.6f, 0f), Vector3.zero), -1, false), Player.steamID);
+            return BlockCreator.GetPlacedBlocks()[^1].GetComponent<LightSingularityExternal>();
+        }
+        LightSingularityExternal[] lanterns = { Place(0f), Place(1.5f), Place(7.5f) };
+        Assert.Same(lanterns[0].MorphedLightSingularity, lanterns[1].MorphedLightSingularity);
+        LightSingularity apart = lanterns[2].MorphedLightSingularity;
+        Assert.NotSame(lanterns[0].MorphedLightSingularity, apart);
+        lanterns = lanterns.Append(Place(4.5f)).ToArray();
+        LightSingularity merged = lanterns[0].MorphedLightSingularity;
+        Assert.All(lanterns, l => Assert.Same(merged, l.MorphedLightSingularity));
+        Assert.Equal(4, merged.GetExternals().Count);
+        Assert.Equal(2.5f, merged.LightComponent.intensity);
+        Game.Frames(1);
+        Assert.True(apart == null);
+
+        float[] intensities = Enumerable.Range(0, 50).Select(_ => { Game.Frames(1); return merged.LightComponent.intensity; }).ToArray();
+        Assert.All(intensities, i => Assert.InRange(i, 2.29f, 2.71f));
+        Assert.True(intensities.Distinct().Count() > 10);
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
     public void DebrisFloatsAndSpinsAheadOfTheRaftAndAWorldEventStartsAndStops()
     {
         Load();
@@ -233,6 +292,49 @@ public class WorldTests
         Assert.True(AchievementHandler.HasUnlocked(AchievementType.ach_radiotower));
         Assert.True(Steamworks.SteamUserStats.GetAchievement("ach_radiotower", out bool achieved) && achieved);
 
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
+    public void SpikesHurtAndThrowBackThePlayerAndAStuckPlayerIsMovedToTheNearestUnstuckPoint()
+    {
+        Landmark landmark = Load();
+        Game.Seconds(5f);
+        SailToTheLandmarkOrNearestChunkPoint(ComponentManager<Raft>.Value.transform);
+        Assert.True(Within(2.1f, () => landmark.isSpawned));
+        Transform spikes = landmark.transform.Find("Spikes");
+        Player.transform.SetParent(null);
+        Player.transform.position = spikes.position;
+        Game.Frames(2);
+        Assert.InRange(Player.Stats.stat_health.Value, 79.9f, 80.5f);
+        Assert.True(Vector3.Dot(Player.PersonController.externalVelocity, spikes.forward) > 8f);
+
+        Player.transform.position = landmark.transform.TransformPoint(new Vector3(-60f, -1f, 60f));
+        Game.Seconds(31f);
+        Assert.True(Player.UnstuckTracker.IsConsideredStuck);
+        ComponentManager<PauseMenu>.Value.Button_YesUnstuck();
+        Assert.True(Vector3.Distance(landmark.transform.Find("UnstuckPoint").position + Vector3.up, Player.transform.position) < 0.01f);
+        Assert.False(Player.UnstuckTracker.IsConsideredStuck);
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
+    public void ACrateInAnAirPocketFloatsAtThePocketsSurfaceAndThePlayerSplashesIntoTheSea()
+    {
+        Landmark landmark = Load();
+        SailToTheLandmarkOrNearestChunkPoint(ComponentManager<Raft>.Value.transform);
+        Assert.True(Within(2.1f, () => landmark.isSpawned));
+        Transform crate = landmark.transform.Find("Crate");
+        Game.Seconds(1f);
+        Assert.Equal(landmark.transform.Find("Region/AirPocket").position.y + 1f, crate.position.y, 2);
+        Assert.True(crate.GetComponent<WaterFloatOxygenBounds>().HasOxygenRegion);
+
+        float jumped = Time.time;
+        Player.transform.SetParent(null);
+        Player.transform.position = ComponentManager<Raft>.Value.transform.position + new Vector3(0f, 3f, 10f);
+        Game.Seconds(1.5f);
+        Assert.True(Player.transform.Find("Splash").GetComponent<ParticleSystem>().isPlaying);
+        Assert.Single(FMODUnity.RuntimeManager.PlayedOneShots, s => s.path == "event:/Splash_Down" && s.time >= jumped);
         Assert.Empty(Game.Errors);
     }
 
