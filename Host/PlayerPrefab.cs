@@ -196,7 +196,7 @@ public static partial class Scenes
         root.AddComponent<Pickup>();
         root.AddComponent<PlayerFOVManager>();
         root.AddComponent<MovementDeltaTracker>().trackedTransform = root.transform;
-        root.AddComponent<Unstuck_Tracker>();
+        root.AddComponent<Unstuck_Tracker_Player>();
         network.localBehaviours = camera.GetComponents<Behaviour>().Append(camera.transform.Find("HandCamera").GetComponent<Camera>()).Append(player.mouseLookXScript).ToArray();
     }
 }

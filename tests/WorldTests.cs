@@ -296,7 +296,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void SpikesHurtAndThrowBackThePlayerAndAStuckPlayerIsMovedToTheNearestUnstuckPoint()
+    public void SpikesHurtAndThrowBackThePlayerAndAStuckSwimmerIsMovedBackOntoTheRaft()
     {
         Landmark landmark = Load();
         Game.Seconds(5f);
@@ -313,7 +313,9 @@ public class WorldTests
         Game.Seconds(31f);
         Assert.True(Player.UnstuckTracker.IsConsideredStuck);
         ComponentManager<PauseMenu>.Value.Button_YesUnstuck();
-        Assert.True(Vector3.Distance(landmark.transform.Find("UnstuckPoint").position + Vector3.up, Player.transform.position) < 0.01f);
+        Block floor = BlockCreator.GetPlacedBlocks().First(block => block.IsWalkable());
+        Assert.True(Vector3.Distance(floor.transform.position + floor.transform.up * 2f, Player.transform.position) < 0.01f);
+        Assert.Equal(ControllerType.Ground, Player.PersonController.controllerType);
         Assert.False(Player.UnstuckTracker.IsConsideredStuck);
         Assert.Empty(Game.Errors);
     }
