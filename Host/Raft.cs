@@ -12,6 +12,7 @@ public static partial class Scenes
         Child(raft.transform, "RaftBounds").AddComponent<RaftBounds>();
         raft.gameObject.AddComponent<RaftVelocityManager>();
         new GameObject("PipeGroupManager").AddComponent<PipeGroupManager>();
+        new GameObject("TileBitmaskManager").AddComponent<TileBitmaskManager>();
         new GameObject("LiquidFuelManager").AddComponent<LiquidFuelManager>().fuelTypes = Resources.LoadAll<SO_FuelValue>("FuelValues");
         LayerMasks masks = new GameObject("LayerMasks").AddComponent<LayerMasks>();
         masks.groundMask = masks.groundMask_Raft = masks.blockcreatorOverlap = LayerMask.GetMask("Block");
@@ -202,7 +203,11 @@ public static partial class Scenes
     private static Block PipeBlock()
     {
         Block_Pipe block = BlockPrefab<Block_Pipe>("Pipe", new Vector3(0.3f, 0.3f, 1.5f));
-        Part<Pipe>(block, "Pipe");
+        Transform model = Child(block.transform, "Model").transform;
+        BitmaskTile tile = Part<BitmaskTile>(block).Set("bitmaskType", TileBitmaskType.Pipe_Fuel);
+        tile.rotationTransform = model;
+        tile.meshFilters = new[] { model.gameObject.AddComponent<MeshFilter>() };
+        Part<Pipe>(block, "Pipe").Set("bitmaskTile", tile);
         return block;
     }
 

@@ -273,6 +273,27 @@ public class RaftTests
     }
 
     [Fact]
+    public void APipesTileTakesTheShapeOfItsNeighboursAsTheyArePlacedAndRemoved()
+    {
+        Load();
+        BitmaskTile first = Place<BitmaskTile>("Pipe", new Vector3(0f, 0.6f, 4.5f));
+        Assert.Equal(0, first.currentBitmaskValue);
+        Assert.Equal("Pipe_Single", first.meshFilters[0].sharedMesh.name);
+        BitmaskTile second = Place<BitmaskTile>("Pipe", new Vector3(1.5f, 0.6f, 4.5f));
+        Assert.Equal((4, 2), (first.currentBitmaskValue, second.currentBitmaskValue));
+        Assert.Equal("Pipe_End", first.meshFilters[0].sharedMesh.name);
+        Assert.Equal(90f, first.rotationTransform.localEulerAngles.y, 2);
+        Assert.Equal(270f, second.rotationTransform.localEulerAngles.y, 2);
+        Block third = Place<Block>("Pipe", new Vector3(-1.5f, 0.6f, 4.5f));
+        Assert.Equal(6, first.currentBitmaskValue);
+        Assert.Equal("Pipe_Straight", first.meshFilters[0].sharedMesh.name);
+        BlockCreator.RemoveBlockNetwork(third);
+        Game.Frames(1);
+        Assert.Equal(4, first.currentBitmaskValue);
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
     public void FuelIsPouredIntoTanksExtractedAndTakenOutAndPipesJoinTanks()
     {
         Load();

@@ -1,10 +1,17 @@
 public class Block_Pipe : Block
 {
 	private Pipe[] pipes;
+	private BitmaskTile tile;
 
 	public override void OnFinishedPlacement()
 	{
 		base.OnFinishedPlacement();
+		tile = GetComponentInChildren<BitmaskTile>(true);
+		TileBitmaskManager.AddTile(tile);
+		if (tile != null)
+		{
+			tile.Refresh(true);
+		}
 		pipes = GetComponentsInChildren<Pipe>(true);
 		foreach (Pipe pipe in pipes)
 		{
@@ -16,6 +23,11 @@ public class Block_Pipe : Block
 	protected override void OnDestroy()
 	{
 		base.OnDestroy();
+		TileBitmaskManager.RemoveTile(tile);
+		if (tile != null)
+		{
+			tile.RefreshNeighbours();
+		}
 		if (pipes == null)
 		{
 			return;
