@@ -294,6 +294,19 @@ public class RaftTests
     }
 
     [Fact]
+    public void AnOldSavesFoundationArmorReinforcesTheFoundationUnderIt()
+    {
+        Load();
+        Block foundation = BlockCreator.GetPlacedBlocks().First(block => block.CompareTag("Foundation"));
+        int blocks = BlockCreator.GetPlacedBlocks().Count;
+        RGD_Block armor = new RGD_Block(foundation.buildableItem, foundation.transform.localPosition, Vector3.zero) { blockIndex = 96 };
+        Assert.Null(BlockCreator.RestoreBlock(armor));
+        Assert.True(foundation.Reinforced);
+        Assert.Equal(blocks, BlockCreator.GetPlacedBlocks().Count);
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
     public void FuelIsPouredIntoTanksExtractedAndTakenOutAndPipesJoinTanks()
     {
         Load();

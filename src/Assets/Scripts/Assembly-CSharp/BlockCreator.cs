@@ -312,7 +312,20 @@ public class BlockCreator : MonoBehaviour_Network
 
 	public static Block RestoreBlock(RGD_Block rgdBlock)
 	{
-		return LocalBlockCreator.CreateBlock(rgdBlock, true, -1);
+		bool corrected = false;
+		int oldIndex = rgdBlock.blockIndex;
+		rgdBlock.blockIndex = OutdatedObjectFixer.GetFixedObjectUniqueIndex(oldIndex, ref corrected);
+		if (rgdBlock.blockIndex == -1)
+		{
+			OutdatedObjectFixer.PerformObjectFixForNonCreatedBlock(oldIndex, rgdBlock);
+			return null;
+		}
+		Block block = LocalBlockCreator.CreateBlock(rgdBlock, true, -1);
+		if (corrected && block != null)
+		{
+			OutdatedObjectFixer.PerformObjectFixForCreatedBlock(oldIndex, block);
+		}
+		return block;
 	}
 	#endregion
 
