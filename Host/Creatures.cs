@@ -6,6 +6,7 @@ using UnityEngine.AI;
 public static partial class Scenes
 {
     private static AI_NetworkBehaviour[] creaturePrefabs;
+    private static SharkBait sharkBaitPrefab;
 
     static partial void MainSceneCreatures(Raft raft)
     {
@@ -210,6 +211,24 @@ public static partial class Scenes
         Add<ParticleSystem>(machine.particleController.particleParent, "Bees");
         machine.Set("startState", State<AI_State_CirculateSpawn>(states, "Hover", ("circulationRadius", 1f), ("targetMovementSpeed", 1f), ("movementType", MovementType.Translate_Simple)));
         return swarm;
+    }
+
+    static partial void PlayerPrefabCreatures(Network_Player player)
+    {
+        Add<SharkBaitThrower>(player.transform, "SharkBaitThrower").Set("sharkBaitPrefab", SharkBaitPrefab()).Set("handParent", player.rightHandParent);
+    }
+
+    /// <summary>The bait the player holds and throws to the sea: a block that draws the shark.</summary>
+    private static SharkBait SharkBaitPrefab()
+    {
+        if (sharkBaitPrefab == null)
+        {
+            sharkBaitPrefab = BlockPrefab<SharkBait>("SharkBait", new Vector3(0.4f, 0.4f, 0.4f));
+            Rigidbody body = sharkBaitPrefab.gameObject.AddComponent<Rigidbody>();
+            body.isKinematic = true;
+            sharkBaitPrefab.Set("body", body).Set("maxHealth", 10);
+        }
+        return sharkBaitPrefab;
     }
 
     private static void CarryItem(Transform parent)

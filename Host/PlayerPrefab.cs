@@ -36,6 +36,7 @@ public static partial class Scenes
         PlayerPrefabItems(player);
         PlayerPrefabRaft(player);
         PlayerPrefabUI(player);
+        PlayerPrefabCreatures(player);
         playerPrefab = player;
         return player;
     }
@@ -46,6 +47,8 @@ public static partial class Scenes
     static partial void PlayerPrefabRaft(Network_Player player);
 
     static partial void PlayerPrefabUI(Network_Player player);
+
+    static partial void PlayerPrefabCreatures(Network_Player player);
 
     private static T Add<T>(Transform parent, string name) where T : Component
     {

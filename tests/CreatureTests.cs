@@ -7,11 +7,12 @@ public class CreatureTests
 {
     private static Network_Player Player => ComponentManager<Dravelin_Network>.Value.GetLocalPlayer();
 
-    private static T Spawn<T>(AI_NetworkBehaviourType type, Vector3 position) where T : AI_NetworkBehaviour
+    /// <summary>Loads the main scene and has the game create the creature at the offset from the player.</summary>
+    private static T Spawn<T>(AI_NetworkBehaviourType type, Vector3 offset) where T : AI_NetworkBehaviour
     {
         Game.Load(Scenes.MainScene);
         Game.Seconds(1f);
-        T behaviour = (T)ComponentManager<Network_Host_Entities>.Value.CreateAINetworkBehaviour(type, position);
+        T behaviour = (T)ComponentManager<Network_Host_Entities>.Value.CreateAINetworkBehaviour(type, Player.transform.position + offset);
         Game.Frames(2);
         return behaviour;
     }
@@ -54,22 +55,22 @@ public class CreatureTests
     [Fact]
     public void TheBoarWandersSpotsChasesChargesImpalesIsStunnedAndFlees()
     {
-        Game.Load(Scenes.MainScene);
-        Game.Seconds(1f);
+        AI_NetworkBehaviour_Boar boar = Spawn<AI_NetworkBehaviour_Boar>(AI_NetworkBehaviourType.Boar, new Vector3(40f, 0f, 0f));
         Network_Player player = Player;
-        AI_NetworkBehaviour_Boar boar = (AI_NetworkBehaviour_Boar)ComponentManager<Network_Host_Entities>.Value.CreateAINetworkBehaviour(AI_NetworkBehaviourType.Boar, player.transform.position + new Vector3(40f, 0f, 0f));
+        Vector3 spawn = boar.transform.position;
         AI_StateMachine_Boar machine = boar.boarSM;
         List<string> states = new List<string>();
         machine.OnEnterState += state => states.Add(state.name);
         Network_Player impaled = null;
         machine.attachPlayer.OnStartCarryPlayer += carried => impaled = carried;
         Game.Seconds(3f);
-        Assert.Equal(new[] { "Walk" }, states);
-        Assert.True(Vector3.Distance(boar.transform.position, player.transform.position + new Vector3(40f, 0f, 0f)) > 0.5f);
+        Assert.Empty(states);
+        Assert.Equal("Walk", machine.currentState.name);
+        Assert.True(Vector3.Distance(boar.transform.position, spawn) > 0.5f);
 
         player.transform.position = machine.transform.position + new Vector3(0f, 0f, 13f);
         Game.Seconds(7f);
-        Assert.Equal(new[] { "Walk", "Chase", "ChargeUp", "Charge", "Slide", "Stunned", "Runaway" }, states);
+        Assert.Equal(new[] { "Chase", "ChargeUp", "Charge", "Slide", "Stunned", "Runaway" }, states);
         Assert.Same(player, impaled);
         Assert.False(machine.attachPlayer.HasPlayerAttached);
         Assert.True(player.PersonController.enabled);
@@ -125,20 +126,18 @@ public class CreatureTests
     {
         foreach (AI_NetworkBehaviourType type in new[] { AI_NetworkBehaviourType.Bear, AI_NetworkBehaviourType.Rat })
         {
-            Game.Load(Scenes.MainScene);
-            Game.Seconds(1f);
+            AI_StateMachine machine = Spawn<AI_NetworkBehaviour>(type, new Vector3(30f, 0f, 0f)).GetComponent<AI_StateMachine>();
             Network_Player player = Player;
-            AI_StateMachine machine = ComponentManager<Network_Host_Entities>.Value.CreateAINetworkBehaviour(type, player.transform.position + new Vector3(30f, 0f, 0f)).GetComponent<AI_StateMachine>();
             List<(string name, Vector3 position)> states = new List<(string, Vector3)>();
             machine.OnEnterState += state => states.Add((state.name, machine.transform.position));
             Game.Seconds(1f);
             Stand(player, machine.transform.position + new Vector3(0f, 0f, 8f), 5f);
-            Assert.Equal(new[] { "Walk", "Chase", "Attack" }, states.ConvertAll(s => s.name));
+            Assert.Equal(new[] { "Chase", "Attack" }, states.ConvertAll(s => s.name));
             Assert.True(player.Stats.stat_health.Value < 95f);
 
             Stand(player, machine.transform.position + new Vector3(0f, 0f, 8f), 1.5f);
-            Assert.Equal(new[] { "Jump", "Chase" }, states.GetRange(3, 2).ConvertAll(s => s.name));
-            Vector3 leap = states[4].position - states[3].position;
+            Assert.Equal(new[] { "Jump", "Chase" }, states.GetRange(2, 2).ConvertAll(s => s.name));
+            Vector3 leap = states[3].position - states[2].position;
             Assert.InRange(new Vector3(leap.x, 0f, leap.z).magnitude, 3.9f, 4.1f);
             Assert.Empty(Game.Errors);
         }
@@ -162,7 +161,7 @@ public class CreatureTests
     }
 
     [Fact]
-    public void TheSharkCirclesAndBitesTheRaft()
+    public void TheSharkCirclesBitesTheRaftAndGoesForTheBait()
     {
         Game.Load(Scenes.MainScene);
         Network_Host_Entities entities = ComponentManager<Network_Host_Entities>.Value;
@@ -191,6 +190,27 @@ public class CreatureTests
         Assert.True(machine.biteRaftState.isBitingRaft);
         Assert.Same(GameManager.Singleton.lockedPivot, machine.transform.parent);
         Assert.True(target.Health < target.MaxHealth);
+
+        Network_Player player = Player;
+        player.Inventory.AddItem("SharkBait", 1);
+        Input.SetKey(KeyCode.Alpha2, true);
+        Game.Frames(1);
+        Input.ResetAll();
+        Game.Frames(1);
+        SharkBait bait = player.SharkBaitThrower.currentSharkBait;
+        Assert.Same(player.rightHandParent, bait.transform.parent);
+        Input.SetKey(KeyCode.Mouse0, true);
+        Game.Frames(1);
+        Input.ResetAll();
+        Assert.Equal(0, player.Inventory.GetItemCount("SharkBait"));
+        Assert.Contains(bait, BlockCreator.GetPlacedBlocks());
+        Game.Seconds(1f);
+        Assert.Equal(0f, bait.transform.position.y);
+        Assert.Same(bait, machine.biteBaitState.currentTargetBlock);
+        Assert.Same(machine.biteBaitState, machine.currentState);
+        Game.Seconds(10f);
+        Assert.True(bait == null);
+        Assert.NotSame(machine.biteBaitState, machine.currentState);
         Assert.Empty(Game.Errors);
     }
 
@@ -212,17 +232,15 @@ public class CreatureTests
     [Fact]
     public void ThePufferFishChasesASwimmerAndExplodesIntoAPoisonCloud()
     {
-        Game.Load(Scenes.MainScene);
-        Game.Seconds(1f);
+        AI_StateMachine_PufferFish machine = Spawn<AI_NetworkBehaviour>(AI_NetworkBehaviourType.PufferFish, new Vector3(50f, -3f, 0f)).GetComponent<AI_StateMachine_PufferFish>();
         Network_Player player = Player;
         player.transform.SetParent(null);
-        player.transform.position = new Vector3(40f, -2f, 0f);
-        AI_StateMachine_PufferFish machine = ComponentManager<Network_Host_Entities>.Value.CreateAINetworkBehaviour(AI_NetworkBehaviourType.PufferFish, new Vector3(50f, -2f, 0f)).GetComponent<AI_StateMachine_PufferFish>();
+        player.transform.position = machine.transform.position - new Vector3(10f, 0f, 0f);
         List<string> states = new List<string>();
         machine.OnEnterState += state => states.Add(state.name);
         float health = player.Stats.stat_health.Value;
         Game.Seconds(5f);
-        Assert.Equal(new[] { "Circle", "Chase", "Explode" }, states);
+        Assert.Equal(new[] { "Chase", "Explode" }, states);
         Assert.True(machine == null);
         Assert.InRange(player.Stats.stat_health.Value, health - 11f, health - 8f);
         Assert.NotNull(Object.FindObjectOfType<PufferFishParticleCloud>());
@@ -235,10 +253,8 @@ public class CreatureTests
     [Fact]
     public void TheStoneBirdGrabsAStoneAndDropsItOnThePlayer()
     {
-        Game.Load(Scenes.MainScene);
-        Game.Seconds(1f);
+        AI_StateMachine_StoneBird machine = Spawn<AI_NetworkBehaviour_StoneBird>(AI_NetworkBehaviourType.StoneBird, new Vector3(30f, 15f, 0f)).stateMachineStoneBird;
         Network_Player player = Player;
-        AI_StateMachine_StoneBird machine = ((AI_NetworkBehaviour_StoneBird)ComponentManager<Network_Host_Entities>.Value.CreateAINetworkBehaviour(AI_NetworkBehaviourType.StoneBird, player.transform.position + new Vector3(30f, 15f, 0f))).stateMachineStoneBird;
         Game.Seconds(3.5f);
         Assert.Same(machine.dropStoneState, machine.currentState);
         Assert.True(machine.dropStoneState.HasStone);
@@ -256,11 +272,9 @@ public class CreatureTests
     [Fact]
     public void TheBeeSwarmStingsThePlayerNearItAndScattersWhenKilled()
     {
-        Game.Load(Scenes.MainScene);
-        Game.Seconds(1f);
+        AI_NetworkBehaviour_BugSwarm swarm = Spawn<AI_NetworkBehaviour_BugSwarm>(AI_NetworkBehaviourType.BugSwarm_Bee, new Vector3(2f, 1f, 0f));
         Network_Player player = Player;
         Vector3 point = player.transform.position;
-        AI_NetworkBehaviour_BugSwarm swarm = (AI_NetworkBehaviour_BugSwarm)ComponentManager<Network_Host_Entities>.Value.CreateAINetworkBehaviour(AI_NetworkBehaviourType.BugSwarm_Bee, point + new Vector3(2f, 1f, 0f));
         float health = player.Stats.stat_health.Value;
         Stand(player, point, 6.5f);
         Assert.InRange(player.Stats.stat_health.Value, health - 5.2f, health - 3.5f);
