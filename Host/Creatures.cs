@@ -17,6 +17,7 @@ public static partial class Scenes
         helper.Set("loadCircle", Add<UnityEngine.UI.Image>(helper.transform, "LoadCircle"));
         helper.Set("loadCircleAnimator", Add<Animator>(helper.transform, "LoadCircleAnimator")).Set("aimCircleAnimator", Add<Animator>(helper.transform, "AimCircleAnimator"));
         CarryItem(go.transform);
+        Seagull(raft);
         ParticleManager particles = go.AddComponent<ParticleManager>();
         particles.Set("particleSystems", new[] { "Blood_Spear", "Particle_DamageDeflect" }.Select(n => Add<ParticleSystem>(particles.transform, n)).ToArray());
     }
@@ -229,6 +230,53 @@ public static partial class Scenes
             sharkBaitPrefab.Set("body", body).Set("maxHealth", 10);
         }
         return sharkBaitPrefab;
+    }
+
+    /// <summary>The nest a seagull broods in, laying eggs and feathers.</summary>
+    private static Block BirdsNestPrefab()
+    {
+        Block block = BlockPrefab<Block>("Birdsnest", new Vector3(1f, 0.4f, 1f));
+        block.tag = "BirdsNest";
+        GameObject[] Items(string name, int count) => Enumerable.Range(0, count).Select(i => Child(block.transform, name + i)).Select(item => { item.SetActive(false); return item; }).ToArray();
+        BirdsNest nest = block.gameObject.AddComponent<BirdsNest>();
+        nest.eggs = Items("Egg", 3);
+        nest.feathers = Items("Feather", 2);
+        return block;
+    }
+
+    /// <summary>The seagull that follows the raft and raids its crops, scarecrows and nests.</summary>
+    private static void Seagull(Raft raft)
+    {
+        Add<SeagullParent>(raft.transform, "SeagullParent");
+        GameObject go = Child(raft.transform, "Seagull");
+        go.SetActive(false);
+        go.transform.position = new Vector3(10f, 15f, 0f);
+        Rigidbody body = go.AddComponent<Rigidbody>();
+        body.isKinematic = true;
+        SphereCollider hitCollider = go.AddComponent<SphereCollider>();
+        hitCollider.isTrigger = true;
+        Network_Entity entity = go.AddComponent<Network_Entity>();
+        entity.entityType = EntityType.Enemy;
+        entity.stat_health = Add<Stat_Health>(go.transform, "Health").Set("maxValue", 10f).Set("startValue", 10f);
+        PickupItem pickup = go.AddComponent<PickupItem>();
+        pickup.networkID = go.AddComponent<PickupItem_Networked>();
+        PickupChanneling channeling = go.AddComponent<PickupChanneling>();
+        channeling.pickupItem = pickup;
+        Seagull seagull = go.AddComponent<Seagull>();
+        seagull.entityComponent = entity;
+        seagull.anim = go.AddComponent<Animator>();
+        seagull.pickupItem = pickup;
+        seagull.pickupItemChanneling = channeling;
+        seagull.waterFloat = go.AddComponent<WaterFloatDravelin_Rigidbody>().Set("body", body);
+        seagull.waterFloat.enabled = false;
+        foreach (string emitter in new[] { "eventEmitter_Damaged", "eventEmitter_Wingflap", "eventEmitter_Peck", "eventEmitter_Scream" })
+        {
+            seagull.Set(emitter, Add<StudioEventEmitter>(go.transform, emitter));
+        }
+        seagull.Set("rigidBody", body).Set("deadColliders", new Collider[] { hitCollider }).Set("itemSearchMask", (LayerMask)LayerMask.GetMask("Block"))
+            .Set("flyAwayTimeInterval", new Interval_Float(60f, 30f)).Set("screamInterval", new Interval_Float(20f, 10f)).Set("searchCropInterval", 0.05f)
+            .Set("timeUntilEatCrop", 2f).Set("broodTime", 5f).Set("dropEggInNest", true);
+        go.SetActive(true);
     }
 
     private static void CarryItem(Transform parent)

@@ -57,7 +57,7 @@ public static partial class Scenes
             CookingStand<CookingStand>("CookingStand", "Raw_Mackerel"), CookingStand<CookingStand_Purifier>("PurifierStand", "Cup_SaltWater"), CookingPot(),
             FuelTank(), PipeBlock(), BiofuelExtractor(), ElectricPurifier(), BatteryCharger(), Reciever(), Antenna(), ResearchTable(),
             Door(), Cupboard(), Storage(), Chair(), WetBrick(), Firework(), Scarecrow(), Sprinkler(), Cropplot(), Sign(),
-            TikiPiece<TikiPole_Piece>("Tiki_Feet", 0).block, TikiPiece<TikiPole_Piece>("Tiki_Mid1", 1).block, TikiPiece<TikiPole_Piece>("Tiki_Mid2", 2).block, TikiHead(), TikiTotem(), SharkBaitPrefab()
+            TikiPiece<TikiPole_Piece>("Tiki_Feet", 0).block, TikiPiece<TikiPole_Piece>("Tiki_Mid1", 1).block, TikiPiece<TikiPole_Piece>("Tiki_Mid2", 2).block, TikiHead(), TikiTotem(), SharkBaitPrefab(), BirdsNestPrefab()
         };
     }
 
@@ -327,6 +327,7 @@ public static partial class Scenes
     private static Block Scarecrow()
     {
         Block block = BlockPrefab<Block>("Scarecrow", new Vector3(0.5f, 2f, 0.5f));
+        block.tag = "Scarecrow";
         Rigidbody Part(int i)
         {
             Rigidbody body = Add<Rigidbody>(block.transform, "Part" + i);
@@ -351,6 +352,7 @@ public static partial class Scenes
     private static Block Cropplot()
     {
         Block block = BlockPrefab<Block>("Cropplot", new Vector3(1.5f, 0.5f, 1.5f));
+        block.tag = "Cropplot";
         Part<Cropplot>(block).plantationSlots.Add(Part<PlantationSlot>(block, "Slot"));
         return block;
     }

@@ -291,6 +291,71 @@ public class CreatureTests
         Assert.Empty(Game.Errors);
     }
 
+    private static T Place<T>(string item, Vector3 localPosition) where T : Component
+    {
+        BlockCreator creator = Player.BlockCreator;
+        RGD_Block data = new RGD_Block(ItemManager.GetItemByName(item), localPosition, Vector3.zero);
+        creator.Deserialize(new Message_BlockCreator_Create(Messages.BlockCreator_Create, creator, data, -1, false), Player.steamID);
+        return BlockCreator.GetPlacedBlocks()[^1].GetComponentInChildren<T>();
+    }
+
+    /// <summary>Plants a seed in the slot as the player does, then steps away to the sea beside the raft.</summary>
+    private static void Plant(PlantationSlot slot)
+    {
+        Network_Player player = Player;
+        player.transform.position = slot.transform.position + Vector3.up;
+        player.Inventory.AddItem("Seed_Potato", 1);
+        Input.SetKey(KeyCode.Alpha2, true);
+        Game.Frames(1);
+        Input.ResetAll();
+        Game.Frames(1);
+        Interact(slot.OnIsRayed);
+        player.transform.position = new Vector3(0f, 0f, -30f);
+    }
+
+    /// <summary>Runs frames until the seagull is in the state, for at most the given time.</summary>
+    private static void Until(Seagull seagull, SeagullState state, float seconds)
+    {
+        for (int i = 0; i < seconds / Engine.FrameTime && seagull.currentState != state; i++)
+        {
+            Game.Frames(1);
+        }
+        Assert.Equal(state, seagull.currentState);
+    }
+
+    [Fact]
+    public void TheSeagullRaidsCropsScarecrowsAndNests()
+    {
+        Game.Load(Scenes.MainScene);
+        Game.Seconds(1f);
+        Seagull seagull = Object.FindObjectOfType<Seagull>();
+        PlantationSlot slot = Place<Cropplot>("Cropplot", new Vector3(1.5f, 0.6f, 0f)).plantationSlots[0];
+        Plant(slot);
+        Assert.True(slot.busy);
+        Until(seagull, SeagullState.Dive, 15f);
+        Assert.NotNull(seagull.targetCropplot);
+        Until(seagull, SeagullState.Peck, 10f);
+        Assert.Equal(SeagullParentEnum.LockedPivot, seagull.GetParent());
+        Until(seagull, SeagullState.Hover, 3f);
+        Assert.False(slot.busy);
+
+        BirdsNest nest = Place<BirdsNest>("Birdsnest", new Vector3(0f, 0.6f, 1.5f));
+        Until(seagull, SeagullState.Ruva, 15f);
+        Assert.True(nest.Occuppied);
+        Until(seagull, SeagullState.Hover, 6f);
+        Assert.Contains(nest.eggs, egg => egg.activeSelf);
+        Assert.True(nest.feathers[0].activeSelf);
+
+        Plant(slot);
+        Scarecrow scarecrow = Place<Scarecrow>("Scarecrow", new Vector3(1.5f, 0.6f, 1.5f));
+        Until(seagull, SeagullState.Peck, 20f);
+        Assert.Same(scarecrow, seagull.targetScarecrow);
+        Until(seagull, SeagullState.Hover, 3f);
+        Assert.Equal(2, scarecrow.Health);
+        Assert.True(slot.busy);
+        Assert.Empty(Game.Errors);
+    }
+
     private static void Interact(System.Action rayed = null)
     {
         Input.SetKey(KeyCode.E, true);
