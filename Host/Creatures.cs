@@ -11,12 +11,13 @@ public static partial class Scenes
     static partial void MainSceneCreatures(Raft raft)
     {
         GameObject go = new GameObject("Entities");
-        go.AddComponent<Network_Host_Entities>().Set("sceneObjectIndex", 9000u).Set("aiPrefabs", creaturePrefabs ??= new AI_NetworkBehaviour[] { BoarPrefab(), MeleePrefab<AI_NetworkBehaviour_Bear, AI_StateMachine_Bear>("Bear", AI_NetworkBehaviourType.Bear, 200f, 3f, 20f).network, RatPrefab(), MamaBearPrefab(), SharkPrefab(), ButlerBotPrefab(), PufferFishPrefab(), StoneBirdPrefab(), BeeSwarmPrefab() });
+        go.AddComponent<Network_Host_Entities>().Set("sceneObjectIndex", 9000u).Set("aiPrefabs", creaturePrefabs ??= new AI_NetworkBehaviour[] { BoarPrefab(), MeleePrefab<AI_NetworkBehaviour_Bear, AI_StateMachine_Bear>("Bear", AI_NetworkBehaviourType.Bear, 200f, 3f, 20f).network, RatPrefab(), MamaBearPrefab(), SharkPrefab(), ButlerBotPrefab(), PufferFishPrefab(), StoneBirdPrefab(), BeeSwarmPrefab(), ChickenPrefab() });
         go.AddComponent<ObjectManager>().Set("objectsOfInterest", new[] { Interest(go, ObjectOfInterestType.MamaBear_Cave, new Vector3(100f, 0f, 0f)), Interest(go, ObjectOfInterestType.MamaBear_Lure, new Vector3(100f, 0f, 30f)) });
         CanvasHelper helper = Object.FindObjectOfType<CanvasHelper>();
         helper.Set("loadCircle", Add<UnityEngine.UI.Image>(helper.transform, "LoadCircle"));
         helper.Set("loadCircleAnimator", Add<Animator>(helper.transform, "LoadCircleAnimator")).Set("aimCircleAnimator", Add<Animator>(helper.transform, "AimCircleAnimator"));
         CarryItem(go.transform);
+        go.GetComponent<ObjectManager>().Object_Chicken = new ObjectManager.ChickenObjects { eggPrefab = PickupPrefab("Egg").networkID };
         Seagull(raft);
         ParticleManager particles = go.AddComponent<ParticleManager>();
         particles.Set("particleSystems", new[] { "Blood_Spear", "Particle_DamageDeflect" }.Select(n => Add<ParticleSystem>(particles.transform, n)).ToArray());
@@ -230,6 +231,38 @@ public static partial class Scenes
             sharkBaitPrefab.Set("body", body).Set("maxHealth", 10);
         }
         return sharkBaitPrefab;
+    }
+
+    /// <summary>The chicken: wild until captured and carried, then tamed; it grows hungry, grazes and lays eggs on the raft.</summary>
+    private static AI_NetworkBehaviour ChickenPrefab()
+    {
+        (AI_NetworkBehaviour_Chicken chicken, AI_StateMachine_Domestic machine, Transform states) = Animal<AI_NetworkBehaviour_Chicken, AI_StateMachine_Domestic>("Chicken", AI_NetworkBehaviourType.Chicken, 20f, "Raw_Meat");
+        AI_Movement movement = machine.movement;
+        movement.characterController = machine.gameObject.AddComponent<CharacterController>();
+        movement.waterFloat = machine.gameObject.AddComponent<WaterFloatDravelin_Rigidbody>();
+        movement.useGravity = true;
+        machine.gameObject.AddComponent<CaptureAnimal>();
+        BoxCollider carryCollider = Add<BoxCollider>(machine.transform, "CarryCollider");
+        carryCollider.gameObject.AddComponent<RaycastInteractable>();
+        Domestic_Carry carry = carryCollider.gameObject.AddComponent<Domestic_Carry>().Set("colliders", new Collider[] { carryCollider });
+        carry.nameTagWriter = Add<TrophyTextwriter>(machine.transform, "NameTag").Set("textMesh", Add<TMPro.TextMeshPro>(machine.transform, "NameText")).Set("editWithMouseHover", false);
+        chicken.nameTag = carry.nameTagWriter;
+        var walk = State<AI_State_Domestic_Walk>(states, "Walk", ("movementType", MovementType.CharacterController), ("switchDirectionInterval", new Interval_Float(4f, 2f)), ("targetMovementSpeed", 1f));
+        var eat = State<AI_State_Domestic_Eat>(states, "Eat", ("waitInterval", new Interval_Float(2f, 2f)), ("nextState", walk));
+        var hungry = State<AI_State_Domestic_Hungry>(states, "Hungry", ("eatState", eat), ("defaultNoFoodStrafeState", walk), ("foodCheckDistance", 8f));
+        hungry.lineCastTransform = machine.transform;
+        var layEgg = State<AI_State_Wait>(states, "LayEgg", ("waitInterval", new Interval_Float(1f, 1f)), ("nextState", walk));
+        chicken.Set("defaultRaftState", walk).Set("defaultLandmarkState", walk).Set("capturedState", State<AI_State_Captured>(states, "Captured"))
+            .Set("carriedState", State<AI_State_Carried>(states, "Carried")).Set("hungryState", hungry).Set("eatState", eat).Set("waterState", State<AI_State_Domestic_Water>(states, "Water"))
+            .Set("dropEggPoint", machine.transform).Set("eggDropInterval", new Interval_Float(6f, 6f)).Set("layEggState", layEgg);
+        machine.Set("startState", walk);
+        return chicken;
+    }
+
+    /// <summary>The block that, once placed, lets a tamed chicken out onto the raft.</summary>
+    private static Block ChickenBlockPrefab()
+    {
+        return BlockPrefab<PlaceableAnimalEntity>("Placeable_Chicken", new Vector3(1f, 1f, 1f)).Set("animalType", AI_NetworkBehaviourType.Chicken);
     }
 
     /// <summary>The nest a seagull broods in, laying eggs and feathers.</summary>

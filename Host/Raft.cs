@@ -57,7 +57,7 @@ public static partial class Scenes
             CookingStand<CookingStand>("CookingStand", "Raw_Mackerel"), CookingStand<CookingStand_Purifier>("PurifierStand", "Cup_SaltWater"), CookingPot(),
             FuelTank(), PipeBlock(), BiofuelExtractor(), ElectricPurifier(), BatteryCharger(), Reciever(), Antenna(), ResearchTable(),
             Door(), Cupboard(), Storage(), Chair(), WetBrick(), Firework(), Scarecrow(), Sprinkler(), Cropplot(), Sign(),
-            TikiPiece<TikiPole_Piece>("Tiki_Feet", 0).block, TikiPiece<TikiPole_Piece>("Tiki_Mid1", 1).block, TikiPiece<TikiPole_Piece>("Tiki_Mid2", 2).block, TikiHead(), TikiTotem(), SharkBaitPrefab(), BirdsNestPrefab()
+            TikiPiece<TikiPole_Piece>("Tiki_Feet", 0).block, TikiPiece<TikiPole_Piece>("Tiki_Mid1", 1).block, TikiPiece<TikiPole_Piece>("Tiki_Mid2", 2).block, TikiHead(), TikiTotem(), SharkBaitPrefab(), BirdsNestPrefab(), ChickenBlockPrefab()
         };
     }
 

@@ -313,14 +313,19 @@ public class CreatureTests
         player.transform.position = new Vector3(0f, 0f, -30f);
     }
 
-    /// <summary>Runs frames until the seagull is in the state, for at most the given time.</summary>
-    private static void Until(Seagull seagull, SeagullState state, float seconds)
+    /// <summary>Runs frames until the condition holds, for at most the given time.</summary>
+    private static void Until(System.Func<bool> condition, float seconds)
     {
-        for (int i = 0; i < seconds / Engine.FrameTime && seagull.currentState != state; i++)
+        for (int i = 0; i < seconds / Engine.FrameTime && !condition(); i++)
         {
             Game.Frames(1);
         }
-        Assert.Equal(state, seagull.currentState);
+        Assert.True(condition());
+    }
+
+    private static void Until(Seagull seagull, SeagullState state, float seconds)
+    {
+        Until(() => seagull.currentState == state, seconds);
     }
 
     [Fact]
@@ -353,6 +358,50 @@ public class CreatureTests
         Until(seagull, SeagullState.Hover, 3f);
         Assert.Equal(2, scarecrow.Health);
         Assert.True(slot.busy);
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
+    public void AChickenIsCapturedCarriedTamedRenamedPutDownGrowsHungryAndLaysEggs()
+    {
+        AI_NetworkBehaviour_Chicken chicken = Spawn<AI_NetworkBehaviour_Chicken>(AI_NetworkBehaviourType.Chicken, new Vector3(1f, 0f, 0f));
+        Network_Player player = Player;
+        AI_StateMachine_Domestic machine = chicken.GetComponent<AI_StateMachine_Domestic>();
+        Assert.False(chicken.IsTamed);
+        chicken.captureScript.IsCaptured = true;
+        Assert.Equal("Captured", machine.currentState.name);
+        player.transform.position = GameManager.Singleton.lockedPivot.TransformPoint(new Vector3(0.75f, 1.1f, 0.75f));
+        Interact(chicken.carryScript.OnIsRayed);
+        Assert.Same(player.rightHandParent, chicken.transform.parent);
+        Assert.Equal("Carried", machine.currentState.name);
+        Assert.True(chicken.IsTamed);
+
+        Input.SetKey(KeyCode.T, true);
+        Game.Frames(1);
+        Input.ResetAll();
+        Assert.Equal(MenuType.TextWriter, CanvasHelper.ActiveMenu);
+        GameObject.Find("TextWriterInput").GetComponent<UnityEngine.UI.InputField>().text = "Henny";
+        ComponentManager<TextWriterManager>.Value.Button_Done();
+        Assert.Equal("Henny", chicken.nameTag.GetText());
+        Interact();
+        Assert.Same(GameManager.Singleton.lockedPivot, chicken.transform.parent);
+        Assert.Equal(DomesticStateType.Raft, chicken.DomesticState);
+        Assert.Equal("Walk", machine.currentState.name);
+
+        Until(() => machine.currentState.name == "LayEgg", 8f);
+        chicken.Animation_LayEgg();
+        PickupItem_Networked egg = GameManager.Singleton.lockedPivot.GetComponentsInChildren<PickupItem_Networked>().Single(item => item.name.StartsWith("Egg"));
+        Assert.Same(egg, NetworkIDManager.GetNetworkIDFromObjectIndex<PickupItem_Networked>(egg.ObjectIndex));
+        Until(() => chicken.IsStarving, 4f);
+        Until(() => machine.currentState.name == "Hungry", 1f);
+        Game.Seconds(1f);
+        Assert.Equal("Walk", machine.currentState.name);
+
+        Place<PlaceableAnimalEntity>("Placeable_Chicken", new Vector3(0f, 0.6f, 1.5f));
+        Game.Seconds(1.5f);
+        AI_NetworkBehaviour_Chicken placed = Object.FindObjectsOfType<AI_NetworkBehaviour_Chicken>().Single(animal => animal != chicken);
+        Assert.True(placed.IsTamed);
+        Assert.Equal(DomesticStateType.Raft, placed.DomesticState);
         Assert.Empty(Game.Errors);
     }
 
