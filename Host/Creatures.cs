@@ -17,7 +17,9 @@ public static partial class Scenes
         helper.Set("loadCircle", Add<UnityEngine.UI.Image>(helper.transform, "LoadCircle"));
         helper.Set("loadCircleAnimator", Add<Animator>(helper.transform, "LoadCircleAnimator")).Set("aimCircleAnimator", Add<Animator>(helper.transform, "AimCircleAnimator"));
         CarryItem(go.transform);
-        go.GetComponent<ObjectManager>().Object_Chicken = new ObjectManager.ChickenObjects { eggPrefab = PickupPrefab("Egg").networkID };
+        PickupItem egg = PickupPrefab("Egg");
+        egg.itemInstance = new ItemInstance(Item("Egg"), 1, Item("Egg").MaxUses, "");
+        go.GetComponent<ObjectManager>().Object_Chicken = new ObjectManager.ChickenObjects { eggPrefab = egg.networkID };
         Seagull(raft);
         ParticleManager particles = go.AddComponent<ParticleManager>();
         particles.Set("particleSystems", new[] { "Blood_Spear", "Particle_DamageDeflect" }.Select(n => Add<ParticleSystem>(particles.transform, n)).ToArray());
@@ -233,7 +235,7 @@ public static partial class Scenes
         return sharkBaitPrefab;
     }
 
-    /// <summary>The chicken: wild until captured and carried, then tamed; it grows hungry, grazes and lays eggs on the raft.</summary>
+    /// <summary>The chicken: wild until captured and carried, then tamed; it grows hungry and lays eggs on the raft.</summary>
     private static AI_NetworkBehaviour ChickenPrefab()
     {
         (AI_NetworkBehaviour_Chicken chicken, AI_StateMachine_Domestic machine, Transform states) = Animal<AI_NetworkBehaviour_Chicken, AI_StateMachine_Domestic>("Chicken", AI_NetworkBehaviourType.Chicken, 20f, "Raw_Meat");
@@ -270,7 +272,15 @@ public static partial class Scenes
     {
         Block block = BlockPrefab<Block>("Birdsnest", new Vector3(1f, 0.4f, 1f));
         block.tag = "BirdsNest";
-        GameObject[] Items(string name, int count) => Enumerable.Range(0, count).Select(i => Child(block.transform, name + i)).Select(item => { item.SetActive(false); return item; }).ToArray();
+        GameObject[] Items(string name, int count)
+        {
+            GameObject[] items = Enumerable.Range(0, count).Select(i => Child(block.transform, name + i)).ToArray();
+            foreach (GameObject item in items)
+            {
+                item.SetActive(false);
+            }
+            return items;
+        }
         BirdsNest nest = block.gameObject.AddComponent<BirdsNest>();
         nest.eggs = Items("Egg", 3);
         nest.feathers = Items("Feather", 2);
