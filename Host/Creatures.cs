@@ -6,16 +6,21 @@ using UnityEngine.AI;
 public static partial class Scenes
 {
     private static AI_NetworkBehaviour[] creaturePrefabs;
+    private static SharkBait sharkBaitPrefab;
 
     static partial void MainSceneCreatures(Raft raft)
     {
         GameObject go = new GameObject("Entities");
-        go.AddComponent<Network_Host_Entities>().Set("sceneObjectIndex", 9000u).Set("aiPrefabs", creaturePrefabs ??= new AI_NetworkBehaviour[] { BoarPrefab(), MeleePrefab<AI_NetworkBehaviour_Bear, AI_StateMachine_Bear>("Bear", AI_NetworkBehaviourType.Bear, 200f, 3f, 20f).network, RatPrefab(), MamaBearPrefab(), SharkPrefab(), ButlerBotPrefab(), PufferFishPrefab(), StoneBirdPrefab(), BeeSwarmPrefab() });
+        go.AddComponent<Network_Host_Entities>().Set("sceneObjectIndex", 9000u).Set("aiPrefabs", creaturePrefabs ??= new AI_NetworkBehaviour[] { BoarPrefab(), MeleePrefab<AI_NetworkBehaviour_Bear, AI_StateMachine_Bear>("Bear", AI_NetworkBehaviourType.Bear, 200f, 3f, 20f).network, RatPrefab(), MamaBearPrefab(), SharkPrefab(), ButlerBotPrefab(), PufferFishPrefab(), StoneBirdPrefab(), BeeSwarmPrefab(), ChickenPrefab() });
         go.AddComponent<ObjectManager>().Set("objectsOfInterest", new[] { Interest(go, ObjectOfInterestType.MamaBear_Cave, new Vector3(100f, 0f, 0f)), Interest(go, ObjectOfInterestType.MamaBear_Lure, new Vector3(100f, 0f, 30f)) });
         CanvasHelper helper = Object.FindObjectOfType<CanvasHelper>();
         helper.Set("loadCircle", Add<UnityEngine.UI.Image>(helper.transform, "LoadCircle"));
         helper.Set("loadCircleAnimator", Add<Animator>(helper.transform, "LoadCircleAnimator")).Set("aimCircleAnimator", Add<Animator>(helper.transform, "AimCircleAnimator"));
         CarryItem(go.transform);
+        PickupItem egg = PickupPrefab("Egg");
+        egg.itemInstance = new ItemInstance(Item("Egg"), 1, Item("Egg").MaxUses, "");
+        go.GetComponent<ObjectManager>().Object_Chicken = new ObjectManager.ChickenObjects { eggPrefab = egg.networkID };
+        Seagull(raft);
         ParticleManager particles = go.AddComponent<ParticleManager>();
         particles.Set("particleSystems", new[] { "Blood_Spear", "Particle_DamageDeflect" }.Select(n => Add<ParticleSystem>(particles.transform, n)).ToArray());
     }
@@ -212,6 +217,111 @@ public static partial class Scenes
         Add<ParticleSystem>(machine.particleController.particleParent, "Bees");
         machine.Set("startState", State<AI_State_CirculateSpawn>(states, "Hover", ("circulationRadius", 1f), ("targetMovementSpeed", 1f), ("movementType", MovementType.Translate_Simple)));
         return swarm;
+    }
+
+    static partial void PlayerPrefabCreatures(Network_Player player)
+    {
+        Add<SharkBaitThrower>(player.transform, "SharkBaitThrower").Set("sharkBaitPrefab", SharkBaitPrefab()).Set("handParent", player.rightHandParent);
+    }
+
+    /// <summary>The bait the player holds and throws to the sea: a block that draws the shark.</summary>
+    private static SharkBait SharkBaitPrefab()
+    {
+        if (sharkBaitPrefab == null)
+        {
+            sharkBaitPrefab = BlockPrefab<SharkBait>("SharkBait", new Vector3(0.4f, 0.4f, 0.4f));
+            Rigidbody body = sharkBaitPrefab.gameObject.AddComponent<Rigidbody>();
+            body.isKinematic = true;
+            sharkBaitPrefab.Set("body", body).Set("maxHealth", 10);
+        }
+        return sharkBaitPrefab;
+    }
+
+    /// <summary>The chicken: wild until captured and carried, then tamed; it grows hungry and lays eggs on the raft.</summary>
+    private static AI_NetworkBehaviour ChickenPrefab()
+    {
+        (AI_NetworkBehaviour_Chicken chicken, AI_StateMachine_Domestic machine, Transform states) = Animal<AI_NetworkBehaviour_Chicken, AI_StateMachine_Domestic>("Chicken", AI_NetworkBehaviourType.Chicken, 20f, "Raw_Meat");
+        AI_Movement movement = machine.movement;
+        movement.characterController = machine.gameObject.AddComponent<CharacterController>();
+        movement.waterFloat = machine.gameObject.AddComponent<WaterFloatDravelin_Rigidbody>();
+        movement.useGravity = true;
+        machine.gameObject.AddComponent<CaptureAnimal>();
+        BoxCollider carryCollider = Add<BoxCollider>(machine.transform, "CarryCollider");
+        carryCollider.gameObject.AddComponent<RaycastInteractable>();
+        Domestic_Carry carry = carryCollider.gameObject.AddComponent<Domestic_Carry>().Set("colliders", new Collider[] { carryCollider });
+        carry.nameTagWriter = Add<TrophyTextwriter>(machine.transform, "NameTag").Set("textMesh", Add<TMPro.TextMeshPro>(machine.transform, "NameText")).Set("editWithMouseHover", false);
+        chicken.nameTag = carry.nameTagWriter;
+        var walk = State<AI_State_Domestic_Walk>(states, "Walk", ("movementType", MovementType.CharacterController), ("switchDirectionInterval", new Interval_Float(4f, 2f)), ("targetMovementSpeed", 1f));
+        var eat = State<AI_State_Domestic_Eat>(states, "Eat", ("waitInterval", new Interval_Float(2f, 2f)), ("nextState", walk));
+        var hungry = State<AI_State_Domestic_Hungry>(states, "Hungry", ("eatState", eat), ("defaultNoFoodStrafeState", walk), ("foodCheckDistance", 8f));
+        hungry.lineCastTransform = machine.transform;
+        var layEgg = State<AI_State_Wait>(states, "LayEgg", ("waitInterval", new Interval_Float(1f, 1f)), ("nextState", walk));
+        chicken.Set("defaultRaftState", walk).Set("defaultLandmarkState", walk).Set("capturedState", State<AI_State_Captured>(states, "Captured"))
+            .Set("carriedState", State<AI_State_Carried>(states, "Carried")).Set("hungryState", hungry).Set("eatState", eat).Set("waterState", State<AI_State_Domestic_Water>(states, "Water"))
+            .Set("dropEggPoint", machine.transform).Set("eggDropInterval", new Interval_Float(6f, 6f)).Set("layEggState", layEgg);
+        machine.Set("startState", walk);
+        return chicken;
+    }
+
+    /// <summary>The block that, once placed, lets a tamed chicken out onto the raft.</summary>
+    private static Block ChickenBlockPrefab()
+    {
+        return BlockPrefab<PlaceableAnimalEntity>("Placeable_Chicken", new Vector3(1f, 1f, 1f)).Set("animalType", AI_NetworkBehaviourType.Chicken);
+    }
+
+    /// <summary>The nest a seagull broods in, laying eggs and feathers.</summary>
+    private static Block BirdsNestPrefab()
+    {
+        Block block = BlockPrefab<Block>("Birdsnest", new Vector3(1f, 0.4f, 1f));
+        block.tag = "BirdsNest";
+        GameObject[] Items(string name, int count)
+        {
+            GameObject[] items = Enumerable.Range(0, count).Select(i => Child(block.transform, name + i)).ToArray();
+            foreach (GameObject item in items)
+            {
+                item.SetActive(false);
+            }
+            return items;
+        }
+        BirdsNest nest = block.gameObject.AddComponent<BirdsNest>();
+        nest.eggs = Items("Egg", 3);
+        nest.feathers = Items("Feather", 2);
+        return block;
+    }
+
+    /// <summary>The seagull that follows the raft and raids its crops, scarecrows and nests.</summary>
+    private static void Seagull(Raft raft)
+    {
+        Add<SeagullParent>(raft.transform, "SeagullParent");
+        GameObject go = Child(raft.transform, "Seagull");
+        go.SetActive(false);
+        go.transform.position = new Vector3(10f, 15f, 0f);
+        Rigidbody body = go.AddComponent<Rigidbody>();
+        body.isKinematic = true;
+        SphereCollider hitCollider = go.AddComponent<SphereCollider>();
+        hitCollider.isTrigger = true;
+        Network_Entity entity = go.AddComponent<Network_Entity>();
+        entity.entityType = EntityType.Enemy;
+        entity.stat_health = Add<Stat_Health>(go.transform, "Health").Set("maxValue", 10f).Set("startValue", 10f);
+        PickupItem pickup = go.AddComponent<PickupItem>();
+        pickup.networkID = go.AddComponent<PickupItem_Networked>();
+        PickupChanneling channeling = go.AddComponent<PickupChanneling>();
+        channeling.pickupItem = pickup;
+        Seagull seagull = go.AddComponent<Seagull>();
+        seagull.entityComponent = entity;
+        seagull.anim = go.AddComponent<Animator>();
+        seagull.pickupItem = pickup;
+        seagull.pickupItemChanneling = channeling;
+        seagull.waterFloat = go.AddComponent<WaterFloatDravelin_Rigidbody>().Set("body", body);
+        seagull.waterFloat.enabled = false;
+        foreach (string emitter in new[] { "eventEmitter_Damaged", "eventEmitter_Wingflap", "eventEmitter_Peck", "eventEmitter_Scream" })
+        {
+            seagull.Set(emitter, Add<StudioEventEmitter>(go.transform, emitter));
+        }
+        seagull.Set("rigidBody", body).Set("deadColliders", new Collider[] { hitCollider }).Set("itemSearchMask", (LayerMask)LayerMask.GetMask("Block"))
+            .Set("flyAwayTimeInterval", new Interval_Float(60f, 30f)).Set("screamInterval", new Interval_Float(20f, 10f)).Set("searchCropInterval", 0.05f)
+            .Set("timeUntilEatCrop", 2f).Set("broodTime", 5f).Set("dropEggInNest", true);
+        go.SetActive(true);
     }
 
     private static void CarryItem(Transform parent)

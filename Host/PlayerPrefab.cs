@@ -37,6 +37,7 @@ public static partial class Scenes
         PlayerPrefabItems(player);
         PlayerPrefabRaft(player);
         PlayerPrefabUI(player);
+        PlayerPrefabCreatures(player);
         playerPrefab = player;
         return player;
     }
@@ -47,6 +48,8 @@ public static partial class Scenes
     static partial void PlayerPrefabRaft(Network_Player player);
 
     static partial void PlayerPrefabUI(Network_Player player);
+
+    static partial void PlayerPrefabCreatures(Network_Player player);
 
     private static T Add<T>(Transform parent, string name) where T : Component
     {
