@@ -82,6 +82,7 @@ public static partial class Scenes
         Light lamp = Add<Light>(landmark.transform, "Lamp");
         lamp.gameObject.AddComponent<LightNightNDayToggler>().Set("lightComponent", lamp);
         KeypadDoor(landmark.transform);
+        LandmarkPuzzles(landmark.transform);
         LandmarkItem barrel = Pickup(Child(landmark.transform, "Barrel"), ObjectSpawnType.GameObject).gameObject.AddComponent<LandmarkItem_PickupItem>();
         barrel.connectedBehaviourID = barrel.GetComponent<PickupItem_Networked>();
         barrel.transform.localPosition = new Vector3(2f, 1f, 2f);

@@ -106,7 +106,7 @@ namespace UnityEngine
             {
                 foreach (Type required in new[] { require.m_Type0, require.m_Type1 })
                 {
-                    if (required != null && GetComponent(required) == null)
+                    if (required != null && typeof(Component).IsAssignableFrom(required) && GetComponent(required) == null)
                     {
                         AddComponent(required);
                     }

@@ -1,0 +1,97 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class PuzzleTests
+{
+    private static Network_Player Player => ComponentManager<Dravelin_Network>.Value.GetLocalPlayer();
+
+    private static Transform landmark;
+
+    /// <summary>Loads the game, sails to the landmark until it spawns and takes the player off the raft.</summary>
+    private static void Load()
+    {
+        Game.Load(Scenes.MainScene);
+        Landmark spawned = WorldManager.AllLandmarks.Single();
+        Transform raft = ComponentManager<Raft>.Value.transform;
+        ChunkPoint point = ComponentManager<ChunkManager>.Value.ChunkPoints.OrderBy(p => p.landmark == null).ThenBy(p => p.worldPosition.DistanceXZ(raft.position)).First();
+        raft.position = point.worldPosition + new Vector3(100f, 0f, 0f);
+        for (int i = 0; i < 200 && !spawned.isSpawned; i++)
+        {
+            Game.Frames(1);
+        }
+        landmark = spawned.transform;
+        Player.transform.SetParent(null);
+    }
+
+    private static T Find<T>(string path) where T : Component => landmark.Find(path).GetComponent<T>();
+
+    /// <summary>Puts the player on the ground at the offset from the object, in the object's frame.</summary>
+    private static void StandAt(string path, Vector3 offset)
+    {
+        Vector3 position = landmark.Find(path).TransformPoint(offset);
+        Player.transform.position = new Vector3(position.x, landmark.position.y + 2f, position.z);
+        Game.Frames(2);
+    }
+
+    /// <summary>Looks at the interactable (or button) and presses the interact key, as the player's raycast would.</summary>
+    private static void Interact(string path, KeyCode key = KeyCode.E)
+    {
+        IRaycastable target = landmark.Find(path).GetComponent<IRaycastable>();
+        Input.SetKey(key, true);
+        Game.Frames(1);
+        target.OnIsRayed();
+        Input.SetKey(key, false);
+        Game.Frames(1);
+    }
+
+    [Fact]
+    public void TheElevatorRidesBetweenFloorsTheClawGrabsOnlyOverItsPrizeAndTheCockpitLaunchesOnItsCode()
+    {
+        Load();
+        Elevator elevator = Find<Elevator>("Elevator");
+        StandAt("Elevator", Vector3.zero);
+        float floor0 = Player.transform.position.y;
+        Interact("Elevator/Cabin/Button0");
+        Interact("Elevator/Cabin/Button1");
+        Game.Seconds(0.5f);
+        Assert.Equal(0, elevator.CurrentFloor);
+        Game.Seconds(1.2f);
+        Assert.Equal(1, elevator.CurrentFloor);
+        Assert.Equal(floor0 + 6f, Player.transform.position.y, 1);
+        Assert.Equal("1", landmark.Find("Elevator/Cabin/Display").GetComponent<TMPro.TextMeshPro>().text);
+        Assert.True(Find<Animator>("Elevator/Door1").GetBool("Open") && !Find<Animator>("Elevator/Door0").GetBool("Open"));
+        Game.Seconds(1f);
+        Assert.Equal(floor0 + 6f, Player.transform.position.y, 1);
+
+        PickupItem prize = Find<PickupItem>("ClawMachine/Prize");
+        StandAt("ClawMachine", new Vector3(0f, 0f, 2f));
+        Interact("ClawMachine/Button4");
+        Assert.False(prize.canBePickedUp);
+        foreach (string button in new[] { "Button1", "Button1", "Button3", "Button4" })
+        {
+            Interact("ClawMachine/" + button);
+        }
+        Assert.True(prize.canBePickedUp);
+        Assert.Equal(landmark.Find("ClawMachine/Output").position, prize.transform.position);
+        Player.PickupScript.PickupItem(prize);
+        Assert.Equal(3, Player.Inventory.GetItemCount("Plank"));
+
+        Transform cockpit = landmark.Find("CockpitLaunch/Cockpit");
+        Vector3 start = cockpit.position;
+        StandAt("CockpitLaunch/Keypad", Vector3.right);
+        Interact("CockpitLaunch/Keypad/Button2");
+        Interact("CockpitLaunch/Keypad/Button4");
+        Game.Seconds(1.1f);
+        Assert.Equal(start, cockpit.position);
+        Interact("CockpitLaunch/Keypad/Button4");
+        Interact("CockpitLaunch/Keypad/Button2");
+        Game.Seconds(0.5f);
+        Assert.True(cockpit.position.y > start.y + 5f);
+        Game.Seconds(2f);
+        Assert.InRange(cockpit.position.DistanceXZ(start), 11f, 13f);
+        Assert.True(cockpit.Find("Flotation").gameObject.activeSelf && cockpit.GetComponent<Animator>().GetBool("Open"));
+        Assert.True(AchievementHandler.HasUnlocked(AchievementType.ach_tangaroa_cockpitLaunch));
+        Assert.Empty(Game.Errors);
+    }
+}
