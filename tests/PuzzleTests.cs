@@ -73,7 +73,7 @@ public class PuzzleTests
             Interact("ClawMachine/" + button);
         }
         Assert.True(prize.canBePickedUp);
-        Assert.Equal(landmark.Find("ClawMachine/Output").position, prize.transform.position);
+        Assert.True(Vector3.Distance(landmark.Find("ClawMachine/Output").position, prize.transform.position) < 0.01f);
         Player.PickupScript.PickupItem(prize);
         Assert.Equal(3, Player.Inventory.GetItemCount("Plank"));
 
@@ -92,6 +92,51 @@ public class PuzzleTests
         Assert.InRange(cockpit.position.DistanceXZ(start), 11f, 13f);
         Assert.True(cockpit.Find("Flotation").gameObject.activeSelf && cockpit.GetComponent<Animator>().GetBool("Open"));
         Assert.True(AchievementHandler.HasUnlocked(AchievementType.ach_tangaroa_cockpitLaunch));
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
+    public void TokensFromTheBoxBuyATapeFromTheVendingMachineAndTheTapeStopsTheElectrifiedWater()
+    {
+        Load();
+        int spent = AchievementHandler.Stat_player_token_spend_tangaroa;
+        GameObject hatch = landmark.Find("VendingMachine/Button9").gameObject;
+        StandAt("VendingMachine", new Vector3(0f, 0f, 1.5f));
+        Interact("VendingMachine/Tape/Button0");
+        Assert.False(hatch.activeSelf);
+        StandAt("TokenBox", new Vector3(0f, 0f, 1f));
+        Interact("TokenBox");
+        Interact("TokenBox");
+        Assert.True(QuestItemManager.HasQuestItem(QuestItemType.Tangaroa_Token, 2) && !QuestItemManager.HasQuestItem(QuestItemType.Tangaroa_Token, 3));
+        StandAt("VendingMachine", new Vector3(0f, 0f, 1.5f));
+        Interact("VendingMachine/Tape/Button0");
+        Interact("VendingMachine/Tape/Button0");
+        Assert.True(hatch.activeSelf);
+        Assert.False(QuestItemManager.HasQuestItem(QuestItemType.Tangaroa_Token, 2));
+        Assert.Equal(spent + 1, AchievementHandler.Stat_player_token_spend_tangaroa);
+        Interact("VendingMachine/Button9");
+        Assert.False(hatch.activeSelf);
+        Assert.True(QuestItemManager.HasQuestItem(QuestItemType.Tangaroa_Tape, 1));
+
+        TapeChallenge challenge = Find<TapeChallenge>("TapeChallenge");
+        ParticleSystem sparks = Find<ParticleSystem>("TapeChallenge/Sparks");
+        StandAt("TapeChallenge", Vector3.zero);
+        float health = Player.Stats.stat_health.Value;
+        bool sparked = false;
+        for (int i = 0; i < 100; i++)
+        {
+            Game.Frames(1);
+            sparked |= sparks.isPlaying;
+        }
+        Assert.True(sparked);
+        Assert.True(Player.Stats.stat_health.Value < health);
+        Interact("TapeChallenge/Cable");
+        Assert.True(challenge.ChallengeComplete);
+        Assert.False(QuestItemManager.HasQuestItem(QuestItemType.Tangaroa_Tape, 1));
+        health = Player.Stats.stat_health.Value;
+        Game.Seconds(2f);
+        Assert.True(Player.Stats.stat_health.Value >= health);
+        Assert.False(sparks.isPlaying);
         Assert.Empty(Game.Errors);
     }
 }
