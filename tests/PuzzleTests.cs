@@ -139,4 +139,36 @@ public class PuzzleTests
         Assert.False(sparks.isPlaying);
         Assert.Empty(Game.Errors);
     }
+
+    [Fact]
+    public void BrunosToolBoardTakesBothToolsAndTheHatchFloodsTheRoomBelow()
+    {
+        Load();
+        StandAt("BrunosToolBoard", new Vector3(0f, 0f, 1f));
+        Player.Inventory.AddItem("Hammer", 1);
+        Interact("BrunosToolBoard/HammerSlot");
+        Interact("BrunosToolBoard/AxeSlot");
+        Assert.Equal(0, Player.Inventory.GetItemCount("Hammer"));
+        Assert.Equal(1, Find<QuestInteractable>("BrunosToolBoard/HammerSlot").CurrentObjectStateIndex);
+        Assert.Equal(0, Find<QuestInteractable>("BrunosToolBoard/AxeSlot").CurrentObjectStateIndex);
+        Assert.False(Find<BrunosToolBoard>("BrunosToolBoard").hiddenNoteCollider.enabled);
+        Player.Inventory.AddItem("Axe", 1);
+        Interact("BrunosToolBoard/AxeSlot");
+        Assert.True(Find<BrunosToolBoard>("BrunosToolBoard").hiddenNoteCollider.enabled);
+        Assert.True(Find<Animator>("BrunosToolBoard").GetBool("ToolsPlaced") && !landmark.Find("BrunosToolBoard/Shimmer").gameObject.activeSelf);
+        Assert.True(AchievementHandler.HasUnlocked(AchievementType.ach_brunosToolboard));
+
+        LandmarkItem_WaterLoggedHatch hatch = Find<LandmarkItem_WaterLoggedHatch>("WaterLoggedHatch");
+        Vector3 ladder = hatch.ladderCollider.transform.position;
+        StandAt("WaterLoggedHatch", new Vector3(0f, 0f, 1f));
+        Interact("WaterLoggedHatch");
+        Assert.True(landmark.Find("WaterLoggedHatch/Open").gameObject.activeSelf && landmark.Find("WaterLoggedHatch/Room/WaterPlane").gameObject.activeSelf);
+        Assert.False(landmark.Find("WaterLoggedHatch/Room/Drip").gameObject.activeSelf);
+        Assert.Equal(5f, Vector3.Distance(ladder, hatch.ladderCollider.transform.position), 3);
+        Assert.True(Find<FMODUnity.StudioEventEmitter>("WaterLoggedHatch/Room/HatchWater").IsPlaying());
+        Game.Seconds(0.5f);
+        Assert.Equal(1f, hatch.fillComponent.CurrentNormalizedValue);
+        Assert.Equal(0f, landmark.Find("WaterLoggedHatch/Room/Water/Surface").localPosition.y);
+        Assert.Empty(Game.Errors);
+    }
 }
