@@ -23,7 +23,7 @@ public static partial class Scenes
         SinkingPlatform(landmark);
         Placed<VasagatanBomb>(landmark, "Bomb", new Vector3(16f, 2f, -14f)).Set("explosionDamage", 30).Set("explosionRadius", 4f).eventRef_explosion = "event:/Explosion";
         LaserChallenge(landmark);
-        RotatablePiece(landmark, "ChallengePipe", new Vector3(-16f, 2f, -4f), new Vector3(2f, 0.5f, 0.5f));
+        RotatablePiece(landmark, "ChallengePipe", new Vector3(-16f, 2f, -4f), new Vector3(2f, 0.5f, 0.5f), Vector3.up);
         ClawMachine(landmark);
     }
 
@@ -216,12 +216,12 @@ public static partial class Scenes
     }
 
     /// <summary>A piece the player turns with the rotate key, saved with the landmark and sent to the others.</summary>
-    private static Challenge_Pipe RotatablePiece(Transform landmark, string name, Vector3 localPosition, Vector3 size)
+    private static Challenge_Pipe RotatablePiece(Transform landmark, string name, Vector3 localPosition, Vector3 size, Vector3 axis)
     {
         Challenge_Pipe piece = Placed<Challenge_Pipe>(landmark, name, localPosition);
         Transform model = Child(piece.transform, "Model").transform;
         model.gameObject.AddComponent<BoxCollider>().size = size;
-        piece.rotationComponent = piece.gameObject.AddComponent<RotationComponent>().Set("rotationStep", 90f)
+        piece.rotationComponent = piece.gameObject.AddComponent<RotationComponent>().Set("rotationStep", 90f).Set("rotationAxis", axis)
             .Set("clientMessage", Messages.Challenge_Pipe_Rotation_Client).Set("hostMessage", Messages.Challenge_Pipe_Rotation_Host);
         piece.rotationComponent.rotationTransform = model;
         LandmarkItem_ChallengePipe item = piece.gameObject.AddComponent<LandmarkItem_ChallengePipe>();
@@ -232,11 +232,12 @@ public static partial class Scenes
 
     private static void LaserChallenge(Transform landmark)
     {
-        LaserChallenge_ReflectiveRaycast laser = Placed<LaserChallenge_ReflectiveRaycast>(landmark, "Laser", new Vector3(-6f, 3f, 4f));
-        laser.transform.localRotation = Quaternion.Euler(0f, 45f, 0f);
-        Challenge_Pipe mirror = RotatablePiece(landmark, "Mirror", new Vector3(-3f, 3f, 7f), new Vector3(2f, 2f, 0.1f));
-        mirror.transform.Find("Model").gameObject.layer = LayerMask.NameToLayer("LaserMirror");
-        QuestInteractable target = QuestObject(landmark, "LaserTarget", new Vector3(-6f, 3f, 10f));
+        LaserChallenge_ReflectiveRaycast laser = Placed<LaserChallenge_ReflectiveRaycast>(landmark, "Laser", new Vector3(-6f, 5f, 4f));
+        laser.transform.localRotation = Quaternion.Euler(45f, 0f, 0f);
+        Transform mirror = RotatablePiece(landmark, "Mirror", new Vector3(-6f, 3f, 6f), new Vector3(1f, 0.1f, 3f), Vector3.right).transform.Find("Model");
+        mirror.gameObject.layer = LayerMask.NameToLayer("LaserMirror");
+        mirror.localRotation = Quaternion.Euler(90f, 0f, 0f);
+        QuestInteractable target = QuestObject(landmark, "LaserTarget", new Vector3(-6f, 5f, 8f));
         target.tag = laser.laserTargetTag;
         target.gameObject.layer = LayerMask.NameToLayer("LaserTarget");
         target.gameObject.AddComponent<BoxCollider>();

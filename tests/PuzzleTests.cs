@@ -171,4 +171,55 @@ public class PuzzleTests
         Assert.Equal(0f, landmark.Find("WaterLoggedHatch/Room/Water/Surface").localPosition.y);
         Assert.Empty(Game.Errors);
     }
+
+    [Fact]
+    public void TheWellFillsThePlatformSinksUnderThePlayerTheBombHurtsNearbyAndTheTurnedMirrorLeadsTheLaserToItsTarget()
+    {
+        Load();
+        Landmark_WaterWell well = Find<Landmark_WaterWell>("WaterWell");
+        FillTankParticleCollision inlet = Find<FillTankParticleCollision>("WaterWell/Inlet");
+        for (int i = 0; i < 5; i++)
+        {
+            inlet.OnParticleCollision(Player.gameObject);
+        }
+        Game.Seconds(0.5f);
+        Assert.Equal(-2f, landmark.Find("WaterWell/Water/Surface").localPosition.y, 2);
+        Assert.True(landmark.Find("WaterWell/DryBottom").gameObject.activeSelf);
+        for (int i = 0; i < 6; i++)
+        {
+            inlet.OnParticleCollision(Player.gameObject);
+        }
+        Assert.Equal(10f, well.fillCounter.CurrentAmount);
+        Assert.False(landmark.Find("WaterWell/DryBottom").gameObject.activeSelf);
+        Assert.True(well.pickupInWaterCollider.enabled);
+
+        Transform platform = landmark.Find("JumpPlatform/Platform");
+        float top = platform.position.y;
+        StandAt("JumpPlatform", Vector3.zero);
+        Game.Seconds(1f);
+        Assert.True(platform.position.y < top - 1f);
+        Assert.True(Find<FMODUnity.StudioEventEmitter>("JumpPlatform/Sinking").IsPlaying());
+        Player.transform.position += Vector3.right * 5f;
+        Game.Seconds(1.2f);
+        Assert.Equal(top, platform.position.y, 3);
+
+        VasagatanBomb bomb = Find<VasagatanBomb>("Bomb");
+        StandAt("Bomb", new Vector3(6f, 0f, 0f));
+        float health = Player.Stats.stat_health.Value;
+        bomb.Animation_Explosion();
+        Assert.Equal(health, Player.Stats.stat_health.Value);
+        StandAt("Bomb", new Vector3(2f, 0f, 0f));
+        bomb.Animation_Explosion();
+        Assert.Equal(health - 30f, Player.Stats.stat_health.Value, 1);
+
+        QuestInteractable target = Find<QuestInteractable>("LaserTarget");
+        Game.Seconds(0.5f);
+        Assert.Equal(0, target.CurrentObjectStateIndex);
+        StandAt("Mirror", new Vector3(0f, 0f, -1.5f));
+        Interact("Mirror", KeyCode.R);
+        Game.Seconds(0.5f);
+        Assert.Equal(1, target.CurrentObjectStateIndex);
+        Assert.Equal(4, Find<LineRenderer>("Laser").positionCount);
+        Assert.Empty(Game.Errors);
+    }
 }
