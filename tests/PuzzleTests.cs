@@ -222,4 +222,56 @@ public class PuzzleTests
         Assert.Equal(4, Find<LineRenderer>("Laser").positionCount);
         Assert.Empty(Game.Errors);
     }
+
+    [Fact]
+    public void ThePuzzlesStatesAndTheQuestItemsAreSavedAndRestoredWithTheWorld()
+    {
+        Load();
+        StandAt("TokenBox", new Vector3(0f, 0f, 1f));
+        Interact("TokenBox");
+        StandAt("VendingMachine", new Vector3(0f, 0f, 1.5f));
+        Interact("VendingMachine/Tape/Button0");
+        StandAt("ChallengePipe", new Vector3(0f, 0f, 1f));
+        Interact("ChallengePipe", KeyCode.R);
+        StandAt("WaterLoggedHatch", new Vector3(0f, 0f, 1f));
+        Interact("WaterLoggedHatch");
+        StandAt("ClawMachine", new Vector3(0f, 0f, 2f));
+        foreach (string button in new[] { "Button1", "Button1", "Button3", "Button4" })
+        {
+            Interact("ClawMachine/" + button);
+        }
+        for (int i = 0; i < 4; i++)
+        {
+            Find<FillTankParticleCollision>("WaterWell/Inlet").OnParticleCollision(Player.gameObject);
+        }
+        Find<TangaroaCockpitLaunch>("CockpitLaunch").LaunchCockpitNetworked();
+        StandAt("Elevator", Vector3.zero);
+        Interact("Elevator/Cabin/Button1");
+        Game.Seconds(2.5f);
+        Vector3 cockpit = landmark.Find("CockpitLaunch/Cockpit").localPosition;
+        SaveAndLoad.CurrentGameFileName = "Puzzle world";
+        ComponentManager<SaveAndLoad>.Value.SaveGame(false);
+
+        Dravelin_Network network = ComponentManager<Dravelin_Network>.Value;
+        network.LeaveGame(DisconnectReason.SelfDisconnected, SceneName.None, false);
+        Game.Seconds(0.2f);
+        GameManager.IsInNewGame = false;
+        network.HostGame(RequestJoinAuthSetting.ALLOW_NONE, string.Empty);
+        UnityEngine.SceneManagement.SceneManager.LoadScene(Scenes.MainScene);
+        Game.Seconds(0.5f);
+        landmark = WorldManager.AllLandmarks.Single().transform;
+        Assert.True(QuestItemManager.HasQuestItem(QuestItemType.Tangaroa_Token, 1) && !QuestItemManager.HasQuestItem(QuestItemType.Tangaroa_Token, 2));
+        Assert.Equal(1, Find<QuestInteractable>("TokenBox").CurrentObjectStateIndex);
+        Assert.True(landmark.Find("VendingMachine/Button9").gameObject.activeSelf);
+        Assert.Equal(90f, landmark.Find("ChallengePipe/Model").localEulerAngles.y, 1);
+        Assert.True(landmark.Find("WaterLoggedHatch/Room/WaterPlane").gameObject.activeSelf);
+        Assert.Equal(1f, Find<LandmarkItem_WaterLoggedHatch>("WaterLoggedHatch").fillComponent.CurrentNormalizedValue);
+        Assert.True(Find<PickupItem>("ClawMachine/Prize").canBePickedUp);
+        Assert.Equal(0.4f, Find<Landmark_WaterWell>("WaterWell").fillCounter.NormalizedAmount, 3);
+        Assert.True(Vector3.Distance(cockpit, landmark.Find("CockpitLaunch/Cockpit").localPosition) < 0.05f);
+        Assert.True(landmark.Find("CockpitLaunch/Cockpit/Flotation").gameObject.activeSelf);
+        Assert.Equal(1, Find<Elevator>("Elevator").CurrentFloor);
+        Assert.Equal(6f, landmark.Find("Elevator/Cabin").localPosition.y, 3);
+        Assert.Empty(Game.Errors);
+    }
 }
