@@ -19,9 +19,10 @@ public class ClawChallenge : MonoBehaviour_ID_Network
     private bool[] prizesWon;
     private InteractableButton_Network_Forwarder buttonForwarder;
 
+    private bool[] PrizesWon => prizesWon ??= new bool[prizes.Length];
+
     private void Awake()
     {
-        prizesWon = new bool[prizes.Length];
         buttonForwarder = new InteractableButton_Network_Forwarder(GetComponentsInChildren<InteractableButton_Networked>(true));
 
         foreach (PickupItem prize in prizes)
@@ -57,7 +58,7 @@ public class ClawChallenge : MonoBehaviour_ID_Network
     {
         for (int i = 0; i < prizes.Length; i++)
         {
-            if (!prizesWon[i] && prizes[i].transform.position.DistanceXZ(claw.position) <= grabRadius)
+            if (!PrizesWon[i] && prizes[i].transform.position.DistanceXZ(claw.position) <= grabRadius)
             {
                 WinPrize(i);
                 return true;
@@ -69,14 +70,14 @@ public class ClawChallenge : MonoBehaviour_ID_Network
 
     private void WinPrize(int prizeIndex)
     {
-        prizesWon[prizeIndex] = true;
+        PrizesWon[prizeIndex] = true;
         prizes[prizeIndex].transform.position = prizeOutput.position;
         prizes[prizeIndex].canBePickedUp = true;
     }
 
     public RGD_LandmarkItem GetRGDSave()
     {
-        return new RGD_LandmarkItem_ClawChallenge(GetComponent<LandmarkItem>(), claw.localPosition.x, claw.localPosition.z, prizesWon);
+        return new RGD_LandmarkItem_ClawChallenge(GetComponent<LandmarkItem>(), claw.localPosition.x, claw.localPosition.z, PrizesWon);
     }
 
     public void RestoreRGDSave(RGD_LandmarkItem_ClawChallenge rgd)
@@ -85,7 +86,7 @@ public class ClawChallenge : MonoBehaviour_ID_Network
 
         for (int i = 0; i < prizes.Length && i < rgd.prizesWon.Length; i++)
         {
-            if (rgd.prizesWon[i] && !prizesWon[i])
+            if (rgd.prizesWon[i] && !PrizesWon[i])
             {
                 WinPrize(i);
             }
