@@ -62,11 +62,11 @@ public static partial class Scenes
 
     private static QuestInteractable QuestObject<TItem>(GameObject go, params QuestEventBase.InteractRequirementItem[] requirements) where TItem : LandmarkItem_Quest
     {
-        go.AddComponent<TItem>();
+        TItem item = go.AddComponent<TItem>();
         QuestInteractable quest = go.AddComponent<QuestInteractable>();
         quest.Set("objectStates", new[] { Child(quest.transform, "Closed"), Child(quest.transform, "Open") });
         quest.interactRequirement.AddRange(requirements);
-        go.GetComponent<TItem>().connectedBehaviourID = quest;
+        item.connectedBehaviourID = quest;
         return quest;
     }
 
