@@ -42,7 +42,9 @@ public static partial class Scenes
         join.connectingBox = connecting;
         Button button = Add<Button>(join.transform, "Join");
         button.onClick.AddPersistentListener(join, nameof(JoinGameBox.Button_Join));
-        return join.Set("inputfield_HostID", Add<InputField>(join.transform, "HostID"))
+        InputField hostID = Add<InputField>(join.transform, "HostID");
+        hostID.onValueChanged.AddPersistentListener(join, nameof(JoinGameBox.Button_Refresh));
+        return join.Set("inputfield_HostID", hostID)
             .Set("inputfield_Password", Add<InputField>(join.transform, "Password"))
             .Set("joinButton", button)
             .Set("text_hostName", UIText(join.transform, "HostName"));

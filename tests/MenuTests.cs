@@ -112,6 +112,20 @@ public class MenuTests
 
         Click("JoinGame");
         Assert.True(Find<JoinGameBox>("JoinGameBox").IsOpen);
+        InputField hostID = Find<InputField>("JoinGameBox/HostID");
+        CSteamID unreachable = new CSteamID(76561198000000998UL);
+        foreach (string id in new[] { "raft", SteamUser.GetSteamID().ToString(), unreachable.ToString() })
+        {
+            hostID.text = id;
+            Assert.Equal(id == unreachable.ToString(), Find<Button>("JoinGameBox/Join").interactable);
+        }
+        Assert.Equal(SteamFriends.GetFriendPersonaName(unreachable), Find<Text>("JoinGameBox/HostName").text);
+        Click(Find<Button>("JoinGameBox/Join").gameObject);
+        ConnectingBox connecting = Find<ConnectingBox>("ConnectingBox");
+        Assert.StartsWith("Menu/Connecting... ", connecting.connectingText.text);
+        Game.Seconds(10.1f);
+        Assert.Equal("Menu/ConnectTimeout", connecting.connectingText.text);
+        Assert.True(connecting.button_ok.activeSelf && !connecting.button_cancel.activeSelf);
         foreach ((int model, string name) in new[] { (1, "Sailor"), (0, "") })
         {
             Click("Character");
@@ -261,11 +275,12 @@ public class MenuTests
     {
         Game.Load(Scenes.MainScene);
         NotificationManager manager = ComponentManager<NotificationManager>.Value;
+        Network_Player player = ComponentManager<Network_Player>.Value;
         Item_Base blueprint = ItemManager.GetItemByName("Blueprint_Sail");
-        ((Notification_Research)manager.ShowNotification("Research")).researchInfoQue.Enqueue(new Notification_Research_Info("Sail", ComponentManager<Network_Player>.Value.steamID, null));
+        ((Notification_Research)manager.ShowNotification("Research")).researchInfoQue.Enqueue(new Notification_Research_Info("Sail", player.steamID, null));
         ((Notification_ResearchBlueprint)manager.ShowNotification("ResearchBlueprint")).infoQue.Enqueue(new Notification_ResearchBlueprint_Info(blueprint));
         ((Notification_QuestItem)manager.ShowNotification("QuestItem")).infoQue.Enqueue(new Notification_QuestItem_Info("Cassette", 2, null));
-        ComponentManager<NoteBook>.Value.UnlockSpecificNoteNetworked(2);
+        player.PickupScript.PickupItemByType(Object.FindObjectOfType<NoteBookNotePickup>());
 
         foreach ((string notification, string text) in new[] { ("Research", "Sail"), ("ResearchBlueprint", "Sail"), ("QuestItem", "2x Cassette"), ("NoteBookNote", null) })
         {
