@@ -30,12 +30,16 @@ public class MenuTests
         Settings settings = ComponentManager<Settings>.Value;
         Click(GameObject.Find("Options"));
         Assert.True(settings.IsOpen);
+        Game.Frames(1);
 
         Option<Slider>("Audio/musicVolume").value = 0.5f;
         FMODUnity.RuntimeManager.GetVCA("vca:/music").getVolume(out float music);
         Assert.Equal(0.5f, music);
         Option<Toggle>("Graphics/VSync").isOn = true;
         Option<Toggle>("General/MotionSickness").isOn = true;
+        Slider sensitivity = Option<Slider>("Controls/Sensitivity");
+        float defaultSensitivity = sensitivity.value;
+        sensitivity.value = 2f;
         AssignKey("Keybind_Jump/Main", KeyCode.J);
         AssignKey("Keybind_Jump/Alt", KeyCode.K);
         Assert.Equal("J", Option<Text>("Controls/Keybind_Jump/Main/Text").text);
@@ -52,6 +56,7 @@ public class MenuTests
         Assert.Equal(0.5f, saved.audio.musicVolume);
         Assert.Equal(1, saved.graphics.vsync);
         Assert.True(saved.general.motionSickness);
+        Assert.Equal((2f, "2.0"), (saved.controls.mouseSensitivity, Option<Text>("Controls/SensitivityValue").text));
         Assert.Contains(saved.controls.keybinds, k => k.Identifier == "Jump" && k.MainKey == KeyCode.J && k.AltKey == KeyCode.K);
 
         settings.Open();
@@ -59,6 +64,7 @@ public class MenuTests
         Option<Slider>("Audio/musicVolume").value = 1f;
         Option<Toggle>("Graphics/VSync").isOn = false;
         Option<Toggle>("General/MotionSickness").isOn = false;
+        sensitivity.value = defaultSensitivity;
         settings.Close();
         settings.Open();
         settings.Close();
