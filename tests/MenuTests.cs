@@ -30,12 +30,16 @@ public class MenuTests
         Settings settings = ComponentManager<Settings>.Value;
         Click(GameObject.Find("Options"));
         Assert.True(settings.IsOpen);
+        Game.Frames(1);
 
         Option<Slider>("Audio/musicVolume").value = 0.5f;
         FMODUnity.RuntimeManager.GetVCA("vca:/music").getVolume(out float music);
         Assert.Equal(0.5f, music);
         Option<Toggle>("Graphics/VSync").isOn = true;
         Option<Toggle>("General/MotionSickness").isOn = true;
+        Slider sensitivity = Option<Slider>("Controls/Sensitivity");
+        float defaultSensitivity = sensitivity.value;
+        sensitivity.value = 2f;
         AssignKey("Keybind_Jump/Main", KeyCode.J);
         AssignKey("Keybind_Jump/Alt", KeyCode.K);
         Assert.Equal("J", Option<Text>("Controls/Keybind_Jump/Main/Text").text);
@@ -52,6 +56,7 @@ public class MenuTests
         Assert.Equal(0.5f, saved.audio.musicVolume);
         Assert.Equal(1, saved.graphics.vsync);
         Assert.True(saved.general.motionSickness);
+        Assert.Equal((2f, "2.0"), (saved.controls.mouseSensitivity, Option<Text>("Controls/SensitivityValue").text));
         Assert.Contains(saved.controls.keybinds, k => k.Identifier == "Jump" && k.MainKey == KeyCode.J && k.AltKey == KeyCode.K);
 
         settings.Open();
@@ -59,6 +64,7 @@ public class MenuTests
         Option<Slider>("Audio/musicVolume").value = 1f;
         Option<Toggle>("Graphics/VSync").isOn = false;
         Option<Toggle>("General/MotionSickness").isOn = false;
+        sensitivity.value = defaultSensitivity;
         settings.Close();
         settings.Open();
         settings.Close();
@@ -112,6 +118,20 @@ public class MenuTests
 
         Click("JoinGame");
         Assert.True(Find<JoinGameBox>("JoinGameBox").IsOpen);
+        InputField hostID = Find<InputField>("JoinGameBox/HostID");
+        CSteamID unreachable = new CSteamID(76561198000000998UL);
+        foreach (string id in new[] { "raft", SteamUser.GetSteamID().ToString(), unreachable.ToString() })
+        {
+            hostID.text = id;
+            Assert.Equal(id == unreachable.ToString(), Find<Button>("JoinGameBox/Join").interactable);
+        }
+        Assert.Equal(SteamFriends.GetFriendPersonaName(unreachable), Find<Text>("JoinGameBox/HostName").text);
+        Click(Find<Button>("JoinGameBox/Join").gameObject);
+        ConnectingBox connecting = Find<ConnectingBox>("ConnectingBox");
+        Assert.StartsWith("Menu/Connecting... ", connecting.connectingText.text);
+        Game.Seconds(10.1f);
+        Assert.Equal("Menu/ConnectTimeout", connecting.connectingText.text);
+        Assert.True(connecting.button_ok.activeSelf && !connecting.button_cancel.activeSelf);
         foreach ((int model, string name) in new[] { (1, "Sailor"), (0, "") })
         {
             Click("Character");
@@ -261,11 +281,12 @@ public class MenuTests
     {
         Game.Load(Scenes.MainScene);
         NotificationManager manager = ComponentManager<NotificationManager>.Value;
+        Network_Player player = ComponentManager<Network_Player>.Value;
         Item_Base blueprint = ItemManager.GetItemByName("Blueprint_Sail");
-        ((Notification_Research)manager.ShowNotification("Research")).researchInfoQue.Enqueue(new Notification_Research_Info("Sail", ComponentManager<Network_Player>.Value.steamID, null));
+        ((Notification_Research)manager.ShowNotification("Research")).researchInfoQue.Enqueue(new Notification_Research_Info("Sail", player.steamID, null));
         ((Notification_ResearchBlueprint)manager.ShowNotification("ResearchBlueprint")).infoQue.Enqueue(new Notification_ResearchBlueprint_Info(blueprint));
         ((Notification_QuestItem)manager.ShowNotification("QuestItem")).infoQue.Enqueue(new Notification_QuestItem_Info("Cassette", 2, null));
-        ComponentManager<NoteBook>.Value.UnlockSpecificNoteNetworked(2);
+        player.PickupScript.PickupItemByType(Object.FindObjectOfType<NoteBookNotePickup>());
 
         foreach ((string notification, string text) in new[] { ("Research", "Sail"), ("ResearchBlueprint", "Sail"), ("QuestItem", "2x Cassette"), ("NoteBookNote", null) })
         {
