@@ -308,8 +308,9 @@ public class MenuTests
         Game.Load(Scenes.MainScene);
         Network_Player player = ComponentManager<Network_Player>.Value;
         Hold(player, "Hammer");
-        CanvasHelper canvas = ComponentManager<CanvasHelper>.Value;
-        Assert.True(canvas.OpenMenuCloseOther(MenuType.BuildMenu, true));
+        Input.SetKey(KeyCode.Mouse1, true);
+        Game.Frames(2);
+        Assert.Equal(MenuType.BuildMenu, CanvasHelper.ActiveMenu);
         Assert.Equal("Foundation", Find<Text>("SelectedBlockName").text);
 
         PointerEnter("Navigation");
@@ -324,7 +325,9 @@ public class MenuTests
         Assert.EndsWith("/2", Find<Text>("PanelCost/Cost0/Amount").text);
         Assert.False(GameObject.Find("Cost1"));
 
-        canvas.CloseMenu(MenuType.BuildMenu);
+        Input.SetKey(KeyCode.Mouse1, false);
+        Game.Frames(1);
+        Assert.Equal(MenuType.None, CanvasHelper.ActiveMenu);
         Assert.False(GameObject.Find("BuildPanel"));
         Assert.False(GameObject.Find("SelectFoundation"));
         Assert.Empty(Game.Errors);

@@ -93,6 +93,10 @@ public class PlayerTests
         Assert.Equal(1, inventory.GetItemCount("Hook_Plastic"));
         Assert.Equal(0, inventory.GetItemCount("Hammer"));
         Assert.Equal("Hook_Plastic", inventory.GetSelectedHotbarItem().UniqueName);
+        Press(KeyCode.Tab);
+        Assert.Equal(MenuType.Inventory, CanvasHelper.ActiveMenu);
+        Assert.True(inventory.gameObject.activeInHierarchy);
+        Assert.True(Cursor.visible);
 
         inventory.AddItem("Plank", 25);
         Assert.Equal(new[] { 20, 5 }, new[] { 1, 2 }.Select(i => inventory.GetSlot(i).itemInstance.Amount));
@@ -109,6 +113,9 @@ public class PlayerTests
         Input.SetKey(KeyCode.LeftShift, false);
         Assert.True(inventory.GetSlot(6).IsEmpty);
         Assert.Equal(SlotType.Normal, inventory.allSlots.First(slot => !slot.IsEmpty && slot.itemInstance.Amount == 15).slotType);
+        Press(KeyCode.Tab);
+        Assert.Equal(MenuType.None, CanvasHelper.ActiveMenu);
+        Assert.False(inventory.gameObject.activeInHierarchy);
 
         Input.SetKey(KeyCode.Alpha2, true);
         Game.Frames(1);

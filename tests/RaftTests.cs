@@ -632,7 +632,7 @@ public class RaftTests
         Assert.Equal(5, storage.GetInventoryReference().GetItemCount("Plank"));
         Assert.Equal(0, Player.Inventory.GetItemCount("Plank"));
         Game.Seconds(0.2f);
-        Press(KeyCode.E, () => { });
+        Press(KeyCode.Tab, () => { });
         Assert.False(storage.IsOpen);
         Assert.Equal(MenuType.None, CanvasHelper.ActiveMenu);
         Assert.False(storage.GetInventoryReference().gameObject.activeSelf);

@@ -101,6 +101,17 @@ public class BlockCreator : MonoBehaviour_Network
 			buildItem = null;
 		}
 		upgradePreview.ghostBlock = null;
+		if (handItem != null && handItem.UniqueName == "Hammer")
+		{
+			if (MyInput.GetButtonDown("RMB") && CanvasHelper.ActiveMenu == MenuType.None)
+			{
+				ComponentManager<CanvasHelper>.Value.OpenMenuCloseOther(MenuType.BuildMenu, true);
+			}
+			else if (MyInput.GetButtonUp("RMB") && CanvasHelper.ActiveMenu == MenuType.BuildMenu)
+			{
+				ComponentManager<CanvasHelper>.Value.CloseMenu(MenuType.BuildMenu);
+			}
+		}
 		if (buildItem == null || CanvasHelper.ActiveMenu != MenuType.None || PlayerItemManager.IsBusy)
 		{
 			return;

@@ -27,6 +27,7 @@ public class CanvasHelper : MonoBehaviour
     [SerializeField] private Image loadCircle;
     [SerializeField] private Animator loadCircleAnimator;
     [SerializeField] private Animator aimCircleAnimator;
+    private int closeFrame = -1;
 
     public bool CanOpenMenu => ActiveMenu == MenuType.None;
 
@@ -34,6 +35,22 @@ public class CanvasHelper : MonoBehaviour
     {
         ComponentManager<CanvasHelper>.Value = this;
         ActiveMenu = MenuType.None;
+    }
+
+    private void Update()
+    {
+        if (!MyInput.GetButtonDown("Inventory"))
+        {
+            return;
+        }
+        if (ActiveMenu == MenuType.Inventory)
+        {
+            CloseMenu(MenuType.Inventory);
+        }
+        else if (CanOpenMenu && closeFrame != Time.frameCount)
+        {
+            OpenMenuCloseOther(MenuType.Inventory);
+        }
     }
 
     #region Menus
@@ -63,6 +80,7 @@ public class CanvasHelper : MonoBehaviour
             return;
         }
         ActiveMenu = MenuType.None;
+        closeFrame = Time.frameCount;
         GetMenuObject(menuType).SetActiveSafe(false);
         radialWheel.SetActiveSafe(false);
         Helper.SetCursorVisibleAndLockState(false, CursorLockMode.Locked);
