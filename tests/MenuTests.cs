@@ -282,13 +282,13 @@ public class MenuTests
         Game.Load(Scenes.MainScene);
         NotificationManager manager = ComponentManager<NotificationManager>.Value;
         Network_Player player = ComponentManager<Network_Player>.Value;
-        Item_Base blueprint = ItemManager.GetItemByName("Blueprint_Sail");
-        ((Notification_Research)manager.ShowNotification("Research")).researchInfoQue.Enqueue(new Notification_Research_Info("Sail", player.steamID, null));
-        ((Notification_ResearchBlueprint)manager.ShowNotification("ResearchBlueprint")).infoQue.Enqueue(new Notification_ResearchBlueprint_Info(blueprint));
-        ((Notification_QuestItem)manager.ShowNotification("QuestItem")).infoQue.Enqueue(new Notification_QuestItem_Info("Cassette", 2, null));
+        Inventory_ResearchTable research = ComponentManager<Inventory_ResearchTable>.Value;
+        research.LearnItemNetworked(ItemManager.GetItemByName("SteeringWheel"), player.steamID);
+        research.ResearchBlueprint(ItemManager.GetItemByName("Blueprint_Sail"));
+        ComponentManager<QuestItemManager>.Value.AddQuestItemsNetworked(true, new QuestItem(QuestItemManager.GetSOQuestItemFromType(QuestItemType.Tangaroa_Token), 2));
         player.PickupScript.PickupItemByType(Object.FindObjectOfType<NoteBookNotePickup>());
 
-        foreach ((string notification, string text) in new[] { ("Research", "Sail"), ("ResearchBlueprint", "Sail"), ("QuestItem", "2x Cassette"), ("NoteBookNote", null) })
+        foreach ((string notification, string text) in new[] { ("Research", "SteeringWheel"), ("ResearchBlueprint", "Sail"), ("QuestItem", "2x Token"), ("NoteBookNote", null) })
         {
             Game.Frames(4);
             Notification shown = manager.GetComponentsInChildren<Notification>().Single(n => n.active);

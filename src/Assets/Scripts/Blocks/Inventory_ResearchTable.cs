@@ -124,11 +124,24 @@ public class Inventory_ResearchTable : Inventory
             return false;
         }
         researchedItems.Add(blueprint);
-        LearnItem(blueprint.settings_recipe.BlueprintItem, network.LocalSteamID);
+        if (Learn(blueprint.settings_recipe.BlueprintItem))
+        {
+            ShowNotification<Notification_ResearchBlueprint>("ResearchBlueprint")?.infoQue.Enqueue(new Notification_ResearchBlueprint_Info(blueprint));
+        }
         return true;
     }
 
     public bool LearnItem(Item_Base item, CSteamID learnerID)
+    {
+        if (!Learn(item))
+        {
+            return false;
+        }
+        ShowNotification<Notification_Research>("Research")?.researchInfoQue.Enqueue(new Notification_Research_Info(item.settings_Inventory.DisplayName, learnerID, item.settings_Inventory.Sprite));
+        return true;
+    }
+
+    private bool Learn(Item_Base item)
     {
         if (item == null || item.settings_recipe.Learned)
         {
@@ -137,6 +150,12 @@ public class Inventory_ResearchTable : Inventory
         item.settings_recipe.Learned = true;
         SortMenuItems();
         return true;
+    }
+
+    public static T ShowNotification<T>(string identifier) where T : Notification
+    {
+        NotificationManager manager = ComponentManager<NotificationManager>.Value;
+        return manager == null ? null : manager.ShowNotification(identifier) as T;
     }
 
     public void LearnItemNetworked(Item_Base item, CSteamID learnerID)

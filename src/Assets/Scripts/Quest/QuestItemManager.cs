@@ -92,6 +92,10 @@ public class QuestItemManager : MonoBehaviour_ID_Network
     #region Network
     public void AddQuestItemsNetworked(bool addItemToInventory, params QuestItem[] items)
     {
+        foreach (QuestItem item in addItemToInventory ? items : new QuestItem[0])
+        {
+            Inventory_ResearchTable.ShowNotification<Notification_QuestItem>("QuestItem")?.infoQue.Enqueue(new Notification_QuestItem_Info(item.SOQuestItem.displayName, item.itemCount, item.SOQuestItem.itemImage));
+        }
         if (Dravelin_Network.IsHost)
         {
             if (addItemToInventory)
