@@ -49,7 +49,6 @@ public static class Game
             return;
         }
         Time.timeScale = 1f;
-        PlayerItemManager.IsBusy = false;
         if (network.IsConnectedToHost)
         {
             network.LeaveGame(DisconnectReason.SelfDisconnected, SceneName.None, false);

@@ -14,6 +14,14 @@ public class PlayerItemManager : MonoBehaviour
         playerNetwork = GetComponentInParent<Network_Player>();
     }
 
+    private void Start()
+    {
+        if (playerNetwork.IsLocalPlayer)
+        {
+            IsBusy = false;
+        }
+    }
+
     private void Update()
     {
         if (!playerNetwork.IsLocalPlayer || IsBusy || CanvasHelper.ActiveMenu != MenuType.None || !MyInput.GetButtonDown("LMB"))
