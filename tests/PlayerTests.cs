@@ -414,8 +414,9 @@ public class PlayerTests
     public void SleepingInABedAndRespawningAtIt()
     {
         Network_Player player = LoadPlayer();
-        Bed bed = Object.Instantiate(Resources.Load<Bed>("Bed"), GameManager.Singleton.lockedPivot);
-        bed.transform.localPosition = new Vector3(1.5f, 0.8f, 0f);
+        RGD_Block placed = new RGD_Block(ItemManager.GetItemByName("Bed"), new Vector3(1.5f, 0.8f, 0f), Vector3.zero);
+        player.BlockCreator.Deserialize(new Message_BlockCreator_Create(Messages.BlockCreator_Create, player.BlockCreator, placed, -1, false), player.steamID);
+        Bed bed = (Bed)BlockCreator.GetPlacedBlocks()[^1];
         Game.Frames(2);
         Input.SetKey(KeyCode.E, true);
         Game.Frames(1);
