@@ -95,15 +95,24 @@ public static partial class Scenes
         player.GetComponent<Player>().mouseLookYCameraScript = cameraLook;
     }
 
-    private static void ZiplineBasePrefab()
+    private static Block ziplineBasePrefab;
+
+    /// <summary>The zipline base, a block that BlockCreator builds; its rope starts above the post.</summary>
+    private static Block ZiplineBasePrefab()
     {
+        if (ziplineBasePrefab != null)
+        {
+            return ziplineBasePrefab;
+        }
         GameObject path = Engine.CreatePrefab("ZiplinePath");
         path.AddComponent<BoxCollider>();
         path.AddComponent<RaycastInteractable>();
-        GameObject go = Engine.CreatePrefab("ZiplineBase");
-        MeshPathBase meshPathBase = go.AddComponent<MeshPathBase>();
-        meshPathBase.connectPoint = Child(go.transform, "ConnectPoint").transform;
+        ziplineBasePrefab = BlockPrefab<Block>("ZiplineBase", new Vector3(0.3f, 1f, 0.3f));
+        MeshPathBase meshPathBase = ziplineBasePrefab.gameObject.AddComponent<MeshPathBase>();
+        meshPathBase.connectPoint = Child(ziplineBasePrefab.transform, "ConnectPoint").transform;
+        meshPathBase.connectPoint.localPosition = Vector3.up;
         meshPathBase.pathPrefab = path.AddComponent<MeshPath_Zipline>();
+        return ziplineBasePrefab;
     }
 
     private static Bed bedPrefab;

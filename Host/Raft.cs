@@ -59,7 +59,7 @@ public static partial class Scenes
             FuelTank(), PipeBlock(), BiofuelExtractor(), ElectricPurifier(), BatteryCharger(), Reciever(), Antenna(), ResearchTable(),
             Door(), Cupboard(), Storage(), Chair(), WetBrick(), Firework(), Scarecrow(), Sprinkler(), Cropplot(), Sign(),
             TikiPiece<TikiPole_Piece>("Tiki_Feet", 0).block, TikiPiece<TikiPole_Piece>("Tiki_Mid1", 1).block, TikiPiece<TikiPole_Piece>("Tiki_Mid2", 2).block, TikiHead(), TikiTotem(), Recipe(), BedPrefab(),
-            SharkBaitPrefab(), BirdsNestPrefab(), ChickenBlockPrefab()
+            SharkBaitPrefab(), BirdsNestPrefab(), ChickenBlockPrefab(), ZiplineBasePrefab()
         };
     }
 

@@ -448,10 +448,24 @@ public class PlayerTests
     public void RidingAZiplineFromEndToEndAndDetaching()
     {
         Network_Player player = LoadPlayer();
-        MeshPathBase high = Object.Instantiate(Resources.Load<MeshPathBase>("ZiplineBase"), new Vector3(40f, 8f, 0f), Quaternion.identity);
-        MeshPathBase low = Object.Instantiate(Resources.Load<MeshPathBase>("ZiplineBase"), new Vector3(40f, 3f, 15f), Quaternion.identity);
-        Assert.True(MeshPath.CreateMeshPath(high, low, 0f, false));
-        MeshPath_Zipline path = Object.FindObjectOfType<MeshPath_Zipline>();
+        MeshPathBase Build(Vector3 localPosition)
+        {
+            RGD_Block data = new RGD_Block(ItemManager.GetItemByName("ZiplineBase"), localPosition, Vector3.zero);
+            player.BlockCreator.Deserialize(new Message_BlockCreator_Create(Messages.BlockCreator_Create, player.BlockCreator, data, -1, false), player.steamID);
+            return BlockCreator.GetPlacedBlocks()[^1].GetComponent<MeshPathBase>();
+        }
+        MeshPathBase high = Build(new Vector3(0f, 6f, 0f));
+        MeshPathBase low = Build(new Vector3(0f, 1f, 15f));
+        foreach (MeshPathBase meshPathBase in new[] { high, low })
+        {
+            meshPathBase.OnIsRayed();
+            Input.SetKey(KeyCode.E, true);
+            Game.Frames(1);
+            meshPathBase.OnIsRayed();
+            Input.SetKey(KeyCode.E, false);
+            Game.Frames(1);
+        }
+        MeshPath_Zipline path = (MeshPath_Zipline)MeshPath.GetConnection(high, low).path;
         player.Inventory.AddItem("ZiplineTool", 1);
         Drag(player.Inventory.GetSlot(1), player.Inventory.equipSlots[0]);
         player.transform.SetParent(null);
