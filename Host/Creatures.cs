@@ -252,7 +252,7 @@ public static partial class Scenes
         carry.nameTagWriter = Add<TrophyTextwriter>(machine.transform, "NameTag").Set("textMesh", Add<TMPro.TextMeshPro>(machine.transform, "NameText")).Set("editWithMouseHover", false);
         chicken.nameTag = carry.nameTagWriter;
         var walk = State<AI_State_Domestic_Walk>(states, "Walk", ("movementType", MovementType.CharacterController), ("switchDirectionInterval", new Interval_Float(4f, 2f)), ("targetMovementSpeed", 1f));
-        var eat = State<AI_State_Domestic_Eat>(states, "Eat", ("waitInterval", new Interval_Float(2f, 2f)), ("nextState", walk));
+        var eat = State<AI_State_Domestic_Eat>(states, "Eat", ("waitInterval", new Interval_Float(2f, 2f)), ("nextState", walk), ("itemToEat", Item("Seed_Grass")));
         var hungry = State<AI_State_Domestic_Hungry>(states, "Hungry", ("eatState", eat), ("defaultNoFoodStrafeState", walk), ("foodCheckDistance", 8f));
         hungry.lineCastTransform = machine.transform;
         var layEgg = State<AI_State_Wait>(states, "LayEgg", ("waitInterval", new Interval_Float(1f, 1f)), ("nextState", walk));

@@ -33,7 +33,10 @@ public static partial class Scenes
         Plant potato = Engine.CreatePrefab("PotatoPlant").AddComponent<Plant>().Set("growTimeSeconds", 3f).Set("waterDurationSeconds", 10f);
         potato.item = ItemAsset("Seed_Potato");
         potato.yieldItems = new[] { new Cost { item = ItemAsset("Raw_Potato"), amount = 2 } };
-        Add<PlantManager>(player.transform, "PlantManager").Set("plantPrefabs", new[] { potato });
+        Plant grass = Engine.CreatePrefab("GrassPlant").AddComponent<Plant>().Set("growTimeSeconds", 3f).Set("waterDurationSeconds", 10f);
+        grass.item = ItemAsset("Seed_Grass");
+        grass.yieldItems = new Cost[0];
+        Add<PlantManager>(player.transform, "PlantManager").Set("plantPrefabs", new[] { potato, grass });
 
         Firework firework = Engine.CreatePrefab("FireworkRocket").AddComponent<Rigidbody>().gameObject.AddComponent<Firework>();
         firework.GetComponent<Rigidbody>().useGravity = false;
@@ -359,6 +362,11 @@ public static partial class Scenes
     {
         Block block = BlockPrefab<Block>("Cropplot", new Vector3(1.5f, 0.5f, 1.5f));
         block.tag = "Cropplot";
+        block.gameObject.layer = LayerMask.NameToLayer("Item");
+        BoxCollider blockCollider = Part<BoxCollider>(block, "BlockCollider");
+        blockCollider.size = block.GetComponent<BoxCollider>().size;
+        blockCollider.gameObject.layer = LayerMask.NameToLayer("Block");
+        blockCollider.tag = "Cropplot";
         Part<Cropplot>(block).plantationSlots.Add(Part<PlantationSlot>(block, "Slot"));
         return block;
     }

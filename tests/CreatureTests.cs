@@ -300,11 +300,11 @@ public class CreatureTests
     }
 
     /// <summary>Plants a seed in the slot as the player does, then steps away to the sea beside the raft.</summary>
-    private static void Plant(PlantationSlot slot)
+    private static void Plant(PlantationSlot slot, string seed = "Seed_Potato")
     {
         Network_Player player = Player;
         player.transform.position = slot.transform.position + Vector3.up;
-        player.Inventory.AddItem("Seed_Potato", 1);
+        player.Inventory.AddItem(seed, 1);
         Input.SetKey(KeyCode.Alpha2, true);
         Game.Frames(1);
         Input.ResetAll();
@@ -364,6 +364,7 @@ public class CreatureTests
     [Fact]
     public void AChickenIsCapturedCarriedTamedRenamedPutDownGrowsHungryAndLaysEggs()
     {
+        Random.InitState(9);
         AI_NetworkBehaviour_Chicken chicken = Spawn<AI_NetworkBehaviour_Chicken>(AI_NetworkBehaviourType.Chicken, new Vector3(1f, 0f, 0f));
         Network_Player player = Player;
         AI_StateMachine_Domestic machine = chicken.GetComponent<AI_StateMachine_Domestic>();
@@ -396,6 +397,16 @@ public class CreatureTests
         Until(() => machine.currentState.name == "Hungry", 1f);
         Game.Seconds(1f);
         Assert.Equal("Walk", machine.currentState.name);
+        PlantationSlot slot = Place<Cropplot>("Cropplot", new Vector3(1.5f, 0.6f, 0f)).plantationSlots[0];
+        Plant(slot, "Seed_Grass");
+        player.transform.position = slot.transform.position + Vector3.up;
+        slot.cropplot.Water();
+        List<string> states = new List<string>();
+        machine.OnEnterState += state => states.Add(state.name);
+        Until(() => !slot.busy, 10f);
+        Assert.Equal(new[] { "Hungry", "Eat", "Walk" }, states.TakeLast(3));
+        Assert.InRange(chicken.transform.position.DistanceXZ(slot.transform.position), 0f, 2f);
+        Assert.False(chicken.IsStarving);
 
         Place<PlaceableAnimalEntity>("Placeable_Chicken", new Vector3(0f, 0.6f, 1.5f));
         Game.Seconds(1.5f);
