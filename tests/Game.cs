@@ -61,6 +61,17 @@ public static class Game
         }
     }
 
+    /// <summary>Leaves the running game and hosts the saved one again, as loading it from the menu does.</summary>
+    public static void Reload()
+    {
+        Dravelin_Network network = ComponentManager<Dravelin_Network>.Value;
+        network.LeaveGame(DisconnectReason.SelfDisconnected, SceneName.None, false);
+        Seconds(0.2f);
+        GameManager.IsInNewGame = false;
+        network.HostGame(RequestJoinAuthSetting.ALLOW_NONE, string.Empty);
+        SceneManager.LoadScene(Scenes.MainScene);
+    }
+
     public static void Frames(int count)
     {
         for (int i = 0; i < count; i++)

@@ -252,12 +252,7 @@ public class PuzzleTests
         SaveAndLoad.CurrentGameFileName = "Puzzle world";
         ComponentManager<SaveAndLoad>.Value.SaveGame(false);
 
-        Dravelin_Network network = ComponentManager<Dravelin_Network>.Value;
-        network.LeaveGame(DisconnectReason.SelfDisconnected, SceneName.None, false);
-        Game.Seconds(0.2f);
-        GameManager.IsInNewGame = false;
-        network.HostGame(RequestJoinAuthSetting.ALLOW_NONE, string.Empty);
-        UnityEngine.SceneManagement.SceneManager.LoadScene(Scenes.MainScene);
+        Game.Reload();
         Game.Seconds(0.5f);
         landmark = WorldManager.AllLandmarks.Single().transform;
         Assert.True(QuestItemManager.HasQuestItem(QuestItemType.Tangaroa_Token, 1) && !QuestItemManager.HasQuestItem(QuestItemType.Tangaroa_Token, 2));

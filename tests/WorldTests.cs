@@ -14,6 +14,16 @@ public class WorldTests
         return WorldManager.AllLandmarks.Single();
     }
 
+    /// <summary>Loads the game, sails the raft beside the landmark and waits for it to spawn.</summary>
+    private static Landmark AtTheLandmark(float wait = 0f)
+    {
+        Landmark landmark = Load();
+        Game.Seconds(wait);
+        SailToTheLandmarkOrNearestChunkPoint(ComponentManager<Raft>.Value.transform);
+        Assert.True(Within(2.1f, () => landmark.isSpawned));
+        return landmark;
+    }
+
     /// <summary>Runs frames until the condition holds, for at most the given game time; tells whether it came to hold.</summary>
     private static bool Within(float seconds, System.Func<bool> condition)
     {
@@ -89,12 +99,7 @@ public class WorldTests
         SaveAndLoad.CurrentGameFileName = "Landmark world";
         ComponentManager<SaveAndLoad>.Value.SaveGame(false);
 
-        Dravelin_Network network = ComponentManager<Dravelin_Network>.Value;
-        network.LeaveGame(DisconnectReason.SelfDisconnected, SceneName.None, false);
-        Game.Seconds(0.2f);
-        GameManager.IsInNewGame = false;
-        network.HostGame(RequestJoinAuthSetting.ALLOW_NONE, string.Empty);
-        UnityEngine.SceneManagement.SceneManager.LoadScene(Scenes.MainScene);
+        Game.Reload();
         Game.Frames(10);
         landmark = WorldManager.AllLandmarks.Single();
         Assert.True(landmark.isSpawned && landmark.gameObject.activeSelf);
@@ -116,12 +121,7 @@ public class WorldTests
         Item_Base blueprint = ItemManager.GetItemByIndex(373);
         foreach (bool hasNote in new[] { false, true })
         {
-            Dravelin_Network network = ComponentManager<Dravelin_Network>.Value;
-            network.LeaveGame(DisconnectReason.SelfDisconnected, SceneName.None, false);
-            Game.Seconds(0.2f);
-            GameManager.IsInNewGame = false;
-            network.HostGame(RequestJoinAuthSetting.ALLOW_NONE, string.Empty);
-            UnityEngine.SceneManagement.SceneManager.LoadScene(Scenes.MainScene);
+            Game.Reload();
             Game.Frames(1);
             if (hasNote)
             {
@@ -152,9 +152,7 @@ public class WorldTests
     [Fact]
     public void TheMetalDetectorFindsATreasureAndTheShovelDigsUpItsLoot()
     {
-        Landmark landmark = Load();
-        SailToTheLandmarkOrNearestChunkPoint(ComponentManager<Raft>.Value.transform);
-        Assert.True(Within(2.1f, () => landmark.isSpawned));
+        Landmark landmark = AtTheLandmark();
         TreasurePoint treasure = TreasuresOf(landmark).OrderBy(t => t.transform.localPosition.x).Last();
         Player.transform.SetParent(null);
         Player.transform.position = treasure.transform.position + new Vector3(8f, 0.5f, 0f);
@@ -282,9 +280,7 @@ public class WorldTests
     [Fact]
     public void ThornsHurtThePlayerAndReachingTheLandmarkUnlocksItsAchievement()
     {
-        Landmark landmark = Load();
-        SailToTheLandmarkOrNearestChunkPoint(ComponentManager<Raft>.Value.transform);
-        Assert.True(Within(2.1f, () => landmark.isSpawned));
+        Landmark landmark = AtTheLandmark();
         Player.transform.SetParent(null);
         Player.transform.position = landmark.transform.Find("Thorns").position;
         Game.Seconds(2.1f);
@@ -298,10 +294,7 @@ public class WorldTests
     [Fact]
     public void SpikesHurtAndThrowBackThePlayerAndAStuckSwimmerIsMovedBackOntoTheRaft()
     {
-        Landmark landmark = Load();
-        Game.Seconds(5f);
-        SailToTheLandmarkOrNearestChunkPoint(ComponentManager<Raft>.Value.transform);
-        Assert.True(Within(2.1f, () => landmark.isSpawned));
+        Landmark landmark = AtTheLandmark(5f);
         Transform spikes = landmark.transform.Find("Spikes");
         Player.transform.SetParent(null);
         Player.transform.position = spikes.position;
@@ -323,9 +316,7 @@ public class WorldTests
     [Fact]
     public void ACrateInAnAirPocketFloatsAtThePocketsSurfaceAndThePlayerSplashesIntoTheSea()
     {
-        Landmark landmark = Load();
-        SailToTheLandmarkOrNearestChunkPoint(ComponentManager<Raft>.Value.transform);
-        Assert.True(Within(2.1f, () => landmark.isSpawned));
+        Landmark landmark = AtTheLandmark();
         Transform crate = landmark.transform.Find("Crate");
         Game.Seconds(1f);
         Assert.Equal(landmark.transform.Find("Region/AirPocket").position.y + 1f, crate.position.y, 2);
@@ -343,9 +334,7 @@ public class WorldTests
     [Fact]
     public void AWrongKeypadCodeIsRefusedAndTheRightOneOpensTheDoor()
     {
-        Landmark landmark = Load();
-        SailToTheLandmarkOrNearestChunkPoint(ComponentManager<Raft>.Value.transform);
-        Assert.True(Within(2.1f, () => landmark.isSpawned));
+        Landmark landmark = AtTheLandmark();
         Keypad keypad = landmark.GetComponentInChildren<Keypad>();
         Transform door = landmark.transform.Find("Door");
         Player.transform.SetParent(null);
