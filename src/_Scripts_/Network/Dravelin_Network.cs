@@ -217,6 +217,7 @@ public partial class Dravelin_Network : MonoBehaviour, SceneEventInterface
     {
         ReadP2P_Channel_Connecting();
         ReadP2P_Channel_Game();
+        AchievementHandler.Update();
     }
 
     private void SendPing()
