@@ -70,7 +70,6 @@ public class JoinTests
         creator.Deserialize(new Message_BlockCreator_Create(Messages.BlockCreator_Create, creator,
             new RGD_Block(ItemManager.GetItemByName("Bed"), new Vector3(1.5f, 0.8f, 3f), Vector3.zero), -1, false), host.steamID);
         Bed bed = (Bed)BlockCreator.GetPlacedBlocks()[^1];
-        ComponentManager<Network_Host_Entities>.Value.CreateAINetworkBehaviour(AI_NetworkBehaviourType.Boar, new Vector3(200f, 0f, 0f));
 
         using (Joiner joiner = Joined(31005))
         {
@@ -85,9 +84,33 @@ public class JoinTests
             Assert.Same(remote, host.RessurectComponent.CarriedPlayer);
             Face(host, bed.transform.position);
             Press(KeyCode.E);
-            // The joiner finds the bed by the index the host gave it and is revived in it; it made the boar without a fault.
+            // The joiner finds the bed by the index the host gave it and is revived in it.
             Until(() => !remote.PlayerScript.IsDead && remote.BedComponent.Sleeping && bed.Busy, "the joiner to be revived in the bed", () => joiner.Output);
             Assert.False(host.RessurectComponent.IsCarrying);
+            Assert.DoesNotContain("Error:", joiner.Output);
+        }
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
+    public void TheJoinerHasTheHostsWoundedMamaBearAndSeesItDie()
+    {
+        Game.Load(Scenes.MainMenuScene);
+        GameManager.IsInNewGame = true;
+        SaveAndLoad.CurrentGameFileName = "Joined world";
+        Network.HostGame(RequestJoinAuthSetting.ALLOW_ALL, "pw");
+        Game.Frames(5);
+        AI_NetworkBehaviour bear = ComponentManager<Network_Host_Entities>.Value.CreateAINetworkBehaviour(AI_NetworkBehaviourType.MamaBear, new Vector3(200f, 0f, 0f));
+        Network.hostNetwork.DamageEntity(bear.networkEntity, null, 300f, bear.transform.position, Vector3.up, EntityType.Player);
+
+        using (Joiner joiner = Joined(31006))
+        {
+            // The joiner's bear has the health it had on the host: the last blow kills it there too, which unlocks the kill.
+            string stats = Path.Combine(joiner.DataPath, "steam_stats_" + joiner.Id + ".json");
+            Until(() => File.Exists(stats), "the joiner to store its stats", () => joiner.Output);
+            Assert.DoesNotContain("ach_mamaBearKill", File.ReadAllText(stats));
+            Network.hostNetwork.DamageEntity(bear.networkEntity, null, 100f, bear.transform.position, Vector3.up, EntityType.Player);
+            Until(() => File.ReadAllText(stats).Contains("ach_mamaBearKill"), "the bear to die on the joiner", () => joiner.Output);
             Assert.DoesNotContain("Error:", joiner.Output);
         }
         Assert.Empty(Game.Errors);
