@@ -93,6 +93,30 @@ public class JoinTests
         Assert.Empty(Game.Errors);
     }
 
+    [Fact]
+    public void TheHostsCockpitLaunchRunsOnTheJoinerAndUnlocksItsAchievement()
+    {
+        Game.Load(Scenes.MainMenuScene);
+        GameManager.IsInNewGame = true;
+        SaveAndLoad.CurrentGameFileName = "Joined world";
+        Network.HostGame(RequestJoinAuthSetting.ALLOW_ALL, "pw");
+        Game.Frames(5);
+        Landmark landmark = WorldManager.AllLandmarks.Single();
+        ChunkPoint point = ComponentManager<ChunkManager>.Value.ChunkPoints.OrderBy(p => p.landmark == null).First();
+        ComponentManager<Raft>.Value.transform.position = point.worldPosition + new Vector3(100f, 0f, 0f);
+        Until(() => landmark.isSpawned, "the landmark to spawn");
+
+        using (Joiner joiner = Joined(31006))
+        {
+            string stats = Path.Combine(joiner.DataPath, "steam_stats_" + joiner.Id + ".json");
+            landmark.GetComponentInChildren<TangaroaCockpitLaunch>().LaunchCockpitNetworked();
+            // The launch message runs the joiner's own launch, whose end unlocks the achievement that its Steam stores.
+            Until(() => File.Exists(stats) && File.ReadAllText(stats).Contains(nameof(AchievementType.ach_tangaroa_cockpitLaunch)), "the joiner to store the cockpit launch achievement", () => joiner.Output);
+            Assert.DoesNotContain("Error:", joiner.Output);
+        }
+        Assert.Empty(Game.Errors);
+    }
+
     private static (string, string)[] Chats()
     {
         return ComponentManager<ChatManager>.Value.GetComponentsInChildren<ChatMessagePanel>().Select(panel => (panel.usernameText.text, panel.chatText.text)).ToArray();
