@@ -21,11 +21,7 @@ public class JoinTests
             single.WaitFor("InitiateResult recieved = Fail_AllowNoFriends");
         }
 
-        Game.Load(Scenes.MainMenuScene);
-        GameManager.IsInNewGame = true;
-        SaveAndLoad.CurrentGameFileName = "Joined world";
-        Network.HostGame(RequestJoinAuthSetting.ALLOW_ALL, "pw");
-        Game.Frames(5);
+        HostJoinableGame();
         using (Joiner wrong = new Joiner(31002, "nope"))
         {
             wrong.WaitFor("InitiateResult recieved = Fail_WrongPassword");
@@ -60,11 +56,7 @@ public class JoinTests
     [Fact]
     public void TheJoinerHasTheHostsBlocksChatsAndIsCarriedDownedToTheHostsBed()
     {
-        Game.Load(Scenes.MainMenuScene);
-        GameManager.IsInNewGame = true;
-        SaveAndLoad.CurrentGameFileName = "Joined world";
-        Network.HostGame(RequestJoinAuthSetting.ALLOW_ALL, "pw");
-        Game.Frames(5);
+        HostJoinableGame();
         Network_Player host = Network.GetLocalPlayer();
         BlockCreator creator = host.BlockCreator;
         creator.Deserialize(new Message_BlockCreator_Create(Messages.BlockCreator_Create, creator,
@@ -95,25 +87,49 @@ public class JoinTests
     [Fact]
     public void TheJoinerHasTheHostsWoundedMamaBearAndSeesItDie()
     {
-        Game.Load(Scenes.MainMenuScene);
-        GameManager.IsInNewGame = true;
-        SaveAndLoad.CurrentGameFileName = "Joined world";
-        Network.HostGame(RequestJoinAuthSetting.ALLOW_ALL, "pw");
-        Game.Frames(5);
+        HostJoinableGame();
         AI_NetworkBehaviour bear = ComponentManager<Network_Host_Entities>.Value.CreateAINetworkBehaviour(AI_NetworkBehaviourType.MamaBear, new Vector3(200f, 0f, 0f));
         Network.hostNetwork.DamageEntity(bear.networkEntity, null, 300f, bear.transform.position, Vector3.up, EntityType.Player);
 
         using (Joiner joiner = Joined(31006))
         {
             // The joiner's bear has the health it had on the host: the last blow kills it there too, which unlocks the kill.
-            string stats = Path.Combine(joiner.DataPath, "steam_stats_" + joiner.Id + ".json");
-            Until(() => File.Exists(stats), "the joiner to store its stats", () => joiner.Output);
-            Assert.DoesNotContain("ach_mamaBearKill", File.ReadAllText(stats));
+            Until(() => File.Exists(joiner.Stats), "the joiner to store its stats", () => joiner.Output);
+            Assert.DoesNotContain("ach_mamaBearKill", File.ReadAllText(joiner.Stats));
             Network.hostNetwork.DamageEntity(bear.networkEntity, null, 100f, bear.transform.position, Vector3.up, EntityType.Player);
-            Until(() => File.ReadAllText(stats).Contains("ach_mamaBearKill"), "the bear to die on the joiner", () => joiner.Output);
+            Until(() => File.ReadAllText(joiner.Stats).Contains("ach_mamaBearKill"), "the bear to die on the joiner", () => joiner.Output);
             Assert.DoesNotContain("Error:", joiner.Output);
         }
         Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
+    public void TheHostsCockpitLaunchRunsOnTheJoinerAndUnlocksItsAchievement()
+    {
+        HostJoinableGame();
+        Landmark landmark = WorldManager.AllLandmarks.Single();
+        ChunkPoint point = ComponentManager<ChunkManager>.Value.ChunkPoints.OrderBy(p => p.landmark == null).First();
+        ComponentManager<Raft>.Value.transform.position = point.worldPosition + new Vector3(100f, 0f, 0f);
+        Until(() => landmark.isSpawned, "the landmark to spawn");
+
+        using (Joiner joiner = Joined(31007))
+        {
+            landmark.GetComponentInChildren<TangaroaCockpitLaunch>().LaunchCockpitNetworked();
+            // The launch message runs the joiner's own launch, whose end unlocks the achievement that its Steam stores.
+            Until(() => File.Exists(joiner.Stats) && File.ReadAllText(joiner.Stats).Contains(nameof(AchievementType.ach_tangaroa_cockpitLaunch)), "the joiner to store the cockpit launch achievement", () => joiner.Output);
+            Assert.DoesNotContain("Error:", joiner.Output);
+        }
+        Assert.Empty(Game.Errors);
+    }
+
+    /// <summary>Hosts a new game from the menu that anyone with the password "pw" may join.</summary>
+    private static void HostJoinableGame()
+    {
+        Game.Load(Scenes.MainMenuScene);
+        GameManager.IsInNewGame = true;
+        SaveAndLoad.CurrentGameFileName = "Joined world";
+        Network.HostGame(RequestJoinAuthSetting.ALLOW_ALL, "pw");
+        Game.Frames(5);
     }
 
     private static (string, string)[] Chats()
@@ -176,7 +192,7 @@ public class JoinTests
     private sealed class Joiner : IDisposable
     {
         public readonly CSteamID Id;
-        public readonly string Name, DataPath;
+        public readonly string Name, DataPath, Stats;
         private readonly Process process;
         private readonly List<string> lines = new List<string>();
 
@@ -185,6 +201,7 @@ public class JoinTests
             Id = new CSteamID(76561198000000000UL + id);
             Name = "Joiner" + id;
             DataPath = Path.Combine(Game.DataPath, Name);
+            Stats = Path.Combine(DataPath, "steam_stats_" + Id + ".json");
             string connect = Dravelin_Network.CONNECT + Network.LocalSteamID + (password == null ? "" : ":PW");
             ProcessStartInfo start = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, RedirectStandardError = true, RedirectStandardInput = true };
             foreach (string arg in new[] { Path.Combine(AppContext.BaseDirectory, "Host.dll"), connect, Scenes.MainMenuScene, "60" })
