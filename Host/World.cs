@@ -99,11 +99,15 @@ public static partial class Scenes
             Spawner<LandmarkEntitySpawner>(spawners.transform, 1, true),
             Spawner<LandmarkEntitySpawner_Repeating>(spawners.transform, 2, false).Set("trySpawnInterval", 5f),
             Spawner<LandmarkEntitySpawner_Repeating_QuestRequirement>(spawners.transform, 3, false).Set("questRequirement", QuestType.RadioTowerReached).Set("trySpawnInterval", 1f),
-            Spawner<LandmarkEntitySpawner_Trigger>(spawners.transform, 4, false),
+            TriggerSpawner(spawners.transform, 4, AI_NetworkBehaviourType.Boar, new Vector3(16f, 1f, -3f)),
+            TriggerSpawner(spawners.transform, 5, AI_NetworkBehaviourType.Bear, new Vector3(-18f, 1f, -18f)),
+            TriggerSpawner(spawners.transform, 6, AI_NetworkBehaviourType.Rat, new Vector3(-10f, 1f, -18f)),
+            TriggerSpawner(spawners.transform, 7, AI_NetworkBehaviourType.Chicken, new Vector3(4f, 1f, -18f)),
+            TriggerSpawner(spawners.transform, 8, AI_NetworkBehaviourType.ButlerBot, new Vector3(12f, 1f, -18f)),
+            TriggerSpawner(spawners.transform, 9, AI_NetworkBehaviourType.StoneBird, new Vector3(-18f, 1f, -10f)),
+            TriggerSpawner(spawners.transform, 10, AI_NetworkBehaviourType.BugSwarm_Bee, new Vector3(18f, 1f, -9f)),
+            TriggerSpawner(spawners.transform, 11, AI_NetworkBehaviourType.Shark, new Vector3(0f, -1f, -26f)),
         };
-        BoxCollider trigger = spawners.spawners[3].gameObject.AddComponent<BoxCollider>();
-        trigger.isTrigger = true;
-        trigger.size = new Vector3(4f, 4f, 4f);
         Spikes(landmark.transform);
         foreach (Vector3 point in new[] { new Vector3(-15f, 1f, 15f), new Vector3(15f, 1f, 15f) })
         {
@@ -143,13 +147,24 @@ public static partial class Scenes
         shovel.shovelHead = Child(shovel.transform, "Head");
     }
 
-    private static LandmarkEntitySpawner Spawner<T>(Transform parent, uint index, bool spawnOnLandmarkReset) where T : LandmarkEntitySpawner
+    private static LandmarkEntitySpawner Spawner<T>(Transform parent, uint index, bool spawnOnLandmarkReset, AI_NetworkBehaviourType type = AI_NetworkBehaviourType.Boar) where T : LandmarkEntitySpawner
     {
         T spawner = Add<T>(parent, typeof(T).Name);
         spawner.spawnerIndex = index;
-        spawner.spawnabeEntityTypes = new[] { AI_NetworkBehaviourType.Boar };
+        spawner.spawnabeEntityTypes = new[] { type };
         spawner.transform.localPosition = new Vector3(index * 4f, 1f, -3f);
         return spawner.Set("spawnOnLandmarkReset", spawnOnLandmarkReset);
+    }
+
+    /// <summary>A spawner that creates its creature when a player walks into its trigger.</summary>
+    private static LandmarkEntitySpawner TriggerSpawner(Transform parent, uint index, AI_NetworkBehaviourType type, Vector3 localPosition)
+    {
+        LandmarkEntitySpawner spawner = Spawner<LandmarkEntitySpawner_Trigger>(parent, index, false, type);
+        spawner.transform.localPosition = localPosition;
+        BoxCollider trigger = spawner.gameObject.AddComponent<BoxCollider>();
+        trigger.isTrigger = true;
+        trigger.size = new Vector3(4f, 4f, 4f);
+        return spawner;
     }
 
     private static void KeypadDoor(Transform landmark)

@@ -364,8 +364,8 @@ public class CreatureTests
     [Fact]
     public void AChickenIsCapturedCarriedTamedRenamedPutDownGrowsHungryAndLaysEggs()
     {
-        Random.InitState(9);
         AI_NetworkBehaviour_Chicken chicken = Spawn<AI_NetworkBehaviour_Chicken>(AI_NetworkBehaviourType.Chicken, new Vector3(1f, 0f, 0f));
+        Random.InitState(9);
         Network_Player player = Player;
         AI_StateMachine_Domestic machine = chicken.GetComponent<AI_StateMachine_Domestic>();
         Assert.False(chicken.IsTamed);

@@ -78,7 +78,7 @@ public class WorldTests
         Transform raft = ComponentManager<Raft>.Value.transform;
         SailToTheLandmarkOrNearestChunkPoint(raft);
         Assert.True(Within(2.1f, () => landmark.isSpawned));
-        LandmarkEntitySpawner[] spawners = landmark.spawners.OrderBy(s => s.spawnerIndex).ToArray();
+        LandmarkEntitySpawner[] spawners = landmark.spawners.OrderBy(s => s.spawnerIndex).Take(4).ToArray();
         Assert.NotNull(spawners[0].spawnedEntityBehaviour);
         Assert.Null(spawners[1].spawnedEntityBehaviour);
         Assert.True(Within(5.1f, () => spawners[1].spawnedEntityBehaviour != null));
@@ -108,7 +108,25 @@ public class WorldTests
         Assert.Equal(treasures.Length, TreasuresOf(landmark).Count());
         Assert.All(TreasuresOf(landmark).Zip(treasures), pair => Assert.True(Vector3.Distance(pair.First.transform.position, pair.Second) < 0.01f));
         Assert.True(QuestProgressTracker.HasFinishedQuest(QuestType.RadioTowerReached));
-        Assert.All(landmark.spawners, s => Assert.NotNull(s.spawnedEntityBehaviour));
+        Assert.All(landmark.spawners.Take(4), s => Assert.NotNull(s.spawnedEntityBehaviour));
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
+    public void EachCreatureAtTheLandmarksEdgesAppearsWhenThePlayerWalksUpToItsSpot()
+    {
+        Landmark landmark = AtTheLandmark();
+        Player.transform.SetParent(null);
+        LandmarkEntitySpawner[] spawners = landmark.spawners.Where(s => s.spawnerIndex > 4).ToArray();
+        foreach (LandmarkEntitySpawner spawner in spawners)
+        {
+            Assert.Null(spawner.spawnedEntityBehaviour);
+            Player.transform.position = spawner.transform.position;
+            Assert.True(Within(0.1f, () => spawner.spawnedEntityBehaviour != null));
+        }
+        AI_NetworkBehaviourType[] creatures = { AI_NetworkBehaviourType.Bear, AI_NetworkBehaviourType.Rat, AI_NetworkBehaviourType.Chicken, AI_NetworkBehaviourType.ButlerBot, AI_NetworkBehaviourType.StoneBird, AI_NetworkBehaviourType.BugSwarm_Bee, AI_NetworkBehaviourType.Shark };
+        Assert.Equal(creatures, spawners.Select(s => s.spawnedEntityBehaviour.behaviourType));
+        Game.Seconds(3f);
         Assert.Empty(Game.Errors);
     }
 
