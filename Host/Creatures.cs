@@ -12,7 +12,7 @@ public static partial class Scenes
     {
         GameObject go = new GameObject("Entities");
         go.AddComponent<Network_Host_Entities>().Set("sceneObjectIndex", 9000u).Set("aiPrefabs", creaturePrefabs ??= new AI_NetworkBehaviour[] { BoarPrefab(), MeleePrefab<AI_NetworkBehaviour_Bear, AI_StateMachine_Bear>("Bear", AI_NetworkBehaviourType.Bear, 200f, 3f, 20f).network, RatPrefab(), MamaBearPrefab(), SharkPrefab(), ButlerBotPrefab(), PufferFishPrefab(), StoneBirdPrefab(), BeeSwarmPrefab(), ChickenPrefab() });
-        go.AddComponent<ObjectManager>().Set("objectsOfInterest", new[] { Interest(go, ObjectOfInterestType.MamaBear_Cave, new Vector3(100f, 0f, 0f)), Interest(go, ObjectOfInterestType.MamaBear_Lure, new Vector3(100f, 0f, 30f)) });
+        go.AddComponent<ObjectManager>();
         CanvasHelper helper = Object.FindObjectOfType<CanvasHelper>();
         helper.Set("loadCircle", Add<UnityEngine.UI.Image>(helper.transform, "LoadCircle"));
         helper.Set("loadCircleAnimator", Add<Animator>(helper.transform, "LoadCircleAnimator")).Set("aimCircleAnimator", Add<Animator>(helper.transform, "AimCircleAnimator"));
@@ -134,10 +134,10 @@ public static partial class Scenes
         return rat;
     }
 
-    private static ObjectManager.ObjectOfInterest Interest(GameObject parent, ObjectOfInterestType type, Vector3 position)
+    private static ObjectManager.ObjectOfInterest Interest(Transform parent, ObjectOfInterestType type, Vector3 localPosition)
     {
-        Transform point = Child(parent.transform, type.ToString()).transform;
-        point.position = position;
+        Transform point = Child(parent, type.ToString()).transform;
+        point.localPosition = localPosition;
         Add<ParticleSystem>(point, "Particles");
         return new ObjectManager.ObjectOfInterest { type = type, transform = point };
     }

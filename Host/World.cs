@@ -107,7 +107,13 @@ public static partial class Scenes
             TriggerSpawner(spawners.transform, 9, AI_NetworkBehaviourType.StoneBird, new Vector3(-18f, 1f, -10f)),
             TriggerSpawner(spawners.transform, 10, AI_NetworkBehaviourType.BugSwarm_Bee, new Vector3(18f, 1f, -9f)),
             TriggerSpawner(spawners.transform, 11, AI_NetworkBehaviourType.Shark, new Vector3(0f, -1f, -26f)),
+            TriggerSpawner(spawners.transform, 12, AI_NetworkBehaviourType.MamaBear, new Vector3(0f, 1f, 26f)),
         };
+        GameObject cave = Child(landmark.transform, "MamaBearCave");
+        cave.transform.localPosition = new Vector3(0f, 0f, 40f);
+        cave.layer = ground.layer;
+        cave.AddComponent<BoxCollider>().size = new Vector3(20f, 2f, 40f);
+        Object.FindObjectOfType<ObjectManager>().Set("objectsOfInterest", new[] { Interest(cave.transform, ObjectOfInterestType.MamaBear_Cave, new Vector3(0f, 1f, 10f)), Interest(cave.transform, ObjectOfInterestType.MamaBear_Lure, new Vector3(0f, 1f, -10f)) });
         Spikes(landmark.transform);
         foreach (Vector3 point in new[] { new Vector3(-15f, 1f, 15f), new Vector3(15f, 1f, 15f) })
         {

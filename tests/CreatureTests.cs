@@ -146,8 +146,9 @@ public class CreatureTests
     [Fact]
     public void TheMamaBearGuardsItsCaveAndGoesForTheLure()
     {
-        AI_StateMachine machine = Spawn<AI_NetworkBehaviour_Bear>(AI_NetworkBehaviourType.MamaBear, new Vector3(100f, 0f, -20f)).GetComponent<AI_StateMachine>();
+        AI_StateMachine machine = Spawn<AI_NetworkBehaviour_Bear>(AI_NetworkBehaviourType.MamaBear, Vector3.zero).GetComponent<AI_StateMachine>();
         Vector3 cave = ObjectManager.GetObjectOfInterest(ObjectOfInterestType.MamaBear_Cave).position;
+        machine.transform.position = cave + new Vector3(20f, 0f, 0f);
         Game.Seconds(8f);
         Assert.Equal("GuardCave", machine.currentState.name);
         Assert.InRange(Vector3.Distance(machine.transform.position, cave), 0f, 2f);

@@ -124,7 +124,7 @@ public class WorldTests
             Player.transform.position = spawner.transform.position;
             Assert.True(Within(0.1f, () => spawner.spawnedEntityBehaviour != null));
         }
-        AI_NetworkBehaviourType[] creatures = { AI_NetworkBehaviourType.Bear, AI_NetworkBehaviourType.Rat, AI_NetworkBehaviourType.Chicken, AI_NetworkBehaviourType.ButlerBot, AI_NetworkBehaviourType.StoneBird, AI_NetworkBehaviourType.BugSwarm_Bee, AI_NetworkBehaviourType.Shark };
+        AI_NetworkBehaviourType[] creatures = { AI_NetworkBehaviourType.Bear, AI_NetworkBehaviourType.Rat, AI_NetworkBehaviourType.Chicken, AI_NetworkBehaviourType.ButlerBot, AI_NetworkBehaviourType.StoneBird, AI_NetworkBehaviourType.BugSwarm_Bee, AI_NetworkBehaviourType.Shark, AI_NetworkBehaviourType.MamaBear };
         Assert.Equal(creatures, spawners.Select(s => s.spawnedEntityBehaviour.behaviourType));
         Game.Seconds(3f);
         Assert.Empty(Game.Errors);
