@@ -219,6 +219,17 @@ public static partial class Scenes
         return swarm;
     }
 
+    /// <summary>The charger that sits on the landmark: it walks about its spot and charges the closest player that comes near.</summary>
+    private static void Charger(Transform landmark)
+    {
+        AI_StateMachine_Charger machine = Placed<AI_StateMachine_Charger>(landmark, "Charger", new Vector3(-16f, 1f, -16f));
+        machine.movement = machine.gameObject.AddComponent<AI_Movement>();
+        Transform states = Child(machine.transform, "States").transform;
+        var walk = State<AI_State_CirculateSpawn>(states, "Walk", ("playerDistance", 8f), ("circulationRadius", 1f), ("movementType", MovementType.Translate_Simple));
+        walk.Set("nextState", State<AI_State_Charger_Charge>(states, "Charge", ("movement", machine.movement), ("nextState", walk), ("chargeDamage", 10f), ("maxChargeDistance", 8f)));
+        machine.Set("startState", walk);
+    }
+
     static partial void PlayerPrefabCreatures(Network_Player player)
     {
         Add<SharkBaitThrower>(player.transform, "SharkBaitThrower").Set("sharkBaitPrefab", SharkBaitPrefab()).Set("handParent", player.rightHandParent);

@@ -105,6 +105,7 @@ public static partial class Scenes
         trigger.isTrigger = true;
         trigger.size = new Vector3(4f, 4f, 4f);
         Spikes(landmark.transform);
+        Charger(landmark.transform);
         foreach (Vector3 point in new[] { new Vector3(-15f, 1f, 15f), new Vector3(15f, 1f, 15f) })
         {
             Child(landmark.transform, "UnstuckPoint").AddComponent<Unstuck_Point>().transform.localPosition = point;

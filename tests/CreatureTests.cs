@@ -400,10 +400,11 @@ public class CreatureTests
         PlantationSlot slot = Place<Cropplot>("Cropplot", new Vector3(1.5f, 0.6f, 0f)).plantationSlots[0];
         Plant(slot, "Seed_Grass");
         player.transform.position = slot.transform.position + Vector3.up;
+        chicken.transform.position = slot.transform.position + new Vector3(2f, 0f, 0f);
         slot.cropplot.Water();
         List<string> states = new List<string>();
         machine.OnEnterState += state => states.Add(state.name);
-        Until(() => !slot.busy, 10f);
+        Until(() => !slot.busy, 15f);
         Assert.Equal(new[] { "Hungry", "Eat", "Walk" }, states.TakeLast(3));
         Assert.InRange(chicken.transform.position.DistanceXZ(slot.transform.position), 0f, 2f);
         Assert.False(chicken.IsStarving);

@@ -292,6 +292,23 @@ public class WorldTests
     }
 
     [Fact]
+    public void TheChargerOnTheLandmarkChargesTheClosestPlayer()
+    {
+        Landmark landmark = AtTheLandmark();
+        AI_StateMachine_Charger charger = landmark.GetComponentInChildren<AI_StateMachine_Charger>();
+        Player.transform.SetParent(null);
+        Player.transform.position = landmark.transform.TransformPoint(new Vector3(-11f, 1f, -16f));
+        float health = Player.Stats.stat_health.Value;
+        Assert.True(Within(8f, () => Player.Stats.stat_health.Value < health));
+        Assert.Equal("Charge", charger.currentState.name);
+        Assert.Equal(Player, charger.target);
+        Assert.InRange(Vector3.Distance(charger.transform.position, Player.transform.position), 0f, 2f);
+        Assert.Equal(health - 10f, Player.Stats.stat_health.Value);
+
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
     public void SpikesHurtAndThrowBackThePlayerAndAStuckSwimmerIsMovedBackOntoTheRaft()
     {
         Landmark landmark = AtTheLandmark(5f);

@@ -24,6 +24,7 @@ public class AI_State_Charger_Charge : AI_State
     public override void EnterState()
     {
         base.EnterState();
+        charger.target = Helper.ClosestPlayerToPoint(stateMachine.transform.position, false);
         StartCoroutine(LoadCharge());
     }
     public override void UpdateState()
