@@ -115,6 +115,7 @@ public static partial class Scenes
         cave.AddComponent<BoxCollider>().size = new Vector3(20f, 2f, 40f);
         Object.FindObjectOfType<ObjectManager>().Set("objectsOfInterest", new[] { Interest(cave.transform, ObjectOfInterestType.MamaBear_Cave, new Vector3(0f, 1f, 10f)), Interest(cave.transform, ObjectOfInterestType.MamaBear_Lure, new Vector3(0f, 1f, -10f)) });
         Spikes(landmark.transform);
+        Charger(landmark.transform);
         foreach (Vector3 point in new[] { new Vector3(-15f, 1f, 15f), new Vector3(15f, 1f, 15f) })
         {
             Child(landmark.transform, "UnstuckPoint").AddComponent<Unstuck_Point>().transform.localPosition = point;
