@@ -222,7 +222,7 @@ public static partial class Scenes
     /// <summary>The charger that sits on the landmark: it walks about its spot and charges the closest player that comes near.</summary>
     private static void Charger(Transform landmark)
     {
-        AI_StateMachine_Charger machine = Placed<AI_StateMachine_Charger>(landmark, "Charger", new Vector3(-16f, 1f, -16f));
+        AI_StateMachine_Charger machine = Placed<AI_StateMachine_Charger>(landmark, "Charger", new Vector3(0f, 1f, 40f));
         machine.movement = machine.gameObject.AddComponent<AI_Movement>();
         Transform states = Child(machine.transform, "States").transform;
         var walk = State<AI_State_CirculateSpawn>(states, "Walk", ("playerDistance", 8f), ("circulationRadius", 1f), ("movementType", MovementType.Translate_Simple));

@@ -315,7 +315,7 @@ public class WorldTests
         Landmark landmark = AtTheLandmark();
         AI_StateMachine_Charger charger = landmark.GetComponentInChildren<AI_StateMachine_Charger>();
         Player.transform.SetParent(null);
-        Player.transform.position = landmark.transform.TransformPoint(new Vector3(-11f, 1f, -16f));
+        Player.transform.position = landmark.transform.TransformPoint(new Vector3(5f, 1f, 40f));
         float health = Player.Stats.stat_health.Value;
         Assert.True(Within(8f, () => Player.Stats.stat_health.Value < health));
         Assert.Equal("Charge", charger.currentState.name);
