@@ -93,6 +93,9 @@ public static partial class Scenes
         LandmarkItem barrel = Pickup(Child(landmark.transform, "Barrel"), ObjectSpawnType.GameObject).gameObject.AddComponent<LandmarkItem_PickupItem>();
         barrel.connectedBehaviourID = barrel.GetComponent<PickupItem_Networked>();
         barrel.transform.localPosition = new Vector3(2f, 1f, 2f);
+        LandmarkItem potato = Object.Instantiate(Resources.Load<PickupChanneling>("PotatoPlant"), landmark.transform).gameObject.AddComponent<LandmarkItem_PickupItem>();
+        potato.connectedBehaviourID = potato.GetComponent<PickupItem_Networked>();
+        potato.transform.localPosition = new Vector3(-4f, 1f, -2f);
         LandmarkEntityCollection spawners = Add<LandmarkEntityCollection>(landmark.transform, "Spawners");
         spawners.spawners = new[]
         {
