@@ -1,6 +1,7 @@
 // Starts the program as Host does, once for the whole test run, and drives its player loop.
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -83,5 +84,29 @@ public static class Game
     public static void Seconds(float seconds)
     {
         Frames(Mathf.CeilToInt(seconds / Engine.FrameTime));
+    }
+
+    /// <summary>Presses the key for a frame (held the given game time longer), then lets it go.</summary>
+    public static void Press(KeyCode key, float seconds = 0f)
+    {
+        Input.SetKey(key, true);
+        Frames(1);
+        Seconds(seconds);
+        Input.SetKey(key, false);
+        Frames(1);
+    }
+
+    /// <summary>Gives the player the item and selects it on the hotbar with its number key.</summary>
+    public static void Hold(Network_Player player, string item)
+    {
+        player.Inventory.AddItem(item, 1);
+        Press(KeyCode.Alpha1 + Array.FindIndex(player.Inventory.hotbar.GetComponentsInChildren<Slot>(), s => s.HasValidItemInstance() && s.itemInstance.UniqueName == item));
+    }
+
+    /// <summary>Puts the raft 100 m from the chunk point that holds the landmark (or, while none does, the nearest one).</summary>
+    public static void SailToTheLandmarkOrNearestChunkPoint(Transform raft)
+    {
+        ChunkPoint point = ComponentManager<ChunkManager>.Value.ChunkPoints.OrderBy(p => p.landmark == null).ThenBy(p => p.worldPosition.DistanceXZ(raft.position)).First();
+        raft.position = point.worldPosition + new Vector3(100f, 0f, 0f);
     }
 }

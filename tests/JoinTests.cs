@@ -72,10 +72,10 @@ public class JoinTests
             Network.hostNetwork.DamageEntity(remote.Stats, null, 200f, remote.transform.position);
             Until(() => remote.PlayerScript.IsDead, "the joiner to go down", () => joiner.Output);
             Face(host, remote.transform.position);
-            Press(KeyCode.E);
+            Game.Press(KeyCode.E);
             Assert.Same(remote, host.RessurectComponent.CarriedPlayer);
             Face(host, bed.transform.position);
-            Press(KeyCode.E);
+            Game.Press(KeyCode.E);
             // The joiner finds the bed by the index the host gave it and is revived in it.
             Until(() => !remote.PlayerScript.IsDead && remote.BedComponent.Sleeping && bed.Busy, "the joiner to be revived in the bed", () => joiner.Output);
             Assert.False(host.RessurectComponent.IsCarrying);
@@ -108,8 +108,7 @@ public class JoinTests
     {
         HostJoinableGame();
         Landmark landmark = WorldManager.AllLandmarks.Single();
-        ChunkPoint point = ComponentManager<ChunkManager>.Value.ChunkPoints.OrderBy(p => p.landmark == null).First();
-        ComponentManager<Raft>.Value.transform.position = point.worldPosition + new Vector3(100f, 0f, 0f);
+        Game.SailToTheLandmarkOrNearestChunkPoint(ComponentManager<Raft>.Value.transform);
         Until(() => landmark.isSpawned, "the landmark to spawn");
 
         using (Joiner joiner = Joined(31007))
@@ -143,14 +142,6 @@ public class JoinTests
         Vector3 eye = Network_Player.LocalPlayerCameraTransform.position - player.transform.position;
         player.transform.position = point - eye + Vector3.back * 1.5f;
         player.transform.rotation = Quaternion.identity;
-        Game.Frames(1);
-    }
-
-    private static void Press(KeyCode key)
-    {
-        Input.SetKey(key, true);
-        Game.Frames(1);
-        Input.SetKey(key, false);
         Game.Frames(1);
     }
 

@@ -189,10 +189,10 @@ public class MenuTests
         ChatManager chat = ComponentManager<ChatManager>.Value;
         foreach (string line in new[] { "Hello raft", "/give Plank 5", "!cheat" })
         {
-            Press(KeyCode.Return);
+            Game.Press(KeyCode.Return);
             Assert.True(ChatTextFieldController.IsChatWindowSelected);
             Find<InputField>("ChatInput").text = line;
-            Press(KeyCode.Return);
+            Game.Press(KeyCode.Return);
             Assert.False(ChatTextFieldController.IsChatWindowSelected);
         }
         CSteamID remote = new CSteamID(76561198000000999UL);
@@ -215,7 +215,7 @@ public class MenuTests
         tracker.transform.position = new Vector3(20f, 0f, -20f);
         Game.Seconds(31f);
         Assert.True(tracker.IsConsideredStuck);
-        Press(KeyCode.Escape);
+        Game.Press(KeyCode.Escape);
         Assert.Equal((MenuType.PauseMenu, 0f), (CanvasHelper.ActiveMenu, Time.timeScale));
         Input.SetKey(KeyCode.Space, true);
         Game.Frames(1);
@@ -255,7 +255,7 @@ public class MenuTests
         noteBook.Deserialize(new Message_NoteBook_SetNoteState(Messages.NoteBook_SetNoteUnlockState, ComponentManager<Dravelin_Network>.Value.NetworkIDManager, noteBook.ObjectIndex, 3, true), player.steamID);
         Assert.Equal(new[] { 1, 3 }, NoteBook.unlockedNoteBookIndexes);
 
-        Press(KeyCode.N);
+        Game.Press(KeyCode.N);
         Assert.True(book.isDisplayed);
         Assert.True(GameObject.Find("Note1"));
         Assert.False(GameObject.Find("Note2"));
@@ -270,7 +270,7 @@ public class MenuTests
         Click(note);
         Game.Frames(10);
         Assert.Equal(book.enhancePoint, note.transform.parent);
-        Press(KeyCode.N);
+        Game.Press(KeyCode.N);
         Assert.False(book.isDisplayed);
         Assert.Equal("Page0", note.transform.parent.name);
         Assert.Empty(Game.Errors);
@@ -307,7 +307,7 @@ public class MenuTests
     {
         Game.Load(Scenes.MainScene);
         Network_Player player = ComponentManager<Network_Player>.Value;
-        Hold(player, "Hammer");
+        Game.Hold(player, "Hammer");
         Input.SetKey(KeyCode.Mouse1, true);
         Game.Frames(2);
         Assert.Equal(MenuType.BuildMenu, CanvasHelper.ActiveMenu);
@@ -339,7 +339,7 @@ public class MenuTests
     public void TheColourMenuOpensWhileTheRightButtonIsHeldWithThePaintBrush()
     {
         Game.Load(Scenes.MainScene);
-        Hold(ComponentManager<Network_Player>.Value, "PaintBrush");
+        Game.Hold(ComponentManager<Network_Player>.Value, "PaintBrush");
         Input.SetKey(KeyCode.Mouse1, true);
         Game.Frames(2);
         Assert.Equal(MenuType.PaintMenu, CanvasHelper.ActiveMenu);
@@ -367,25 +367,11 @@ public class MenuTests
         Assert.Equal(MenuType.Inventory, CanvasHelper.ActiveMenu);
         Assert.True(GameObject.Find("PlayerInventory") && GameObject.Find("Research"));
         Game.Seconds(0.2f);
-        Press(KeyCode.Escape);
+        Game.Press(KeyCode.Escape);
         Assert.Equal(MenuType.None, CanvasHelper.ActiveMenu);
         Assert.False(table.IsOccupied);
         Assert.False(GameObject.Find("PlayerInventory") || GameObject.Find("Research"));
         Assert.Empty(Game.Errors);
-    }
-
-    private static void Hold(Network_Player player, string item)
-    {
-        player.Inventory.AddItem(item, 1);
-        Press(KeyCode.Alpha1 + System.Array.FindIndex(player.Inventory.hotbar.GetComponentsInChildren<Slot>(), s => s.HasValidItemInstance() && s.itemInstance.UniqueName == item));
-    }
-
-    private static void Press(KeyCode key)
-    {
-        Input.SetKey(key, true);
-        Game.Frames(1);
-        Input.SetKey(key, false);
-        Game.Frames(1);
     }
 
     private static void AssignKey(string keybind, KeyCode key)

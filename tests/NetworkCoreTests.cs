@@ -50,7 +50,7 @@ public class NetworkCoreTests
         {
             if (save == 1)
             {
-                PressEscape();
+                Game.Press(KeyCode.Escape);
                 Assert.Equal(1f, Time.timeScale);
             }
             player.transform.position += new Vector3(3f, 0f, -2f);
@@ -150,17 +150,9 @@ public class NetworkCoreTests
 
     private static void OpenPauseMenu()
     {
-        PressEscape();
+        Game.Press(KeyCode.Escape);
         Assert.Equal(MenuType.PauseMenu, CanvasHelper.ActiveMenu);
         Assert.True(Menu.pausePanel.activeSelf);
-    }
-
-    private static void PressEscape()
-    {
-        Input.SetKey(KeyCode.Escape, true);
-        Game.Frames(1);
-        Input.SetKey(KeyCode.Escape, false);
-        Game.Frames(1);
     }
 
     private static void Click(string button)

@@ -34,10 +34,10 @@ public class PlayerTests
         player.Inventory.AddItem("Raw_Potato", 1);
         player.Inventory.AddItem("Cup_Water", 3);
         stats.stat_thirst.Normal.Value = 10f;
-        Press(KeyCode.Alpha2);
-        Press(KeyCode.Mouse0);
-        Press(KeyCode.Alpha3);
-        Press(KeyCode.Mouse0);
+        Game.Press(KeyCode.Alpha2);
+        Game.Press(KeyCode.Mouse0);
+        Game.Press(KeyCode.Alpha3);
+        Game.Press(KeyCode.Mouse0);
         Assert.Equal(new[] { 0, 2, 1 }, new[] { "Raw_Potato", "Cup_Water", "Cup_Empty" }.Select(player.Inventory.GetItemCount));
         Game.Seconds(25f);
         Assert.True(stats.stat_hunger.Normal.Value > 5f && stats.stat_thirst.Normal.Value > 25f);
@@ -93,7 +93,7 @@ public class PlayerTests
         Assert.Equal(1, inventory.GetItemCount("Hook_Plastic"));
         Assert.Equal(0, inventory.GetItemCount("Hammer"));
         Assert.Equal("Hook_Plastic", inventory.GetSelectedHotbarItem().UniqueName);
-        Press(KeyCode.Tab);
+        Game.Press(KeyCode.Tab);
         Assert.Equal(MenuType.Inventory, CanvasHelper.ActiveMenu);
         Assert.True(inventory.gameObject.activeInHierarchy);
         Assert.True(Cursor.visible);
@@ -113,7 +113,7 @@ public class PlayerTests
         Input.SetKey(KeyCode.LeftShift, false);
         Assert.True(inventory.GetSlot(6).IsEmpty);
         Assert.Equal(SlotType.Normal, inventory.allSlots.First(slot => !slot.IsEmpty && slot.itemInstance.Amount == 15).slotType);
-        Press(KeyCode.Tab);
+        Game.Press(KeyCode.Tab);
         Assert.Equal(MenuType.None, CanvasHelper.ActiveMenu);
         Assert.False(inventory.gameObject.activeInHierarchy);
 
@@ -139,15 +139,6 @@ public class PlayerTests
         Assert.Equal(new[] { 1, 1, 1, 0 }, new[] { "Hammer", "Axe", "PaintBrush", "Hook_Plastic" }.Select(inventory.GetItemCount));
     }
 
-    private static void Press(KeyCode key, float seconds = 0f)
-    {
-        Input.SetKey(key, true);
-        Game.Frames(1);
-        Game.Seconds(seconds);
-        Input.SetKey(key, false);
-        Game.Frames(1);
-    }
-
     [Fact]
     public void HoldingUseOnASalveABuffItemAndAMysteryPackage()
     {
@@ -158,23 +149,23 @@ public class PlayerTests
             inventory.AddItem(item, item == "HealingSalve" ? 2 : 1);
         }
         player.Stats.stat_health.Value = 50f;
-        Press(KeyCode.Alpha2);
-        Press(KeyCode.Mouse0, 0.5f);
+        Game.Press(KeyCode.Alpha2);
+        Game.Press(KeyCode.Mouse0, 0.5f);
         Game.Seconds(1f);
         Assert.Equal(2, inventory.GetItemCount("HealingSalve"));
-        Press(KeyCode.Mouse0, 1.2f);
+        Game.Press(KeyCode.Mouse0, 1.2f);
         Assert.Equal(1, inventory.GetItemCount("HealingSalve"));
         Game.Seconds(5f);
         Assert.InRange(player.Stats.stat_health.Value, 72f, 75f);
 
-        Press(KeyCode.Alpha3);
-        Press(KeyCode.Mouse0, 1.2f);
+        Game.Press(KeyCode.Alpha3);
+        Game.Press(KeyCode.Mouse0, 1.2f);
         Assert.Equal(0, inventory.GetItemCount("HealthDrink"));
         Game.Seconds(5f);
         Assert.InRange(player.Stats.stat_health.Value, 94f, 98f);
 
-        Press(KeyCode.Alpha4);
-        Press(KeyCode.Mouse0, 1.2f);
+        Game.Press(KeyCode.Alpha4);
+        Game.Press(KeyCode.Mouse0, 1.2f);
         Assert.Equal(0, inventory.GetItemCount("MysteryPackage"));
         Assert.Single(new[] { "Hat", "Helmet" }, item => ItemManager.GetItemByName(item).settings_recipe.Learned);
         Assert.Null(player.PlayerItemManager.useItemController.GetCurrentItemInHand());
@@ -335,7 +326,7 @@ public class PlayerTests
         player.Inventory.AddItem("BeachBall", 1);
         Camera camera = player.Camera;
         float fov = camera.fieldOfView;
-        Press(KeyCode.Alpha2);
+        Game.Press(KeyCode.Alpha2);
         Input.SetKey(KeyCode.Mouse0, true);
         Game.Seconds(2.5f);
         Assert.Equal(30f, camera.fieldOfView, 0.5f);
@@ -348,8 +339,8 @@ public class PlayerTests
         Assert.Equal(50f, camera.fieldOfView);
         Assert.False(PlayerItemManager.IsBusy);
 
-        Press(KeyCode.Alpha3);
-        Press(KeyCode.Mouse0, 0.5f);
+        Game.Press(KeyCode.Alpha3);
+        Game.Press(KeyCode.Mouse0, 0.5f);
         MonoBehaviour_NetworkTick_Physics ball = Object.FindObjectOfType<MonoBehaviour_NetworkTick_Physics>();
         Vector3 thrownFrom = ball.body.transform.position;
         Game.Seconds(0.3f);
@@ -371,7 +362,7 @@ public class PlayerTests
         Stat_Health health = swarm.networkEntity.stat_health;
         void Shoot(KeyCode slot, float charge)
         {
-            Press(slot);
+            Game.Press(slot);
             Input.SetKey(KeyCode.Mouse0, true);
             Game.Seconds(charge);
             swarm.transform.position = camera.position + camera.forward * 5f;
@@ -398,12 +389,12 @@ public class PlayerTests
         player.Inventory.AddItem("SweepNet", 1);
         Transform camera = player.Camera.transform;
         AI_NetworkBehaviour swarm = ComponentManager<Network_Host_Entities>.Value.CreateAINetworkBehaviour(AI_NetworkBehaviourType.BugSwarm_Bee, camera.position + camera.forward * 6f);
-        Press(KeyCode.Alpha2);
-        Press(KeyCode.Mouse0, 0.6f);
+        Game.Press(KeyCode.Alpha2);
+        Game.Press(KeyCode.Mouse0, 0.6f);
         Assert.False(swarm.networkEntity.IsDead);
 
         swarm.transform.position = camera.position + camera.forward * 2f;
-        Press(KeyCode.Mouse0, 0.6f);
+        Game.Press(KeyCode.Mouse0, 0.6f);
         Assert.True(swarm.networkEntity.IsDead);
         Assert.Equal(2, player.Inventory.GetItemCount("Raw_Meat"));
         Assert.Equal(19, player.Inventory.GetSelectedHotbarSlot().itemInstance.Uses);
@@ -425,7 +416,7 @@ public class PlayerTests
         Game.Frames(10);
         Assert.True(player.BedComponent.Sleeping && bed.Busy);
         Assert.Same(bed.transform.Find("SleepPoint"), player.transform.parent);
-        Press(KeyCode.Space);
+        Game.Press(KeyCode.Space);
         Assert.False(player.BedComponent.Sleeping || bed.Busy);
         Assert.True(Vector3.Distance(bed.transform.Find("ExitPoint").position, player.transform.position) < 0.5f);
         Assert.True(player.PersonController.enabled, "enabled");
@@ -479,7 +470,7 @@ public class PlayerTests
         Assert.True(player.ZiplinePlayer.IsAttachedToZipline);
         Game.Seconds(6f);
         Assert.True(Vector3.Distance(low.connectPoint.position, player.transform.position) < 1.5f, player.transform.position.ToString());
-        Press(KeyCode.Space);
+        Game.Press(KeyCode.Space);
         Assert.False(player.ZiplinePlayer.IsAttachedToZipline);
         Assert.True(player.PersonController.enabled);
         Assert.Equal(9, player.Inventory.equipSlots[0].itemInstance.Uses);

@@ -13,9 +13,7 @@ public class PuzzleTests
     {
         Game.Load(Scenes.MainScene);
         Landmark spawned = WorldManager.AllLandmarks.Single();
-        Transform raft = ComponentManager<Raft>.Value.transform;
-        ChunkPoint point = ComponentManager<ChunkManager>.Value.ChunkPoints.OrderBy(p => p.landmark == null).ThenBy(p => p.worldPosition.DistanceXZ(raft.position)).First();
-        raft.position = point.worldPosition + new Vector3(100f, 0f, 0f);
+        Game.SailToTheLandmarkOrNearestChunkPoint(ComponentManager<Raft>.Value.transform);
         for (int i = 0; i < 200 && !spawned.isSpawned; i++)
         {
             Game.Frames(1);

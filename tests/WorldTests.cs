@@ -19,7 +19,7 @@ public class WorldTests
     {
         Landmark landmark = Load();
         Game.Seconds(wait);
-        SailToTheLandmarkOrNearestChunkPoint(ComponentManager<Raft>.Value.transform);
+        Game.SailToTheLandmarkOrNearestChunkPoint(ComponentManager<Raft>.Value.transform);
         Assert.True(Within(2.1f, () => landmark.isSpawned));
         return landmark;
     }
@@ -34,18 +34,12 @@ public class WorldTests
         return condition();
     }
 
-    private static void SailToTheLandmarkOrNearestChunkPoint(Transform raft)
-    {
-        ChunkPoint point = ComponentManager<ChunkManager>.Value.ChunkPoints.OrderBy(p => p.landmark == null).ThenBy(p => p.worldPosition.DistanceXZ(raft.position)).First();
-        raft.position = point.worldPosition + new Vector3(100f, 0f, 0f);
-    }
-
     [Fact]
     public void ALandmarkSpawnsNearTheRaftIsRemovedBehindItAndResetsWhenItSpawnsAgain()
     {
         Landmark landmark = Load();
         Transform raft = ComponentManager<Raft>.Value.transform;
-        SailToTheLandmarkOrNearestChunkPoint(raft);
+        Game.SailToTheLandmarkOrNearestChunkPoint(raft);
         Assert.True(Within(2.1f, () => landmark.isSpawned));
         Assert.True(landmark.gameObject.activeSelf);
         Assert.Contains(ComponentManager<ChunkManager>.Value.ChunkPoints, p => p.landmark == landmark && p.worldPosition == landmark.transform.position);
@@ -63,7 +57,7 @@ public class WorldTests
         Assert.False(landmark.gameObject.activeSelf);
         Game.Frames(1);
         Assert.All(treasures, t => Assert.True(t == null));
-        SailToTheLandmarkOrNearestChunkPoint(raft);
+        Game.SailToTheLandmarkOrNearestChunkPoint(raft);
         Assert.True(Within(2.1f, () => landmark.isSpawned));
         Assert.InRange(landmark.transform.position.DistanceXZ(raft.position), 0f, 600f);
         Assert.True(barrel.gameObject.activeSelf);
@@ -76,7 +70,7 @@ public class WorldTests
     {
         Landmark landmark = Load();
         Transform raft = ComponentManager<Raft>.Value.transform;
-        SailToTheLandmarkOrNearestChunkPoint(raft);
+        Game.SailToTheLandmarkOrNearestChunkPoint(raft);
         Assert.True(Within(2.1f, () => landmark.isSpawned));
         LandmarkEntitySpawner[] spawners = landmark.spawners.OrderBy(s => s.spawnerIndex).Take(4).ToArray();
         Assert.NotNull(spawners[0].spawnedEntityBehaviour);
@@ -152,21 +146,6 @@ public class WorldTests
         Assert.Empty(Game.Errors);
     }
 
-    private static void Press(KeyCode key, float seconds = 0f)
-    {
-        Input.SetKey(key, true);
-        Game.Frames(1);
-        Game.Seconds(seconds);
-        Input.SetKey(key, false);
-        Game.Frames(1);
-    }
-
-    private static void Hold(string item)
-    {
-        Player.Inventory.AddItem(item, 1);
-        Press(KeyCode.Alpha1 + System.Array.FindIndex(Player.Inventory.hotbar.GetComponentsInChildren<Slot>(), s => s.HasValidItemInstance() && s.itemInstance.UniqueName == item));
-    }
-
     [Fact]
     public void TheMetalDetectorFindsATreasureAndTheShovelDigsUpItsLoot()
     {
@@ -174,14 +153,14 @@ public class WorldTests
         TreasurePoint treasure = TreasuresOf(landmark).OrderBy(t => t.transform.localPosition.x).Last();
         Player.transform.SetParent(null);
         Player.transform.position = treasure.transform.position + new Vector3(8f, 0.5f, 0f);
-        Hold("MetalDetector");
-        Press(KeyCode.Mouse0, 0.5f);
+        Game.Hold(Player, "MetalDetector");
+        Game.Press(KeyCode.Mouse0, 0.5f);
         Assert.False(treasure.isRevealedViaDetector);
         Player.transform.position = treasure.transform.position + new Vector3(2f, 0.5f, 0f);
-        Press(KeyCode.Mouse0, 0.5f);
+        Game.Press(KeyCode.Mouse0, 0.5f);
         Assert.True(treasure.isRevealedViaDetector);
 
-        Hold("Shovel");
+        Game.Hold(Player, "Shovel");
         Input.SetAxis("Mouse Y", -0.5f);
         Assert.True(Within(3f, () => Network_Player.LocalPlayerCameraTransform.forward.y < -0.7f));
         Input.SetAxis("Mouse Y", 0f);
@@ -207,7 +186,7 @@ public class WorldTests
     {
         Landmark landmark = Load();
         Transform raft = ComponentManager<Raft>.Value.transform;
-        SailToTheLandmarkOrNearestChunkPoint(raft);
+        Game.SailToTheLandmarkOrNearestChunkPoint(raft);
         Assert.True(Within(2.1f, () => landmark.isSpawned));
         GameObject fireflies = landmark.transform.Find("Fireflies").gameObject;
         FMODUnity.StudioEventEmitter ambience = ComponentManager<SoundManager>.Value.transform.Find("IslandAmbience").GetComponent<FMODUnity.StudioEventEmitter>();
