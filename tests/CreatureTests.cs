@@ -146,9 +146,13 @@ public class CreatureTests
     [Fact]
     public void TheMamaBearGuardsItsCaveAndGoesForTheLure()
     {
-        AI_StateMachine machine = Spawn<AI_NetworkBehaviour_Bear>(AI_NetworkBehaviourType.MamaBear, Vector3.zero).GetComponent<AI_StateMachine>();
+        // The cave is part of the landmark: it stands still once the landmark has spawned.
+        Game.Load(Scenes.MainScene);
+        Game.SailToTheLandmarkOrNearestChunkPoint(ComponentManager<Raft>.Value.transform);
+        Game.Seconds(2.1f);
+        Assert.True(WorldManager.AllLandmarks.Single().isSpawned);
         Vector3 cave = ObjectManager.GetObjectOfInterest(ObjectOfInterestType.MamaBear_Cave).position;
-        machine.transform.position = cave + new Vector3(20f, 0f, 0f);
+        AI_StateMachine machine = ComponentManager<Network_Host_Entities>.Value.CreateAINetworkBehaviour(AI_NetworkBehaviourType.MamaBear, cave + new Vector3(20f, 0f, 0f)).GetComponent<AI_StateMachine>();
         Game.Seconds(8f);
         Assert.Equal("GuardCave", machine.currentState.name);
         Assert.InRange(Vector3.Distance(machine.transform.position, cave), 0f, 2f);
