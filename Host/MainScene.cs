@@ -16,6 +16,7 @@ public static partial class Scenes
         helper.displayTextManager = DisplayTexts(canvas.transform);
         GameObject pauseMenu = PauseMenuPart(canvas.transform);
         helper.Set("menus", Menus((MenuType.PauseMenu, pauseMenu)));
+        helper.Set("aimImage", Add<Image>(canvas.transform, "Aim")).Set("aimSprites", System.Array.ConvertAll(System.Enum.GetNames(typeof(AimSprite)), name => new Sprite { name = name }));
         InventoryPart(canvas.transform);
         MainScenePlayer(canvas, helper);
         MainSceneRaft(raft, canvas, helper);

@@ -83,7 +83,7 @@ public static partial class Scenes
 
     private static PersonController PlayerController(GameObject root)
     {
-        root.AddComponent<CharacterController>();
+        root.AddComponent<CharacterController>().height = 1.8f;
         root.AddComponent<WaterFloatOxygenBounds>().setToSurface = false;
         PersonController controller = root.AddComponent<PersonController>();
         controller.enabled = false;
@@ -102,6 +102,7 @@ public static partial class Scenes
         CharacterModelModifications model = Engine.CreatePrefab("PlayerModel").AddComponent<CharacterModelModifications>();
         Transform t = model.transform;
         model.cameraHolder = Child(t, "CameraHolder").transform;
+        model.cameraHolder.localPosition = new Vector3(0f, 0.7f, 0f);
         model.headBone = Child(t, "Head").transform;
         model.chestBone = Child(t, "Chest").transform;
         model.lLegBone = Child(t, "LeftLeg").transform;

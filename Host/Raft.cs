@@ -16,6 +16,7 @@ public static partial class Scenes
         new GameObject("LiquidFuelManager").AddComponent<LiquidFuelManager>().fuelTypes = Resources.LoadAll<SO_FuelValue>("FuelValues");
         LayerMasks masks = new GameObject("LayerMasks").AddComponent<LayerMasks>();
         masks.groundMask = masks.groundMask_Raft = masks.blockcreatorOverlap = LayerMask.GetMask("Block");
+        masks.raycastInteractable = LayerMask.GetMask("Default", "Item", "Block");
         ResearchInventory(canvas.transform);
         Add<TextWriterManager>(canvas.transform, "TextWriter").Set("inputField", Add<InputField>(canvas.transform, "TextWriterInput"));
         Transform lockedPivot = raft.transform.Find("LockedPivot");

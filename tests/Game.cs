@@ -15,6 +15,9 @@ public static class Game
     /// <summary>The errors and exceptions the game logged since the last Load.</summary>
     public static readonly System.Collections.Generic.List<string> Errors = new System.Collections.Generic.List<string>();
 
+    /// <summary>The seed of the world's random draws at each scene load, so that each test starts from the same state.</summary>
+    private const int Seed = 1;
+
     public static readonly string DataPath = Path.Combine(Path.GetTempPath(), "raft-tests-" + Environment.ProcessId);
 
     /// <summary>Loads the scene as the player does (registering the scenes the first time) and runs its first frames.</summary>
@@ -35,6 +38,7 @@ public static class Game
         }
         Errors.Clear();
         NewRun(scene, mode);
+        UnityEngine.Random.InitState(Seed);
         SceneManager.LoadScene(scene);
         Frames(frames);
     }
@@ -70,6 +74,7 @@ public static class Game
         Seconds(0.2f);
         GameManager.IsInNewGame = false;
         network.HostGame(RequestJoinAuthSetting.ALLOW_NONE, string.Empty);
+        UnityEngine.Random.InitState(Seed);
         SceneManager.LoadScene(Scenes.MainScene);
     }
 
@@ -94,6 +99,39 @@ public static class Game
         Seconds(seconds);
         Input.SetKey(key, false);
         Frames(1);
+    }
+
+    /// <summary>Turns the local player's view onto the target's collider (or its position) with the mouse axes, as a player
+    /// aims, and lets the mouse rest once the view has settled on it.</summary>
+    public static void AimAt(Component target)
+    {
+        Player player = ComponentManager<Dravelin_Network>.Value.GetLocalPlayer().GetComponent<Player>();
+        Transform camera = Network_Player.LocalPlayerCameraTransform;
+        Collider collider = target.GetComponent<Collider>();
+        Vector3 Point() => collider != null ? collider.bounds.center : target.transform.position;
+        for (int flick = 0; flick < 6 && Vector3.Angle(camera.forward, Point() - camera.position) > 0.5f; flick++)
+        {
+            Vector3 look = Quaternion.LookRotation(Point() - camera.position).eulerAngles;
+            Input.SetAxis("Mouse X", Mathf.DeltaAngle(camera.eulerAngles.y, look.y) / player.mouseLookXScript.Sensitivity);
+            Input.SetAxis("Mouse Y", -Mathf.DeltaAngle(camera.eulerAngles.x, look.x) / player.mouseLookYScript.Sensitivity);
+            Frames(1);
+            Input.SetAxis("Mouse X", 0f);
+            Input.SetAxis("Mouse Y", 0f);
+            Quaternion last;
+            do
+            {
+                last = camera.rotation;
+                Frames(1);
+            }
+            while (Quaternion.Angle(last, camera.rotation) > 0.01f);
+        }
+    }
+
+    /// <summary>Aims at the target and presses the key (held the given game time longer).</summary>
+    public static void Use(Component target, KeyCode key = KeyCode.E, float seconds = 0f)
+    {
+        AimAt(target);
+        Press(key, seconds);
     }
 
     /// <summary>Gives the player the item and selects it on the hotbar with its number key.</summary>
