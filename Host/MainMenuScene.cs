@@ -9,6 +9,7 @@ public static partial class Scenes
     private static void BuildMainMenuScene()
     {
         CreateNetwork();
+        SoundManagerPart();
         CreateSettings();
         new GameObject("EventSystem").AddComponent<EventSystem>();
 

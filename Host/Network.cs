@@ -35,8 +35,10 @@ public static partial class Scenes
         Add<Button>(password.transform, "Join").onClick.AddPersistentListener(password, nameof(JoinPasswordBox.Button_Join));
         password.Set("inputfield_Password", Add<InputField>(password.transform, "Password")).Set("joinGameBox", join);
         ConnectingBox connecting = Box<ConnectingBox>("ConnectingBox");
-        connecting.button_ok = Child(connecting.transform, "Ok");
-        connecting.button_cancel = Child(connecting.transform, "Cancel");
+        connecting.button_ok = Button(connecting.transform, "Ok", connecting.gameObject, nameof(GameObject.SetActive), false).gameObject;
+        Button cancel = Button(connecting.transform, "Cancel", ComponentManager<Dravelin_Network>.Value, nameof(Dravelin_Network.CancelTryingToConnect));
+        cancel.onClick.AddPersistentListener(connecting.gameObject, nameof(GameObject.SetActive), false);
+        connecting.button_cancel = cancel.gameObject;
         connecting.connectingText = UIText(connecting.transform, "Text");
         connecting.Set("joinGameBox", join);
         join.joinPasswordBox = password;

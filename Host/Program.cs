@@ -36,6 +36,7 @@ public static class Program
                 Thread.Sleep(ahead);
             }
         }
+        Application.Quit();
         return 0;
     }
 }

@@ -19,6 +19,7 @@ public class JoinTests
         using (Joiner single = new Joiner(31001, null))
         {
             single.WaitFor("InitiateResult recieved = Fail_AllowNoFriends");
+            Assert.DoesNotContain("soundmanager was null", single.Output);
         }
 
         HostJoinableGame();
@@ -27,6 +28,14 @@ public class JoinTests
             wrong.WaitFor("InitiateResult recieved = Fail_WrongPassword");
         }
         Assert.Single(Network.remoteUsers);
+
+        // A friends-only game: the host's friends are the two joiners below, not this stranger.
+        Environment.SetEnvironmentVariable("STEAM_FRIENDS", "76561198000031003,76561198000031004");
+        Network.HostGame(RequestJoinAuthSetting.ALLOW_FRIENDS, "pw");
+        using (Joiner stranger = new Joiner(31008, "pw"))
+        {
+            stranger.WaitFor("InitiateResult recieved = Fail_NotFriendWithHost");
+        }
 
         double timeout = SteamNetworking.SessionTimeout;
         try
@@ -116,6 +125,25 @@ public class JoinTests
             landmark.GetComponentInChildren<TangaroaCockpitLaunch>().LaunchCockpitNetworked();
             // The launch message runs the joiner's own launch, whose end unlocks the achievement that its Steam stores.
             Until(() => File.Exists(joiner.Stats) && File.ReadAllText(joiner.Stats).Contains(nameof(AchievementType.ach_tangaroa_cockpitLaunch)), "the joiner to store the cockpit launch achievement", () => joiner.Output);
+            Assert.DoesNotContain("Error:", joiner.Output);
+        }
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
+    public void TheJoinersRaftFollowsTheHostsToTheLandmarkWhoseAchievementItUnlocks()
+    {
+        HostJoinableGame();
+        Landmark landmark = WorldManager.AllLandmarks.Single();
+        Transform raft = ComponentManager<Raft>.Value.transform;
+        Game.SailToTheLandmarkOrNearestChunkPoint(raft);
+        Until(() => landmark.isSpawned, "the landmark to spawn");
+
+        using (Joiner joiner = Joined(31009))
+        {
+            // The host's raft sails up to the landmark; the joiner's player stands on its own raft, which follows.
+            raft.position = landmark.transform.position + new Vector3(10f, 0f, 0f);
+            Until(() => File.Exists(joiner.Stats) && File.ReadAllText(joiner.Stats).Contains(nameof(AchievementType.ach_radiotower)), "the joiner to reach the landmark", () => joiner.Output);
             Assert.DoesNotContain("Error:", joiner.Output);
         }
         Assert.Empty(Game.Errors);

@@ -46,7 +46,6 @@ namespace Steamworks
         private static readonly Dictionary<ulong, Session> sessions = new Dictionary<ulong, Session>();
         private static readonly Dictionary<int, List<Packet>> queues = new Dictionary<int, List<Packet>>();
         private static readonly Dictionary<ulong, string> names = new Dictionary<ulong, string>();
-        private static readonly HashSet<ulong> seen = new HashSet<ulong>();
         private static readonly Stopwatch clock = Stopwatch.StartNew();
         private static readonly Random random = new Random();
         private static Socket socket;
@@ -210,14 +209,6 @@ namespace Steamworks
             }
         }
 
-        internal static bool HasSeen(ulong id)
-        {
-            lock (sync)
-            {
-                return seen.Contains(id);
-            }
-        }
-
         internal static void Close()
         {
             lock (sync)
@@ -227,7 +218,6 @@ namespace Steamworks
                 sessions.Clear();
                 queues.Clear();
                 names.Clear();
-                seen.Clear();
             }
         }
 
@@ -296,7 +286,6 @@ namespace Steamworks
         {
             byte kind = buffer[0];
             ulong from = BinaryPrimitives.ReadUInt64LittleEndian(buffer.AsSpan(1));
-            seen.Add(from);
             Session session;
             if (kind == Name)
             {
@@ -430,7 +419,6 @@ namespace Steamworks
             {
                 session = new Session();
                 sessions[id] = session;
-                seen.Add(id);
                 if (incoming)
                 {
                     SteamAPI.Post(new P2PSessionRequest_t { m_steamIDRemote = new CSteamID(id) });

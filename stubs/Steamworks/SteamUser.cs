@@ -1,4 +1,4 @@
-// Stand-in for Steam's user, friends, apps and stats: identity from environment variables, presence in memory, stats in a local JSON file.
+// Stand-in for Steam's user, friends, apps and stats: identity and friends from environment variables, presence in memory, stats in a local JSON file.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -43,7 +43,8 @@ namespace Steamworks
 
         public static EFriendRelationship GetFriendRelationship(CSteamID steamIDFriend)
         {
-            return SteamNetworking.HasSeen(steamIDFriend.m_SteamID) ? EFriendRelationship.k_EFriendRelationshipFriend : EFriendRelationship.k_EFriendRelationshipNone;
+            string friends = Environment.GetEnvironmentVariable("STEAM_FRIENDS") ?? string.Empty;
+            return Array.IndexOf(friends.Split(',', StringSplitOptions.TrimEntries), steamIDFriend.ToString()) >= 0 ? EFriendRelationship.k_EFriendRelationshipFriend : EFriendRelationship.k_EFriendRelationshipNone;
         }
 
         public static bool SetRichPresence(string pchKey, string pchValue)

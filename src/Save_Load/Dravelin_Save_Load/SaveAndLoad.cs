@@ -102,7 +102,8 @@ public class SaveAndLoad : MonoBehaviour
             objectIndexCounter = objectIndexCounter,
             shiftCount = ComponentManager<Network_Host>.Value.worldShiftManager.shiftCounter,
             behaviours = behaviours.Where(rgd => rgd != null).ToArray(),
-            player = new RGD_Player(localPlayer)
+            player = new RGD_Player(localPlayer),
+            researchTable = new RGD_ResearchTableWorld(ComponentManager<Inventory_ResearchTable>.Value)
         };
 
         string versionFolder = WorldPath + CurrentGameFileName + "/" + DateTime.Now.ToString("yyyyMMdd-HHmmss-fff") + "/";
@@ -157,6 +158,8 @@ public class SaveAndLoad : MonoBehaviour
 
         WorldShiftManager worldShiftManager = ComponentManager<Network_Host>.Value.worldShiftManager;
         worldShiftManager.shiftCounter = worldShiftManager.recievedShiftCount = loadedGame.shiftCount;
+
+        loadedGame.researchTable?.RestoreResearchTableWorld(ComponentManager<Inventory_ResearchTable>.Value);
 
         if (loadedGame.player != null)
         {

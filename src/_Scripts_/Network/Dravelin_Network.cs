@@ -852,6 +852,10 @@ public partial class Dravelin_Network : MonoBehaviour, SceneEventInterface
 
                             break;
 
+                        case Messages.Raft_Update:
+                            ComponentManager<Raft>.Value.SetNetworkProperties(message as Message_Raft);
+                            break;
+
                         case Messages.CreatePlayer:
                             if (!IsHost)
                             {

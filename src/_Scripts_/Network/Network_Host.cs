@@ -26,7 +26,13 @@ public class Network_Host : MonoBehaviour_Network
         {
             NetworkUpdateManager.SetIndexForBehaviour(this);
             NetworkUpdateManager.AddBehaviour(this);
+            InvokeRepeating("SendRaft", 0.1f, 0.1f);
         }
+    }
+
+    private void SendRaft()
+    {
+        network.RPC(new Message_Raft(Messages.Raft_Update, ComponentManager<Raft>.Value), Target.Other, EP2PSend.k_EP2PSendUnreliable, NetworkChannel.Channel_Game);
     }
 
     public void DamageEntity(Network_Entity entity, Transform hitTransform, float damage, Vector3 hitPoint, Vector3 hitNormal = default(Vector3), EntityType damageInflictorEntityType = EntityType.None, SO_Buff buffAsset = null)

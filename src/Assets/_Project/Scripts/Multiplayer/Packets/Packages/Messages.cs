@@ -101,6 +101,7 @@ public enum Messages : short
     QuickTameAnimal,
     RaftLandmark_StartSinking,
     RaftLandmark_Update,
+    Raft_Update,
     RareMaterial,
     Reciever_Antenna_Connect,
     RequestNewInitiate,
