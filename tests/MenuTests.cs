@@ -129,9 +129,14 @@ public class MenuTests
         Click(Find<Button>("JoinGameBox/Join").gameObject);
         ConnectingBox connecting = Find<ConnectingBox>("ConnectingBox");
         Assert.StartsWith("Menu/Connecting... ", connecting.connectingText.text);
+        Click(connecting.button_cancel);
+        Assert.False(connecting.gameObject.activeSelf || ComponentManager<Dravelin_Network>.Value.HostID.IsValid());
+        Click(Find<Button>("JoinGameBox/Join").gameObject);
         Game.Seconds(10.1f);
         Assert.Equal("Menu/ConnectTimeout", connecting.connectingText.text);
         Assert.True(connecting.button_ok.activeSelf && !connecting.button_cancel.activeSelf);
+        Click(connecting.button_ok);
+        Assert.False(connecting.gameObject.activeSelf);
         foreach ((int model, string name) in new[] { (1, "Sailor"), (0, "") })
         {
             Click("Character");

@@ -613,6 +613,15 @@ public class RaftTests
         Press(KeyCode.E, () => { });
         Assert.Equal(MenuType.None, CanvasHelper.ActiveMenu);
         Assert.False(table.IsOccupied);
+
+        // The research is saved with the world and restored when it is loaded by a new run, whose recipes start unlearned.
+        SaveAndLoad.CurrentGameFileName = "Researched world";
+        ComponentManager<SaveAndLoad>.Value.SaveGame(false);
+        cupboard.GetItem().settings_recipe.Learned = false;
+        Game.Reload();
+        Game.Frames(5);
+        Assert.True(ComponentManager<Inventory_ResearchTable>.Value.HasBeenResearched(ItemManager.GetItemByName("Plank")));
+        Assert.True(cupboard.GetItem().settings_recipe.Learned);
         Assert.Empty(Game.Errors);
     }
 
