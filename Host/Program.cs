@@ -1,5 +1,5 @@
 // The start: does what the Unity player does. It registers the game's scenes, loads one and runs the player
-// loop in real time until Application.Quit or until the game time given on the command line has passed.
+// loop in real time until Application.Quit, which it calls itself once the game time given on the command line has passed.
 // Usage: Host [MainMenuScene|MainScene] [seconds] [Con:<host's Steam id>[:PW]], in any order (the game reads the connect argument)
 using System.Diagnostics;
 using System.Globalization;
