@@ -83,7 +83,9 @@ public static partial class Scenes
 
     private static PersonController PlayerController(GameObject root)
     {
-        root.AddComponent<CharacterController>().height = 1.8f;
+        CharacterController body = root.AddComponent<CharacterController>();
+        body.height = 1.8f;
+        body.radius = 0.4f;
         root.AddComponent<WaterFloatOxygenBounds>().setToSurface = false;
         PersonController controller = root.AddComponent<PersonController>();
         controller.enabled = false;
