@@ -20,6 +20,8 @@ public static partial class Scenes
         BedPrefab();
         ZiplineBasePrefab();
         PickupItem harvest = PickupPrefab("PotatoPlant");
+        harvest.tag = "NotPickupable";
+        harvest.GetComponent<BoxCollider>().center = new Vector3(0f, 0.5f, 0f);
         harvest.yieldHandler = harvest.gameObject.AddComponent<YieldHandler>()
             .Set("yieldAsset", new[] { new Cost { item = Item("Raw_Potato") }, new Cost { item = Item("Raw_Potato"), amount = 2 } });
         harvest.gameObject.AddComponent<PickupChanneling>().Set("collectLastYieldFromPickupScript", true).pickupItem = harvest;
@@ -89,6 +91,7 @@ public static partial class Scenes
             .Set("ziplineSpeedAcceleration", new Interval_Float(8f, 2f)).Set("ziplineSlackInterval", new Interval_Float(1f, -1f))
             .Set("eventEmitter_Zipline", new StudioEventEmitterSustain { eventEmitter = zipline.gameObject.AddComponent<FMODUnity.StudioEventEmitter>() })
             .buildZiplineRenderer = zipline.gameObject.AddComponent<LineRenderer>();
+        zipline.gameObject.AddComponent<ZiplineAchievementTracker>().player = player;
         MouseLook cameraLook = player.GetComponentInChildren<Camera>(true).transform.parent.gameObject.AddComponent<MouseLook>();
         cameraLook.axes = MouseLook.RotationAxes.MouseY;
         cameraLook.enabled = false;
@@ -109,6 +112,7 @@ public static partial class Scenes
         path.AddComponent<RaycastInteractable>();
         ziplineBasePrefab = BlockPrefab<Block>("ZiplineBase", new Vector3(0.3f, 1f, 0.3f));
         MeshPathBase meshPathBase = ziplineBasePrefab.gameObject.AddComponent<MeshPathBase>();
+        ziplineBasePrefab.gameObject.AddComponent<RaycastInteractable>();
         meshPathBase.connectPoint = Child(ziplineBasePrefab.transform, "ConnectPoint").transform;
         meshPathBase.connectPoint.localPosition = Vector3.up;
         meshPathBase.pathPrefab = path.AddComponent<MeshPath_Zipline>();

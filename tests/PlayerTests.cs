@@ -129,8 +129,8 @@ public class PlayerTests
         Assert.Null(player.PlayerItemManager.useItemController.GetCurrentItemInHand());
         PickupItem dropped = Object.FindObjectsOfType<PickupItem>().Single(pickup => pickup.isDropped);
         Assert.Equal(10, dropped.itemInstance.Amount);
-        player.PickupScript.PickupItemByType(dropped);
-        Game.Frames(2);
+        Game.Use(dropped);
+        Game.Frames(1);
         Assert.Equal(25, inventory.GetItemCount("Plank"));
         Assert.True(dropped == null);
         Assert.Empty(Game.Errors);
@@ -219,33 +219,22 @@ public class PlayerTests
     public void PickingUpAnItemAndHarvestingAChannelledPickup()
     {
         Network_Player player = LoadPlayer();
-        PickupItem plank = Object.Instantiate(Resources.Load<PickupItem>("DroppedItem"));
+        Transform deck = GameManager.Singleton.lockedPivot;
+        PickupItem plank = Object.Instantiate(Resources.Load<PickupItem>("DroppedItem"), deck);
+        plank.transform.localPosition = new Vector3(0f, 0.6f, 1.5f);
         plank.itemInstance = new ItemInstance(ItemManager.GetItemByName("Plank"), 3, 1, "");
-        player.PickupScript.PickupItemByType(plank);
-        Game.Frames(1);
+        Game.Use(plank);
         Assert.Equal(3, player.Inventory.GetItemCount("Plank"));
         Assert.True(plank == null);
 
-        PickupChanneling plant = Object.Instantiate(Resources.Load<PickupChanneling>("PotatoPlant"));
-        Game.Frames(1);
-        void Hold(float seconds)
-        {
-            Input.SetKey(KeyCode.E, true);
-            for (int frame = 0; frame < seconds / Engine.FrameTime; frame++)
-            {
-                plant.OnIsRayed();
-                Game.Frames(1);
-            }
-            Input.SetKey(KeyCode.E, false);
-            plant.OnIsRayed();
-            Game.Frames(1);
-        }
-        Hold(0.5f);
+        PickupChanneling plant = Object.Instantiate(Resources.Load<PickupChanneling>("PotatoPlant"), deck);
+        plant.transform.localPosition = new Vector3(1.5f, 0.1f, 1.5f);
+        Game.Use(plant, KeyCode.E, 0.5f);
         Assert.Equal(0, player.Inventory.GetItemCount("Raw_Potato"));
-        Hold(1.2f);
+        Game.Use(plant, KeyCode.E, 1.2f);
         Assert.Equal(2, player.Inventory.GetItemCount("Raw_Potato"));
         Assert.Equal(1, plant.ItemsRemaining);
-        Hold(1.2f);
+        Game.Use(plant, KeyCode.E, 1.2f);
         Assert.Equal(3, player.Inventory.GetItemCount("Raw_Potato"));
         Assert.True(plant == null);
         Assert.Empty(Game.Errors);
@@ -408,11 +397,7 @@ public class PlayerTests
         RGD_Block placed = new RGD_Block(ItemManager.GetItemByName("Bed"), new Vector3(1.5f, 0.8f, 0f), Vector3.zero);
         player.BlockCreator.Deserialize(new Message_BlockCreator_Create(Messages.BlockCreator_Create, player.BlockCreator, placed, -1, false), player.steamID);
         Bed bed = (Bed)BlockCreator.GetPlacedBlocks()[^1];
-        Game.Frames(2);
-        Input.SetKey(KeyCode.E, true);
-        Game.Frames(1);
-        bed.OnIsRayed();
-        Input.SetKey(KeyCode.E, false);
+        Game.Use(bed);
         Game.Frames(10);
         Assert.True(player.BedComponent.Sleeping && bed.Busy);
         Assert.Same(bed.transform.Find("SleepPoint"), player.transform.parent);
@@ -447,26 +432,18 @@ public class PlayerTests
         }
         MeshPathBase high = Build(new Vector3(0f, 6f, 0f));
         MeshPathBase low = Build(new Vector3(0f, 1f, 15f));
+        player.transform.SetParent(null);
         foreach (MeshPathBase meshPathBase in new[] { high, low })
         {
-            meshPathBase.OnIsRayed();
-            Input.SetKey(KeyCode.E, true);
-            Game.Frames(1);
-            meshPathBase.OnIsRayed();
-            Input.SetKey(KeyCode.E, false);
-            Game.Frames(1);
+            player.transform.position = meshPathBase.transform.position + Vector3.up * 1.4f;
+            Game.Use(meshPathBase);
         }
         MeshPath_Zipline path = (MeshPath_Zipline)MeshPath.GetConnection(high, low).path;
         player.Inventory.AddItem("ZiplineTool", 1);
         Drag(player.Inventory.GetSlot(1), player.Inventory.equipSlots[0]);
-        player.transform.SetParent(null);
-        player.transform.position = high.connectPoint.position + Vector3.down;
-        Game.Frames(1);
-
-        Input.SetKey(KeyCode.E, true);
-        Game.Frames(1);
-        path.OnIsRayed();
-        Input.SetKey(KeyCode.E, false);
+        player.transform.position = high.transform.position + Vector3.up * 1.4f;
+        int ziplined = AchievementHandler.Stat_player_zipline_distance;
+        Game.Use(path);
         Assert.True(player.ZiplinePlayer.IsAttachedToZipline);
         Game.Seconds(6f);
         Assert.True(Vector3.Distance(low.connectPoint.position, player.transform.position) < 1.5f, player.transform.position.ToString());
@@ -474,6 +451,7 @@ public class PlayerTests
         Assert.False(player.ZiplinePlayer.IsAttachedToZipline);
         Assert.True(player.PersonController.enabled);
         Assert.Equal(9, player.Inventory.equipSlots[0].itemInstance.Uses);
+        Assert.True(AchievementHandler.Stat_player_zipline_distance - ziplined >= 15);
         Assert.Empty(Game.Errors);
     }
 }
