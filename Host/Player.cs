@@ -81,7 +81,8 @@ public static partial class Scenes
         Transform light = Child(headlight.transform, "Light").transform;
         light.gameObject.AddComponent<Light>();
         light.gameObject.SetActive(false);
-        headlight.Set("lightSource", light).Set("lightParentLocal", headlight.transform).Set("lightParentRemote", headlight.transform);
+        Transform remote = Child(headlight.transform, "RemoteModel").transform;
+        headlight.Set("remoteModel", remote).Set("lightSource", light).Set("lightParentLocal", headlight.transform.Find("Model")).Set("lightParentRemote", remote);
 
         Transform zipline = Child(player.transform, "Zipline").transform;
         AttachPlayer attach = zipline.gameObject.AddComponent<AttachPlayer>();

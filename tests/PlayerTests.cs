@@ -206,10 +206,12 @@ public class PlayerTests
         Assert.Equal(19, helmetSlot.itemInstance.Uses);
 
         Drag(headlightSlot, head);
-        Assert.True(equipment.Find("Headlight/Light").gameObject.activeSelf);
+        GameObject light = equipment.GetComponentInChildren<Light>(true).gameObject;
+        Assert.True(light.activeInHierarchy);
         Game.Seconds(3.1f);
         Assert.Equal(97, head.itemInstance.Uses);
         Drag(head, headlightSlot);
+        Assert.False(light.activeInHierarchy);
         Game.Seconds(2f);
         Assert.Equal(97, headlightSlot.itemInstance.Uses);
         Assert.Empty(Game.Errors);
