@@ -55,6 +55,8 @@ public class PlayerTests
         Assert.True(atBed);
         Assert.False(player.PlayerScript.IsDead);
         Assert.Equal(100f, stats.stat_health.Value);
+        Game.Seconds(3f);
+        Assert.True(player.transform.parent == bed.parent && player.PersonController.controllerType == ControllerType.Ground);
         Assert.Empty(Game.Errors);
     }
 

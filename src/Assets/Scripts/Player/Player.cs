@@ -145,6 +145,11 @@ public class Player : MonoBehaviour
 
         if (playerNetwork.IsLocalPlayer)
         {
+            diedUnderWater = false;
+            PersonController controller = playerNetwork.PersonController;
+            controller.SwitchControllerType(ControllerType.Ground);
+            controller.ResetExternalVelocity();
+            controller.ResetFallDuration();
             StartCoroutine(Respawn(bed, useRespawnFade, sleepInBed));
         }
     }
@@ -171,9 +176,6 @@ public class Player : MonoBehaviour
         OnRespawnComplete();
 
         PersonController controller = playerNetwork.PersonController;
-        controller.SwitchControllerType(ControllerType.Ground);
-        controller.ResetExternalVelocity();
-        controller.ResetFallDuration();
         controller.controller.enabled = true;
         controller.IsMovementFree = true;
         LocalPlayerIsDead = false;
