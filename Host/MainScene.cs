@@ -66,7 +66,7 @@ public static partial class Scenes
         GameObject lockedPivot = Child(go.transform, "LockedPivot");
         GameObject bed = Child(lockedPivot.transform, "RespawnPoint");
         bed.tag = "RespawnPointBed";
-        bed.transform.localPosition = new Vector3(0f, 0.2f, 0f);
+        bed.transform.localPosition = new Vector3(0f, 1.5f, 0f);
         return raft;
     }
 
