@@ -80,7 +80,7 @@ public static partial class Scenes
         ground.layer = LayerMask.NameToLayer("Obstruction");
         ground.AddComponent<BoxCollider>().size = new Vector3(40f, 2f, 40f);
         IslandRegion(landmark.transform);
-        DamageArea_Tick thorns = Add<DamageArea_Tick>(landmark.transform, "Thorns").Set("boundsType", EnvironmentProbeBoundsType.Box);
+        DamageArea_Tick thorns = Add<DamageArea_Tick>(landmark.transform, "Thorns").Set("boundsType", EnvironmentProbeBoundsType.Box).Set("debuff", BuffManager.GetBuffFromIndex(2));
         thorns.transform.localPosition = new Vector3(-10f, 2f, -10f);
         thorns.transform.localScale = new Vector3(4f, 4f, 4f);
         LandmarkAchievement achievement = Add<LandmarkAchievement>(landmark.transform, "Achievement");

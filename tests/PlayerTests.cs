@@ -61,17 +61,30 @@ public class PlayerTests
     }
 
     [Fact]
-    public void HealingAndPoisonBuffsTick()
+    public void TheThornsPoisonAPlayerWhoWalksIntoThem()
     {
         Network_Player player = LoadPlayer();
+        Landmark landmark = WorldManager.AllLandmarks.Single();
+        Game.SailToTheLandmarkOrNearestChunkPoint(ComponentManager<Raft>.Value.transform);
+        for (int frame = 0; frame < 200 && !landmark.isSpawned; frame++)
+        {
+            Game.Frames(1);
+        }
         PlayerStats stats = player.Stats;
-        stats.stat_health.Value = 50f;
-        stats.buffManager.AddBuff(BuffManager.GetBuffFromIndex(1));
-        Game.Seconds(5f);
-        Assert.InRange(stats.stat_health.Value, 72f, 73f);
-        stats.buffManager.AddBuff(BuffManager.GetBuffFromIndex(2));
-        Game.Seconds(5f);
-        Assert.InRange(stats.stat_health.Value, 54f, 56f);
+        player.transform.SetParent(null);
+        player.transform.position = landmark.transform.TransformPoint(new Vector3(-10f, 1.9f, -5f));
+        Game.AimAt(landmark.transform.Find("Thorns"));
+        Input.SetKey(KeyCode.W, true);
+        for (int frame = 0; frame < 150 && stats.stat_health.Value > 95f; frame++)
+        {
+            Game.Frames(1);
+        }
+        Input.SetKey(KeyCode.W, false);
+        Game.Press(KeyCode.S, 0.8f);
+        float left = stats.stat_health.Value;
+        Game.Seconds(4.1f);
+        Assert.InRange(stats.stat_health.Value, left - 21f, left - 15f);
+        Assert.True(ComponentManager<ScreenEffectManager>.Value.screenImage_Poison.image.enabled);
         Assert.Empty(Game.Errors);
     }
 

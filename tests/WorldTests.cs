@@ -281,7 +281,7 @@ public class WorldTests
         Player.transform.SetParent(null);
         Player.transform.position = landmark.transform.Find("Thorns").position;
         Game.Seconds(2.1f);
-        Assert.InRange(Player.Stats.stat_health.Value, 65f, 75f);
+        Assert.InRange(Player.Stats.stat_health.Value, 55f, 65f);
         Assert.True(AchievementHandler.HasUnlocked(AchievementType.ach_radiotower));
         Assert.True(Steamworks.SteamUserStats.GetAchievement("ach_radiotower", out bool achieved) && achieved);
 
