@@ -155,6 +155,14 @@ public static partial class Scenes
         ItemInHand<MetalDetector>(player, "MetalDetector").Set("lampRenderer", Add<MeshRenderer>(player.rightHandParent.Find("MetalDetector"), "Lamps"));
         Shovel shovel = ItemInHand<Shovel>(player, "Shovel");
         shovel.shovelHead = Child(shovel.transform, "Head");
+        shovel.diggableLayer = LayerMask.GetMask("Obstruction");
+        shovel.diggableTag = "Pickup_Shovel";
+        Animator animator = player.GetComponentInChildren<PlayerAnimator>(true).anim;
+        animator.AddTransition("Dig", 0, ("AnimationIndex", 0), ("ItemHit", true));
+        animator.gameObject.AddComponent<AnimationEventCaller>().Set("anim", animator).Set("connections", new List<AnimationConnection>
+        {
+            new AnimationConnection { layerName = "Base Layer", stateName = "Dig", timeOfEvent = 0.5f, functionName = "DigDown", objectReciever = shovel.gameObject }
+        });
     }
 
     private static LandmarkEntitySpawner Spawner<T>(Transform parent, uint index, bool spawnOnLandmarkReset, AI_NetworkBehaviourType type = AI_NetworkBehaviourType.Boar) where T : LandmarkEntitySpawner

@@ -8,16 +8,16 @@ public class WorldTests
 
     private static TreasurePoint[] TreasuresOf(Landmark landmark) => landmark.GetComponentsInChildren<TreasurePoint>();
 
-    private static Landmark Load()
+    private static Landmark Load(GameMode mode = GameMode.Normal)
     {
-        Game.Load(Scenes.MainScene);
+        Game.Load(Scenes.MainScene, mode: mode);
         return WorldManager.AllLandmarks.Single();
     }
 
     /// <summary>Loads the game, sails the raft beside the landmark and waits for it to spawn.</summary>
-    private static Landmark AtTheLandmark(float wait = 0f)
+    private static Landmark AtTheLandmark(float wait = 0f, GameMode mode = GameMode.Normal)
     {
-        Landmark landmark = Load();
+        Landmark landmark = Load(mode);
         Game.Seconds(wait);
         Game.SailToTheLandmarkOrNearestChunkPoint(ComponentManager<Raft>.Value.transform);
         Assert.True(Within(2.1f, () => landmark.isSpawned));
@@ -149,14 +149,14 @@ public class WorldTests
     [Fact]
     public void TheMetalDetectorFindsATreasureAndTheShovelDigsUpItsLoot()
     {
-        Landmark landmark = AtTheLandmark();
+        Landmark landmark = AtTheLandmark(mode: GameMode.Peaceful);
         TreasurePoint treasure = TreasuresOf(landmark).OrderBy(t => t.transform.localPosition.x).Last();
         Player.transform.SetParent(null);
-        Player.transform.position = treasure.transform.position + new Vector3(8f, 0.5f, 0f);
+        Player.transform.position = treasure.transform.position + new Vector3(8f, 1f, 0f);
         Game.Hold(Player, "MetalDetector");
         Game.Press(KeyCode.Mouse0, 0.5f);
         Assert.False(treasure.isRevealedViaDetector);
-        Player.transform.position = treasure.transform.position + new Vector3(2f, 0.5f, 0f);
+        Player.transform.position = treasure.transform.position + new Vector3(2f, 1f, 0f);
         Game.Press(KeyCode.Mouse0, 0.5f);
         Assert.True(treasure.isRevealedViaDetector);
 
@@ -164,12 +164,11 @@ public class WorldTests
         Input.SetAxis("Mouse Y", -0.5f);
         Assert.True(Within(3f, () => Network_Player.LocalPlayerCameraTransform.forward.y < -0.7f));
         Input.SetAxis("Mouse Y", 0f);
-        Player.transform.position = treasure.transform.position + new Vector3(1.5f, 0.5f, 0f);
-        Shovel shovel = Player.GetComponentInChildren<Shovel>();
+        Player.transform.position = treasure.transform.position + new Vector3(1.5f, 1f, 0f);
         int excavations = AchievementHandler.Stat_player_excevations_treasure;
         for (int dig = 1; dig <= treasure.excevationCount; dig++)
         {
-            shovel.DigDown();
+            Game.Press(KeyCode.Mouse0, 0.5f);
             Assert.Equal(dig, treasure.currentExcevationProgress);
         }
         Assert.False(treasure.IsBuried);
