@@ -389,18 +389,30 @@ public class PlayerTests
     }
 
     [Fact]
-    public void TheSweepNetCatchesABeeSwarmInFrontOfIt()
+    public void TheSweepNetCatchesABeeSwarmUpClose()
     {
         Network_Player player = LoadPlayer();
         player.Inventory.AddItem("SweepNet", 1);
         Transform camera = player.Camera.transform;
-        AI_NetworkBehaviour swarm = ComponentManager<Network_Host_Entities>.Value.CreateAINetworkBehaviour(AI_NetworkBehaviourType.BugSwarm_Bee, camera.position + camera.forward * 6f);
+        AI_NetworkBehaviour swarm = ComponentManager<Network_Host_Entities>.Value.CreateAINetworkBehaviour(AI_NetworkBehaviourType.BugSwarm_Bee, camera.position + camera.forward * 5f);
         Game.Press(KeyCode.Alpha2);
-        Game.Press(KeyCode.Mouse0, 0.6f);
+        Game.Use(swarm, KeyCode.Mouse0, 0.6f);
         Assert.False(swarm.networkEntity.IsDead);
 
-        swarm.transform.position = camera.position + camera.forward * 2f;
-        Game.Press(KeyCode.Mouse0, 0.6f);
+        Input.SetKey(KeyCode.W, true);
+        for (int frame = 0; frame < 100 && Vector3.Distance(camera.position, swarm.transform.position) > 2f; frame++)
+        {
+            Game.Frames(1);
+        }
+        Input.SetKey(KeyCode.W, false);
+        Input.SetKey(KeyCode.Mouse0, true);
+        for (int frame = 0; frame < 40 && !swarm.networkEntity.IsDead; frame++)
+        {
+            Game.AimAt(swarm);
+            Game.Frames(1);
+        }
+        Input.SetKey(KeyCode.Mouse0, false);
+        Game.Frames(1);
         Assert.True(swarm.networkEntity.IsDead);
         Assert.Equal(2, player.Inventory.GetItemCount("Raw_Meat"));
         Assert.Equal(19, player.Inventory.GetSelectedHotbarSlot().itemInstance.Uses);
