@@ -18,7 +18,8 @@ public static partial class Scenes
         masks.groundMask = masks.groundMask_Raft = masks.blockcreatorOverlap = LayerMask.GetMask("Block");
         masks.raycastInteractable = LayerMask.GetMask("Default", "Item", "Block");
         ResearchInventory(canvas.transform);
-        Add<TextWriterManager>(canvas.transform, "TextWriter").Set("inputField", Add<InputField>(canvas.transform, "TextWriterInput"));
+        TextWriterManager writer = Add<TextWriterManager>(canvas.transform, "TextWriter").Set("inputField", Add<InputField>(canvas.transform, "TextWriterInput"));
+        Add<Button>(writer.transform, "TextWriterDone").onClick.AddPersistentListener(writer, nameof(TextWriterManager.Button_Done));
         Transform lockedPivot = raft.transform.Find("LockedPivot");
         for (int i = 0; i < 4; i++)
         {

@@ -387,7 +387,7 @@ public class CreatureTests
         Input.ResetAll();
         Assert.Equal(MenuType.TextWriter, CanvasHelper.ActiveMenu);
         GameObject.Find("TextWriterInput").GetComponent<UnityEngine.UI.InputField>().text = "Henny";
-        ComponentManager<TextWriterManager>.Value.Button_Done();
+        Game.Press(KeyCode.Return);
         Assert.Equal("Henny", chicken.nameTag.GetText());
         Interact();
         Assert.Same(GameManager.Singleton.lockedPivot, chicken.transform.parent);

@@ -659,7 +659,7 @@ public class RaftTests
         Assert.Equal(MenuType.TextWriter, CanvasHelper.ActiveMenu);
         InputField input = GameObject.Find("TextWriterInput").GetComponent<InputField>();
         input.text = "Hello raft world";
-        ComponentManager<TextWriterManager>.Value.Button_Done();
+        ExecuteEvents.Execute(GameObject.Find("TextWriterDone"), new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
         Assert.Equal("Hello raft", sign.GetText());
         Assert.False(sign.GetIsBeingEdited());
         Assert.Equal(MenuType.None, CanvasHelper.ActiveMenu);

@@ -21,6 +21,10 @@ public class TextWriterManager : MonoBehaviour
 		{
 			StopWriting(false);
 		}
+		else if (currentTextWriter != null && Input.GetKeyDown(KeyCode.Return))
+		{
+			Button_Done();
+		}
 	}
 
 	public void StartWriting(TextWriterObject textWriter)
