@@ -388,6 +388,7 @@ public class CreatureTests
         Assert.Equal(MenuType.TextWriter, CanvasHelper.ActiveMenu);
         GameObject.Find("TextWriterInput").GetComponent<UnityEngine.UI.InputField>().text = "Henny";
         Game.Press(KeyCode.Return);
+        Assert.False(ChatTextFieldController.IsChatWindowSelected);
         Assert.Equal("Henny", chicken.nameTag.GetText());
         Interact();
         Assert.Same(GameManager.Singleton.lockedPivot, chicken.transform.parent);

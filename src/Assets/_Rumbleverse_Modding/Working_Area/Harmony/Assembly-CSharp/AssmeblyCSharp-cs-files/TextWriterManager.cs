@@ -15,7 +15,7 @@ public class TextWriterManager : MonoBehaviour
 		ComponentManager<TextWriterManager>.Value = this;
 	}
 
-	private void Update()
+	private void LateUpdate()
 	{
 		if (currentTextWriter != null && MyInput.GetButtonDown("Cancel"))
 		{
