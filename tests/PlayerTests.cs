@@ -55,21 +55,36 @@ public class PlayerTests
         Assert.True(atBed);
         Assert.False(player.PlayerScript.IsDead);
         Assert.Equal(100f, stats.stat_health.Value);
+        Game.Seconds(3f);
+        Assert.True(player.transform.parent == bed.parent && player.PersonController.controllerType == ControllerType.Ground);
         Assert.Empty(Game.Errors);
     }
 
     [Fact]
-    public void HealingAndPoisonBuffsTick()
+    public void TheThornsPoisonAPlayerWhoWalksIntoThem()
     {
         Network_Player player = LoadPlayer();
+        Landmark landmark = WorldManager.AllLandmarks.Single();
+        Game.SailToTheLandmarkOrNearestChunkPoint(ComponentManager<Raft>.Value.transform);
+        for (int frame = 0; frame < 200 && !landmark.isSpawned; frame++)
+        {
+            Game.Frames(1);
+        }
         PlayerStats stats = player.Stats;
-        stats.stat_health.Value = 50f;
-        stats.buffManager.AddBuff(BuffManager.GetBuffFromIndex(1));
-        Game.Seconds(5f);
-        Assert.InRange(stats.stat_health.Value, 72f, 73f);
-        stats.buffManager.AddBuff(BuffManager.GetBuffFromIndex(2));
-        Game.Seconds(5f);
-        Assert.InRange(stats.stat_health.Value, 54f, 56f);
+        player.transform.SetParent(null);
+        player.transform.position = landmark.transform.TransformPoint(new Vector3(-10f, 1.9f, -5f));
+        Game.AimAt(landmark.transform.Find("Thorns"));
+        Input.SetKey(KeyCode.W, true);
+        for (int frame = 0; frame < 150 && stats.stat_health.Value > 95f; frame++)
+        {
+            Game.Frames(1);
+        }
+        Input.SetKey(KeyCode.W, false);
+        Game.Press(KeyCode.S, 0.8f);
+        float left = stats.stat_health.Value;
+        Game.Seconds(4.1f);
+        Assert.InRange(stats.stat_health.Value, left - 21f, left - 15f);
+        Assert.True(ComponentManager<ScreenEffectManager>.Value.screenImage_Poison.image.enabled);
         Assert.Empty(Game.Errors);
     }
 
@@ -129,8 +144,8 @@ public class PlayerTests
         Assert.Null(player.PlayerItemManager.useItemController.GetCurrentItemInHand());
         PickupItem dropped = Object.FindObjectsOfType<PickupItem>().Single(pickup => pickup.isDropped);
         Assert.Equal(10, dropped.itemInstance.Amount);
-        player.PickupScript.PickupItemByType(dropped);
-        Game.Frames(2);
+        Game.Use(dropped);
+        Game.Frames(1);
         Assert.Equal(25, inventory.GetItemCount("Plank"));
         Assert.True(dropped == null);
         Assert.Empty(Game.Errors);
@@ -206,10 +221,12 @@ public class PlayerTests
         Assert.Equal(19, helmetSlot.itemInstance.Uses);
 
         Drag(headlightSlot, head);
-        Assert.True(equipment.Find("Headlight/Light").gameObject.activeSelf);
+        GameObject light = equipment.GetComponentInChildren<Light>(true).gameObject;
+        Assert.True(light.activeInHierarchy);
         Game.Seconds(3.1f);
         Assert.Equal(97, head.itemInstance.Uses);
         Drag(head, headlightSlot);
+        Assert.False(light.activeInHierarchy);
         Game.Seconds(2f);
         Assert.Equal(97, headlightSlot.itemInstance.Uses);
         Assert.Empty(Game.Errors);
@@ -219,33 +236,22 @@ public class PlayerTests
     public void PickingUpAnItemAndHarvestingAChannelledPickup()
     {
         Network_Player player = LoadPlayer();
-        PickupItem plank = Object.Instantiate(Resources.Load<PickupItem>("DroppedItem"));
+        Transform deck = GameManager.Singleton.lockedPivot;
+        PickupItem plank = Object.Instantiate(Resources.Load<PickupItem>("DroppedItem"), deck);
+        plank.transform.localPosition = new Vector3(0f, 0.6f, 1.5f);
         plank.itemInstance = new ItemInstance(ItemManager.GetItemByName("Plank"), 3, 1, "");
-        player.PickupScript.PickupItemByType(plank);
-        Game.Frames(1);
+        Game.Use(plank);
         Assert.Equal(3, player.Inventory.GetItemCount("Plank"));
         Assert.True(plank == null);
 
-        PickupChanneling plant = Object.Instantiate(Resources.Load<PickupChanneling>("PotatoPlant"));
-        Game.Frames(1);
-        void Hold(float seconds)
-        {
-            Input.SetKey(KeyCode.E, true);
-            for (int frame = 0; frame < seconds / Engine.FrameTime; frame++)
-            {
-                plant.OnIsRayed();
-                Game.Frames(1);
-            }
-            Input.SetKey(KeyCode.E, false);
-            plant.OnIsRayed();
-            Game.Frames(1);
-        }
-        Hold(0.5f);
+        PickupChanneling plant = Object.Instantiate(Resources.Load<PickupChanneling>("PotatoPlant"), deck);
+        plant.transform.localPosition = new Vector3(1.5f, 0.1f, 1.5f);
+        Game.Use(plant, KeyCode.E, 0.5f);
         Assert.Equal(0, player.Inventory.GetItemCount("Raw_Potato"));
-        Hold(1.2f);
+        Game.Use(plant, KeyCode.E, 1.2f);
         Assert.Equal(2, player.Inventory.GetItemCount("Raw_Potato"));
         Assert.Equal(1, plant.ItemsRemaining);
-        Hold(1.2f);
+        Game.Use(plant, KeyCode.E, 1.2f);
         Assert.Equal(3, player.Inventory.GetItemCount("Raw_Potato"));
         Assert.True(plant == null);
         Assert.Empty(Game.Errors);
@@ -383,18 +389,30 @@ public class PlayerTests
     }
 
     [Fact]
-    public void TheSweepNetCatchesABeeSwarmInFrontOfIt()
+    public void TheSweepNetCatchesABeeSwarmUpClose()
     {
         Network_Player player = LoadPlayer();
         player.Inventory.AddItem("SweepNet", 1);
         Transform camera = player.Camera.transform;
-        AI_NetworkBehaviour swarm = ComponentManager<Network_Host_Entities>.Value.CreateAINetworkBehaviour(AI_NetworkBehaviourType.BugSwarm_Bee, camera.position + camera.forward * 6f);
+        AI_NetworkBehaviour swarm = ComponentManager<Network_Host_Entities>.Value.CreateAINetworkBehaviour(AI_NetworkBehaviourType.BugSwarm_Bee, camera.position + camera.forward * 5f);
         Game.Press(KeyCode.Alpha2);
-        Game.Press(KeyCode.Mouse0, 0.6f);
+        Game.Use(swarm, KeyCode.Mouse0, 0.6f);
         Assert.False(swarm.networkEntity.IsDead);
 
-        swarm.transform.position = camera.position + camera.forward * 2f;
-        Game.Press(KeyCode.Mouse0, 0.6f);
+        Input.SetKey(KeyCode.W, true);
+        for (int frame = 0; frame < 100 && Vector3.Distance(camera.position, swarm.transform.position) > 2f; frame++)
+        {
+            Game.Frames(1);
+        }
+        Input.SetKey(KeyCode.W, false);
+        Input.SetKey(KeyCode.Mouse0, true);
+        for (int frame = 0; frame < 40 && !swarm.networkEntity.IsDead; frame++)
+        {
+            Game.AimAt(swarm);
+            Game.Frames(1);
+        }
+        Input.SetKey(KeyCode.Mouse0, false);
+        Game.Frames(1);
         Assert.True(swarm.networkEntity.IsDead);
         Assert.Equal(2, player.Inventory.GetItemCount("Raw_Meat"));
         Assert.Equal(19, player.Inventory.GetSelectedHotbarSlot().itemInstance.Uses);
@@ -408,11 +426,7 @@ public class PlayerTests
         RGD_Block placed = new RGD_Block(ItemManager.GetItemByName("Bed"), new Vector3(1.5f, 0.8f, 0f), Vector3.zero);
         player.BlockCreator.Deserialize(new Message_BlockCreator_Create(Messages.BlockCreator_Create, player.BlockCreator, placed, -1, false), player.steamID);
         Bed bed = (Bed)BlockCreator.GetPlacedBlocks()[^1];
-        Game.Frames(2);
-        Input.SetKey(KeyCode.E, true);
-        Game.Frames(1);
-        bed.OnIsRayed();
-        Input.SetKey(KeyCode.E, false);
+        Game.Use(bed);
         Game.Frames(10);
         Assert.True(player.BedComponent.Sleeping && bed.Busy);
         Assert.Same(bed.transform.Find("SleepPoint"), player.transform.parent);
@@ -447,26 +461,18 @@ public class PlayerTests
         }
         MeshPathBase high = Build(new Vector3(0f, 6f, 0f));
         MeshPathBase low = Build(new Vector3(0f, 1f, 15f));
+        player.transform.SetParent(null);
         foreach (MeshPathBase meshPathBase in new[] { high, low })
         {
-            meshPathBase.OnIsRayed();
-            Input.SetKey(KeyCode.E, true);
-            Game.Frames(1);
-            meshPathBase.OnIsRayed();
-            Input.SetKey(KeyCode.E, false);
-            Game.Frames(1);
+            player.transform.position = meshPathBase.transform.position + Vector3.up * 1.4f;
+            Game.Use(meshPathBase);
         }
         MeshPath_Zipline path = (MeshPath_Zipline)MeshPath.GetConnection(high, low).path;
         player.Inventory.AddItem("ZiplineTool", 1);
         Drag(player.Inventory.GetSlot(1), player.Inventory.equipSlots[0]);
-        player.transform.SetParent(null);
-        player.transform.position = high.connectPoint.position + Vector3.down;
-        Game.Frames(1);
-
-        Input.SetKey(KeyCode.E, true);
-        Game.Frames(1);
-        path.OnIsRayed();
-        Input.SetKey(KeyCode.E, false);
+        player.transform.position = high.transform.position + Vector3.up * 1.4f;
+        int ziplined = AchievementHandler.Stat_player_zipline_distance;
+        Game.Use(path);
         Assert.True(player.ZiplinePlayer.IsAttachedToZipline);
         Game.Seconds(6f);
         Assert.True(Vector3.Distance(low.connectPoint.position, player.transform.position) < 1.5f, player.transform.position.ToString());
@@ -474,6 +480,7 @@ public class PlayerTests
         Assert.False(player.ZiplinePlayer.IsAttachedToZipline);
         Assert.True(player.PersonController.enabled);
         Assert.Equal(9, player.Inventory.equipSlots[0].itemInstance.Uses);
+        Assert.True(AchievementHandler.Stat_player_zipline_distance - ziplined >= 15);
         Assert.Empty(Game.Errors);
     }
 }

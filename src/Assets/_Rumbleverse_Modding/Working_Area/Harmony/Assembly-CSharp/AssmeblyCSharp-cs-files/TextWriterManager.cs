@@ -15,11 +15,15 @@ public class TextWriterManager : MonoBehaviour
 		ComponentManager<TextWriterManager>.Value = this;
 	}
 
-	private void Update()
+	private void LateUpdate()
 	{
 		if (currentTextWriter != null && MyInput.GetButtonDown("Cancel"))
 		{
 			StopWriting(false);
+		}
+		else if (currentTextWriter != null && Input.GetKeyDown(KeyCode.Return))
+		{
+			Button_Done();
 		}
 	}
 
