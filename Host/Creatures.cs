@@ -11,7 +11,7 @@ public static partial class Scenes
     static partial void MainSceneCreatures(Raft raft)
     {
         GameObject go = new GameObject("Entities");
-        go.AddComponent<Network_Host_Entities>().Set("sceneObjectIndex", 9000u).Set("aiPrefabs", creaturePrefabs ??= new AI_NetworkBehaviour[] { BoarPrefab(), MeleePrefab<AI_NetworkBehaviour_Bear, AI_StateMachine_Bear>("Bear", AI_NetworkBehaviourType.Bear, 200f, 3f, 20f).network, RatPrefab(), MamaBearPrefab(), SharkPrefab(), ButlerBotPrefab(), PufferFishPrefab(), StoneBirdPrefab(), BeeSwarmPrefab(), ChickenPrefab() });
+        go.AddComponent<Network_Host_Entities>().Set("sceneObjectIndex", 9000u).Set("aiPrefabs", creaturePrefabs ??= new AI_NetworkBehaviour[] { BoarPrefab(), MeleePrefab<AI_NetworkBehaviour_Bear, AI_StateMachine_Bear, AI_State_Chase, AI_State_Bear_MeleeAttack>("Bear", AI_NetworkBehaviourType.Bear, 200f, 3f, 20f).network, RatPrefab(), MamaBearPrefab(), SharkPrefab(), ButlerBotPrefab(), PufferFishPrefab(), StoneBirdPrefab(), BeeSwarmPrefab(), ChickenPrefab() });
         go.AddComponent<ObjectManager>();
         CanvasHelper helper = Object.FindObjectOfType<CanvasHelper>();
         helper.Set("loadCircle", Add<UnityEngine.UI.Image>(helper.transform, "LoadCircle"));
@@ -110,13 +110,13 @@ public static partial class Scenes
     }
 
     /// <summary>A beast that wanders, chases the player, bites in melee and jumps after a player that steps away.</summary>
-    private static (T network, S machine) MeleePrefab<T, S>(string name, AI_NetworkBehaviourType type, float health, float reach, float damage)
-        where T : AI_NetworkBehaviour_Animal where S : AI_StateMachine_Animal
+    private static (T network, S machine) MeleePrefab<T, S, C, A>(string name, AI_NetworkBehaviourType type, float health, float reach, float damage)
+        where T : AI_NetworkBehaviour_Animal where S : AI_StateMachine_Animal where C : AI_State_Chase where A : AI_State_MeleeAttack
     {
         (T network, S machine, Transform states) = Animal<T, S>(name, type, health, "Raw_Meat");
         var walk = State<AI_State_CirculateSpawn>(states, "Walk", ("playerDistance", 10f), ("circulationRadius", 5f), ("pointDistance", 0.5f), ("movementType", MovementType.Translate_Simple));
-        var chase = State<AI_State_Chase>(states, "Chase", ("inRangeDistance", reach), ("lostTargetState", walk));
-        var attack = State<AI_State_MeleeAttack>(states, "Attack", ("startAttackRange", reach + 2f), ("effectiveAttackRange", reach + 2.5f), ("abortAttackRange", reach + 2f), ("attackAngle", 0f), ("attackDamage", damage), ("noTargetState", walk), ("animatorController", machine.animController));
+        var chase = State<C>(states, "Chase", ("inRangeDistance", reach), ("lostTargetState", walk));
+        var attack = State<A>(states, "Attack", ("startAttackRange", reach + 2f), ("effectiveAttackRange", reach + 2.5f), ("abortAttackRange", reach + 2f), ("attackAngle", 0f), ("attackDamage", damage), ("noTargetState", walk), ("animatorController", machine.animController));
         var jump = State<AI_State_Jump>(states, "Jump", ("length", 4f), ("jumpTime", 1f), ("movementType", MovementType.Translate_Simple), ("heightCurve", new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 1f), new Keyframe(1f, 0f))), ("timeCurve", AnimationCurve.Linear(0f, 0f, 1f, 1f)), ("nextState", chase));
         walk.Set("nextState", chase);
         chase.Set("inRangeState", attack);
@@ -128,7 +128,7 @@ public static partial class Scenes
 
     private static AI_NetworkBehaviour_Animal RatPrefab()
     {
-        (AI_NetworkBehaviour_Animal rat, AI_StateMachine_Rat machine) = MeleePrefab<AI_NetworkBehaviour_Animal, AI_StateMachine_Rat>("Rat", AI_NetworkBehaviourType.Rat, 30f, 1.5f, 5f);
+        (AI_NetworkBehaviour_Animal rat, AI_StateMachine_Rat machine) = MeleePrefab<AI_NetworkBehaviour_Animal, AI_StateMachine_Rat, AI_State_Chase, AI_State_Rat_MeleeAttack>("Rat", AI_NetworkBehaviourType.Rat, 30f, 1.5f, 5f);
         machine.landJumpParticles = Add<ParticleSystem>(machine.transform, "LandJump");
         machine.takeDamageParticles = Add<ParticleSystem>(machine.transform, "TakeDamage");
         return rat;
@@ -144,7 +144,7 @@ public static partial class Scenes
 
     private static AI_NetworkBehaviour MamaBearPrefab()
     {
-        (AI_NetworkBehaviour_Bear bear, AI_StateMachine_MamaBear machine) = MeleePrefab<AI_NetworkBehaviour_Bear, AI_StateMachine_MamaBear>("MamaBear", AI_NetworkBehaviourType.MamaBear, 400f, 3f, 30f);
+        (AI_NetworkBehaviour_Bear bear, AI_StateMachine_MamaBear machine) = MeleePrefab<AI_NetworkBehaviour_Bear, AI_StateMachine_MamaBear, AI_State_Chase, AI_State_Bear_MeleeAttack>("MamaBear", AI_NetworkBehaviourType.MamaBear, 400f, 3f, 30f);
         Transform states = machine.transform.Find("States");
         var moveTo = State<AI_State_MoveToPoint_MamaBear>(states, "MoveToPoint", ("movementSpeed", 4f), ("reachPointDistance", 2f), ("movementType", MovementType.NavmeshAgent),
             ("reachCaveState", State<AI_State_MamaBear_GuardCave>(states, "GuardCave")), ("reachLureState", State<AI_State_MamaBear_EatLure>(states, "EatLure")));
@@ -166,14 +166,16 @@ public static partial class Scenes
 
     private static AI_NetworkBehaviour ButlerBotPrefab()
     {
-        (AI_NetworkBehaviour_ButlerBot bot, AI_StateMachine_ButlerBot machine) = MeleePrefab<AI_NetworkBehaviour_ButlerBot, AI_StateMachine_ButlerBot>("ButlerBot", AI_NetworkBehaviourType.ButlerBot, 50f, 1.5f, 5f);
+        (AI_NetworkBehaviour_ButlerBot bot, AI_StateMachine_ButlerBot machine) = MeleePrefab<AI_NetworkBehaviour_ButlerBot, AI_StateMachine_ButlerBot, AI_State_ButlerBot_Chase, AI_State_MeleeAttack>("ButlerBot", AI_NetworkBehaviourType.ButlerBot, 50f, 1.5f, 5f);
         foreach (string face in new[] { "Help", "Damaged", "Normal", "Stunned" })
         {
             machine.Set("screen_" + face, Child(machine.transform, "Screen_" + face));
         }
         machine.Set("tracksRenderer", Add<MeshRenderer>(machine.transform, "Tracks"));
         Transform states = machine.transform.Find("States");
-        machine.deadState = State<AI_State_Revive>(states, "Revive", ("reviveTimer", new TimerEventer(5f)), ("doneRevivingState", states.Find("Walk").GetComponent<AI_State>()));
+        BoxCollider pickupCollider = Add<BoxCollider>(machine.transform, "PickupCollider");
+        pickupCollider.gameObject.SetActive(false);
+        machine.deadState = State<AI_State_Revive>(states, "Revive", ("reviveTimer", new TimerEventer(5f)), ("doneRevivingState", states.Find("Walk").GetComponent<AI_State>()), ("pickupColliderToReset", pickupCollider));
         return bot;
     }
 
@@ -254,7 +256,7 @@ public static partial class Scenes
         (AI_NetworkBehaviour_Chicken chicken, AI_StateMachine_Domestic machine, Transform states) = Animal<AI_NetworkBehaviour_Chicken, AI_StateMachine_Domestic>("Chicken", AI_NetworkBehaviourType.Chicken, 20f, "Raw_Meat");
         AI_Movement movement = machine.movement;
         movement.characterController = machine.gameObject.AddComponent<CharacterController>();
-        movement.waterFloat = machine.gameObject.AddComponent<WaterFloatDravelin_Rigidbody>();
+        movement.waterFloat = machine.gameObject.AddComponent<WaterFloatDomesticRigidbody>();
         movement.useGravity = true;
         machine.gameObject.AddComponent<CaptureAnimal>();
         BoxCollider carryCollider = Add<BoxCollider>(machine.transform, "CarryCollider");
@@ -267,6 +269,12 @@ public static partial class Scenes
         var hungry = State<AI_State_Domestic_Hungry>(states, "Hungry", ("eatState", eat), ("defaultNoFoodStrafeState", walk), ("foodCheckDistance", 8f));
         hungry.lineCastTransform = machine.transform;
         var layEgg = State<AI_State_Wait>(states, "LayEgg", ("waitInterval", new Interval_Float(1f, 1f)), ("nextState", walk));
+        Animator animator = machine.animController.animator;
+        animator.AddTransition("LayEgg", 0, ("LayEgg", true));
+        animator.gameObject.AddComponent<AnimationEventCaller>().Set("anim", animator).Set("connections", new System.Collections.Generic.List<AnimationConnection>
+        {
+            new AnimationConnection { layerName = "Base Layer", stateName = "LayEgg", timeOfEvent = 0.5f, functionName = "Animation_LayEgg", objectReciever = animator.gameObject }
+        });
         chicken.Set("defaultRaftState", walk).Set("defaultLandmarkState", walk).Set("capturedState", State<AI_State_Captured>(states, "Captured"))
             .Set("carriedState", State<AI_State_Carried>(states, "Carried")).Set("hungryState", hungry).Set("eatState", eat).Set("waterState", State<AI_State_Domestic_Water>(states, "Water"))
             .Set("dropEggPoint", machine.transform).Set("eggDropInterval", new Interval_Float(6f, 6f)).Set("layEggState", layEgg);

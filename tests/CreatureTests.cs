@@ -395,7 +395,7 @@ public class CreatureTests
         Assert.Equal("Walk", machine.currentState.name);
 
         Until(() => machine.currentState.name == "LayEgg", 8f);
-        chicken.Animation_LayEgg();
+        Until(() => GameManager.Singleton.lockedPivot.GetComponentsInChildren<PickupItem_Networked>().Any(item => item.name.StartsWith("Egg")), 1f);
         PickupItem_Networked egg = GameManager.Singleton.lockedPivot.GetComponentsInChildren<PickupItem_Networked>().Single(item => item.name.StartsWith("Egg"));
         Assert.Same(egg, NetworkIDManager.GetNetworkIDFromObjectIndex<PickupItem_Networked>(egg.ObjectIndex));
         Until(() => chicken.IsStarving, 4f);

@@ -40,6 +40,14 @@ public class Network_Host_Entities : MonoBehaviour_Network
 		NetworkIDManager.AddNetworkID(this);
 	}
 
+	private void Update()
+	{
+		if (Dravelin_Network.IsHost && FindObjectOfType<AI_NetworkBehavior_Shark>() == null)
+		{
+			CreateAINetworkBehaviour(AI_NetworkBehaviourType.Shark, GetSharkSpawnPosition());
+		}
+	}
+
 	protected override void OnDestroy()
 	{
 		NetworkIDManager.RemoveNetworkID(this);
