@@ -260,6 +260,7 @@ public static partial class Scenes
         movement.useGravity = true;
         machine.gameObject.AddComponent<CaptureAnimal>();
         BoxCollider carryCollider = Add<BoxCollider>(machine.transform, "CarryCollider");
+        carryCollider.size = new Vector3(1.2f, 1.2f, 1.2f);
         carryCollider.gameObject.AddComponent<RaycastInteractable>();
         Domestic_Carry carry = carryCollider.gameObject.AddComponent<Domestic_Carry>().Set("colliders", new Collider[] { carryCollider });
         carry.nameTagWriter = Add<TrophyTextwriter>(machine.transform, "NameTag").Set("textMesh", Add<TMPro.TextMeshPro>(machine.transform, "NameText")).Set("editWithMouseHover", false);
@@ -348,6 +349,7 @@ public static partial class Scenes
         GameObject crate = Child(parent, "Crate");
         crate.transform.position = new Vector3(0f, 1f, -40f);
         crate.AddComponent<Rigidbody>().isKinematic = true;
+        crate.AddComponent<RaycastInteractable>();
         Carry carry = crate.AddComponent<Carry>().Set("colliders", new Collider[] { crate.AddComponent<BoxCollider>() });
         Carry_Item item = crate.AddComponent<Carry_Item>().Set("objectToParent", crate.transform).Set("sceneObjectIndex", 9001u);
         item.carryScript = carry;

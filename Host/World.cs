@@ -171,6 +171,7 @@ public static partial class Scenes
     {
         LandmarkEntitySpawner spawner = Spawner<LandmarkEntitySpawner_Trigger>(parent, index, false, type);
         spawner.transform.localPosition = localPosition;
+        spawner.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
         BoxCollider trigger = spawner.gameObject.AddComponent<BoxCollider>();
         trigger.isTrigger = true;
         trigger.size = new Vector3(4f, 4f, 4f);

@@ -17,6 +17,23 @@ public class CreatureTests
         return behaviour;
     }
 
+    /// <summary>Sails to the landmark and has the player walk into the trigger of the creature's spawner, then step the
+    /// given distance away on the island.</summary>
+    private static T SpawnAtTheLandmark<T>(AI_NetworkBehaviourType type, float away) where T : AI_NetworkBehaviour
+    {
+        Game.Load(Scenes.MainScene);
+        Game.SailToTheLandmarkOrNearestChunkPoint(ComponentManager<Raft>.Value.transform);
+        Landmark landmark = WorldManager.AllLandmarks.Single();
+        Until(() => landmark.isSpawned, 2.1f);
+        LandmarkEntitySpawner spawner = landmark.spawners.First(s => s is LandmarkEntitySpawner_Trigger && s.spawnabeEntityTypes[0] == type);
+        Player.transform.SetParent(null);
+        Player.transform.position = spawner.transform.position + Vector3.up;
+        Until(() => spawner.spawnedEntityBehaviour != null, 0.1f);
+        Player.transform.position = Vector3.MoveTowards(spawner.transform.position, landmark.transform.position, away) + Vector3.up;
+        Game.Frames(2);
+        return (T)spawner.spawnedEntityBehaviour;
+    }
+
     private static void Damage(AI_NetworkBehaviour behaviour, float damage)
     {
         ComponentManager<Network_Host>.Value.DamageEntity(behaviour.networkEntity, null, damage, behaviour.transform.position, Vector3.up, EntityType.Player);
@@ -25,7 +42,7 @@ public class CreatureTests
     [Fact]
     public void AnAnimalTakesDamageDiesIsButcheredAndRemoved()
     {
-        AI_NetworkBehaviour_Boar boar = Spawn<AI_NetworkBehaviour_Boar>(AI_NetworkBehaviourType.Boar, new Vector3(60f, 0f, 0f));
+        AI_NetworkBehaviour_Boar boar = SpawnAtTheLandmark<AI_NetworkBehaviour_Boar>(AI_NetworkBehaviourType.Boar, 16f);
         AI_StateMachine_Boar machine = boar.boarSM;
         Assert.Same(boar, NetworkIDManager.GetNetworkIDFromObjectIndex<AI_NetworkBehaviour>(boar.ObjectIndex));
         Assert.Equal("Walk", machine.currentState.name);
@@ -38,13 +55,10 @@ public class CreatureTests
         Assert.Same(machine.deadState, machine.currentState);
 
         int meat = Player.Inventory.GetItemCount("Raw_Meat");
+        Player.transform.position = boar.transform.position + new Vector3(-2f, 1f, 0f);
+        Game.AimAt(boar);
         Input.SetKey(KeyCode.E, true);
-        Game.Frames(1);
-        for (int i = 0; i < 200 && boar != null; i++)
-        {
-            boar.pickupItemChanneling.OnIsRayed();
-            Game.Frames(1);
-        }
+        Until(() => boar == null, 4f);
         Input.ResetAll();
         Game.Frames(2);
         Assert.True(boar == null);
@@ -68,8 +82,8 @@ public class CreatureTests
         Assert.Equal("Walk", machine.currentState.name);
         Assert.True(Vector3.Distance(boar.transform.position, spawn) > 0.5f);
 
-        player.transform.position = machine.transform.position + new Vector3(0f, 0f, 13f);
-        Game.Seconds(7f);
+        player.transform.position = machine.transform.position + new Vector3(0f, 0f, 12f);
+        Until(() => states.Contains("Runaway"), 10f);
         Assert.Equal(new[] { "Chase", "ChargeUp", "Charge", "Slide", "Stunned", "Runaway" }, states);
         Assert.Same(player, impaled);
         Assert.False(machine.attachPlayer.HasPlayerAttached);
