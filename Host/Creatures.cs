@@ -22,7 +22,7 @@ public static partial class Scenes
         go.GetComponent<ObjectManager>().Object_Chicken = new ObjectManager.ChickenObjects { eggPrefab = egg.networkID };
         Seagull(raft);
         ParticleManager particles = go.AddComponent<ParticleManager>();
-        particles.Set("particleSystems", new[] { "Blood_Spear", "Particle_DamageDeflect" }.Select(n => Add<ParticleSystem>(particles.transform, n)).ToArray());
+        particles.Set("particleSystems", new[] { "Blood_Spear", "Particle_DamageDeflect", "Particle_ProjectileHit", "PufferFish_Explode", "WaterSplash_Player", "WaterSplash_Hook" }.Select(n => Add<ParticleSystem>(particles.transform, n)).ToArray());
     }
 
     private static T State<T>(Transform states, string name, params (string field, object value)[] fields) where T : AI_State
@@ -150,6 +150,14 @@ public static partial class Scenes
             ("reachCaveState", State<AI_State_MamaBear_GuardCave>(states, "GuardCave")), ("reachLureState", State<AI_State_MamaBear_EatLure>(states, "EatLure")));
         machine.Set("moveToPointState", moveTo).Set("startState", moveTo);
         return bear;
+    }
+
+    /// <summary>The spot before the mama bear's cave where a player lays raw meat: it finishes the lure quest, which draws her to it.</summary>
+    private static void MamaBearLure(Transform cave)
+    {
+        QuestInteractable lure = QuestObject(cave, "Lure", new Vector3(0f, 1f, -10f), new QuestEventBase.InteractRequirementItem { inventoryItem = Item("Raw_Meat") });
+        lure.Set("questToFinishAtMaxState", QuestType.MamaBearLurePlaced);
+        lure.gameObject.AddComponent<BoxCollider>();
     }
 
     private static AI_NetworkBehaviour SharkPrefab()

@@ -117,6 +117,7 @@ public static partial class Scenes
         cave.layer = ground.layer;
         cave.AddComponent<BoxCollider>().size = new Vector3(20f, 2f, 40f);
         Object.FindObjectOfType<ObjectManager>().Set("objectsOfInterest", new[] { Interest(cave.transform, ObjectOfInterestType.MamaBear_Cave, new Vector3(0f, 1f, 10f)), Interest(cave.transform, ObjectOfInterestType.MamaBear_Lure, new Vector3(0f, 1f, -10f)) });
+        MamaBearLure(cave.transform);
         Spikes(landmark.transform);
         Charger(landmark.transform);
         foreach (Vector3 point in new[] { new Vector3(-15f, 1f, 15f), new Vector3(15f, 1f, 15f) })

@@ -160,21 +160,14 @@ public class CreatureTests
     [Fact]
     public void TheMamaBearGuardsItsCaveAndGoesForTheLure()
     {
-        // The cave is part of the landmark: it stands still once the landmark has spawned.
-        Game.Load(Scenes.MainScene);
-        Game.SailToTheLandmarkOrNearestChunkPoint(ComponentManager<Raft>.Value.transform);
-        Game.Seconds(2.1f);
-        Assert.True(WorldManager.AllLandmarks.Single().isSpawned);
+        AI_StateMachine machine = SpawnAtTheLandmark<AI_NetworkBehaviour>(AI_NetworkBehaviourType.MamaBear, 20f).GetComponent<AI_StateMachine>();
         Vector3 cave = ObjectManager.GetObjectOfInterest(ObjectOfInterestType.MamaBear_Cave).position;
-        AI_StateMachine machine = ComponentManager<Network_Host_Entities>.Value.CreateAINetworkBehaviour(AI_NetworkBehaviourType.MamaBear, cave + new Vector3(20f, 0f, 0f)).GetComponent<AI_StateMachine>();
-        Game.Seconds(8f);
-        Assert.Equal("GuardCave", machine.currentState.name);
+        Until(() => machine.currentState.name == "GuardCave", 10f);
         Assert.InRange(Vector3.Distance(machine.transform.position, cave), 0f, 2f);
 
         QuestProgressTracker.FinishQuestRPC(QuestType.MamaBearLurePlaced);
         Assert.Equal("MoveToPoint", machine.currentState.name);
-        Game.Seconds(10f);
-        Assert.Equal("EatLure", machine.currentState.name);
+        Until(() => machine.currentState.name == "EatLure", 10f);
         Assert.InRange(Vector3.Distance(machine.transform.position, ObjectManager.GetObjectOfInterest(ObjectOfInterestType.MamaBear_Lure).position), 0f, 2f);
         Assert.Empty(Game.Errors);
     }
@@ -182,10 +175,10 @@ public class CreatureTests
     [Fact]
     public void TheSharkCirclesBitesTheRaftAndGoesForTheBait()
     {
-        Game.Load(Scenes.MainScene);
-        Network_Host_Entities entities = ComponentManager<Network_Host_Entities>.Value;
-        AI_StateMachine_Shark machine = ((AI_NetworkBehavior_Shark)entities.CreateAINetworkBehaviour(AI_NetworkBehaviourType.Shark, entities.GetSharkSpawnPosition())).stateMachineShark;
+        Game.Load(Scenes.MainScene, 1);
+        AI_StateMachine_Shark machine = Object.FindObjectOfType<AI_StateMachine_Shark>();
         Vector3 start = machine.transform.position;
+        Assert.InRange(start.DistanceXZ(ComponentManager<Raft>.Value.transform.position), 39.9f, 40.1f);
         float swum = 0f;
         for (int i = 0; i < 3f / Engine.FrameTime; i++)
         {
@@ -245,6 +238,15 @@ public class CreatureTests
         Game.Seconds(5.5f);
         Assert.Equal("Walk", machine.currentState.name);
         Assert.Equal(50f, bot.networkEntity.stat_health.Value);
+
+        Damage(bot, 60f);
+        uint index = bot.ObjectIndex;
+        SaveAndLoad.CurrentGameFileName = "World with a knocked down butler bot";
+        ComponentManager<SaveAndLoad>.Value.SaveGame(false);
+        Game.Reload();
+        Game.Frames(2);
+        bot = NetworkIDManager.GetNetworkIDFromObjectIndex<AI_NetworkBehaviour>(index) as AI_NetworkBehaviour_ButlerBot;
+        Assert.Equal("Revive", bot.GetComponent<AI_StateMachine_Animal>().currentState.name);
         Assert.Empty(Game.Errors);
     }
 
