@@ -735,7 +735,7 @@ namespace UnityEngine
 
         private static void Separate(Rigidbody body, List<Collider> colliders, Dictionary<Collider, Rigidbody> bodies)
         {
-            foreach (Collider own in colliders.Where(c => bodies[c] == body && !c.isTrigger))
+            foreach (Collider own in colliders.Where(c => bodies[c] == body && !c.isTrigger && !(c is CharacterController)))
             {
                 foreach (Collider other in colliders)
                 {
