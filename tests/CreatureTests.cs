@@ -17,6 +17,23 @@ public class CreatureTests
         return behaviour;
     }
 
+    /// <summary>Sails to the landmark and has the player walk into the trigger of the creature's spawner, then step the
+    /// given distance away on the island.</summary>
+    private static T SpawnAtTheLandmark<T>(AI_NetworkBehaviourType type, float away) where T : AI_NetworkBehaviour
+    {
+        Game.Load(Scenes.MainScene);
+        Game.SailToTheLandmarkOrNearestChunkPoint(ComponentManager<Raft>.Value.transform);
+        Landmark landmark = WorldManager.AllLandmarks.Single();
+        Until(() => landmark.isSpawned, 2.1f);
+        LandmarkEntitySpawner spawner = landmark.spawners.First(s => s is LandmarkEntitySpawner_Trigger && s.spawnabeEntityTypes[0] == type);
+        Player.transform.SetParent(null);
+        Player.transform.position = spawner.transform.position + Vector3.up;
+        Until(() => spawner.spawnedEntityBehaviour != null, 0.1f);
+        Player.transform.position = Vector3.MoveTowards(spawner.transform.position, landmark.transform.position, away) + Vector3.up;
+        Game.Frames(2);
+        return (T)spawner.spawnedEntityBehaviour;
+    }
+
     private static void Damage(AI_NetworkBehaviour behaviour, float damage)
     {
         ComponentManager<Network_Host>.Value.DamageEntity(behaviour.networkEntity, null, damage, behaviour.transform.position, Vector3.up, EntityType.Player);
@@ -25,7 +42,7 @@ public class CreatureTests
     [Fact]
     public void AnAnimalTakesDamageDiesIsButcheredAndRemoved()
     {
-        AI_NetworkBehaviour_Boar boar = Spawn<AI_NetworkBehaviour_Boar>(AI_NetworkBehaviourType.Boar, new Vector3(60f, 0f, 0f));
+        AI_NetworkBehaviour_Boar boar = SpawnAtTheLandmark<AI_NetworkBehaviour_Boar>(AI_NetworkBehaviourType.Boar, 16f);
         AI_StateMachine_Boar machine = boar.boarSM;
         Assert.Same(boar, NetworkIDManager.GetNetworkIDFromObjectIndex<AI_NetworkBehaviour>(boar.ObjectIndex));
         Assert.Equal("Walk", machine.currentState.name);
@@ -38,13 +55,10 @@ public class CreatureTests
         Assert.Same(machine.deadState, machine.currentState);
 
         int meat = Player.Inventory.GetItemCount("Raw_Meat");
+        Player.transform.position = boar.transform.position + new Vector3(-2f, 1f, 0f);
+        Game.AimAt(boar);
         Input.SetKey(KeyCode.E, true);
-        Game.Frames(1);
-        for (int i = 0; i < 200 && boar != null; i++)
-        {
-            boar.pickupItemChanneling.OnIsRayed();
-            Game.Frames(1);
-        }
+        Until(() => boar == null, 4f);
         Input.ResetAll();
         Game.Frames(2);
         Assert.True(boar == null);
@@ -68,8 +82,8 @@ public class CreatureTests
         Assert.Equal("Walk", machine.currentState.name);
         Assert.True(Vector3.Distance(boar.transform.position, spawn) > 0.5f);
 
-        player.transform.position = machine.transform.position + new Vector3(0f, 0f, 13f);
-        Game.Seconds(7f);
+        player.transform.position = machine.transform.position + new Vector3(0f, 0f, 12f);
+        Until(() => states.Contains("Runaway"), 10f);
         Assert.Equal(new[] { "Chase", "ChargeUp", "Charge", "Slide", "Stunned", "Runaway" }, states);
         Assert.Same(player, impaled);
         Assert.False(machine.attachPlayer.HasPlayerAttached);
@@ -146,21 +160,14 @@ public class CreatureTests
     [Fact]
     public void TheMamaBearGuardsItsCaveAndGoesForTheLure()
     {
-        // The cave is part of the landmark: it stands still once the landmark has spawned.
-        Game.Load(Scenes.MainScene);
-        Game.SailToTheLandmarkOrNearestChunkPoint(ComponentManager<Raft>.Value.transform);
-        Game.Seconds(2.1f);
-        Assert.True(WorldManager.AllLandmarks.Single().isSpawned);
+        AI_StateMachine machine = SpawnAtTheLandmark<AI_NetworkBehaviour>(AI_NetworkBehaviourType.MamaBear, 20f).GetComponent<AI_StateMachine>();
         Vector3 cave = ObjectManager.GetObjectOfInterest(ObjectOfInterestType.MamaBear_Cave).position;
-        AI_StateMachine machine = ComponentManager<Network_Host_Entities>.Value.CreateAINetworkBehaviour(AI_NetworkBehaviourType.MamaBear, cave + new Vector3(20f, 0f, 0f)).GetComponent<AI_StateMachine>();
-        Game.Seconds(8f);
-        Assert.Equal("GuardCave", machine.currentState.name);
+        Until(() => machine.currentState.name == "GuardCave", 10f);
         Assert.InRange(Vector3.Distance(machine.transform.position, cave), 0f, 2f);
 
         QuestProgressTracker.FinishQuestRPC(QuestType.MamaBearLurePlaced);
         Assert.Equal("MoveToPoint", machine.currentState.name);
-        Game.Seconds(10f);
-        Assert.Equal("EatLure", machine.currentState.name);
+        Until(() => machine.currentState.name == "EatLure", 10f);
         Assert.InRange(Vector3.Distance(machine.transform.position, ObjectManager.GetObjectOfInterest(ObjectOfInterestType.MamaBear_Lure).position), 0f, 2f);
         Assert.Empty(Game.Errors);
     }
@@ -168,10 +175,10 @@ public class CreatureTests
     [Fact]
     public void TheSharkCirclesBitesTheRaftAndGoesForTheBait()
     {
-        Game.Load(Scenes.MainScene);
-        Network_Host_Entities entities = ComponentManager<Network_Host_Entities>.Value;
-        AI_StateMachine_Shark machine = ((AI_NetworkBehavior_Shark)entities.CreateAINetworkBehaviour(AI_NetworkBehaviourType.Shark, entities.GetSharkSpawnPosition())).stateMachineShark;
+        Game.Load(Scenes.MainScene, 1);
+        AI_StateMachine_Shark machine = Object.FindObjectOfType<AI_StateMachine_Shark>();
         Vector3 start = machine.transform.position;
+        Assert.InRange(start.DistanceXZ(ComponentManager<Raft>.Value.transform.position), 39.9f, 40.1f);
         float swum = 0f;
         for (int i = 0; i < 3f / Engine.FrameTime; i++)
         {
@@ -231,6 +238,15 @@ public class CreatureTests
         Game.Seconds(5.5f);
         Assert.Equal("Walk", machine.currentState.name);
         Assert.Equal(50f, bot.networkEntity.stat_health.Value);
+
+        Damage(bot, 60f);
+        uint index = bot.ObjectIndex;
+        SaveAndLoad.CurrentGameFileName = "World with a knocked down butler bot";
+        ComponentManager<SaveAndLoad>.Value.SaveGame(false);
+        Game.Reload();
+        Game.Frames(2);
+        bot = NetworkIDManager.GetNetworkIDFromObjectIndex<AI_NetworkBehaviour>(index) as AI_NetworkBehaviour_ButlerBot;
+        Assert.Equal("Revive", bot.GetComponent<AI_StateMachine_Animal>().currentState.name);
         Assert.Empty(Game.Errors);
     }
 
@@ -396,7 +412,7 @@ public class CreatureTests
         Assert.Equal("Walk", machine.currentState.name);
 
         Until(() => machine.currentState.name == "LayEgg", 8f);
-        chicken.Animation_LayEgg();
+        Until(() => GameManager.Singleton.lockedPivot.GetComponentsInChildren<PickupItem_Networked>().Any(item => item.name.StartsWith("Egg")), 1f);
         PickupItem_Networked egg = GameManager.Singleton.lockedPivot.GetComponentsInChildren<PickupItem_Networked>().Single(item => item.name.StartsWith("Egg"));
         Assert.Same(egg, NetworkIDManager.GetNetworkIDFromObjectIndex<PickupItem_Networked>(egg.ObjectIndex));
         Until(() => chicken.IsStarving, 4f);
