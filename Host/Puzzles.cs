@@ -45,8 +45,16 @@ public static partial class Scenes
     {
         foreach ((int index, Vector3 position) in buttons)
         {
-            Placed<InteractableButton_Networked>(parent, "Button" + index, position).buttonIndex = index;
+            Usable(Placed<InteractableButton_Networked>(parent, "Button" + index, position), new Vector3(0.1f, 0.1f, 0.1f)).buttonIndex = index;
         }
+    }
+
+    /// <summary>A part the player's ray reaches: its collider, and the RaycastInteractable that gathers its IRaycastables.</summary>
+    private static T Usable<T>(T part, Vector3 size) where T : Component
+    {
+        part.gameObject.AddComponent<BoxCollider>().size = size;
+        part.gameObject.AddComponent<RaycastInteractable>();
+        return part;
     }
 
     private static SO_QuestItem QuestItemAsset(QuestItemType type)
@@ -63,7 +71,7 @@ public static partial class Scenes
     private static QuestInteractable QuestObject<TItem>(GameObject go, params QuestEventBase.InteractRequirementItem[] requirements) where TItem : LandmarkItem_Quest
     {
         TItem item = go.AddComponent<TItem>();
-        QuestInteractable quest = go.AddComponent<QuestInteractable>();
+        QuestInteractable quest = Usable(go.AddComponent<QuestInteractable>(), new Vector3(0.4f, 0.4f, 0.4f));
         quest.Set("objectStates", new[] { Child(quest.transform, "Closed"), Child(quest.transform, "Open") });
         quest.interactRequirement.AddRange(requirements);
         item.connectedBehaviourID = quest;
@@ -124,7 +132,7 @@ public static partial class Scenes
         cockpit.gameObject.AddComponent<Animator>();
         Keypad keypad = Placed<Keypad>(launch.transform, "Keypad", new Vector3(-2f, 0.5f, 0f));
         keypad.Set("codeTextMesh", Add<TextMeshPro>(keypad.transform, "Code")).Set("correctString", "42").Set("errorTerm", "Wrong").Set("successTerm", "Launch");
-        Buttons(keypad.transform, (2, Vector3.zero), (4, Vector3.zero));
+        Buttons(keypad.transform, (2, new Vector3(0f, 0f, -0.15f)), (4, new Vector3(0f, 0f, 0.15f)));
         keypad.gameObject.AddComponent<LandmarkItem_Keypad>().connectedBehaviourID = keypad;
         AnimationCurve still = AnimationCurve.Linear(0f, 0f, 1f, 0f);
         launch.Set("totalCurveTime", 2f).Set("offsetFromCenter", 12f).Set("yPositionCurve", new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 15f), new Keyframe(1f, -1f)))
@@ -221,9 +229,11 @@ public static partial class Scenes
         Challenge_Pipe piece = Placed<Challenge_Pipe>(landmark, name, localPosition);
         Transform model = Child(piece.transform, "Model").transform;
         model.gameObject.AddComponent<BoxCollider>().size = size;
-        piece.rotationComponent = piece.gameObject.AddComponent<RotationComponent>().Set("rotationStep", 90f).Set("rotationAxis", axis)
+        Vector3 turned = Quaternion.AngleAxis(90f, axis) * size;
+        piece.rotationComponent = Usable(piece.gameObject.AddComponent<RotationComponent>(), Vector3.Max(size, new Vector3(Mathf.Abs(turned.x), Mathf.Abs(turned.y), Mathf.Abs(turned.z))) + Vector3.one * 0.1f).Set("rotationStep", 90f).Set("rotationAxis", axis)
             .Set("clientMessage", Messages.Challenge_Pipe_Rotation_Client).Set("hostMessage", Messages.Challenge_Pipe_Rotation_Host);
         piece.rotationComponent.rotationTransform = model;
+        piece.GetComponent<BoxCollider>().isTrigger = true;
         LandmarkItem_ChallengePipe item = piece.gameObject.AddComponent<LandmarkItem_ChallengePipe>();
         item.challengePipe = piece;
         item.connectedBehaviourID = piece;
@@ -240,7 +250,7 @@ public static partial class Scenes
         QuestInteractable target = QuestObject(landmark, "LaserTarget", new Vector3(-6f, 5f, 8f));
         target.tag = laser.laserTargetTag;
         target.gameObject.layer = LayerMask.NameToLayer("LaserTarget");
-        target.gameObject.AddComponent<BoxCollider>();
+        target.GetComponent<BoxCollider>().size = Vector3.one;
         SO_Data_ReflectiveRaycast data = Resources.Load<SO_Data_ReflectiveRaycast>("ReflectiveRaycast/LaserChallenge");
         data.layer_Hit = LayerMask.GetMask("LaserMirror", "LaserTarget");
         data.layer_Bounce = LayerMask.GetMask("LaserMirror");

@@ -15,12 +15,13 @@ public static partial class Scenes
         AddMenus(helper, (MenuType.BuildMenu, BuildMenuPart(canvas.transform)), (MenuType.PaintMenu, ColorMenuPart(canvas.transform)),
             (MenuType.Inventory, canvas.GetComponentInChildren<PlayerInventory>().gameObject));
         new GameObject("NoteBook").AddComponent<NoteBook>();
-        NoteBookNotePickup note = new GameObject("NoteBookNote_1").AddComponent<NoteBookNotePickup>();
+        NoteBookNotePickup note = Usable(new GameObject("NoteBookNote_1").AddComponent<NoteBookNotePickup>(), new Vector3(0.3f, 0.1f, 0.3f));
         note.pickupItemType = PickupItemType.NoteBookNote;
         note.noteIndex = 1;
         note.networkID = note.gameObject.AddComponent<PickupItem_Networked>();
         note.networkID.spawnType = ObjectSpawnType.GameObject;
-        note.transform.position = new Vector3(2f, 1f, 2f);
+        note.transform.SetParent(Object.FindObjectOfType<GameManager>().lockedPivot);
+        note.transform.localPosition = new Vector3(1.5f, 0.15f, 1.5f);
     }
 
     static partial void PlayerPrefabUI(Network_Player player)

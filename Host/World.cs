@@ -183,11 +183,11 @@ public static partial class Scenes
         door.Set("objectStates", new[] { Child(door.transform, "Closed"), Child(door.transform, "Open") });
         door.gameObject.AddComponent<LandmarkItem_Quest>().connectedBehaviourID = door;
         Keypad keypad = Add<Keypad>(landmark, "Keypad");
-        keypad.transform.localPosition = new Vector3(6f, 1.5f, 0f);
+        keypad.transform.localPosition = new Vector3(6f, 2.2f, 0f);
         keypad.Set("codeTextMesh", Add<TMPro.TextMeshPro>(keypad.transform, "Code")).Set("correctString", "1234").Set("errorTerm", "Wrong").Set("successTerm", "Right");
         for (int i = 0; i < 10; i++)
         {
-            Add<InteractableButton_Networked>(keypad.transform, "Button" + i).buttonIndex = i;
+            Buttons(keypad.transform, (i, new Vector3(0f, i == 0 ? -0.6f : -0.2f * ((i - 1) / 3), i == 0 ? 0f : 0.2f * ((i - 1) % 3 - 1))));
         }
         keypad.gameObject.AddComponent<LandmarkItem_Keypad>().connectedBehaviourID = keypad;
         keypad.gameObject.AddComponent<KeypadCompleteInteractQuest>().Set("connectedKeypad", keypad).Set("questEventBase", door);
@@ -228,7 +228,8 @@ public static partial class Scenes
         pickup.spawnType = spawnType;
         YieldHandler yield = pickup.gameObject.AddComponent<YieldHandler>();
         yield.Set("yieldAsset", new[] { new Cost { item = Resources.Load<Item_Base>("IItems/Plank"), amount = 3 } });
-        PickupItem item = pickup.gameObject.AddComponent<PickupItem>();
+        PickupItem item = Usable(pickup.gameObject.AddComponent<PickupItem>(), new Vector3(0.6f, 0.6f, 0.6f));
+        item.GetComponent<BoxCollider>().isTrigger = true;
         item.networkID = pickup;
         item.yieldHandler = yield;
         return pickup;

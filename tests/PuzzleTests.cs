@@ -8,10 +8,10 @@ public class PuzzleTests
 
     private static Transform landmark;
 
-    /// <summary>Loads the game, sails to the landmark until it spawns and takes the player off the raft.</summary>
+    /// <summary>Loads a peaceful game (its boars stay tame), sails to the landmark until it spawns and takes the player off the raft.</summary>
     private static void Load()
     {
-        Game.Load(Scenes.MainScene);
+        Game.Load(Scenes.MainScene, mode: GameMode.Peaceful);
         Landmark spawned = WorldManager.AllLandmarks.Single();
         Game.SailToTheLandmarkOrNearestChunkPoint(ComponentManager<Raft>.Value.transform);
         for (int i = 0; i < 200 && !spawned.isSpawned; i++)
@@ -24,29 +24,38 @@ public class PuzzleTests
 
     private static T Find<T>(string path) where T : Component => landmark.Find(path).GetComponent<T>();
 
-    /// <summary>Puts the player on the ground at the offset from the object, in the object's frame.</summary>
+    /// <summary>Puts the player's feet on the ground (1 m above the landmark's origin; the root is 0.9 m above the feet) at the
+    /// offset from the object, in the object's frame.</summary>
     private static void StandAt(string path, Vector3 offset)
     {
         Vector3 position = landmark.Find(path).TransformPoint(offset);
-        Player.transform.position = new Vector3(position.x, landmark.position.y + 2f, position.z);
+        Player.transform.position = new Vector3(position.x, landmark.position.y + 1.9f, position.z);
         Game.Frames(2);
     }
 
-    /// <summary>Looks at the interactable (or button) and presses the interact key, as the player's raycast would.</summary>
+    /// <summary>Looks at the interactable (or button) and presses the key.</summary>
     private static void Interact(string path, KeyCode key = KeyCode.E)
     {
-        IRaycastable target = landmark.Find(path).GetComponent<IRaycastable>();
-        Input.SetKey(key, true);
-        Game.Frames(1);
-        target.OnIsRayed();
-        Input.SetKey(key, false);
-        Game.Frames(1);
+        Game.Use(landmark.Find(path), key);
     }
 
     [Fact]
-    public void TheElevatorRidesBetweenFloorsTheClawGrabsOnlyOverItsPrizeAndTheCockpitLaunchesOnItsCode()
+    public void TheClawGrabsOnlyOverItsPrizeTheElevatorRidesBetweenFloorsAndTheCockpitLaunchesOnItsCode()
     {
         Load();
+        PickupItem prize = Find<PickupItem>("ClawMachine/Prize");
+        StandAt("ClawMachine", new Vector3(0f, 0f, 2f));
+        Interact("ClawMachine/Button4");
+        Assert.False(prize.canBePickedUp);
+        foreach (string button in new[] { "Button1", "Button1", "Button3", "Button4" })
+        {
+            Interact("ClawMachine/" + button);
+        }
+        Assert.True(prize.canBePickedUp);
+        Assert.True(Vector3.Distance(landmark.Find("ClawMachine/Output").position, prize.transform.position) < 0.01f);
+        Game.Use(prize);
+        Assert.Equal(3, Player.Inventory.GetItemCount("Plank"));
+
         Elevator elevator = Find<Elevator>("Elevator");
         StandAt("Elevator", Vector3.zero);
         float floor0 = Player.transform.position.y;
@@ -61,19 +70,6 @@ public class PuzzleTests
         Assert.True(Find<Animator>("Elevator/Door1").GetBool("Open") && !Find<Animator>("Elevator/Door0").GetBool("Open"));
         Game.Seconds(1f);
         Assert.Equal(floor0 + 6f, Player.transform.position.y, 1);
-
-        PickupItem prize = Find<PickupItem>("ClawMachine/Prize");
-        StandAt("ClawMachine", new Vector3(0f, 0f, 2f));
-        Interact("ClawMachine/Button4");
-        Assert.False(prize.canBePickedUp);
-        foreach (string button in new[] { "Button1", "Button1", "Button3", "Button4" })
-        {
-            Interact("ClawMachine/" + button);
-        }
-        Assert.True(prize.canBePickedUp);
-        Assert.True(Vector3.Distance(landmark.Find("ClawMachine/Output").position, prize.transform.position) < 0.01f);
-        Player.PickupScript.PickupItem(prize);
-        Assert.Equal(3, Player.Inventory.GetItemCount("Plank"));
 
         Transform cockpit = landmark.Find("CockpitLaunch/Cockpit");
         Vector3 start = cockpit.position;
@@ -118,7 +114,7 @@ public class PuzzleTests
 
         TapeChallenge challenge = Find<TapeChallenge>("TapeChallenge");
         ParticleSystem sparks = Find<ParticleSystem>("TapeChallenge/Sparks");
-        StandAt("TapeChallenge", Vector3.zero);
+        StandAt("TapeChallenge", new Vector3(0f, 0f, 1f));
         float health = Player.Stats.stat_health.Value;
         bool sparked = false;
         for (int i = 0; i < 100; i++)
@@ -225,6 +221,11 @@ public class PuzzleTests
     public void ThePuzzlesStatesAndTheQuestItemsAreSavedAndRestoredWithTheWorld()
     {
         Load();
+        StandAt("ClawMachine", new Vector3(0f, 0f, 2f));
+        foreach (string button in new[] { "Button1", "Button1", "Button3", "Button4" })
+        {
+            Interact("ClawMachine/" + button);
+        }
         StandAt("TokenBox", new Vector3(0f, 0f, 1f));
         Interact("TokenBox");
         StandAt("VendingMachine", new Vector3(0f, 0f, 1.5f));
@@ -233,11 +234,6 @@ public class PuzzleTests
         Interact("ChallengePipe", KeyCode.R);
         StandAt("WaterLoggedHatch", new Vector3(0f, 0f, 1f));
         Interact("WaterLoggedHatch");
-        StandAt("ClawMachine", new Vector3(0f, 0f, 2f));
-        foreach (string button in new[] { "Button1", "Button1", "Button3", "Button4" })
-        {
-            Interact("ClawMachine/" + button);
-        }
         for (int i = 0; i < 4; i++)
         {
             Find<FillTankParticleCollision>("WaterWell/Inlet").OnParticleCollision(Player.gameObject);

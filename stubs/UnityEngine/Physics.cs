@@ -244,8 +244,8 @@ namespace UnityEngine
             return Physics.Capsule(center, radius, height);
         }
 
-        // Moves axis by axis (up/down first), stopping at the face of any solid collider in the way;
-        // a blocked downward move grounds the controller. Colliders it already overlaps do not block.
+        // First pushes the controller out of any solid it overlaps, the shortest way; then moves axis by axis (up/down
+        // first), stopping at the face of any solid collider in the way; a blocked downward move grounds the controller.
         public void Move(Vector3 motion)
         {
             if (!enabled)
@@ -256,6 +256,12 @@ namespace UnityEngine
             Vector3 moved = Vector3.zero;
             List<Collider> solids = Physics.Live(~0, QueryTriggerInteraction.Ignore)
                 .Where(c => !c.transform.IsChildOf(transform) && !(c is CharacterController) && !Physics.Ignored(this, c)).ToList();
+            foreach (Collider solid in solids)
+            {
+                Vector3 push = Physics.Depenetration(box, solid.bounds);
+                moved += push;
+                box.center += push;
+            }
             List<(Collider, Vector3)> hits = new List<(Collider, Vector3)>();
             isGrounded = false;
             foreach (int axis in new[] { 1, 0, 2 })
@@ -661,6 +667,23 @@ namespace UnityEngine
             return true;
         }
 
+        // The shortest move along one axis that takes box a out of box b (zero when they only touch or are apart).
+        internal static Vector3 Depenetration(Bounds a, Bounds b)
+        {
+            int axis = -1;
+            float depth = float.MaxValue;
+            for (int i = 0; i < 3; i++)
+            {
+                float overlap = Math.Min(Axis(a.max, i), Axis(b.max, i)) - Math.Max(Axis(a.min, i), Axis(b.min, i));
+                if (overlap < depth)
+                {
+                    depth = overlap;
+                    axis = i;
+                }
+            }
+            return depth <= 1e-4f ? Vector3.zero : OnAxis(axis, Axis(a.center, axis) < Axis(b.center, axis) ? -depth : depth);
+        }
+
         internal static Bounds Capsule(Vector3 center, float radius, float height)
         {
             return new Bounds(center, new Vector3(radius * 2f, Math.Max(height, radius * 2f), radius * 2f));
@@ -743,25 +766,13 @@ namespace UnityEngine
                     {
                         continue;
                     }
-                    Bounds a = own.bounds;
-                    Bounds b = other.bounds;
-                    int axis = -1;
-                    float depth = float.MaxValue;
-                    for (int i = 0; i < 3; i++)
-                    {
-                        float overlap = Math.Min(Axis(a.max, i), Axis(b.max, i)) - Math.Max(Axis(a.min, i), Axis(b.min, i));
-                        if (overlap < depth)
-                        {
-                            depth = overlap;
-                            axis = i;
-                        }
-                    }
-                    if (depth <= 1e-4f)
+                    Vector3 push = Depenetration(own.bounds, other.bounds);
+                    if (push == Vector3.zero)
                     {
                         continue;
                     }
-                    Vector3 normal = OnAxis(axis, Axis(a.center, axis) < Axis(b.center, axis) ? -1f : 1f);
-                    body.transform.position += normal * depth;
+                    Vector3 normal = push.normalized;
+                    body.transform.position += push;
                     float into = Vector3.Dot(body.velocity, normal);
                     if (into < 0f)
                     {
