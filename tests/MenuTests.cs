@@ -250,7 +250,7 @@ public class MenuTests
         Network_Player player = ComponentManager<Network_Player>.Value;
         NoteBook noteBook = ComponentManager<NoteBook>.Value;
         NoteBookUI book = player.NoteBookUI;
-        player.PickupScript.PickupItemByType(Object.FindObjectOfType<NoteBookNotePickup>());
+        Game.Use(Object.FindObjectOfType<NoteBookNotePickup>());
         Assert.False(GameObject.Find("NoteBookNote_1"));
         noteBook.Deserialize(new Message_NoteBook_SetNoteState(Messages.NoteBook_SetNoteUnlockState, ComponentManager<Dravelin_Network>.Value.NetworkIDManager, noteBook.ObjectIndex, 3, true), player.steamID);
         Assert.Equal(new[] { 1, 3 }, NoteBook.unlockedNoteBookIndexes);
@@ -283,12 +283,12 @@ public class MenuTests
         NotificationManager manager = ComponentManager<NotificationManager>.Value;
         Network_Player player = ComponentManager<Network_Player>.Value;
         Inventory_ResearchTable research = ComponentManager<Inventory_ResearchTable>.Value;
+        Game.Use(Object.FindObjectOfType<NoteBookNotePickup>());
         research.LearnItemNetworked(ItemManager.GetItemByName("SteeringWheel"), player.steamID);
         research.ResearchBlueprint(ItemManager.GetItemByName("Blueprint_Sail"));
         ComponentManager<QuestItemManager>.Value.AddQuestItemsNetworked(true, new QuestItem(QuestItemManager.GetSOQuestItemFromType(QuestItemType.Tangaroa_Token), 2));
-        player.PickupScript.PickupItemByType(Object.FindObjectOfType<NoteBookNotePickup>());
 
-        foreach ((string notification, string text) in new[] { ("Research", "SteeringWheel"), ("ResearchBlueprint", "Sail"), ("QuestItem", "2x Token"), ("NoteBookNote", null) })
+        foreach ((string notification, string text) in new[] { ("NoteBookNote", null), ("Research", "SteeringWheel"), ("ResearchBlueprint", "Sail"), ("QuestItem", "2x Token") })
         {
             Game.Frames(4);
             Notification shown = manager.GetComponentsInChildren<Notification>().Single(n => n.active);

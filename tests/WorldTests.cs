@@ -8,16 +8,16 @@ public class WorldTests
 
     private static TreasurePoint[] TreasuresOf(Landmark landmark) => landmark.GetComponentsInChildren<TreasurePoint>();
 
-    private static Landmark Load()
+    private static Landmark Load(GameMode mode = GameMode.Normal)
     {
-        Game.Load(Scenes.MainScene);
+        Game.Load(Scenes.MainScene, mode: mode);
         return WorldManager.AllLandmarks.Single();
     }
 
-    /// <summary>Loads the game, sails the raft beside the landmark and waits for it to spawn.</summary>
-    private static Landmark AtTheLandmark(float wait = 0f)
+    /// <summary>Loads the game (in a peaceful one the boars stay tame), sails the raft beside the landmark and waits for it to spawn.</summary>
+    private static Landmark AtTheLandmark(float wait = 0f, GameMode mode = GameMode.Normal)
     {
-        Landmark landmark = Load();
+        Landmark landmark = Load(mode);
         Game.Seconds(wait);
         Game.SailToTheLandmarkOrNearestChunkPoint(ComponentManager<Raft>.Value.transform);
         Assert.True(Within(2.1f, () => landmark.isSpawned));
@@ -37,7 +37,7 @@ public class WorldTests
     [Fact]
     public void ALandmarkSpawnsNearTheRaftIsRemovedBehindItAndResetsWhenItSpawnsAgain()
     {
-        Landmark landmark = Load();
+        Landmark landmark = Load(GameMode.Peaceful);
         Transform raft = ComponentManager<Raft>.Value.transform;
         Game.SailToTheLandmarkOrNearestChunkPoint(raft);
         Assert.True(Within(2.1f, () => landmark.isSpawned));
@@ -48,7 +48,9 @@ public class WorldTests
         Assert.All(treasures, t => Assert.True(t.IsBuried));
 
         PickupItem barrel = landmark.transform.Find("Barrel").GetComponent<PickupItem>();
-        Player.PickupScript.PickupItem(barrel);
+        Player.transform.SetParent(null);
+        Player.transform.position = barrel.transform.position + new Vector3(0f, 0.9f, 1.5f);
+        Game.Use(barrel);
         Assert.Equal(3, Player.Inventory.GetItemCount("Plank"));
         Assert.False(barrel.gameObject.activeSelf);
 
@@ -68,7 +70,7 @@ public class WorldTests
     [Fact]
     public void ALandmarksSpawnersSpawnOnResetRepeatingAndByQuestAndItIsSavedAndRestoredWithTheWorld()
     {
-        Landmark landmark = Load();
+        Landmark landmark = Load(GameMode.Peaceful);
         Transform raft = ComponentManager<Raft>.Value.transform;
         Game.SailToTheLandmarkOrNearestChunkPoint(raft);
         Assert.True(Within(2.1f, () => landmark.isSpawned));
@@ -87,7 +89,8 @@ public class WorldTests
         Assert.All(spawners, s => Assert.Equal(AI_NetworkBehaviourType.Boar, s.spawnedEntityBehaviour.behaviourType));
 
         PickupItem barrel = landmark.transform.Find("Barrel").GetComponent<PickupItem>();
-        Player.PickupScript.PickupItem(barrel);
+        Player.transform.position = barrel.transform.position + new Vector3(0f, 0.9f, 1.5f);
+        Game.Use(barrel);
         Vector3 position = landmark.transform.position;
         Vector3[] treasures = TreasuresOf(landmark).Select(t => t.transform.position).ToArray();
         SaveAndLoad.CurrentGameFileName = "Landmark world";
@@ -176,7 +179,7 @@ public class WorldTests
         Assert.Equal(excavations + 1, AchievementHandler.Stat_player_excevations_treasure);
         Assert.True(Steamworks.SteamUserStats.GetStat("stat_player_excevations_treasure", out int stored) && stored == excavations + 1);
         Assert.Equal(49, Player.Inventory.GetSelectedHotbarSlot().itemInstance.Uses);
-        Player.PickupScript.PickupItem(treasure.pickupNetworked.PickupItem);
+        Game.Use(treasure.pickupNetworked.PickupItem);
         Assert.Equal(3, Player.Inventory.GetItemCount("Plank"));
         Assert.Empty(Game.Errors);
     }
@@ -348,20 +351,16 @@ public class WorldTests
     [Fact]
     public void AWrongKeypadCodeIsRefusedAndTheRightOneOpensTheDoor()
     {
-        Landmark landmark = AtTheLandmark();
+        Landmark landmark = AtTheLandmark(mode: GameMode.Peaceful);
         Keypad keypad = landmark.GetComponentInChildren<Keypad>();
         Transform door = landmark.transform.Find("Door");
         Player.transform.SetParent(null);
+        Player.transform.position = keypad.transform.TransformPoint(new Vector3(1f, -0.3f, 0f));
         void Enter(string code)
         {
-            Player.transform.position = keypad.transform.position + Vector3.right;
             foreach (char digit in code)
             {
-                Input.SetKey(KeyCode.E, true);
-                Game.Frames(1);
-                keypad.transform.Find("Button" + digit).GetComponent<InteractableButton_Networked>().OnIsRayed();
-                Input.SetKey(KeyCode.E, false);
-                Game.Frames(1);
+                Game.Use(keypad.transform.Find("Button" + digit));
             }
         }
         Enter("9");
