@@ -83,6 +83,14 @@ public static partial class Scenes
         DamageArea_Tick thorns = Add<DamageArea_Tick>(landmark.transform, "Thorns").Set("boundsType", EnvironmentProbeBoundsType.Box);
         thorns.transform.localPosition = new Vector3(-10f, 2f, -10f);
         thorns.transform.localScale = new Vector3(4f, 4f, 4f);
+        GameObject towerLight = Child(landmark.transform, "RadioTowerLight");
+        towerLight.SetActive(false);
+        RadarLandmark tower = Add<RadarLandmark>(landmark.transform, "RadioTower").Set("radioTowerLight", towerLight);
+        tower.transform.localPosition = new Vector3(-4f, 3f, -10f);
+        tower.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
+        BoxCollider towerTrigger = tower.gameObject.AddComponent<BoxCollider>();
+        towerTrigger.isTrigger = true;
+        towerTrigger.size = new Vector3(4f, 4f, 4f);
         LandmarkAchievement achievement = Add<LandmarkAchievement>(landmark.transform, "Achievement");
         achievement.checkDistance = 20f;
         achievement.achievementType = AchievementType.ach_radiotower;

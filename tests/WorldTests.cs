@@ -80,10 +80,10 @@ public class WorldTests
         Assert.True(Within(5.1f, () => spawners[1].spawnedEntityBehaviour != null));
         Game.Seconds(1.1f);
         Assert.Null(spawners[2].spawnedEntityBehaviour);
-        QuestProgressTracker.FinishQuestRPC(QuestType.RadioTowerReached);
+        Player.transform.SetParent(null);
+        Player.transform.position = landmark.transform.Find("RadioTower").position;
         Assert.True(Within(1.1f, () => spawners[2].spawnedEntityBehaviour != null));
         Assert.Null(spawners[3].spawnedEntityBehaviour);
-        Player.transform.SetParent(null);
         Player.transform.position = spawners[3].transform.position;
         Assert.True(Within(0.1f, () => spawners[3].spawnedEntityBehaviour != null));
         Assert.All(spawners, s => Assert.Equal(AI_NetworkBehaviourType.Boar, s.spawnedEntityBehaviour.behaviourType));

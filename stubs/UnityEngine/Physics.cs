@@ -244,8 +244,9 @@ namespace UnityEngine
             return Physics.Capsule(center, radius, height);
         }
 
-        // First pushes the controller out of any solid it overlaps, the shortest way; then moves axis by axis (up/down
-        // first), stopping at the face of any solid collider in the way; a blocked downward move grounds the controller.
+        // First lifts the controller out of any solid its feet are sunk in (whose top is not above its centre); then moves axis
+        // by axis (up/down first), stopping at the face of any solid collider in the way; a blocked downward move grounds
+        // the controller. Other colliders it already overlaps do not block.
         public void Move(Vector3 motion)
         {
             if (!enabled)
@@ -258,9 +259,13 @@ namespace UnityEngine
                 .Where(c => !c.transform.IsChildOf(transform) && !(c is CharacterController) && !Physics.Ignored(this, c)).ToList();
             foreach (Collider solid in solids)
             {
-                Vector3 push = Physics.Depenetration(box, solid.bounds);
-                moved += push;
-                box.center += push;
+                Bounds other = solid.bounds;
+                if (other.max.y <= box.center.y && other.max.y > box.min.y + 1e-4f && Physics.OverlapsBeside(box, other, 1))
+                {
+                    Vector3 lift = Vector3.up * (other.max.y - box.min.y);
+                    moved += lift;
+                    box.center += lift;
+                }
             }
             List<(Collider, Vector3)> hits = new List<(Collider, Vector3)>();
             isGrounded = false;
@@ -667,23 +672,6 @@ namespace UnityEngine
             return true;
         }
 
-        // The shortest move along one axis that takes box a out of box b (zero when they only touch or are apart).
-        internal static Vector3 Depenetration(Bounds a, Bounds b)
-        {
-            int axis = -1;
-            float depth = float.MaxValue;
-            for (int i = 0; i < 3; i++)
-            {
-                float overlap = Math.Min(Axis(a.max, i), Axis(b.max, i)) - Math.Max(Axis(a.min, i), Axis(b.min, i));
-                if (overlap < depth)
-                {
-                    depth = overlap;
-                    axis = i;
-                }
-            }
-            return depth <= 1e-4f ? Vector3.zero : OnAxis(axis, Axis(a.center, axis) < Axis(b.center, axis) ? -depth : depth);
-        }
-
         internal static Bounds Capsule(Vector3 center, float radius, float height)
         {
             return new Bounds(center, new Vector3(radius * 2f, Math.Max(height, radius * 2f), radius * 2f));
@@ -766,13 +754,25 @@ namespace UnityEngine
                     {
                         continue;
                     }
-                    Vector3 push = Depenetration(own.bounds, other.bounds);
-                    if (push == Vector3.zero)
+                    Bounds a = own.bounds;
+                    Bounds b = other.bounds;
+                    int axis = -1;
+                    float depth = float.MaxValue;
+                    for (int i = 0; i < 3; i++)
+                    {
+                        float overlap = Math.Min(Axis(a.max, i), Axis(b.max, i)) - Math.Max(Axis(a.min, i), Axis(b.min, i));
+                        if (overlap < depth)
+                        {
+                            depth = overlap;
+                            axis = i;
+                        }
+                    }
+                    if (depth <= 1e-4f)
                     {
                         continue;
                     }
-                    Vector3 normal = push.normalized;
-                    body.transform.position += push;
+                    Vector3 normal = OnAxis(axis, Axis(a.center, axis) < Axis(b.center, axis) ? -1f : 1f);
+                    body.transform.position += normal * depth;
                     float into = Vector3.Dot(body.velocity, normal);
                     if (into < 0f)
                     {
