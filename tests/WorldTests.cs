@@ -130,18 +130,17 @@ public class WorldTests
     [Fact]
     public void ALoadedWorldWithTheCaravanIslandNoteGetsItsBlueprintResearched()
     {
-        Load();
-        SaveAndLoad.CurrentGameFileName = "Early access world";
-        ComponentManager<SaveAndLoad>.Value.SaveGame(false);
         Item_Base blueprint = ItemManager.GetItemByIndex(373);
         foreach (bool hasNote in new[] { false, true })
         {
-            Game.Reload();
-            Game.Frames(1);
+            Load();
             if (hasNote)
             {
                 ComponentManager<NoteBook>.Value.UnlockSpecificNoteWithUniqueNoteIndex(43, true, false);
             }
+            SaveAndLoad.CurrentGameFileName = "Early access world " + hasNote;
+            ComponentManager<SaveAndLoad>.Value.SaveGame(false);
+            Game.Reload();
             Game.Frames(10);
             Assert.Equal(hasNote, ComponentManager<Inventory_ResearchTable>.Value.HasBeenResearched(blueprint));
         }

@@ -11,4 +11,5 @@ public class RGD_Game
     public int shiftCount;
     public RGD[] behaviours;
     public RGD_Player player;
+    public RGD_NoteBook noteBook;
 }

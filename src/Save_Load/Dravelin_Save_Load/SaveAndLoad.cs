@@ -102,7 +102,8 @@ public class SaveAndLoad : MonoBehaviour
             objectIndexCounter = objectIndexCounter,
             shiftCount = ComponentManager<Network_Host>.Value.worldShiftManager.shiftCounter,
             behaviours = behaviours.Where(rgd => rgd != null).ToArray(),
-            player = new RGD_Player(localPlayer)
+            player = new RGD_Player(localPlayer),
+            noteBook = new RGD_NoteBook(ComponentManager<NoteBook>.Value)
         };
 
         string versionFolder = WorldPath + CurrentGameFileName + "/" + DateTime.Now.ToString("yyyyMMdd-HHmmss-fff") + "/";
@@ -162,6 +163,7 @@ public class SaveAndLoad : MonoBehaviour
         {
             loadedGame.player.RestorePlayer(network.GetLocalPlayer());
         }
+        loadedGame.noteBook?.RestoreNoteBook(ComponentManager<NoteBook>.Value);
 
         Helper.LogBuild("SaveAndLoad: restored " + loadedGame.behaviours.Length + " behaviours of " + CurrentGameFileName);
         loadedGame = null;
