@@ -15,6 +15,7 @@ public static partial class Scenes
         world.AddComponent<QuestProgressTracker>();
         world.AddComponent<WorldEventManager>();
         world.AddComponent<EarlyAccessBlueprintFixer>();
+        world.AddComponent<MissingQuestItemFixer>();
         ObjectSpawnerManager debris = Add<ObjectSpawnerManager>(world.transform, "ObjectSpawnerManager");
         debris.gameObject.AddComponent<FloatingObjectRotator>();
         debris.itemSpawner = new ObjectSpawner { spawnInterval = 2f, maxSpawnedObjects = 3, spawnables = new Randomizer { items = new[] { new RandomItem { obj = DebrisPrefab() } } } };
