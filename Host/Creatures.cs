@@ -173,7 +173,8 @@ public static partial class Scenes
         }
         machine.Set("tracksRenderer", Add<MeshRenderer>(machine.transform, "Tracks"));
         Transform states = machine.transform.Find("States");
-        machine.deadState = State<AI_State_Revive>(states, "Revive", ("reviveTimer", new TimerEventer(5f)), ("doneRevivingState", states.Find("Walk").GetComponent<AI_State>()));
+        machine.deadState = State<AI_State_Revive>(states, "Revive", ("reviveTimer", new TimerEventer(5f)), ("doneRevivingState", states.Find("Walk").GetComponent<AI_State>()),
+            ("pickupColliderToReset", Add<BoxCollider>(machine.transform, "PickupCollider")));
         return bot;
     }
 

@@ -118,7 +118,7 @@ public static partial class Scenes
             TriggerSpawner(spawners.transform, 8, AI_NetworkBehaviourType.ButlerBot, new Vector3(12f, 1f, -18f)),
             TriggerSpawner(spawners.transform, 9, AI_NetworkBehaviourType.StoneBird, new Vector3(-18f, 1f, -10f)),
             TriggerSpawner(spawners.transform, 10, AI_NetworkBehaviourType.BugSwarm_Bee, new Vector3(18f, 1f, -9f)),
-            TriggerSpawner(spawners.transform, 11, AI_NetworkBehaviourType.Shark, new Vector3(0f, -1f, -26f)),
+            TriggerSpawner(spawners.transform, 11, AI_NetworkBehaviourType.PufferFish, new Vector3(0f, -1f, -26f)),
             TriggerSpawner(spawners.transform, 12, AI_NetworkBehaviourType.MamaBear, new Vector3(0f, 1f, 26f)),
         };
         GameObject cave = Child(landmark.transform, "MamaBearCave");

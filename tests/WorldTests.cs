@@ -110,20 +110,32 @@ public class WorldTests
     }
 
     [Fact]
-    public void EachCreatureAtTheLandmarksEdgesAppearsWhenThePlayerWalksUpToItsSpot()
+    public void EachCreatureAtTheLandmarksEdgesAppearsWhenThePlayerWalksUpToItsSpotAndIsRestoredOnceWithTheWorld()
     {
-        Landmark landmark = AtTheLandmark();
+        Landmark landmark = AtTheLandmark(mode: GameMode.Peaceful);
         Player.transform.SetParent(null);
         LandmarkEntitySpawner[] spawners = landmark.spawners.Where(s => s.spawnerIndex > 4).ToArray();
         foreach (LandmarkEntitySpawner spawner in spawners)
         {
             Assert.Null(spawner.spawnedEntityBehaviour);
-            Player.transform.position = spawner.transform.position;
-            Assert.True(Within(0.1f, () => spawner.spawnedEntityBehaviour != null));
+            Vector3 inward = landmark.transform.position - spawner.transform.position;
+            inward.y = 0f;
+            Player.transform.position = spawner.transform.position + inward.normalized * 5f + Vector3.up * (landmark.transform.position.y + 1.9f - spawner.transform.position.y);
+            Game.AimAt(spawner);
+            Input.SetKey(KeyCode.W, true);
+            Assert.True(Within(3f, () => spawner.spawnedEntityBehaviour != null));
+            Input.SetKey(KeyCode.W, false);
         }
-        AI_NetworkBehaviourType[] creatures = { AI_NetworkBehaviourType.Bear, AI_NetworkBehaviourType.Rat, AI_NetworkBehaviourType.Chicken, AI_NetworkBehaviourType.ButlerBot, AI_NetworkBehaviourType.StoneBird, AI_NetworkBehaviourType.BugSwarm_Bee, AI_NetworkBehaviourType.Shark, AI_NetworkBehaviourType.MamaBear };
+        AI_NetworkBehaviourType[] creatures = { AI_NetworkBehaviourType.Bear, AI_NetworkBehaviourType.Rat, AI_NetworkBehaviourType.Chicken, AI_NetworkBehaviourType.ButlerBot, AI_NetworkBehaviourType.StoneBird, AI_NetworkBehaviourType.BugSwarm_Bee, AI_NetworkBehaviourType.PufferFish, AI_NetworkBehaviourType.MamaBear };
         Assert.Equal(creatures, spawners.Select(s => s.spawnedEntityBehaviour.behaviourType));
         Game.Seconds(3f);
+        SaveAndLoad.CurrentGameFileName = "Creature world";
+        ComponentManager<SaveAndLoad>.Value.SaveGame(false);
+        Game.Reload();
+        Game.Seconds(1f);
+        Assert.Equal(creatures, WorldManager.AllLandmarks.Single().spawners.Where(s => s.spawnerIndex > 4).Select(s => s.spawnedEntityBehaviour.behaviourType));
+        AI_NetworkBehaviour[] restored = Object.FindObjectsOfType<AI_NetworkBehaviour>();
+        Assert.Equal(restored.Length, restored.Select(a => a.ObjectIndex).Distinct().Count());
         Assert.Empty(Game.Errors);
     }
 

@@ -13,10 +13,15 @@ public class AI_StateMachine_MamaBear : AI_StateMachine_Bear
 
 	private ParticleSystem berryParticleSystem;
 
+	public override void Awake()
+	{
+		base.Awake();
+		FindObjectOfInterests();
+	}
+
 	public override void Start()
 	{
 		base.Start();
-		FindObjectOfInterests();
 		if (Dravelin_Network.IsHost)
 		{
 			Quest questByType = QuestProgressTracker.GetQuestByType(QuestType.MamaBearLurePlaced);
