@@ -196,7 +196,7 @@ public class WorldTests
     }
 
     [Fact]
-    public void TheRegionTheWeatherTheSeaTheDayCounterAndTheLightsFollowWhereAndWhenThePlayerIs()
+    public void TheRegionTheWeatherTheSeaTheDayCounterAndTheLightsFollowWhereAndWhenThePlayerIsAndTheWeatherGoesOnInALoadedGame()
     {
         Landmark landmark = Load();
         Transform raft = ComponentManager<Raft>.Value.transform;
@@ -232,6 +232,18 @@ public class WorldTests
         Game.Seconds(6f);
         Assert.Equal(1, WorldManager.DayCounter);
         Assert.Equal(1f, lamp.intensity);
+
+        SaveAndLoad.CurrentGameFileName = "Weather world";
+        ComponentManager<SaveAndLoad>.Value.SaveGame(false);
+        Game.Reload();
+        Game.Seconds(1f);
+        weather = ComponentManager<WeatherManager>.Value;
+        Assert.Equal(UniqueWeatherType.Storm, weather.GetCurrentWeatherType());
+        Game.Seconds(5f);
+        Assert.Equal(12f / 14f, WaterRoughnessManager.Roughness, 2);
+        Assert.True(Within(30f, () => weather.GetCurrentWeatherType() == UniqueWeatherType.Calm));
+        Game.Seconds(5f);
+        Assert.Equal(2f / 14f, WaterRoughnessManager.Roughness, 2);
         Assert.Empty(Game.Errors);
     }
 

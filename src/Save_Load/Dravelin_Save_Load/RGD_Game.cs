@@ -12,4 +12,5 @@ public class RGD_Game
     public RGD[] behaviours;
     public RGD_Player player;
     public RGD_NoteBook noteBook;
+    public string weather;
 }

@@ -103,7 +103,8 @@ public class SaveAndLoad : MonoBehaviour
             shiftCount = ComponentManager<Network_Host>.Value.worldShiftManager.shiftCounter,
             behaviours = behaviours.Where(rgd => rgd != null).ToArray(),
             player = new RGD_Player(localPlayer),
-            noteBook = new RGD_NoteBook(ComponentManager<NoteBook>.Value)
+            noteBook = new RGD_NoteBook(ComponentManager<NoteBook>.Value),
+            weather = ComponentManager<WeatherManager>.Value?.GetCurrentWeather()?.name
         };
 
         string versionFolder = WorldPath + CurrentGameFileName + "/" + DateTime.Now.ToString("yyyyMMdd-HHmmss-fff") + "/";
@@ -164,6 +165,10 @@ public class SaveAndLoad : MonoBehaviour
             loadedGame.player.RestorePlayer(network.GetLocalPlayer());
         }
         loadedGame.noteBook?.RestoreNoteBook(ComponentManager<NoteBook>.Value);
+        if (loadedGame.weather != null)
+        {
+            ComponentManager<WeatherManager>.Value.SetWeather(loadedGame.weather, true);
+        }
 
         Helper.LogBuild("SaveAndLoad: restored " + loadedGame.behaviours.Length + " behaviours of " + CurrentGameFileName);
         loadedGame = null;
