@@ -342,6 +342,7 @@ public static partial class Scenes
         crate.transform.position = new Vector3(0f, 1f, -40f);
         crate.AddComponent<Rigidbody>().isKinematic = true;
         Carry carry = crate.AddComponent<Carry>().Set("colliders", new Collider[] { crate.AddComponent<BoxCollider>() });
+        crate.AddComponent<RaycastInteractable>();
         Carry_Item item = crate.AddComponent<Carry_Item>().Set("objectToParent", crate.transform).Set("sceneObjectIndex", 9001u);
         item.carryScript = carry;
     }
