@@ -359,6 +359,7 @@ public static partial class Scenes
         crate.AddComponent<Rigidbody>().isKinematic = true;
         crate.AddComponent<RaycastInteractable>();
         Carry carry = crate.AddComponent<Carry>().Set("colliders", new Collider[] { crate.AddComponent<BoxCollider>() });
+        crate.AddComponent<RaycastInteractable>();
         Carry_Item item = crate.AddComponent<Carry_Item>().Set("objectToParent", crate.transform).Set("sceneObjectIndex", 9001u);
         item.carryScript = carry;
     }

@@ -15,6 +15,7 @@ public static partial class Scenes
         world.AddComponent<QuestProgressTracker>();
         world.AddComponent<WorldEventManager>();
         world.AddComponent<EarlyAccessBlueprintFixer>();
+        world.AddComponent<MissingQuestItemFixer>();
         ObjectSpawnerManager debris = Add<ObjectSpawnerManager>(world.transform, "ObjectSpawnerManager");
         debris.gameObject.AddComponent<FloatingObjectRotator>();
         debris.itemSpawner = new ObjectSpawner { spawnInterval = 2f, maxSpawnedObjects = 3, spawnables = new Randomizer { items = new[] { new RandomItem { obj = DebrisPrefab() } } } };
@@ -83,6 +84,14 @@ public static partial class Scenes
         DamageArea_Tick thorns = Add<DamageArea_Tick>(landmark.transform, "Thorns").Set("boundsType", EnvironmentProbeBoundsType.Box).Set("debuff", BuffManager.GetBuffFromIndex(2));
         thorns.transform.localPosition = new Vector3(-10f, 2f, -10f);
         thorns.transform.localScale = new Vector3(4f, 4f, 4f);
+        GameObject towerLight = Child(landmark.transform, "RadioTowerLight");
+        towerLight.SetActive(false);
+        RadarLandmark tower = Add<RadarLandmark>(landmark.transform, "RadioTower").Set("radioTowerLight", towerLight);
+        tower.transform.localPosition = new Vector3(-4f, 3f, -10f);
+        tower.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
+        BoxCollider towerTrigger = tower.gameObject.AddComponent<BoxCollider>();
+        towerTrigger.isTrigger = true;
+        towerTrigger.size = new Vector3(4f, 4f, 4f);
         LandmarkAchievement achievement = Add<LandmarkAchievement>(landmark.transform, "Achievement");
         achievement.checkDistance = 20f;
         achievement.achievementType = AchievementType.ach_radiotower;
@@ -109,7 +118,7 @@ public static partial class Scenes
             TriggerSpawner(spawners.transform, 8, AI_NetworkBehaviourType.ButlerBot, new Vector3(12f, 1f, -18f)),
             TriggerSpawner(spawners.transform, 9, AI_NetworkBehaviourType.StoneBird, new Vector3(-18f, 1f, -10f)),
             TriggerSpawner(spawners.transform, 10, AI_NetworkBehaviourType.BugSwarm_Bee, new Vector3(18f, 1f, -9f)),
-            TriggerSpawner(spawners.transform, 11, AI_NetworkBehaviourType.Shark, new Vector3(0f, -1f, -26f)),
+            TriggerSpawner(spawners.transform, 11, AI_NetworkBehaviourType.PufferFish, new Vector3(0f, -1f, -26f)),
             TriggerSpawner(spawners.transform, 12, AI_NetworkBehaviourType.MamaBear, new Vector3(0f, 1f, 26f)),
         };
         GameObject cave = Child(landmark.transform, "MamaBearCave");
@@ -193,11 +202,11 @@ public static partial class Scenes
         door.Set("objectStates", new[] { Child(door.transform, "Closed"), Child(door.transform, "Open") });
         door.gameObject.AddComponent<LandmarkItem_Quest>().connectedBehaviourID = door;
         Keypad keypad = Add<Keypad>(landmark, "Keypad");
-        keypad.transform.localPosition = new Vector3(6f, 1.5f, 0f);
+        keypad.transform.localPosition = new Vector3(6f, 2.2f, 0f);
         keypad.Set("codeTextMesh", Add<TMPro.TextMeshPro>(keypad.transform, "Code")).Set("correctString", "1234").Set("errorTerm", "Wrong").Set("successTerm", "Right");
         for (int i = 0; i < 10; i++)
         {
-            Add<InteractableButton_Networked>(keypad.transform, "Button" + i).buttonIndex = i;
+            Buttons(keypad.transform, (i, new Vector3(0f, i == 0 ? -0.6f : -0.2f * ((i - 1) / 3), i == 0 ? 0f : 0.2f * ((i - 1) % 3 - 1))));
         }
         keypad.gameObject.AddComponent<LandmarkItem_Keypad>().connectedBehaviourID = keypad;
         keypad.gameObject.AddComponent<KeypadCompleteInteractQuest>().Set("connectedKeypad", keypad).Set("questEventBase", door);
@@ -238,7 +247,8 @@ public static partial class Scenes
         pickup.spawnType = spawnType;
         YieldHandler yield = pickup.gameObject.AddComponent<YieldHandler>();
         yield.Set("yieldAsset", new[] { new Cost { item = Resources.Load<Item_Base>("IItems/Plank"), amount = 3 } });
-        PickupItem item = pickup.gameObject.AddComponent<PickupItem>();
+        PickupItem item = Usable(pickup.gameObject.AddComponent<PickupItem>(), new Vector3(0.6f, 0.6f, 0.6f));
+        item.GetComponent<BoxCollider>().isTrigger = true;
         item.networkID = pickup;
         item.yieldHandler = yield;
         return pickup;

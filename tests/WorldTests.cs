@@ -14,7 +14,7 @@ public class WorldTests
         return WorldManager.AllLandmarks.Single();
     }
 
-    /// <summary>Loads the game, sails the raft beside the landmark and waits for it to spawn.</summary>
+    /// <summary>Loads the game (in a peaceful one the boars stay tame), sails the raft beside the landmark and waits for it to spawn.</summary>
     private static Landmark AtTheLandmark(float wait = 0f, GameMode mode = GameMode.Normal)
     {
         Landmark landmark = Load(mode);
@@ -37,7 +37,7 @@ public class WorldTests
     [Fact]
     public void ALandmarkSpawnsNearTheRaftIsRemovedBehindItAndResetsWhenItSpawnsAgain()
     {
-        Landmark landmark = Load();
+        Landmark landmark = Load(GameMode.Peaceful);
         Transform raft = ComponentManager<Raft>.Value.transform;
         Game.SailToTheLandmarkOrNearestChunkPoint(raft);
         Assert.True(Within(2.1f, () => landmark.isSpawned));
@@ -48,7 +48,9 @@ public class WorldTests
         Assert.All(treasures, t => Assert.True(t.IsBuried));
 
         PickupItem barrel = landmark.transform.Find("Barrel").GetComponent<PickupItem>();
-        Player.PickupScript.PickupItem(barrel);
+        Player.transform.SetParent(null);
+        Player.transform.position = barrel.transform.position + new Vector3(0f, 0.9f, 1.5f);
+        Game.Use(barrel);
         Assert.Equal(3, Player.Inventory.GetItemCount("Plank"));
         Assert.False(barrel.gameObject.activeSelf);
 
@@ -68,7 +70,7 @@ public class WorldTests
     [Fact]
     public void ALandmarksSpawnersSpawnOnResetRepeatingAndByQuestAndItIsSavedAndRestoredWithTheWorld()
     {
-        Landmark landmark = Load();
+        Landmark landmark = Load(GameMode.Peaceful);
         Transform raft = ComponentManager<Raft>.Value.transform;
         Game.SailToTheLandmarkOrNearestChunkPoint(raft);
         Assert.True(Within(2.1f, () => landmark.isSpawned));
@@ -78,16 +80,17 @@ public class WorldTests
         Assert.True(Within(5.1f, () => spawners[1].spawnedEntityBehaviour != null));
         Game.Seconds(1.1f);
         Assert.Null(spawners[2].spawnedEntityBehaviour);
-        QuestProgressTracker.FinishQuestRPC(QuestType.RadioTowerReached);
+        Player.transform.SetParent(null);
+        Player.transform.position = landmark.transform.Find("RadioTower").position;
         Assert.True(Within(1.1f, () => spawners[2].spawnedEntityBehaviour != null));
         Assert.Null(spawners[3].spawnedEntityBehaviour);
-        Player.transform.SetParent(null);
         Player.transform.position = spawners[3].transform.position;
         Assert.True(Within(0.1f, () => spawners[3].spawnedEntityBehaviour != null));
         Assert.All(spawners, s => Assert.Equal(AI_NetworkBehaviourType.Boar, s.spawnedEntityBehaviour.behaviourType));
 
         PickupItem barrel = landmark.transform.Find("Barrel").GetComponent<PickupItem>();
-        Player.PickupScript.PickupItem(barrel);
+        Player.transform.position = barrel.transform.position + new Vector3(0f, 0.9f, 1.5f);
+        Game.Use(barrel);
         Vector3 position = landmark.transform.position;
         Vector3[] treasures = TreasuresOf(landmark).Select(t => t.transform.position).ToArray();
         SaveAndLoad.CurrentGameFileName = "Landmark world";
@@ -107,38 +110,49 @@ public class WorldTests
     }
 
     [Fact]
-    public void EachCreatureAtTheLandmarksEdgesAppearsWhenThePlayerWalksUpToItsSpot()
+    public void EachCreatureAtTheLandmarksEdgesAppearsWhenThePlayerWalksUpToItsSpotAndIsRestoredOnceWithTheWorld()
     {
-        Landmark landmark = AtTheLandmark();
+        Landmark landmark = AtTheLandmark(mode: GameMode.Peaceful);
         Player.transform.SetParent(null);
         LandmarkEntitySpawner[] spawners = landmark.spawners.Where(s => s.spawnerIndex > 4).ToArray();
         foreach (LandmarkEntitySpawner spawner in spawners)
         {
             Assert.Null(spawner.spawnedEntityBehaviour);
-            Player.transform.position = spawner.transform.position;
-            Assert.True(Within(0.1f, () => spawner.spawnedEntityBehaviour != null));
+            Vector3 inward = landmark.transform.position - spawner.transform.position;
+            inward.y = 0f;
+            Player.transform.position = spawner.transform.position + inward.normalized * 5f + Vector3.up * (landmark.transform.position.y + 1.9f - spawner.transform.position.y);
+            Game.AimAt(spawner);
+            Input.SetKey(KeyCode.W, true);
+            Assert.True(Within(3f, () => spawner.spawnedEntityBehaviour != null));
+            Input.SetKey(KeyCode.W, false);
         }
-        AI_NetworkBehaviourType[] creatures = { AI_NetworkBehaviourType.Bear, AI_NetworkBehaviourType.Rat, AI_NetworkBehaviourType.Chicken, AI_NetworkBehaviourType.ButlerBot, AI_NetworkBehaviourType.StoneBird, AI_NetworkBehaviourType.BugSwarm_Bee, AI_NetworkBehaviourType.Shark, AI_NetworkBehaviourType.MamaBear };
+        AI_NetworkBehaviourType[] creatures = { AI_NetworkBehaviourType.Bear, AI_NetworkBehaviourType.Rat, AI_NetworkBehaviourType.Chicken, AI_NetworkBehaviourType.ButlerBot, AI_NetworkBehaviourType.StoneBird, AI_NetworkBehaviourType.BugSwarm_Bee, AI_NetworkBehaviourType.PufferFish, AI_NetworkBehaviourType.MamaBear };
         Assert.Equal(creatures, spawners.Select(s => s.spawnedEntityBehaviour.behaviourType));
         Game.Seconds(3f);
+        SaveAndLoad.CurrentGameFileName = "Creature world";
+        ComponentManager<SaveAndLoad>.Value.SaveGame(false);
+        Game.Reload();
+        Game.Seconds(1f);
+        Assert.Equal(creatures, WorldManager.AllLandmarks.Single().spawners.Where(s => s.spawnerIndex > 4).Select(s => s.spawnedEntityBehaviour.behaviourType));
+        AI_NetworkBehaviour[] restored = Object.FindObjectsOfType<AI_NetworkBehaviour>();
+        Assert.Equal(restored.Length, restored.Select(a => a.ObjectIndex).Distinct().Count());
         Assert.Empty(Game.Errors);
     }
 
     [Fact]
     public void ALoadedWorldWithTheCaravanIslandNoteGetsItsBlueprintResearched()
     {
-        Load();
-        SaveAndLoad.CurrentGameFileName = "Early access world";
-        ComponentManager<SaveAndLoad>.Value.SaveGame(false);
         Item_Base blueprint = ItemManager.GetItemByIndex(373);
         foreach (bool hasNote in new[] { false, true })
         {
-            Game.Reload();
-            Game.Frames(1);
+            Load();
             if (hasNote)
             {
                 ComponentManager<NoteBook>.Value.UnlockSpecificNoteWithUniqueNoteIndex(43, true, false);
             }
+            SaveAndLoad.CurrentGameFileName = "Early access world " + hasNote;
+            ComponentManager<SaveAndLoad>.Value.SaveGame(false);
+            Game.Reload();
             Game.Frames(10);
             Assert.Equal(hasNote, ComponentManager<Inventory_ResearchTable>.Value.HasBeenResearched(blueprint));
         }
@@ -175,13 +189,13 @@ public class WorldTests
         Assert.Equal(excavations + 1, AchievementHandler.Stat_player_excevations_treasure);
         Assert.True(Steamworks.SteamUserStats.GetStat("stat_player_excevations_treasure", out int stored) && stored == excavations + 1);
         Assert.Equal(49, Player.Inventory.GetSelectedHotbarSlot().itemInstance.Uses);
-        Player.PickupScript.PickupItem(treasure.pickupNetworked.PickupItem);
+        Game.Use(treasure.pickupNetworked.PickupItem);
         Assert.Equal(3, Player.Inventory.GetItemCount("Plank"));
         Assert.Empty(Game.Errors);
     }
 
     [Fact]
-    public void TheRegionTheWeatherTheSeaTheDayCounterAndTheLightsFollowWhereAndWhenThePlayerIs()
+    public void TheRegionTheWeatherTheSeaTheDayCounterAndTheLightsFollowWhereAndWhenThePlayerIsAndTheWeatherGoesOnInALoadedGame()
     {
         Landmark landmark = Load();
         Transform raft = ComponentManager<Raft>.Value.transform;
@@ -217,6 +231,18 @@ public class WorldTests
         Game.Seconds(6f);
         Assert.Equal(1, WorldManager.DayCounter);
         Assert.Equal(1f, lamp.intensity);
+
+        SaveAndLoad.CurrentGameFileName = "Weather world";
+        ComponentManager<SaveAndLoad>.Value.SaveGame(false);
+        Game.Reload();
+        Game.Seconds(1f);
+        weather = ComponentManager<WeatherManager>.Value;
+        Assert.Equal(UniqueWeatherType.Storm, weather.GetCurrentWeatherType());
+        Game.Seconds(5f);
+        Assert.Equal(12f / 14f, WaterRoughnessManager.Roughness, 2);
+        Assert.True(Within(30f, () => weather.GetCurrentWeatherType() == UniqueWeatherType.Calm));
+        Game.Seconds(5f);
+        Assert.Equal(2f / 14f, WaterRoughnessManager.Roughness, 2);
         Assert.Empty(Game.Errors);
     }
 
@@ -347,20 +373,16 @@ public class WorldTests
     [Fact]
     public void AWrongKeypadCodeIsRefusedAndTheRightOneOpensTheDoor()
     {
-        Landmark landmark = AtTheLandmark();
+        Landmark landmark = AtTheLandmark(mode: GameMode.Peaceful);
         Keypad keypad = landmark.GetComponentInChildren<Keypad>();
         Transform door = landmark.transform.Find("Door");
         Player.transform.SetParent(null);
+        Player.transform.position = keypad.transform.TransformPoint(new Vector3(1f, -0.3f, 0f));
         void Enter(string code)
         {
-            Player.transform.position = keypad.transform.position + Vector3.right;
             foreach (char digit in code)
             {
-                Input.SetKey(KeyCode.E, true);
-                Game.Frames(1);
-                keypad.transform.Find("Button" + digit).GetComponent<InteractableButton_Networked>().OnIsRayed();
-                Input.SetKey(KeyCode.E, false);
-                Game.Frames(1);
+                Game.Use(keypad.transform.Find("Button" + digit));
             }
         }
         Enter("9");

@@ -244,8 +244,9 @@ namespace UnityEngine
             return Physics.Capsule(center, radius, height);
         }
 
-        // Moves axis by axis (up/down first), stopping at the face of any solid collider in the way;
-        // a blocked downward move grounds the controller. Colliders it already overlaps do not block.
+        // First lifts the controller out of any solid its feet are sunk in (whose top is not above its centre); then moves axis
+        // by axis (up/down first), stopping at the face of any solid collider in the way; a blocked downward move grounds
+        // the controller. Other colliders it already overlaps do not block.
         public void Move(Vector3 motion)
         {
             if (!enabled)
@@ -256,6 +257,16 @@ namespace UnityEngine
             Vector3 moved = Vector3.zero;
             List<Collider> solids = Physics.Live(~0, QueryTriggerInteraction.Ignore)
                 .Where(c => !c.transform.IsChildOf(transform) && !(c is CharacterController) && !Physics.Ignored(this, c)).ToList();
+            foreach (Collider solid in solids)
+            {
+                Bounds other = solid.bounds;
+                if (other.max.y <= box.center.y && other.max.y > box.min.y + 1e-4f && Physics.OverlapsBeside(box, other, 1))
+                {
+                    Vector3 lift = Vector3.up * (other.max.y - box.min.y);
+                    moved += lift;
+                    box.center += lift;
+                }
+            }
             List<(Collider, Vector3)> hits = new List<(Collider, Vector3)>();
             isGrounded = false;
             foreach (int axis in new[] { 1, 0, 2 })
