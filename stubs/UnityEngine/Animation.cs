@@ -50,6 +50,7 @@ namespace UnityEngine
         private readonly List<string> layers = new List<string> { "Base Layer" };
         private readonly Dictionary<int, float> layerWeights = new Dictionary<int, float>();
         private readonly Dictionary<int, (string name, float start)> states = new Dictionary<int, (string, float)>();
+        private readonly HashSet<string> triggers = new HashSet<string>();
         private List<(string state, int layer, (string parameter, object value)[] conditions)> transitions = new List<(string, int, (string, object)[])>();
 
         public float speed = 1f;
@@ -99,9 +100,10 @@ namespace UnityEngine
             Transition();
         }
 
-        // No transitions consume a trigger: it stays set (GetBool is true) until ResetTrigger.
+        // A trigger stays set (GetBool is true) until ResetTrigger or until a host-tied transition that it fires consumes it.
         public void SetTrigger(string name)
         {
+            triggers.Add(name);
             values[name] = true;
             Transition();
         }
@@ -154,11 +156,16 @@ namespace UnityEngine
             {
                 bool holds = conditions.All(c => values.TryGetValue(c.parameter, out object value) && Equals(value, c.value));
                 bool current = states.TryGetValue(layer, out (string name, float start) playing) && playing.name == state;
-                if (holds && !current)
+                bool byTrigger = conditions.Any(c => triggers.Contains(c.parameter));
+                if (holds && (!current || byTrigger))
                 {
                     Play(state, layer);
+                    foreach ((string parameter, object value) condition in conditions.Where(c => triggers.Contains(c.parameter)))
+                    {
+                        values[condition.parameter] = false;
+                    }
                 }
-                else if (!holds && current)
+                else if (!holds && current && !byTrigger)
                 {
                     states.Remove(layer);
                 }
