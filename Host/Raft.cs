@@ -51,6 +51,8 @@ public static partial class Scenes
         anchor.Set("waterFloat", anchor.gameObject.AddComponent<WaterFloatDravelin2>().Set("setToSurface", false));
         Anchor_Throwable throwable = Add<Anchor_Throwable>(player.transform, "AnchorThrowable").Set("anchorPrefab", anchor);
         throwable.anchorParent = throwable.transform;
+        ItemInHand<Axe>(player, "Axe");
+        ItemInHand<Paddle>(player, "Paddle");
     }
 
     /// <summary>The blocks BlockCreator builds, the foundation first.</summary>
@@ -59,7 +61,7 @@ public static partial class Scenes
         return blockPrefabs ??= new[]
         {
             Foundation(), Sail(), StationaryAnchor(), ThrowableAnchorStand(), SteeringWheel(), MotorWheel(), EngineControls(),
-            CookingStand<CookingStand>("CookingStand", "Raw_Mackerel"), CookingStand<CookingStand_Purifier>("PurifierStand", "Cup_SaltWater"), CookingPot(),
+            CookingStand<CookingStand>("CookingStand", "Raw_Mackerel", "Raw_Potato", "Raw_Meat"), CookingStand<CookingStand_Purifier>("PurifierStand", "Cup_SaltWater"), CookingPot(),
             FuelTank(), PipeBlock(), BiofuelExtractor(), ElectricPurifier(), BatteryCharger(), Reciever(), Antenna(), ResearchTable(),
             Door(), Cupboard(), Storage(), Chair(), WetBrick(), Firework(), Scarecrow(), Sprinkler(), Cropplot(), Sign(),
             TikiPiece<TikiPole_Piece>("Tiki_Feet", 0).block, TikiPiece<TikiPole_Piece>("Tiki_Mid1", 1).block, TikiPiece<TikiPole_Piece>("Tiki_Mid2", 2).block, TikiHead(), TikiTotem(), Recipe(), BedPrefab(),
@@ -115,9 +117,7 @@ public static partial class Scenes
     private static Block MotorWheel()
     {
         Block block = BlockPrefab<Block>("MotorWheel", new Vector3(1f, 1f, 1.5f));
-        Tank tank = Part<Tank>(block, "FuelTank");
-        tank.maxCapacity = 50f;
-        tank.Set("messageReciever", block);
+        Tank tank = TankPart(block.transform, "FuelTank", block, FuelValue_FiltrationType.Fuel, 50f, "BioFuel");
         Part<MotorWheel>(block).Set("fuelTank", tank).Set("wheelTransform", Child(block.transform, "Wheel").transform);
         return block;
     }
@@ -132,7 +132,7 @@ public static partial class Scenes
         return block;
     }
 
-    private static Block CookingStand<T>(string item, string cookable) where T : CookingStand
+    private static Block CookingStand<T>(string item, params string[] cookables) where T : CookingStand
     {
         T stand = BlockPrefab<T>(item, new Vector3(1f, 1f, 1f));
         Part<RaycastInteractable>(stand);
@@ -142,10 +142,10 @@ public static partial class Scenes
         slot.gameObject.layer = LayerMask.NameToLayer("Item");
         slot.transform.localPosition = new Vector3(0f, 0.5f, 0f);
         slot.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.4f, 0.2f, 0.4f);
-        slot.Set("itemConnections", new List<CookItemConnection>
+        slot.Set("itemConnections", cookables.Select(cookable => new CookItemConnection
         {
-            new CookItemConnection { cookableItem = ItemAsset(cookable), rawItem = Child(slot.transform, "Raw"), cookedItem = Child(slot.transform, "Cooked") }
-        });
+            cookableItem = ItemAsset(cookable), rawItem = Child(slot.transform, cookable), cookedItem = Child(slot.transform, "Cooked" + cookable)
+        }).ToList());
         return stand;
     }
 
@@ -224,14 +224,17 @@ public static partial class Scenes
     private static Block BiofuelExtractor()
     {
         Block block = BlockPrefab<Block>("BiofuelExtractor", new Vector3(1f, 1f, 1f));
-        Placeable_Extractor extractor = Part<Placeable_Extractor>(block, "Extractor");
+        Placeable_BiofuelExtractor extractor = Part<Placeable_BiofuelExtractor>(block, "Extractor");
+        extractor.honeyTank = TankPart(extractor.transform, "Honey", extractor, FuelValue_FiltrationType.Organic, 5f, "Honey");
         extractor.processingTank = TankPart(extractor.transform, "Processing", extractor, FuelValue_FiltrationType.Organic, 20f, "Raw_Potato");
         extractor.outputTank = TankPart(extractor.transform, "Output", extractor, FuelValue_FiltrationType.Fuel, 1f);
         extractor.outputTank.harvestSetting = Tank.HarvestSetting.FULL;
         extractor.outputButton = Add<BlockButton>(extractor.transform, "OutputButton");
         extractor.itemTypeOnHarvest = ItemAsset("BioFuel");
         extractor.Set("outputCollider", extractor.outputButton.gameObject.AddComponent<BoxCollider>()).Set("emitter_processTank", Part<FMODUnity.StudioEventEmitter>(block))
-            .Set("fillContainer_processedResourceTank", Fill(extractor.transform, "OutputFill")).Set("fillContainer_processing", Fill(extractor.transform, "ProcessingFill"));
+            .Set("fillContainer_processedResourceTank", Fill(extractor.transform, "OutputFill")).Set("fillContainer_processing", Fill(extractor.transform, "ProcessingFill"))
+            .Set("fillContainer_honey", Fill(extractor.transform, "HoneyFill")).Set("smokeParticles", Part<ParticleSystem>(block, "Smoke"))
+            .Set("dripParticles", Part<ParticleSystem>(block, "Drip")).Set("emitter_drip", Part<FMODUnity.StudioEventEmitter>(block));
         return block;
     }
 

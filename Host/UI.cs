@@ -87,7 +87,14 @@ public static partial class Scenes
         menu.Set("buildPanel", panel.gameObject).Set("selectedBlockImage", Add<Image>(panel, "SelectedBlockImage"))
             .Set("selectedBlockName", UIText(panel, "SelectedBlockName")).Set("selectedBlockDescription", UIText(panel, "SelectedBlockDescription"))
             .Set("costColletionPanel", Costs(panel, "PanelCost", true)).Set("costColletionCursor", Costs(menu.transform, "CursorCost", false));
-        foreach ((string category, string[] blocks) in new[] { ("Foundations", new[] { "Foundation" }), ("Navigation", new[] { "Sail", "SteeringWheel" }) })
+        foreach ((string category, string[] blocks) in new[]
+        {
+            ("Foundations", new[] { "Foundation" }),
+            ("Navigation", new[] { "Sail", "SteeringWheel", "Anchor_Stationary", "Anchor_Throwable", "MotorWheel", "EngineControls", "Reciever", "Antenna" }),
+            ("FoodWater", new[] { "CookingStand", "CookingPot", "PurifierStand", "ElectricPurifier", "Cropplot", "Sprinkler", "Scarecrow", "Birdsnest" }),
+            ("Mechanics", new[] { "FuelTank", "BiofuelExtractor", "Pipe", "BatteryCharger", "ZiplineBase" }),
+            ("Other", new[] { "ResearchTable", "Door", "Cupboard", "Storage_Small", "Chair", "Bed", "Sign", "Lantern" })
+        })
         {
             BuildMenuItem_SelectMainCategory main = Add<BuildMenuItem_SelectMainCategory>(panel, category);
             GameObject row = Child(main.transform, "Blocks");

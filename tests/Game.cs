@@ -3,6 +3,7 @@ using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -105,10 +106,20 @@ public static class Game
     /// aims, and lets the mouse rest once the view has settled on it.</summary>
     public static void AimAt(Component target)
     {
+        Collider collider = target.GetComponent<Collider>();
+        AimAt(() => collider != null ? collider.bounds.center : target.transform.position);
+    }
+
+    /// <summary>Turns the local player's view onto the point with the mouse axes.</summary>
+    public static void AimAt(Vector3 point)
+    {
+        AimAt(() => point);
+    }
+
+    private static void AimAt(Func<Vector3> Point)
+    {
         Player player = ComponentManager<Dravelin_Network>.Value.GetLocalPlayer().GetComponent<Player>();
         Transform camera = Network_Player.LocalPlayerCameraTransform;
-        Collider collider = target.GetComponent<Collider>();
-        Vector3 Point() => collider != null ? collider.bounds.center : target.transform.position;
         for (int flick = 0; flick < 6 && Vector3.Angle(camera.forward, Point() - camera.position) > 0.5f; flick++)
         {
             Vector3 look = Quaternion.LookRotation(Point() - camera.position).eulerAngles;
@@ -139,6 +150,41 @@ public static class Game
     {
         player.Inventory.AddItem(item, 1);
         Press(KeyCode.Alpha1 + Array.FindIndex(player.Inventory.hotbar.GetComponentsInChildren<Slot>(), s => s.HasValidItemInstance() && s.itemInstance.UniqueName == item));
+    }
+
+    /// <summary>Builds the item as a player does: a placeable is held on the hotbar; any other block is chosen with the hammer in
+    /// the build menu (RMB held, its category and entry pointed at, RMB let go). Then the player aims at the point of the surface
+    /// where it goes and clicks. Returns the block placed, or null when none was.</summary>
+    public static Block Build(Network_Player player, string item, Vector3 point)
+    {
+        if (ItemManager.GetItemByName(item).settings_buildable.Placeable)
+        {
+            Hold(player, item);
+        }
+        else
+        {
+            if (player.Inventory.GetSelectedHotbarItem()?.UniqueName != "Hammer")
+            {
+                Hold(player, "Hammer");
+            }
+            Input.SetKey(KeyCode.Mouse1, true);
+            Frames(1);
+            foreach (BuildMenuItem_SelectMainCategory category in UnityEngine.Object.FindObjectsOfType<BuildMenuItem_SelectMainCategory>())
+            {
+                Transform entry = category.transform.Find("Blocks/Select" + item);
+                if (entry != null)
+                {
+                    ExecuteEvents.Execute(category.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerEnterHandler);
+                    ExecuteEvents.Execute(entry.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerEnterHandler);
+                }
+            }
+            Input.SetKey(KeyCode.Mouse1, false);
+            Frames(1);
+        }
+        AimAt(point);
+        int count = BlockCreator.GetPlacedBlocks().Count;
+        Press(KeyCode.Mouse0);
+        return BlockCreator.GetPlacedBlocks().Count > count ? BlockCreator.GetPlacedBlocks()[^1] : null;
     }
 
     /// <summary>Puts the raft 100 m from the chunk point that holds the landmark (or, while none does, the nearest one).</summary>

@@ -19,12 +19,16 @@ public class RaftTests
         Game.Seconds(1f);
     }
 
+    /// <summary>Builds the block, with its materials given, on the surface right below the local position (a block lands on the
+    /// grid spot above that surface, a placeable where it is aimed).</summary>
     private static T Place<T>(string item, Vector3 localPosition) where T : Component
     {
-        BlockCreator creator = Player.BlockCreator;
-        RGD_Block data = new RGD_Block(ItemManager.GetItemByName(item), localPosition, Vector3.zero);
-        creator.Deserialize(new Message_BlockCreator_Create(Messages.BlockCreator_Create, creator, data, -1, false), Player.steamID);
-        return BlockCreator.GetPlacedBlocks()[^1].GetComponentInChildren<T>();
+        foreach (CostMultiple cost in ItemManager.GetItemByName(item).settings_recipe.NewCost)
+        {
+            Player.Inventory.AddItem(cost.items[0].UniqueName, cost.amount);
+        }
+        Assert.True(Physics.Raycast(GameManager.Singleton.lockedPivot.TransformPoint(localPosition), Vector3.down, out RaycastHit hit, 10f, LayerMasks.MASK_Block));
+        return Game.Build(Player, item, hit.point).GetComponentInChildren<T>();
     }
 
     /// <summary>Holds the key through a frame, as the player does while aiming at the object, whose handler then runs.</summary>
@@ -47,7 +51,7 @@ public class RaftTests
     private static T PlaceInView<T>(string item, Vector3 partOffset) where T : Component
     {
         Transform camera = Network_Player.LocalPlayerCameraTransform;
-        return Place<T>(item, GameManager.Singleton.lockedPivot.InverseTransformPoint(camera.position + camera.forward * 1.2f) - partOffset);
+        return Place<T>(item, GameManager.Singleton.lockedPivot.InverseTransformPoint(camera.position + camera.forward.XZOnly().normalized * 1.5f) - partOffset);
     }
 
     /// <summary>Puts just these items into the last hotbar slot (none: selects an empty slot) and selects it with its key.</summary>
