@@ -110,12 +110,6 @@ public static class Game
         AimAt(() => collider != null ? collider.bounds.center : target.transform.position);
     }
 
-    /// <summary>Turns the local player's view onto the point with the mouse axes.</summary>
-    public static void AimAt(Vector3 point)
-    {
-        AimAt(() => point);
-    }
-
     private static void AimAt(Func<Vector3> Point)
     {
         Player player = ComponentManager<Dravelin_Network>.Value.GetLocalPlayer().GetComponent<Player>();
@@ -154,8 +148,8 @@ public static class Game
 
     /// <summary>Builds the item as a player does: a placeable is held on the hotbar; any other block is chosen with the hammer in
     /// the build menu (RMB held, its category and entry pointed at, RMB let go). Then the player aims at the point of the surface
-    /// where it goes and clicks. Returns the block placed, or null when none was.</summary>
-    public static Block Build(Network_Player player, string item, Vector3 point)
+    /// where it goes (a point of the raft's locked pivot) and clicks. Returns the block placed, or null when none was.</summary>
+    public static Block Build(Network_Player player, string item, Vector3 localPoint)
     {
         if (ItemManager.GetItemByName(item).settings_buildable.Placeable)
         {
@@ -181,7 +175,7 @@ public static class Game
             Input.SetKey(KeyCode.Mouse1, false);
             Frames(1);
         }
-        AimAt(point);
+        AimAt(() => GameManager.Singleton.lockedPivot.TransformPoint(localPoint));
         int count = BlockCreator.GetPlacedBlocks().Count;
         Press(KeyCode.Mouse0);
         return BlockCreator.GetPlacedBlocks().Count > count ? BlockCreator.GetPlacedBlocks()[^1] : null;

@@ -27,8 +27,9 @@ public class RaftTests
         {
             Player.Inventory.AddItem(cost.items[0].UniqueName, cost.amount);
         }
-        Assert.True(Physics.Raycast(GameManager.Singleton.lockedPivot.TransformPoint(localPosition), Vector3.down, out RaycastHit hit, 10f, LayerMasks.MASK_Block));
-        return Game.Build(Player, item, hit.point).GetComponentInChildren<T>();
+        Transform pivot = GameManager.Singleton.lockedPivot;
+        Assert.True(Physics.Raycast(pivot.TransformPoint(localPosition), Vector3.down, out RaycastHit hit, 10f, LayerMasks.MASK_Block));
+        return Game.Build(Player, item, pivot.InverseTransformPoint(hit.point)).GetComponentInChildren<T>();
     }
 
     /// <summary>Holds the key through a frame, as the player does while aiming at the object, whose handler then runs.</summary>
