@@ -437,8 +437,8 @@ public static partial class Scenes
     {
         Block block = BlockPrefab<Block>(item, new Vector3(0.5f, 0.2f, 0.5f));
         BoxCollider model = Part<BoxCollider>(block, "Model");
-        model.size = new Vector3(0.5f, 0.9f, 0.5f);
-        model.center = new Vector3(0f, 0.5f, 0f);
+        model.size = new Vector3(0.5f, 0.45f, 0.5f);
+        model.center = new Vector3(0f, 0.25f, 0f);
         model.gameObject.layer = block.gameObject.layer;
         T piece = Part<T>(block).Set("tikiPoleIndex", (TikiPole_Piece.TIKIPIECEINDEX)index);
         piece.block = block;
@@ -492,6 +492,11 @@ public static partial class Scenes
         Block block = BlockPrefab<Block>("Foundation", new Vector3(1.5f, 0.2f, 1.5f), true);
         block.tag = "Foundation";
         block.itemToReturnOnDestroy = ItemAsset("Plank");
+        BoxCollider quad = Part<BoxCollider>(block, "BuildQuad");
+        quad.gameObject.layer = block.gameObject.layer;
+        quad.isTrigger = true;
+        quad.size = new Vector3(3f * BlockCreator.BlockSize, 0.01f, 3f * BlockCreator.BlockSize);
+        quad.center = new Vector3(0f, -0.2f, 0f);
         return block;
     }
 }

@@ -29,7 +29,20 @@ public class RaftTests
         }
         Transform pivot = GameManager.Singleton.lockedPivot;
         Assert.True(Physics.Raycast(pivot.TransformPoint(localPosition), Vector3.down, out RaycastHit hit, 10f, LayerMasks.MASK_Block));
-        return Game.Build(Player, item, pivot.InverseTransformPoint(hit.point)).GetComponentInChildren<T>();
+        T placed = Game.Build(Player, item, pivot.InverseTransformPoint(hit.point)).GetComponentInChildren<T>();
+        Input.SetAxis("Mouse Y", 100f);
+        Game.Frames(1);
+        Input.SetAxis("Mouse Y", 0f);
+        Game.Frames(1);
+        return placed;
+    }
+
+    /// <summary>Removes the block with the axe: aims at it and clicks the right mouse button.</summary>
+    private static void Remove(Block block)
+    {
+        Hold("Axe");
+        Game.Use(block, KeyCode.Mouse1);
+        Game.Frames(1);
     }
 
     /// <summary>Holds the key through a frame, as the player does while aiming at the object, whose handler then runs.</summary>
@@ -136,16 +149,17 @@ public class RaftTests
         Press(KeyCode.E, sail.OnIsRayed);
         Assert.False(sail.open);
 
-        SteeringWheel wheel = Place<SteeringWheel>("SteeringWheel", new Vector3(0f, 0.6f, 0f));
+        SteeringWheel wheel = Place<SteeringWheel>("SteeringWheel", new Vector3(0f, 0.6f, 1.5f));
         float heading = Raft.transform.eulerAngles.y;
         Press(KeyCode.Mouse0, wheel.OnIsRayed, 1f);
         Assert.True(wheel.SteeringRotation > 0f);
         Game.Seconds(1f);
         Assert.NotEqual(heading, Raft.transform.eulerAngles.y);
 
-        MotorWheel motor = Place<MotorWheel>("MotorWheel", new Vector3(0f, 0.6f, 1.5f));
+        MotorWheel motor = Place<MotorWheel>("MotorWheel", new Vector3(-1.5f, 0.6f, 1.5f));
         EngineControls controls = Place<EngineControls>("EngineControls", new Vector3(1.5f, 0.6f, 1.5f));
-        motor.FuelTank.SetTankAmount(2f);
+        Hold("BioFuel");
+        Press(KeyCode.E, motor.FuelTank.OnIsRayed);
         Press(KeyCode.E, controls.button_invertPower.OnIsRayed);
         Assert.True(motor.MotorIsRunning);
         Game.Seconds(0.5f);
@@ -153,7 +167,7 @@ public class RaftTests
         Press(KeyCode.E, controls.button_reversal.OnIsRayed);
         Assert.False(motor.rotatesForward);
 
-        Anchor_Stationary anchor = Place<Anchor_Stationary>("Anchor_Stationary", new Vector3(0f, 0.6f, 0f));
+        Anchor_Stationary anchor = Place<Anchor_Stationary>("Anchor_Stationary", new Vector3(-1.5f, 0.6f, 0f));
         Press(KeyCode.E, anchor.OnIsRayed);
         Assert.True(Raft.IsAnchored);
         Assert.True(Drift(10f).magnitude < 6f);
@@ -281,20 +295,19 @@ public class RaftTests
     public void APipesTileTakesTheShapeOfItsNeighboursAsTheyArePlacedAndRemoved()
     {
         Load();
-        BitmaskTile first = Place<BitmaskTile>("Pipe", new Vector3(0f, 0.6f, 4.5f));
+        BitmaskTile first = Place<BitmaskTile>("Pipe", new Vector3(0f, 0.6f, -1.5f));
         Assert.Equal(0, first.currentBitmaskValue);
         Assert.Equal("Pipe_Single", first.meshFilters[0].sharedMesh.name);
-        BitmaskTile second = Place<BitmaskTile>("Pipe", new Vector3(1.5f, 0.6f, 4.5f));
+        BitmaskTile second = Place<BitmaskTile>("Pipe", new Vector3(1.5f, 0.6f, -1.5f));
         Assert.Equal((4, 2), (first.currentBitmaskValue, second.currentBitmaskValue));
         Assert.Equal("Pipe_End", first.meshFilters[0].sharedMesh.name);
         Assert.Equal(90f, first.rotationTransform.localEulerAngles.y, 2);
         Assert.Equal(270f, second.rotationTransform.localEulerAngles.y, 2);
-        Block third = Place<Block>("Pipe", new Vector3(-1.5f, 0.6f, 4.5f));
+        Place<Block>("Pipe", new Vector3(-1.5f, 0.6f, -1.5f));
         Assert.Equal(6, first.currentBitmaskValue);
         Assert.Equal("Pipe_Straight", first.meshFilters[0].sharedMesh.name);
-        BlockCreator.RemoveBlockNetwork(third);
-        Game.Frames(1);
-        Assert.Equal(4, first.currentBitmaskValue);
+        Remove(first.GetComponent<Block>());
+        Assert.Equal(0, second.currentBitmaskValue);
         Assert.Empty(Game.Errors);
     }
 
@@ -316,13 +329,12 @@ public class RaftTests
     {
         Load();
         Tank tank = Place<Tank>("FuelTank", new Vector3(0f, 0.6f, 1.5f));
-        Tank other = Place<Tank>("FuelTank", new Vector3(3f, 0.6f, 1.5f));
+        Tank other = Place<Tank>("FuelTank", new Vector3(1.5f, 0.6f, 0f));
         Pipe Pipe(Tank t) => t.GetComponentInParent<Block>().GetComponentInChildren<Pipe>();
         Assert.NotSame(Pipe(tank).pipeGroup, Pipe(other).pipeGroup);
         Block pipe = Place<Block>("Pipe", new Vector3(1.5f, 0.6f, 1.5f));
         Assert.Same(Pipe(tank).pipeGroup, Pipe(other).pipeGroup);
-        BlockCreator.RemoveBlockNetwork(pipe);
-        Game.Frames(1);
+        Remove(pipe);
         Assert.NotSame(Pipe(tank).pipeGroup, Pipe(other).pipeGroup);
 
         Hold("BioFuel", 2);
@@ -335,7 +347,9 @@ public class RaftTests
         Assert.Equal(2f, tank.CurrentTankAmount);
         Assert.Equal(1, Player.Inventory.GetItemCount("BioFuel"));
 
-        Placeable_Extractor extractor = Place<Placeable_Extractor>("BiofuelExtractor", new Vector3(1.5f, 0.6f, 0f));
+        Placeable_BiofuelExtractor extractor = Place<Placeable_BiofuelExtractor>("BiofuelExtractor", new Vector3(1.5f, 0.6f, 1.5f));
+        Hold("Honey", 2);
+        Press(KeyCode.E, extractor.honeyTank.OnIsRayed);
         Hold("Raw_Potato", 2);
         Press(KeyCode.E, extractor.processingTank.OnIsRayed);
         Game.Seconds(1.5f);
@@ -388,10 +402,9 @@ public class RaftTests
         Press(KeyCode.E, sail.OnIsRayed);
         CookingStand stand = Place<CookingStand>("CookingStand", new Vector3(0f, 0.6f, 1.5f));
         stand.fuel.AddFuel(1);
-        Block damaged = Place<Block>("Foundation", new Vector3(3f, 0f, 0f));
+        Block damaged = Place<Block>("Foundation", new Vector3(-1.5f, 0f, 0f));
         damaged.SetHealth(30f);
-        BlockCreator.RemoveBlockNetwork(BlockCreator.GetPlacedBlocks()[0]);
-        Game.Frames(1);
+        Remove(BlockCreator.GetPlacedBlocks()[2]);
         ComponentManager<PauseMenu>.Value.Button_SaveGame();
 
         Game.Load(Scenes.MainMenuScene);
@@ -402,7 +415,7 @@ public class RaftTests
 
         Assert.Equal(6, BlockCreator.GetPlacedBlocks().Count);
         Assert.Equal(4, Bounds.FoundationCount);
-        Assert.Equal(30f, BlockCreator.GetPlacedBlocks().Find(b => b.transform.localPosition == new Vector3(3f, 0f, 0f)).Health);
+        Assert.Equal(30f, BlockCreator.GetPlacedBlocks().Find(b => b.transform.localPosition == new Vector3(-1.5f, 0f, 0f)).Health);
         Assert.True(Object.FindObjectOfType<Sail>().open);
         Assert.Equal(1, Object.FindObjectOfType<CookingStand>().fuel.GetFuelCount());
         Assert.Empty(Game.Errors);
@@ -412,12 +425,12 @@ public class RaftTests
     public void AntennasConnectToTheRecieverWhichFindsAFrequency()
     {
         Load();
-        Reciever reciever = Place<Reciever>("Reciever", new Vector3(0f, 0.6f, 1.5f));
-        Reciever_Antenna[] antennas = { Place<Reciever_Antenna>("Antenna", new Vector3(4.5f, 0.6f, 1.5f)), Place<Reciever_Antenna>("Antenna", new Vector3(-4.5f, 0.6f, 1.5f)) };
+        Reciever reciever = Place<Reciever>("Reciever", new Vector3(-1.5f, 0.6f, 0f));
+        Reciever_Antenna[] antennas = { Place<Reciever_Antenna>("Antenna", new Vector3(0f, 0.6f, -1.5f)), Place<Reciever_Antenna>("Antenna", new Vector3(-1.5f, 0.6f, 3f)) };
         Game.Frames(2);
         Assert.All(antennas, antenna => Assert.True(antenna.ConnectedToReciever));
         Assert.False(reciever.HasMaxAntennas());
-        Reciever_Antenna third = Place<Reciever_Antenna>("Antenna", new Vector3(0f, 0.6f, 7.5f));
+        Reciever_Antenna third = Place<Reciever_Antenna>("Antenna", new Vector3(3f, 0.6f, 0f));
         Game.Frames(2);
         Assert.True(reciever.HasMaxAntennas());
 
@@ -441,7 +454,7 @@ public class RaftTests
         Assert.Same(frequency, reciever.TargetedFrequency);
         Assert.All(antennas, antenna => Assert.True(antenna.HasValidConnection));
 
-        third.transform.localPosition = new Vector3(0f, 3f, 7.5f);
+        third.transform.localPosition = new Vector3(3f, 3f, 0f);
         Game.Frames(1);
         Assert.False(third.HasValidConnection);
         Assert.Null(reciever.TargetedFrequency);
@@ -517,7 +530,7 @@ public class RaftTests
         Assert.False(slot.busy);
         Assert.Equal(2, Player.Inventory.GetItemCount("Raw_Potato"));
 
-        Scarecrow scarecrow = Place<Scarecrow>("Scarecrow", new Vector3(3f, 0.6f, 0f));
+        Scarecrow scarecrow = Place<Scarecrow>("Scarecrow", new Vector3(-1.5f, 0.6f, 0f));
         Game.Frames(1);
         for (int i = 0; i < 3; i++)
         {
@@ -678,12 +691,12 @@ public class RaftTests
         string[] pieces = { "Tiki_Feet", "Tiki_Mid1", "Tiki_Mid2", "Tiki_Head" };
         for (int i = 0; i < pieces.Length; i++)
         {
-            Place<Block>(pieces[i], new Vector3(3f, 0.5f + i, 0f));
+            Place<Block>(pieces[i], new Vector3(1.5f, 0.5f + 0.45f * i, 0f));
         }
         Game.Seconds(10f);
         Assert.DoesNotContain(BlockCreator.GetPlacedBlocks(), block => System.Array.IndexOf(pieces, block.buildableItem.UniqueName) >= 0);
         Block totem = BlockCreator.GetPlacedBlocks().Find(block => block.buildableItem.UniqueName == "TikiTotem");
-        Assert.Equal(new Vector3(3f, 0.5f, 0f), totem.transform.localPosition);
+        Assert.Equal(new Vector3(1.5f, 0.1f, 0f), totem.transform.localPosition);
         Assert.True(totem.transform.Find("Mask").gameObject.activeSelf);
         Assert.Empty(Game.Errors);
     }
