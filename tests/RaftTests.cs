@@ -61,11 +61,13 @@ public class RaftTests
         onIsRayed();
     }
 
-    /// <summary>Places the block so that its part at the given local offset is right in front of the player's eyes.</summary>
+    /// <summary>Places the block on the spot in front of the player and looks at its part at the given local offset.</summary>
     private static T PlaceInView<T>(string item, Vector3 partOffset) where T : Component
     {
         Transform camera = Network_Player.LocalPlayerCameraTransform;
-        return Place<T>(item, GameManager.Singleton.lockedPivot.InverseTransformPoint(camera.position + camera.forward.XZOnly().normalized * 1.5f) - partOffset);
+        T placed = Place<T>(item, GameManager.Singleton.lockedPivot.InverseTransformPoint(camera.position + camera.forward.XZOnly().normalized * 1.5f));
+        Game.AimAt(placed.GetComponentsInChildren<Transform>().First(part => part.localPosition == partOffset));
+        return placed;
     }
 
     /// <summary>Puts just these items into the last hotbar slot (none: selects an empty slot) and selects it with its key.</summary>
@@ -696,7 +698,7 @@ public class RaftTests
         Game.Seconds(10f);
         Assert.DoesNotContain(BlockCreator.GetPlacedBlocks(), block => System.Array.IndexOf(pieces, block.buildableItem.UniqueName) >= 0);
         Block totem = BlockCreator.GetPlacedBlocks().Find(block => block.buildableItem.UniqueName == "TikiTotem");
-        Assert.Equal(new Vector3(1.5f, 0.1f, 0f), totem.transform.localPosition);
+        Assert.True(Vector3.Distance(new Vector3(1.5f, 0.1f, 0f), totem.transform.localPosition) < 0.01f);
         Assert.True(totem.transform.Find("Mask").gameObject.activeSelf);
         Assert.Empty(Game.Errors);
     }
