@@ -484,6 +484,7 @@ public static partial class Scenes
         Block block = BlockPrefab<Block>("Anchor_Throwable", new Vector3(0.5f, 0.5f, 0.5f));
         Part<Anchor_Throwable_Stand>(block).Set("pickupModel", Child(block.transform, "Hook")).Set("ropeConnectionTransform", Child(block.transform, "RopePoint").transform)
             .Set("rope", Part<Rope>(block, "Rope").Set("lineRenderer", Part<LineRenderer>(block, "Line")));
+        Part<RaycastInteractable>(block);
         return block;
     }
 

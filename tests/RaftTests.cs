@@ -109,11 +109,8 @@ public class RaftTests
     public void BlocksArePlacedDamagedAndRemovedByTheBlockCreator()
     {
         Load();
-        BlockCreator creator = Player.BlockCreator;
-        Player.Inventory.AddItem("Plank", 5);
-        Item_Base foundation = ItemManager.GetItemByName("Foundation");
-        creator.Deserialize(new Message_BlockCreator_Create(Messages.BlockCreator_Create, creator, new RGD_Block(foundation, new Vector3(3f, 0f, 0f), Vector3.zero), 0, false), Player.steamID);
-        Block block = BlockCreator.GetPlacedBlocks()[^1];
+        Player.Inventory.AddItem("Plank", 3);
+        Block block = Place<Block>("Foundation", new Vector3(3f, 0f, 0f));
         Assert.Equal(new Vector3(3f, 0f, 0f), block.transform.localPosition);
         Assert.Equal(3, Player.Inventory.GetItemCount("Plank"));
         Assert.Equal(5, RaftWeightManager.FoundationWeight);
@@ -129,9 +126,35 @@ public class RaftTests
         Assert.Equal(4, BlockCreator.FoundationCount);
         Assert.Equal(3f, Bounds.Width);
 
-        creator.Deserialize(new Message_BlockCreator_RemoveBlock(Messages.BlockCreator_RemoveBlock, creator, BlockCreator.GetPlacedBlocks()[0]) { playerRemoved = true }, Player.steamID);
+        Remove(BlockCreator.GetPlacedBlocks()[1]);
         Assert.Equal(3, BlockCreator.FoundationCount);
         Assert.Equal(4, Player.Inventory.GetItemCount("Plank"));
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
+    public void ABlockChosenInTheBuildMenuIsPaidFromTheInventoryAndRefusedWithoutItsMaterials()
+    {
+        Load();
+        Player.Inventory.AddItem("Plank", 6);
+        Assert.Null(Game.Build(Player, "SteeringWheel", new Vector3(1.5f, 0.1f, 0f)));
+        Player.Inventory.AddItem("Rope", 2);
+        Block wheel = Game.Build(Player, "SteeringWheel", new Vector3(1.5f, 0.1f, 0f));
+        Assert.Equal("SteeringWheel", wheel.buildableItem.UniqueName);
+        Assert.Equal(new Vector3(1.5f, BlockCreator.FloorHeight, 0f), wheel.transform.localPosition);
+        Assert.Equal(0, Player.Inventory.GetItemCount("Plank") + Player.Inventory.GetItemCount("Rope"));
+        Assert.NotNull(Game.Build(Player, "Sail", new Vector3(0f, 0.1f, 1.5f)));
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
+    public void APlaceableHeldOnTheHotbarIsPlacedWhereAimed()
+    {
+        Load();
+        Block brick = Game.Build(Player, "Brick_Wet", new Vector3(1.5f, 0.1f, 0f));
+        Assert.IsType<Brick_Wet>(brick);
+        Assert.True(Vector3.Distance(new Vector3(1.5f, 0.1f, 0f), brick.transform.localPosition) < 0.01f);
+        Assert.Equal(0, Player.Inventory.GetItemCount("Brick_Wet"));
         Assert.Empty(Game.Errors);
     }
 
@@ -184,8 +207,7 @@ public class RaftTests
     {
         Load();
         Anchor_Throwable_Stand stand = Place<Anchor_Throwable_Stand>("Anchor_Throwable", new Vector3(1.5f, 0.6f, 1.5f));
-        Game.Frames(1);
-        Assert.True(stand.Deserialize(new Message_NetworkBehaviour_SteamID(Messages.ConnectThrowableAnchorStand, stand, Player.steamID), Player.steamID));
+        Game.Use(stand);
         Assert.False(stand.PickupModel.activeSelf);
         Press(KeyCode.Mouse0, () => { });
         Assert.True(stand.HasThrownAnchor);
@@ -420,6 +442,26 @@ public class RaftTests
         Assert.Equal(30f, BlockCreator.GetPlacedBlocks().Find(b => b.transform.localPosition == new Vector3(-1.5f, 0f, 0f)).Health);
         Assert.True(Object.FindObjectOfType<Sail>().open);
         Assert.Equal(1, Object.FindObjectOfType<CookingStand>().fuel.GetFuelCount());
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
+    public void AFuelTanksContentsAndAWetBrickAreSavedAndRestored()
+    {
+        Load();
+        SaveAndLoad.CurrentGameFileName = "Raft tank world";
+        Tank tank = Place<Tank>("FuelTank", new Vector3(0f, 0.6f, 1.5f));
+        Hold("BioFuel", 2);
+        Press(KeyCode.E, tank.OnIsRayed);
+        Press(KeyCode.E, tank.OnIsRayed);
+        Place<Brick_Wet>("Brick_Wet", new Vector3(1.5f, 0.2f, 0f));
+        Game.Seconds(1f);
+        ComponentManager<PauseMenu>.Value.Button_SaveGame();
+        Game.Reload();
+        Game.Frames(5);
+
+        Assert.Equal(4f, BlockCreator.GetPlacedBlocks().Find(b => b.buildableItem.UniqueName == "FuelTank").GetComponentInChildren<Tank>().CurrentTankAmount);
+        Assert.InRange(((Brick_Wet)BlockCreator.GetPlacedBlocks().Find(b => b is Brick_Wet)).Timer, 0.9f, 1.2f);
         Assert.Empty(Game.Errors);
     }
 

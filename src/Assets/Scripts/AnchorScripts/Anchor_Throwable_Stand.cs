@@ -2,7 +2,7 @@ using Steamworks;
 using System.Collections;
 using UnityEngine;
 
-public class Anchor_Throwable_Stand : MonoBehaviour_Network
+public class Anchor_Throwable_Stand : MonoBehaviour_Network, IRaycastable
 {
     public Block block;
     [SerializeField]
@@ -301,6 +301,29 @@ public class Anchor_Throwable_Stand : MonoBehaviour_Network
             PickupModel.transform.position -= shift;
         }
     }
+
+    public void OnIsRayed()
+    {
+        if (hasThrownAnchor || IsConnected() || !MyInput.GetButtonDown("Interact") || !Helper.LocalPlayerIsWithinDistance(transform.position, Player.UseDistance))
+        {
+            return;
+        }
+        Network_Player localPlayer = ComponentManager<Network_Player>.Value;
+        Message_NetworkBehaviour_SteamID msg = new Message_NetworkBehaviour_SteamID(Messages.ConnectThrowableAnchorStand, this, localPlayer.steamID);
+        if (Dravelin_Network.IsHost)
+        {
+            network.RPC(msg, Target.Other, EP2PSend.k_EP2PSendReliable, NetworkChannel.Channel_Game);
+            ConnectStandWithThrowable(localPlayer);
+        }
+        else
+        {
+            network.SendP2P(network.HostID, msg, EP2PSend.k_EP2PSendReliable, NetworkChannel.Channel_Game);
+        }
+    }
+
+    public void OnRayEnter() { }
+
+    public void OnRayExit() { }
 
     public override RGD Serialize_Save()
     {
