@@ -200,7 +200,8 @@ public static partial class Scenes
     private static Block FuelTank()
     {
         Block_Pipe block = BlockPrefab<Block_Pipe>("FuelTank", new Vector3(1f, 1f, 1f));
-        TankPart(block.transform, "Tank", block, FuelValue_FiltrationType.Fuel, 20f, "BioFuel", "Canister_Empty");
+        Placeable_Tank placeable = Part<Placeable_Tank>(block);
+        placeable.tank = TankPart(block.transform, "Tank", placeable, FuelValue_FiltrationType.Fuel, 20f, "BioFuel", "Canister_Empty");
         Part<Pipe>(block, "Pipe");
         return block;
     }

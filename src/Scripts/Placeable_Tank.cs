@@ -17,6 +17,11 @@ public class Placeable_Tank : MonoBehaviour_ID_Network
         NetworkIDManager.AddNetworkID(this);
     }
 
+    public override RGD Serialize_Save()
+    {
+        return new RGD_Block_Tank(this);
+    }
+
     public override bool Deserialize(Message_NetworkBehaviour msg, CSteamID remoteID)
     {
         switch (msg.Type)
