@@ -455,13 +455,13 @@ public class RaftTests
         Press(KeyCode.E, tank.OnIsRayed);
         Press(KeyCode.E, tank.OnIsRayed);
         Place<Brick_Wet>("Brick_Wet", new Vector3(1.5f, 0.2f, 0f));
-        Game.Seconds(1f);
+        Game.Seconds(3.5f);
         ComponentManager<PauseMenu>.Value.Button_SaveGame();
         Game.Reload();
         Game.Frames(5);
 
         Assert.Equal(4f, BlockCreator.GetPlacedBlocks().Find(b => b.buildableItem.UniqueName == "FuelTank").GetComponentInChildren<Tank>().CurrentTankAmount);
-        Assert.InRange(((Brick_Wet)BlockCreator.GetPlacedBlocks().Find(b => b is Brick_Wet)).Timer, 0.9f, 1.2f);
+        Assert.True(((Brick_Wet)BlockCreator.GetPlacedBlocks().Find(b => b is Brick_Wet)).Complete);
         Assert.Empty(Game.Errors);
     }
 

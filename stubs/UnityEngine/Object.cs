@@ -129,7 +129,7 @@ namespace UnityEngine
                 }
                 foreach (Component component in go.components)
                 {
-                    if (type.IsInstanceOfType(component) && (!(component is Behaviour behaviour) || behaviour.enabled))
+                    if (type.IsInstanceOfType(component))
                     {
                         found.Add(component);
                     }
