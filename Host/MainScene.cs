@@ -9,6 +9,10 @@ public static partial class Scenes
         CreateNetwork();
         CreateSettings();
         Water water = new GameObject("Water").AddComponent<Water>();
+        water.gameObject.layer = LayerMask.NameToLayer("Water");
+        BoxCollider surface = water.gameObject.AddComponent<BoxCollider>();
+        surface.isTrigger = true;
+        surface.size = new Vector3(100000f, 0.01f, 100000f);
         Raft raft = MainRaft();
         GameManagerPart(raft, water);
         Canvas canvas = new GameObject("Canvas").AddComponent<Canvas>();

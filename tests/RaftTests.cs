@@ -159,6 +159,19 @@ public class RaftTests
     }
 
     [Fact]
+    public void ThePaddleHeldOnTheHotbarPushesTheRaftAwayFromTheWaterItStrikes()
+    {
+        Load();
+        Hold("Paddle");
+        Game.AimAt(BlockCreator.GetPlacedBlocks()[3]);
+        Vector3 back = -Network_Player.LocalPlayerCameraTransform.forward.XZOnly().normalized;
+        Vector3 velocity = Raft.GetComponent<Rigidbody>().velocity;
+        Press(KeyCode.Mouse0, () => { });
+        Assert.True(Vector3.Dot(Raft.GetComponent<Rigidbody>().velocity - velocity, back) > 0.5f);
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
     public void SailsEnginesSteeringAndAnchorsMoveAndHoldTheRaft()
     {
         Load();
