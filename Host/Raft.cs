@@ -52,6 +52,8 @@ public static partial class Scenes
         anchor.Set("waterFloat", anchor.gameObject.AddComponent<WaterFloatDravelin2>().Set("setToSurface", false));
         Anchor_Throwable throwable = Add<Anchor_Throwable>(player.transform, "AnchorThrowable").Set("anchorPrefab", anchor);
         throwable.anchorParent = throwable.transform;
+        ItemInHand<Axe>(player, "Axe");
+        ItemInHand<Paddle>(player, "Paddle");
     }
 
     /// <summary>The blocks BlockCreator builds, the foundation first.</summary>
@@ -60,7 +62,7 @@ public static partial class Scenes
         return blockPrefabs ??= new[]
         {
             Foundation(), Sail(), StationaryAnchor(), ThrowableAnchorStand(), SteeringWheel(), MotorWheel(), EngineControls(),
-            CookingStand<CookingStand>("CookingStand", "Raw_Mackerel"), CookingStand<CookingStand_Purifier>("PurifierStand", "Cup_SaltWater"), CookingPot(),
+            CookingStand<CookingStand>("CookingStand", "Raw_Mackerel", "Raw_Potato", "Raw_Meat"), CookingStand<CookingStand_Purifier>("PurifierStand", "Cup_SaltWater"), CookingPot(),
             FuelTank(), PipeBlock(), BiofuelExtractor(), ElectricPurifier(), BatteryCharger(), Reciever(), Antenna(), ResearchTable(),
             Door(), Cupboard(), Storage(), Chair(), WetBrick(), Firework(), Scarecrow(), Sprinkler(), Cropplot(), Sign(),
             TikiPiece<TikiPole_Piece>("Tiki_Feet", 0).block, TikiPiece<TikiPole_Piece>("Tiki_Mid1", 1).block, TikiPiece<TikiPole_Piece>("Tiki_Mid2", 2).block, TikiHead(), TikiTotem(), Recipe(), BedPrefab(),
@@ -116,9 +118,7 @@ public static partial class Scenes
     private static Block MotorWheel()
     {
         Block block = BlockPrefab<Block>("MotorWheel", new Vector3(1f, 1f, 1.5f));
-        Tank tank = Part<Tank>(block, "FuelTank");
-        tank.maxCapacity = 50f;
-        tank.Set("messageReciever", block);
+        Tank tank = TankPart(block.transform, "FuelTank", block, FuelValue_FiltrationType.Fuel, 50f, "BioFuel");
         Part<MotorWheel>(block).Set("fuelTank", tank).Set("wheelTransform", Child(block.transform, "Wheel").transform);
         return block;
     }
@@ -133,7 +133,7 @@ public static partial class Scenes
         return block;
     }
 
-    private static Block CookingStand<T>(string item, string cookable) where T : CookingStand
+    private static Block CookingStand<T>(string item, params string[] cookables) where T : CookingStand
     {
         T stand = BlockPrefab<T>(item, new Vector3(1f, 1f, 1f));
         Part<RaycastInteractable>(stand);
@@ -143,10 +143,10 @@ public static partial class Scenes
         slot.gameObject.layer = LayerMask.NameToLayer("Item");
         slot.transform.localPosition = new Vector3(0f, 0.5f, 0f);
         slot.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.4f, 0.2f, 0.4f);
-        slot.Set("itemConnections", new List<CookItemConnection>
+        slot.Set("itemConnections", cookables.Select(cookable => new CookItemConnection
         {
-            new CookItemConnection { cookableItem = ItemAsset(cookable), rawItem = Child(slot.transform, "Raw"), cookedItem = Child(slot.transform, "Cooked") }
-        });
+            cookableItem = ItemAsset(cookable), rawItem = Child(slot.transform, cookable), cookedItem = Child(slot.transform, "Cooked" + cookable)
+        }).ToList());
         return stand;
     }
 
@@ -201,7 +201,8 @@ public static partial class Scenes
     private static Block FuelTank()
     {
         Block_Pipe block = BlockPrefab<Block_Pipe>("FuelTank", new Vector3(1f, 1f, 1f));
-        TankPart(block.transform, "Tank", block, FuelValue_FiltrationType.Fuel, 20f, "BioFuel", "Canister_Empty");
+        Placeable_Tank placeable = Part<Placeable_Tank>(block);
+        placeable.tank = TankPart(block.transform, "Tank", placeable, FuelValue_FiltrationType.Fuel, 20f, "BioFuel", "Canister_Empty");
         Part<Pipe>(block, "Pipe");
         return block;
     }
@@ -225,14 +226,17 @@ public static partial class Scenes
     private static Block BiofuelExtractor()
     {
         Block block = BlockPrefab<Block>("BiofuelExtractor", new Vector3(1f, 1f, 1f));
-        Placeable_Extractor extractor = Part<Placeable_Extractor>(block, "Extractor");
+        Placeable_BiofuelExtractor extractor = Part<Placeable_BiofuelExtractor>(block, "Extractor");
+        extractor.honeyTank = TankPart(extractor.transform, "Honey", extractor, FuelValue_FiltrationType.Organic, 5f, "Honey");
         extractor.processingTank = TankPart(extractor.transform, "Processing", extractor, FuelValue_FiltrationType.Organic, 20f, "Raw_Potato");
         extractor.outputTank = TankPart(extractor.transform, "Output", extractor, FuelValue_FiltrationType.Fuel, 1f);
         extractor.outputTank.harvestSetting = Tank.HarvestSetting.FULL;
         extractor.outputButton = Add<BlockButton>(extractor.transform, "OutputButton");
         extractor.itemTypeOnHarvest = ItemAsset("BioFuel");
         extractor.Set("outputCollider", extractor.outputButton.gameObject.AddComponent<BoxCollider>()).Set("emitter_processTank", Part<FMODUnity.StudioEventEmitter>(block))
-            .Set("fillContainer_processedResourceTank", Fill(extractor.transform, "OutputFill")).Set("fillContainer_processing", Fill(extractor.transform, "ProcessingFill"));
+            .Set("fillContainer_processedResourceTank", Fill(extractor.transform, "OutputFill")).Set("fillContainer_processing", Fill(extractor.transform, "ProcessingFill"))
+            .Set("fillContainer_honey", Fill(extractor.transform, "HoneyFill")).Set("smokeParticles", Part<ParticleSystem>(block, "Smoke"))
+            .Set("dripParticles", Part<ParticleSystem>(block, "Drip")).Set("emitter_drip", Part<FMODUnity.StudioEventEmitter>(block));
         return block;
     }
 
@@ -435,8 +439,8 @@ public static partial class Scenes
     {
         Block block = BlockPrefab<Block>(item, new Vector3(0.5f, 0.2f, 0.5f));
         BoxCollider model = Part<BoxCollider>(block, "Model");
-        model.size = new Vector3(0.5f, 0.9f, 0.5f);
-        model.center = new Vector3(0f, 0.5f, 0f);
+        model.size = new Vector3(0.5f, 0.45f, 0.5f);
+        model.center = new Vector3(0f, 0.25f, 0f);
         model.gameObject.layer = block.gameObject.layer;
         T piece = Part<T>(block).Set("tikiPoleIndex", (TikiPole_Piece.TIKIPIECEINDEX)index);
         piece.block = block;
@@ -482,6 +486,7 @@ public static partial class Scenes
         Block block = BlockPrefab<Block>("Anchor_Throwable", new Vector3(0.5f, 0.5f, 0.5f));
         Part<Anchor_Throwable_Stand>(block).Set("pickupModel", Child(block.transform, "Hook")).Set("ropeConnectionTransform", Child(block.transform, "RopePoint").transform)
             .Set("rope", Part<Rope>(block, "Rope").Set("lineRenderer", Part<LineRenderer>(block, "Line")));
+        Part<RaycastInteractable>(block);
         return block;
     }
 
@@ -490,6 +495,11 @@ public static partial class Scenes
         Block block = BlockPrefab<Block>("Foundation", new Vector3(1.5f, 0.2f, 1.5f), true);
         block.tag = "Foundation";
         block.itemToReturnOnDestroy = ItemAsset("Plank");
+        BoxCollider quad = Part<BoxCollider>(block, "BuildQuad");
+        quad.gameObject.layer = block.gameObject.layer;
+        quad.isTrigger = true;
+        quad.size = new Vector3(3f * BlockCreator.BlockSize, 0.01f, 3f * BlockCreator.BlockSize);
+        quad.center = new Vector3(0f, -0.2f, 0f);
         return block;
     }
 }

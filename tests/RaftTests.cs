@@ -19,12 +19,30 @@ public class RaftTests
         Game.Seconds(1f);
     }
 
+    /// <summary>Builds the block, with its materials given, on the surface right below the local position (a block lands on the
+    /// grid spot above that surface, a placeable where it is aimed).</summary>
     private static T Place<T>(string item, Vector3 localPosition) where T : Component
     {
-        BlockCreator creator = Player.BlockCreator;
-        RGD_Block data = new RGD_Block(ItemManager.GetItemByName(item), localPosition, Vector3.zero);
-        creator.Deserialize(new Message_BlockCreator_Create(Messages.BlockCreator_Create, creator, data, -1, false), Player.steamID);
-        return BlockCreator.GetPlacedBlocks()[^1].GetComponentInChildren<T>();
+        foreach (CostMultiple cost in ItemManager.GetItemByName(item).settings_recipe.NewCost)
+        {
+            Player.Inventory.AddItem(cost.items[0].UniqueName, cost.amount);
+        }
+        Transform pivot = GameManager.Singleton.lockedPivot;
+        Assert.True(Physics.Raycast(pivot.TransformPoint(localPosition), Vector3.down, out RaycastHit hit, 10f, LayerMasks.MASK_Block));
+        T placed = Game.Build(Player, item, pivot.InverseTransformPoint(hit.point)).GetComponentInChildren<T>();
+        Input.SetAxis("Mouse Y", 100f);
+        Game.Frames(1);
+        Input.SetAxis("Mouse Y", 0f);
+        Game.Frames(1);
+        return placed;
+    }
+
+    /// <summary>Removes the block with the axe: aims at it and clicks the right mouse button.</summary>
+    private static void Remove(Block block)
+    {
+        Hold("Axe");
+        Game.Use(block, KeyCode.Mouse1);
+        Game.Frames(1);
     }
 
     /// <summary>Holds the key through a frame, as the player does while aiming at the object, whose handler then runs.</summary>
@@ -43,11 +61,13 @@ public class RaftTests
         onIsRayed();
     }
 
-    /// <summary>Places the block so that its part at the given local offset is right in front of the player's eyes.</summary>
+    /// <summary>Places the block on the spot in front of the player and looks at its part at the given local offset.</summary>
     private static T PlaceInView<T>(string item, Vector3 partOffset) where T : Component
     {
         Transform camera = Network_Player.LocalPlayerCameraTransform;
-        return Place<T>(item, GameManager.Singleton.lockedPivot.InverseTransformPoint(camera.position + camera.forward * 1.2f) - partOffset);
+        T placed = Place<T>(item, GameManager.Singleton.lockedPivot.InverseTransformPoint(camera.position + camera.forward.XZOnly().normalized * 1.5f));
+        Game.AimAt(placed.GetComponentsInChildren<Transform>().First(part => part.localPosition == partOffset));
+        return placed;
     }
 
     /// <summary>Puts just these items into the last hotbar slot (none: selects an empty slot) and selects it with its key.</summary>
@@ -89,11 +109,8 @@ public class RaftTests
     public void BlocksArePlacedDamagedAndRemovedByTheBlockCreator()
     {
         Load();
-        BlockCreator creator = Player.BlockCreator;
-        Player.Inventory.AddItem("Plank", 5);
-        Item_Base foundation = ItemManager.GetItemByName("Foundation");
-        creator.Deserialize(new Message_BlockCreator_Create(Messages.BlockCreator_Create, creator, new RGD_Block(foundation, new Vector3(3f, 0f, 0f), Vector3.zero), 0, false), Player.steamID);
-        Block block = BlockCreator.GetPlacedBlocks()[^1];
+        Player.Inventory.AddItem("Plank", 3);
+        Block block = Place<Block>("Foundation", new Vector3(3f, 0f, 0f));
         Assert.Equal(new Vector3(3f, 0f, 0f), block.transform.localPosition);
         Assert.Equal(3, Player.Inventory.GetItemCount("Plank"));
         Assert.Equal(5, RaftWeightManager.FoundationWeight);
@@ -109,9 +126,48 @@ public class RaftTests
         Assert.Equal(4, BlockCreator.FoundationCount);
         Assert.Equal(3f, Bounds.Width);
 
-        creator.Deserialize(new Message_BlockCreator_RemoveBlock(Messages.BlockCreator_RemoveBlock, creator, BlockCreator.GetPlacedBlocks()[0]) { playerRemoved = true }, Player.steamID);
+        Remove(BlockCreator.GetPlacedBlocks()[1]);
         Assert.Equal(3, BlockCreator.FoundationCount);
         Assert.Equal(4, Player.Inventory.GetItemCount("Plank"));
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
+    public void ABlockChosenInTheBuildMenuIsPaidFromTheInventoryAndRefusedWithoutItsMaterials()
+    {
+        Load();
+        Player.Inventory.AddItem("Plank", 6);
+        Assert.Null(Game.Build(Player, "SteeringWheel", new Vector3(1.5f, 0.1f, 0f)));
+        Player.Inventory.AddItem("Rope", 2);
+        Block wheel = Game.Build(Player, "SteeringWheel", new Vector3(1.5f, 0.1f, 0f));
+        Assert.Equal("SteeringWheel", wheel.buildableItem.UniqueName);
+        Assert.Equal(new Vector3(1.5f, BlockCreator.FloorHeight, 0f), wheel.transform.localPosition);
+        Assert.Equal(0, Player.Inventory.GetItemCount("Plank") + Player.Inventory.GetItemCount("Rope"));
+        Assert.NotNull(Game.Build(Player, "Sail", new Vector3(0f, 0.1f, 1.5f)));
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
+    public void APlaceableHeldOnTheHotbarIsPlacedWhereAimed()
+    {
+        Load();
+        Block brick = Game.Build(Player, "Brick_Wet", new Vector3(1.5f, 0.1f, 0f));
+        Assert.IsType<Brick_Wet>(brick);
+        Assert.True(Vector3.Distance(new Vector3(1.5f, 0.1f, 0f), brick.transform.localPosition) < 0.01f);
+        Assert.Equal(0, Player.Inventory.GetItemCount("Brick_Wet"));
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
+    public void ThePaddleHeldOnTheHotbarPushesTheRaftAwayFromTheWaterItStrikes()
+    {
+        Load();
+        Hold("Paddle");
+        Game.AimAt(BlockCreator.GetPlacedBlocks()[3]);
+        Vector3 back = -Network_Player.LocalPlayerCameraTransform.forward.XZOnly().normalized;
+        Vector3 velocity = Raft.GetComponent<Rigidbody>().velocity;
+        Press(KeyCode.Mouse0, () => { });
+        Assert.True(Vector3.Dot(Raft.GetComponent<Rigidbody>().velocity - velocity, back) > 0.5f);
         Assert.Empty(Game.Errors);
     }
 
@@ -131,16 +187,17 @@ public class RaftTests
         Press(KeyCode.E, sail.OnIsRayed);
         Assert.False(sail.open);
 
-        SteeringWheel wheel = Place<SteeringWheel>("SteeringWheel", new Vector3(0f, 0.6f, 0f));
+        SteeringWheel wheel = Place<SteeringWheel>("SteeringWheel", new Vector3(0f, 0.6f, 1.5f));
         float heading = Raft.transform.eulerAngles.y;
         Press(KeyCode.Mouse0, wheel.OnIsRayed, 1f);
         Assert.True(wheel.SteeringRotation > 0f);
         Game.Seconds(1f);
         Assert.NotEqual(heading, Raft.transform.eulerAngles.y);
 
-        MotorWheel motor = Place<MotorWheel>("MotorWheel", new Vector3(0f, 0.6f, 1.5f));
+        MotorWheel motor = Place<MotorWheel>("MotorWheel", new Vector3(-1.5f, 0.6f, 1.5f));
         EngineControls controls = Place<EngineControls>("EngineControls", new Vector3(1.5f, 0.6f, 1.5f));
-        motor.FuelTank.SetTankAmount(2f);
+        Hold("BioFuel");
+        Press(KeyCode.E, motor.FuelTank.OnIsRayed);
         Press(KeyCode.E, controls.button_invertPower.OnIsRayed);
         Assert.True(motor.MotorIsRunning);
         Game.Seconds(0.5f);
@@ -148,7 +205,7 @@ public class RaftTests
         Press(KeyCode.E, controls.button_reversal.OnIsRayed);
         Assert.False(motor.rotatesForward);
 
-        Anchor_Stationary anchor = Place<Anchor_Stationary>("Anchor_Stationary", new Vector3(0f, 0.6f, 0f));
+        Anchor_Stationary anchor = Place<Anchor_Stationary>("Anchor_Stationary", new Vector3(-1.5f, 0.6f, 0f));
         Press(KeyCode.E, anchor.OnIsRayed);
         Assert.True(Raft.IsAnchored);
         Assert.True(Drift(10f).magnitude < 6f);
@@ -163,8 +220,7 @@ public class RaftTests
     {
         Load();
         Anchor_Throwable_Stand stand = Place<Anchor_Throwable_Stand>("Anchor_Throwable", new Vector3(1.5f, 0.6f, 1.5f));
-        Game.Frames(1);
-        Assert.True(stand.Deserialize(new Message_NetworkBehaviour_SteamID(Messages.ConnectThrowableAnchorStand, stand, Player.steamID), Player.steamID));
+        Game.Use(stand);
         Assert.False(stand.PickupModel.activeSelf);
         Press(KeyCode.Mouse0, () => { });
         Assert.True(stand.HasThrownAnchor);
@@ -276,20 +332,19 @@ public class RaftTests
     public void APipesTileTakesTheShapeOfItsNeighboursAsTheyArePlacedAndRemoved()
     {
         Load();
-        BitmaskTile first = Place<BitmaskTile>("Pipe", new Vector3(0f, 0.6f, 4.5f));
+        BitmaskTile first = Place<BitmaskTile>("Pipe", new Vector3(0f, 0.6f, -1.5f));
         Assert.Equal(0, first.currentBitmaskValue);
         Assert.Equal("Pipe_Single", first.meshFilters[0].sharedMesh.name);
-        BitmaskTile second = Place<BitmaskTile>("Pipe", new Vector3(1.5f, 0.6f, 4.5f));
+        BitmaskTile second = Place<BitmaskTile>("Pipe", new Vector3(1.5f, 0.6f, -1.5f));
         Assert.Equal((4, 2), (first.currentBitmaskValue, second.currentBitmaskValue));
         Assert.Equal("Pipe_End", first.meshFilters[0].sharedMesh.name);
         Assert.Equal(90f, first.rotationTransform.localEulerAngles.y, 2);
         Assert.Equal(270f, second.rotationTransform.localEulerAngles.y, 2);
-        Block third = Place<Block>("Pipe", new Vector3(-1.5f, 0.6f, 4.5f));
+        Place<Block>("Pipe", new Vector3(-1.5f, 0.6f, -1.5f));
         Assert.Equal(6, first.currentBitmaskValue);
         Assert.Equal("Pipe_Straight", first.meshFilters[0].sharedMesh.name);
-        BlockCreator.RemoveBlockNetwork(third);
-        Game.Frames(1);
-        Assert.Equal(4, first.currentBitmaskValue);
+        Remove(first.GetComponent<Block>());
+        Assert.Equal(0, second.currentBitmaskValue);
         Assert.Empty(Game.Errors);
     }
 
@@ -311,13 +366,12 @@ public class RaftTests
     {
         Load();
         Tank tank = Place<Tank>("FuelTank", new Vector3(0f, 0.6f, 1.5f));
-        Tank other = Place<Tank>("FuelTank", new Vector3(3f, 0.6f, 1.5f));
+        Tank other = Place<Tank>("FuelTank", new Vector3(1.5f, 0.6f, 0f));
         Pipe Pipe(Tank t) => t.GetComponentInParent<Block>().GetComponentInChildren<Pipe>();
         Assert.NotSame(Pipe(tank).pipeGroup, Pipe(other).pipeGroup);
         Block pipe = Place<Block>("Pipe", new Vector3(1.5f, 0.6f, 1.5f));
         Assert.Same(Pipe(tank).pipeGroup, Pipe(other).pipeGroup);
-        BlockCreator.RemoveBlockNetwork(pipe);
-        Game.Frames(1);
+        Remove(pipe);
         Assert.NotSame(Pipe(tank).pipeGroup, Pipe(other).pipeGroup);
 
         Hold("BioFuel", 2);
@@ -330,7 +384,9 @@ public class RaftTests
         Assert.Equal(2f, tank.CurrentTankAmount);
         Assert.Equal(1, Player.Inventory.GetItemCount("BioFuel"));
 
-        Placeable_Extractor extractor = Place<Placeable_Extractor>("BiofuelExtractor", new Vector3(1.5f, 0.6f, 0f));
+        Placeable_BiofuelExtractor extractor = Place<Placeable_BiofuelExtractor>("BiofuelExtractor", new Vector3(1.5f, 0.6f, 1.5f));
+        Hold("Honey", 2);
+        Press(KeyCode.E, extractor.honeyTank.OnIsRayed);
         Hold("Raw_Potato", 2);
         Press(KeyCode.E, extractor.processingTank.OnIsRayed);
         Game.Seconds(1.5f);
@@ -383,10 +439,9 @@ public class RaftTests
         Press(KeyCode.E, sail.OnIsRayed);
         CookingStand stand = Place<CookingStand>("CookingStand", new Vector3(0f, 0.6f, 1.5f));
         stand.fuel.AddFuel(1);
-        Block damaged = Place<Block>("Foundation", new Vector3(3f, 0f, 0f));
+        Block damaged = Place<Block>("Foundation", new Vector3(-1.5f, 0f, 0f));
         damaged.SetHealth(30f);
-        BlockCreator.RemoveBlockNetwork(BlockCreator.GetPlacedBlocks()[0]);
-        Game.Frames(1);
+        Remove(BlockCreator.GetPlacedBlocks()[2]);
         ComponentManager<PauseMenu>.Value.Button_SaveGame();
 
         Game.Load(Scenes.MainMenuScene);
@@ -397,9 +452,29 @@ public class RaftTests
 
         Assert.Equal(6, BlockCreator.GetPlacedBlocks().Count);
         Assert.Equal(4, Bounds.FoundationCount);
-        Assert.Equal(30f, BlockCreator.GetPlacedBlocks().Find(b => b.transform.localPosition == new Vector3(3f, 0f, 0f)).Health);
+        Assert.Equal(30f, BlockCreator.GetPlacedBlocks().Find(b => b.transform.localPosition == new Vector3(-1.5f, 0f, 0f)).Health);
         Assert.True(Object.FindObjectOfType<Sail>().open);
         Assert.Equal(1, Object.FindObjectOfType<CookingStand>().fuel.GetFuelCount());
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
+    public void AFuelTanksContentsAndAWetBrickAreSavedAndRestored()
+    {
+        Load();
+        SaveAndLoad.CurrentGameFileName = "Raft tank world";
+        Tank tank = Place<Tank>("FuelTank", new Vector3(0f, 0.6f, 1.5f));
+        Hold("BioFuel", 2);
+        Press(KeyCode.E, tank.OnIsRayed);
+        Press(KeyCode.E, tank.OnIsRayed);
+        Place<Brick_Wet>("Brick_Wet", new Vector3(1.5f, 0.2f, 0f));
+        Game.Seconds(3.5f);
+        ComponentManager<PauseMenu>.Value.Button_SaveGame();
+        Game.Reload();
+        Game.Frames(5);
+
+        Assert.Equal(4f, BlockCreator.GetPlacedBlocks().Find(b => b.buildableItem.UniqueName == "FuelTank").GetComponentInChildren<Tank>().CurrentTankAmount);
+        Assert.True(((Brick_Wet)BlockCreator.GetPlacedBlocks().Find(b => b is Brick_Wet)).Complete);
         Assert.Empty(Game.Errors);
     }
 
@@ -407,12 +482,12 @@ public class RaftTests
     public void AntennasConnectToTheRecieverWhichFindsAFrequency()
     {
         Load();
-        Reciever reciever = Place<Reciever>("Reciever", new Vector3(0f, 0.6f, 1.5f));
-        Reciever_Antenna[] antennas = { Place<Reciever_Antenna>("Antenna", new Vector3(4.5f, 0.6f, 1.5f)), Place<Reciever_Antenna>("Antenna", new Vector3(-4.5f, 0.6f, 1.5f)) };
+        Reciever reciever = Place<Reciever>("Reciever", new Vector3(-1.5f, 0.6f, 0f));
+        Reciever_Antenna[] antennas = { Place<Reciever_Antenna>("Antenna", new Vector3(0f, 0.6f, -1.5f)), Place<Reciever_Antenna>("Antenna", new Vector3(-1.5f, 0.6f, 3f)) };
         Game.Frames(2);
         Assert.All(antennas, antenna => Assert.True(antenna.ConnectedToReciever));
         Assert.False(reciever.HasMaxAntennas());
-        Reciever_Antenna third = Place<Reciever_Antenna>("Antenna", new Vector3(0f, 0.6f, 7.5f));
+        Reciever_Antenna third = Place<Reciever_Antenna>("Antenna", new Vector3(3f, 0.6f, 0f));
         Game.Frames(2);
         Assert.True(reciever.HasMaxAntennas());
 
@@ -436,7 +511,7 @@ public class RaftTests
         Assert.Same(frequency, reciever.TargetedFrequency);
         Assert.All(antennas, antenna => Assert.True(antenna.HasValidConnection));
 
-        third.transform.localPosition = new Vector3(0f, 3f, 7.5f);
+        third.transform.localPosition = new Vector3(3f, 3f, 0f);
         Game.Frames(1);
         Assert.False(third.HasValidConnection);
         Assert.Null(reciever.TargetedFrequency);
@@ -512,7 +587,7 @@ public class RaftTests
         Assert.False(slot.busy);
         Assert.Equal(2, Player.Inventory.GetItemCount("Raw_Potato"));
 
-        Scarecrow scarecrow = Place<Scarecrow>("Scarecrow", new Vector3(3f, 0.6f, 0f));
+        Scarecrow scarecrow = Place<Scarecrow>("Scarecrow", new Vector3(-1.5f, 0.6f, 0f));
         Game.Frames(1);
         for (int i = 0; i < 3; i++)
         {
@@ -682,12 +757,12 @@ public class RaftTests
         string[] pieces = { "Tiki_Feet", "Tiki_Mid1", "Tiki_Mid2", "Tiki_Head" };
         for (int i = 0; i < pieces.Length; i++)
         {
-            Place<Block>(pieces[i], new Vector3(3f, 0.5f + i, 0f));
+            Place<Block>(pieces[i], new Vector3(1.5f, 0.5f + 0.45f * i, 0f));
         }
         Game.Seconds(10f);
         Assert.DoesNotContain(BlockCreator.GetPlacedBlocks(), block => System.Array.IndexOf(pieces, block.buildableItem.UniqueName) >= 0);
         Block totem = BlockCreator.GetPlacedBlocks().Find(block => block.buildableItem.UniqueName == "TikiTotem");
-        Assert.Equal(new Vector3(3f, 0.5f, 0f), totem.transform.localPosition);
+        Assert.True(Vector3.Distance(new Vector3(1.5f, 0.1f, 0f), totem.transform.localPosition) < 0.01f);
         Assert.True(totem.transform.Find("Mask").gameObject.activeSelf);
         Assert.Empty(Game.Errors);
     }
