@@ -84,12 +84,23 @@ public static partial class Scenes
         return name == null ? block.gameObject.AddComponent<T>() : Add<T>(block.transform, name);
     }
 
+    /// <summary>A part the player aims at to use it: a box of the given size at the given place on the Item layer, with the RaycastInteractable that gathers its IRaycastables.</summary>
+    private static T AimablePart<T>(T part, Vector3 localPosition, Vector3 size) where T : Component
+    {
+        part.transform.localPosition = localPosition;
+        part.gameObject.layer = LayerMask.NameToLayer("Item");
+        part.gameObject.AddComponent<BoxCollider>().size = size;
+        part.gameObject.AddComponent<RaycastInteractable>();
+        return part;
+    }
+
     private static Block Sail()
     {
         Block block = BlockPrefab<Block>("Sail", new Vector3(1f, 2f, 0.5f));
         Part<Sail>(block).Set("animator", Part<Animator>(block)).Set("rotationTransform", Child(block.transform, "Rotation").transform)
             .Set("paintCollider", Child(block.transform, "PaintCollider")).Set("eventEmitter_sailFlap", Part<FMODUnity.StudioEventEmitter>(block))
             .Set("backwardAngle", new Interval_Float(225f, 135f)).Set("forwardAngle", new Interval_Float(315f, 45f));
+        Part<RaycastInteractable>(block);
         return block;
     }
 
@@ -109,15 +120,14 @@ public static partial class Scenes
     {
         Block block = BlockPrefab<Block>("SteeringWheel", new Vector3(1f, 1.5f, 0.5f));
         Part<SteeringWheel>(block).Set("wheelTransform", Child(block.transform, "Wheel").transform).Set("rudders", new Rudder[0]);
+        Part<RaycastInteractable>(block);
         return block;
     }
 
     private static Block MotorWheel()
     {
         Block block = BlockPrefab<Block>("MotorWheel", new Vector3(1f, 1f, 1.5f));
-        Tank tank = Part<Tank>(block, "FuelTank");
-        tank.maxCapacity = 50f;
-        tank.Set("messageReciever", block);
+        Tank tank = AimablePart(TankPart(block.transform, "FuelTank", block, FuelValue_FiltrationType.Fuel, 50f, "BioFuel"), new Vector3(0f, 0.55f, 0f), new Vector3(0.4f, 0.1f, 0.4f));
         Part<MotorWheel>(block).Set("fuelTank", tank).Set("wheelTransform", Child(block.transform, "Wheel").transform);
         return block;
     }
@@ -126,8 +136,8 @@ public static partial class Scenes
     {
         Block block = BlockPrefab<Block>("EngineControls", new Vector3(0.5f, 1f, 0.5f));
         EngineControls controls = Part<EngineControls>(block);
-        controls.button_reversal = Part<InteractableButton_Networked>(block, "Reverse");
-        controls.button_invertPower = Part<InteractableButton_Networked>(block, "Power");
+        controls.button_reversal = AimablePart(Part<InteractableButton_Networked>(block, "Reverse"), new Vector3(0.12f, 0.55f, 0f), new Vector3(0.2f, 0.1f, 0.2f));
+        controls.button_invertPower = AimablePart(Part<InteractableButton_Networked>(block, "Power"), new Vector3(-0.12f, 0.55f, 0f), new Vector3(0.2f, 0.1f, 0.2f));
         controls.button_invertPower.buttonIndex = 1;
         return block;
     }
@@ -140,7 +150,7 @@ public static partial class Scenes
         stand.particleController = Child(stand.transform, "Fire");
         CookingSlot slot = Part<CookingSlot>(stand, "Slot");
         slot.gameObject.layer = LayerMask.NameToLayer("Item");
-        slot.transform.localPosition = new Vector3(0f, 0.5f, 0f);
+        slot.transform.localPosition = new Vector3(0f, 0.39f, 0f);
         slot.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.4f, 0.2f, 0.4f);
         slot.Set("itemConnections", new List<CookItemConnection>
         {
@@ -164,18 +174,17 @@ public static partial class Scenes
     private static Block CookingPot()
     {
         Block block = BlockPrefab<Block>("CookingPot", new Vector3(1f, 1f, 1f));
-        CookingTable_Pot pot = Part<CookingTable_Pot>(block, "Pot");
+        CookingTable_Pot pot = AimablePart(Part<CookingTable_Pot>(block, "Pot"), new Vector3(0f, 0.6f, 0.2f), new Vector3(0.6f, 0.2f, 0.5f));
         pot.Set("finishedModel", Child(pot.transform, "Food")).Set("gooModel", Child(pot.transform, "Goo")).Set("pickupFoodItem", ItemAsset("Bowl_Empty"))
             .Set("anim", Part<Animator>(block)).Set("eventEmitter_cooking", Part<FMODUnity.StudioEventEmitter>(block));
         string[] ingredients = { "Raw_Mackerel", "Raw_Potato" };
         for (int i = 0; i < ingredients.Length; i++)
         {
-            CookingTable_Slot slot = Add<CookingTable_Slot>(pot.transform, "Slot" + i).Set("index", i);
-            slot.gameObject.AddComponent<RaycastInteractable>();
+            CookingTable_Slot slot = AimablePart(Add<CookingTable_Slot>(pot.transform, "Slot" + i).Set("index", i), new Vector3(i * 0.3f - 0.15f, 0.15f, 0.1f), new Vector3(0.2f, 0.1f, 0.3f));
             ItemModelConnection model = new ItemModelConnection { item = ItemAsset(ingredients[i]), model = Child(slot.transform, ingredients[i]) };
             slot.Set("objectEnabler", slot.gameObject.AddComponent<ItemObjectEnabler>().Set("itemConnections", new[] { model }));
         }
-        FuelPart(pot.transform, 2).gameObject.AddComponent<FuelNetwork>().Set("reciever", pot);
+        AimablePart(FuelPart(pot.transform, 2).gameObject.AddComponent<FuelNetwork>().Set("reciever", pot), new Vector3(0f, -0.05f, -0.55f), new Vector3(0.6f, 0.1f, 0.2f));
         return block;
     }
 
@@ -200,7 +209,8 @@ public static partial class Scenes
     private static Block FuelTank()
     {
         Block_Pipe block = BlockPrefab<Block_Pipe>("FuelTank", new Vector3(1f, 1f, 1f));
-        TankPart(block.transform, "Tank", block, FuelValue_FiltrationType.Fuel, 20f, "BioFuel", "Canister_Empty");
+        Tank tank = AimablePart(TankPart(block.transform, "Tank", block, FuelValue_FiltrationType.Fuel, 20f, "BioFuel", "Canister_Empty"), new Vector3(0f, 0.55f, 0f), new Vector3(0.6f, 0.1f, 0.6f));
+        AimablePart(tank.GetComponentInChildren<InteractableButton_Tank>(), new Vector3(0f, -0.55f, -0.55f), new Vector3(0.4f, 0.4f, 0.1f));
         Part<Pipe>(block, "Pipe");
         return block;
     }
@@ -225,12 +235,12 @@ public static partial class Scenes
     {
         Block block = BlockPrefab<Block>("BiofuelExtractor", new Vector3(1f, 1f, 1f));
         Placeable_Extractor extractor = Part<Placeable_Extractor>(block, "Extractor");
-        extractor.processingTank = TankPart(extractor.transform, "Processing", extractor, FuelValue_FiltrationType.Organic, 20f, "Raw_Potato");
+        extractor.processingTank = AimablePart(TankPart(extractor.transform, "Processing", extractor, FuelValue_FiltrationType.Organic, 20f, "Raw_Potato"), new Vector3(-0.25f, 0.55f, 0f), new Vector3(0.4f, 0.1f, 0.6f));
         extractor.outputTank = TankPart(extractor.transform, "Output", extractor, FuelValue_FiltrationType.Fuel, 1f);
         extractor.outputTank.harvestSetting = Tank.HarvestSetting.FULL;
-        extractor.outputButton = Add<BlockButton>(extractor.transform, "OutputButton");
+        extractor.outputButton = AimablePart(Add<BlockButton>(extractor.transform, "OutputButton"), new Vector3(0.25f, 0.55f, 0f), new Vector3(0.3f, 0.1f, 0.3f));
         extractor.itemTypeOnHarvest = ItemAsset("BioFuel");
-        extractor.Set("outputCollider", extractor.outputButton.gameObject.AddComponent<BoxCollider>()).Set("emitter_processTank", Part<FMODUnity.StudioEventEmitter>(block))
+        extractor.Set("outputCollider", extractor.outputButton.GetComponent<BoxCollider>()).Set("emitter_processTank", Part<FMODUnity.StudioEventEmitter>(block))
             .Set("fillContainer_processedResourceTank", Fill(extractor.transform, "OutputFill")).Set("fillContainer_processing", Fill(extractor.transform, "ProcessingFill"));
         return block;
     }
@@ -246,7 +256,7 @@ public static partial class Scenes
         Block_ElectricPurifier block = BlockPrefab<Block_ElectricPurifier>("ElectricPurifier", new Vector3(1f, 1f, 1f));
         Electric_Purifier purifier = block.purifier = Part<Electric_Purifier>(block, "Purifier");
         purifier.tank = TankPart(purifier.transform, "Tank", purifier, FuelValue_FiltrationType.Water, 10f);
-        purifier.battery = BatteryPart(purifier.transform, "Battery", purifier);
+        purifier.battery = AimablePart(BatteryPart(purifier.transform, "Battery", purifier), new Vector3(0f, 0.55f, 0f), new Vector3(0.4f, 0.1f, 0.4f));
         purifier.waterGaugeFill = Add<ObjectScaler>(purifier.transform, "Gauge");
         purifier.waterGaugeFill.Set("transformToScale", purifier.waterGaugeFill.transform);
         purifier.pumpTimer = new TimerEventer(2f);
@@ -258,8 +268,8 @@ public static partial class Scenes
         Block block = BlockPrefab<Block>("BatteryCharger", new Vector3(1f, 1f, 1f));
         BatteryCharger charger = Part<BatteryCharger>(block, "Charger");
         charger.chargeTriggerRate = 2f;
-        charger.batteryL = BatteryPart(charger.transform, "BatteryL", charger);
-        charger.batteryR = BatteryPart(charger.transform, "BatteryR", charger, 1);
+        charger.batteryL = AimablePart(BatteryPart(charger.transform, "BatteryL", charger), new Vector3(-0.25f, 0.55f, 0.1f), new Vector3(0.3f, 0.1f, 0.3f));
+        charger.batteryR = AimablePart(BatteryPart(charger.transform, "BatteryR", charger, 1), new Vector3(0.25f, 0.55f, 0.1f), new Vector3(0.3f, 0.1f, 0.3f));
         ObjectEnabler Lights(string name)
         {
             ObjectEnabler lights = Add<ObjectEnabler>(charger.transform, name);
@@ -268,7 +278,7 @@ public static partial class Scenes
         }
         charger.lightAlternatorL = Lights("LightL");
         charger.lightAlternatorR = Lights("LightR");
-        charger.fuelTank = TankPart(charger.transform, "Tank", charger, FuelValue_FiltrationType.Fuel, 10f, "BioFuel");
+        charger.fuelTank = AimablePart(TankPart(charger.transform, "Tank", charger, FuelValue_FiltrationType.Fuel, 10f, "BioFuel"), new Vector3(0f, 0.55f, -0.35f), new Vector3(0.6f, 0.1f, 0.2f));
         charger.animator = Part<Animator>(block);
         charger.smokeParticles = Part<ParticleSystem>(block, "Smoke");
         charger.Set("eventEmitter_charging", new StudioEventEmitterSustain { eventEmitter = Part<FMODUnity.StudioEventEmitter>(block) });
@@ -279,11 +289,11 @@ public static partial class Scenes
     {
         Block block = BlockPrefab<Block>("Reciever", new Vector3(1f, 1f, 1f));
         Reciever reciever = Part<Reciever>(block, "Reciever");
-        reciever.battery = BatteryPart(reciever.transform, "Battery", reciever);
+        reciever.battery = AimablePart(BatteryPart(reciever.transform, "Battery", reciever), new Vector3(0f, 0.55f, 0.3f), new Vector3(0.3f, 0.1f, 0.3f));
         reciever.sockets = new[] { 0, 1, 2 }.Select(i => Child(reciever.transform, "Socket" + i).transform).ToArray();
         for (int i = 0; i < 3; i++)
         {
-            Add<InteractableButton_Networked>(reciever.transform, "Button" + i).buttonIndex = i;
+            AimablePart(Add<InteractableButton_Networked>(reciever.transform, "Button" + i), new Vector3(i * 0.3f - 0.3f, 0.55f, -0.25f), new Vector3(0.2f, 0.1f, 0.2f)).buttonIndex = i;
         }
         Reciever_Dot dot = Engine.CreatePrefab("RecieverDot").AddComponent<Reciever_Dot>();
         dot.gameObject.AddComponent<RectTransform>();
@@ -297,21 +307,24 @@ public static partial class Scenes
         Block block = BlockPrefab<Block>("Antenna", new Vector3(0.5f, 2f, 0.5f));
         Part<Reciever_Antenna>(block).Set("wire", Part<Rope>(block, "Wire").Set("lineRenderer", Part<LineRenderer>(block, "WireLine")))
             .Set("light_Off", Child(block.transform, "Off")).Set("light_Green", Child(block.transform, "Green")).Set("light_Red", Child(block.transform, "Red"));
+        Part<RaycastInteractable>(block);
         return block;
     }
 
     private static Block Door()
     {
         Block block = BlockPrefab<Block>("Door", new Vector3(1.5f, 2f, 0.2f));
-        Part<Door>(block, "Door").Set("animator", Part<Animator>(block)).Set("doorCollider", Part<BoxCollider>(block, "DoorCollider"));
-        Part<RaycastInteractable>(block);
+        BoxCollider doorCollider = Part<BoxCollider>(block, "DoorCollider");
+        doorCollider.size = new Vector3(1f, 1.9f, 0.1f);
+        doorCollider.gameObject.layer = block.gameObject.layer;
+        AimablePart(Part<Door>(block, "Door"), Vector3.zero, new Vector3(1f, 1.9f, 0.25f)).Set("animator", Part<Animator>(block)).Set("doorCollider", doorCollider);
         return block;
     }
 
     private static Block Cupboard()
     {
         Block_Interactable block = BlockPrefab<Block_Interactable>("Cupboard", new Vector3(1f, 1f, 0.5f));
-        Part<Placeable_Interactable_OpenClose>(block).Set("blockInteractable", block).Set("button", Part<InteractableButton_Networked>(block, "Button"))
+        Part<Placeable_Interactable_OpenClose>(block).Set("blockInteractable", block).Set("button", AimablePart(Part<InteractableButton_Networked>(block, "Button"), new Vector3(0f, 0f, -0.3f), new Vector3(0.8f, 0.8f, 0.1f)))
             .Set("currentIndex", 1).Set("animator", Part<Animator>(block)).Set("boolParameter", "Open");
         return block;
     }
@@ -331,6 +344,7 @@ public static partial class Scenes
         Block_Firework block = BlockPrefab<Block_Firework>("Firework", new Vector3(0.3f, 1f, 0.3f));
         block.Set("fireworkModel", Child(block.transform, "Rocket")).Set("fuseParticle", Part<ParticleSystem>(block, "Fuse"))
             .Set("emitter_fuse", Part<FMODUnity.StudioEventEmitter>(block)).Set("fuseTime", 1f);
+        Part<RaycastInteractable>(block);
         return block;
     }
 
@@ -354,8 +368,8 @@ public static partial class Scenes
     {
         Block block = BlockPrefab<Block>("Sprinkler", new Vector3(0.5f, 1f, 0.5f));
         Sprinkler sprinkler = Part<Sprinkler>(block, "Sprinkler").Set("sprinkleInterval", 2f);
-        sprinkler.battery = BatteryPart(sprinkler.transform, "Battery", sprinkler);
-        sprinkler.waterTank = TankPart(sprinkler.transform, "Tank", sprinkler, FuelValue_FiltrationType.Water, 5f, "Cup_Water");
+        sprinkler.battery = AimablePart(BatteryPart(sprinkler.transform, "Battery", sprinkler), new Vector3(-0.12f, 0.55f, 0f), new Vector3(0.2f, 0.1f, 0.4f));
+        sprinkler.waterTank = AimablePart(TankPart(sprinkler.transform, "Tank", sprinkler, FuelValue_FiltrationType.Water, 5f, "Cup_Water"), new Vector3(0.12f, 0.55f, 0f), new Vector3(0.2f, 0.1f, 0.4f));
         return block;
     }
 
@@ -368,7 +382,7 @@ public static partial class Scenes
         blockCollider.size = block.GetComponent<BoxCollider>().size;
         blockCollider.gameObject.layer = LayerMask.NameToLayer("Block");
         blockCollider.tag = "Cropplot";
-        Part<Cropplot>(block).plantationSlots.Add(Part<PlantationSlot>(block, "Slot"));
+        Part<Cropplot>(block).plantationSlots.Add(AimablePart(Part<PlantationSlot>(block, "Slot"), new Vector3(0f, 0.3f, 0f), new Vector3(0.5f, 0.1f, 0.5f)));
         return block;
     }
 
@@ -454,7 +468,7 @@ public static partial class Scenes
         Block block = BlockPrefab<Block>("TikiTotem", new Vector3(0.5f, 4f, 0.5f));
         TrophyHolder.TrophyModel mask = new TrophyHolder.TrophyModel { item = ItemAsset("TikiMask"), model = Child(block.transform, "Mask") };
         mask.model.SetActive(false);
-        Part<TrophyHolder>(block, "Holder").Set("trophyModels", new[] { mask });
+        AimablePart(Part<TrophyHolder>(block, "Holder"), new Vector3(0f, 1.5f, -0.3f), new Vector3(0.4f, 0.4f, 0.1f)).Set("trophyModels", new[] { mask });
         return block;
     }
 

@@ -360,10 +360,7 @@ public class MenuTests
         RGD_Block data = new RGD_Block(ItemManager.GetItemByName("ResearchTable"), new Vector3(0f, 0.6f, 1.5f), Vector3.zero);
         player.BlockCreator.Deserialize(new Message_BlockCreator_Create(Messages.BlockCreator_Create, player.BlockCreator, data, -1, false), player.steamID);
         ResearchTable table = BlockCreator.GetPlacedBlocks()[^1].GetComponentInChildren<ResearchTable>();
-        Input.SetKey(KeyCode.E, true);
-        Game.Frames(1);
-        table.OnIsRayed();
-        Input.SetKey(KeyCode.E, false);
+        Game.Use(table);
         Assert.Equal(MenuType.Inventory, CanvasHelper.ActiveMenu);
         Assert.True(GameObject.Find("PlayerInventory") && GameObject.Find("Research"));
         Game.Seconds(0.2f);

@@ -27,22 +27,6 @@ public class RaftTests
         return BlockCreator.GetPlacedBlocks()[^1].GetComponentInChildren<T>();
     }
 
-    /// <summary>Holds the key through a frame, as the player does while aiming at the object, whose handler then runs.</summary>
-    private static void Press(KeyCode key, System.Action onIsRayed, float seconds = 0f)
-    {
-        Input.SetKey(key, true);
-        Game.Frames(1);
-        onIsRayed();
-        for (float time = 0f; time < seconds; time += Engine.FrameTime)
-        {
-            Game.Frames(1);
-            onIsRayed();
-        }
-        Input.SetKey(key, false);
-        Game.Frames(1);
-        onIsRayed();
-    }
-
     /// <summary>Places the block so that its part at the given local offset is right in front of the player's eyes.</summary>
     private static T PlaceInView<T>(string item, Vector3 partOffset) where T : Component
     {
@@ -120,41 +104,43 @@ public class RaftTests
     {
         Load();
         Sail sail = Place<Sail>("Sail", new Vector3(1.5f, 0.6f, 0f));
-        Press(KeyCode.E, sail.OnIsRayed);
+        Game.Use(sail);
         Assert.True(sail.open);
+        Game.AimAt(sail);
         Input.SetAxis("Mouse X", 3f);
-        Press(KeyCode.R, sail.OnIsRayed, 0.5f);
+        Game.Press(KeyCode.R, 0.5f);
         Input.SetAxis("Mouse X", 0f);
         Assert.InRange(sail.LocalRotation, 60f, 120f);
         Vector3 drift = Drift(2f);
         Assert.True(drift.x > 0.5f && drift.z > 0.5f, drift.ToString());
-        Press(KeyCode.E, sail.OnIsRayed);
+        Game.Use(sail);
         Assert.False(sail.open);
-
-        SteeringWheel wheel = Place<SteeringWheel>("SteeringWheel", new Vector3(0f, 0.6f, 0f));
-        float heading = Raft.transform.eulerAngles.y;
-        Press(KeyCode.Mouse0, wheel.OnIsRayed, 1f);
-        Assert.True(wheel.SteeringRotation > 0f);
-        Game.Seconds(1f);
-        Assert.NotEqual(heading, Raft.transform.eulerAngles.y);
 
         MotorWheel motor = Place<MotorWheel>("MotorWheel", new Vector3(0f, 0.6f, 1.5f));
         EngineControls controls = Place<EngineControls>("EngineControls", new Vector3(1.5f, 0.6f, 1.5f));
-        motor.FuelTank.SetTankAmount(2f);
-        Press(KeyCode.E, controls.button_invertPower.OnIsRayed);
+        Hold("BioFuel");
+        Game.Use(motor.FuelTank);
+        Game.Use(controls.button_invertPower);
         Assert.True(motor.MotorIsRunning);
         Game.Seconds(0.5f);
         Assert.Equal(motor.PushDirection, RaftVelocityManager.MotorDirection);
-        Press(KeyCode.E, controls.button_reversal.OnIsRayed);
+        Game.Use(controls.button_reversal);
         Assert.False(motor.rotatesForward);
 
-        Anchor_Stationary anchor = Place<Anchor_Stationary>("Anchor_Stationary", new Vector3(0f, 0.6f, 0f));
-        Press(KeyCode.E, anchor.OnIsRayed);
+        Anchor_Stationary anchor = Place<Anchor_Stationary>("Anchor_Stationary", new Vector3(-1.5f, 0.6f, 1.5f));
+        Game.Use(anchor);
         Assert.True(Raft.IsAnchored);
         Assert.True(Drift(10f).magnitude < 6f);
         Assert.True(anchor.AtBottom);
-        Press(KeyCode.E, anchor.OnIsRayed);
+        Game.Use(anchor);
         Assert.False(Raft.IsAnchored);
+
+        SteeringWheel wheel = Place<SteeringWheel>("SteeringWheel", new Vector3(-1.5f, 0.6f, 0f));
+        float heading = Raft.transform.eulerAngles.y;
+        Game.Use(wheel, KeyCode.Mouse0, 1f);
+        Assert.True(wheel.SteeringRotation > 0f);
+        Game.Seconds(1f);
+        Assert.NotEqual(heading, Raft.transform.eulerAngles.y);
         Assert.Empty(Game.Errors);
     }
 
@@ -166,7 +152,7 @@ public class RaftTests
         Game.Frames(1);
         Assert.True(stand.Deserialize(new Message_NetworkBehaviour_SteamID(Messages.ConnectThrowableAnchorStand, stand, Player.steamID), Player.steamID));
         Assert.False(stand.PickupModel.activeSelf);
-        Press(KeyCode.Mouse0, () => { });
+        Game.Press(KeyCode.Mouse0);
         Assert.True(stand.HasThrownAnchor);
         Assert.False(Raft.IsAnchored);
         Game.Seconds(4f);
@@ -184,18 +170,18 @@ public class RaftTests
         CookingStand stand = PlaceInView<CookingStand>("CookingStand", new Vector3(0f, 0.5f, 0f));
         Player.Inventory.AddItem("Plank", 2);
         Hold();
-        Press(KeyCode.E, stand.OnIsRayed);
+        Game.Use(stand);
         Assert.Equal(1, stand.fuel.GetFuelCount());
         Assert.Equal(1, Player.Inventory.GetItemCount("Plank"));
 
         Hold("Raw_Mackerel");
-        Press(KeyCode.E, stand.OnIsRayed);
+        Game.Use(stand);
         Assert.Equal(0, Player.Inventory.GetItemCount("Raw_Mackerel"));
         Game.Seconds(1f);
         Assert.True(stand.fuel.IsBurning());
         Game.Seconds(2.5f);
         Assert.True(stand.cookingSlots[0].IsComplete);
-        Press(KeyCode.E, stand.OnIsRayed);
+        Game.Use(stand.cookingSlots[0]);
         Assert.Equal(1, Player.Inventory.GetItemCount("Cooked_Mackerel"));
         Assert.False(stand.cookingSlots[0].IsBusy);
         Assert.Empty(Game.Errors);
@@ -209,24 +195,24 @@ public class RaftTests
         CookingTable_Slot[] slots = pot.GetComponentsInChildren<CookingTable_Slot>();
         FuelNetwork fuel = pot.GetComponentInChildren<FuelNetwork>();
         Player.Inventory.AddItem("Plank", 1);
-        Press(KeyCode.E, fuel.OnIsRayed);
+        Game.Use(fuel);
         Assert.Equal(1, pot.Fuel.GetFuelCount());
         Hold("Raw_Mackerel");
-        Press(KeyCode.E, slots[1].OnIsRayed);
+        Game.Use(slots[1]);
         Assert.False(slots[1].HasItem);
-        Press(KeyCode.E, slots[0].OnIsRayed);
+        Game.Use(slots[0]);
         Hold("Raw_Potato");
-        Press(KeyCode.E, slots[1].OnIsRayed);
+        Game.Use(slots[1]);
         Assert.True(slots[0].HasItem && slots[1].HasItem);
 
-        Press(KeyCode.E, pot.OnIsRayed);
+        Game.Use(pot);
         Assert.Equal(1u, pot.CurrentRecipe.RecipeIndex);
         Game.Seconds(3.5f);
         Assert.Equal(2u, pot.Portions);
         Hold("Bowl_Empty", 3);
-        Press(KeyCode.E, pot.OnIsRayed);
-        Press(KeyCode.E, pot.OnIsRayed);
-        Press(KeyCode.E, pot.OnIsRayed);
+        Game.Use(pot);
+        Game.Use(pot);
+        Game.Use(pot);
         Assert.Equal(2, Player.Inventory.GetItemCount("Bowl_FishStew"));
         Assert.Equal(1, Player.Inventory.GetItemCount("Bowl_Empty"));
         Assert.Null(pot.CurrentRecipe);
@@ -240,13 +226,13 @@ public class RaftTests
         CookingStand_Purifier stand = PlaceInView<CookingStand_Purifier>("PurifierStand", new Vector3(0f, 0.5f, 0f));
         Player.Inventory.AddItem("Plank", 1);
         Hold();
-        Press(KeyCode.E, stand.OnIsRayed);
+        Game.Use(stand);
         Hold("Cup_SaltWater");
-        Press(KeyCode.E, stand.OnIsRayed);
+        Game.Use(stand);
         Assert.Equal("Cup_Empty", Player.Inventory.GetSelectedHotbarItem().UniqueName);
         Game.Seconds(3.5f);
         Assert.True(stand.cookingSlots[0].IsComplete);
-        Press(KeyCode.E, stand.OnIsRayed);
+        Game.Use(stand.cookingSlots[0]);
         Assert.Equal("Cup_Water", Player.Inventory.GetSelectedHotbarItem().UniqueName);
         Assert.False(stand.cookingSlots[0].IsBusy);
         Assert.Empty(Game.Errors);
@@ -261,7 +247,7 @@ public class RaftTests
         Assert.Equal(0f, purifier.tank.CurrentTankAmount);
         Hold("Battery");
         Player.Inventory.GetSelectedHotbarSlot().SetUses(3);
-        Press(KeyCode.E, purifier.battery.OnIsRayed);
+        Game.Use(purifier.battery);
         Assert.Equal(0, Player.Inventory.GetItemCount("Battery"));
         Game.Seconds(4.2f);
         Assert.Equal(2f, purifier.tank.CurrentTankAmount);
@@ -321,26 +307,26 @@ public class RaftTests
         Assert.NotSame(Pipe(tank).pipeGroup, Pipe(other).pipeGroup);
 
         Hold("BioFuel", 2);
-        Press(KeyCode.E, tank.OnIsRayed);
-        Press(KeyCode.E, tank.OnIsRayed);
+        Game.Use(tank);
+        Game.Use(tank);
         Assert.Equal(4f, tank.CurrentTankAmount);
         Assert.Equal(0, Player.Inventory.GetItemCount("BioFuel"));
         Hold("Canister_Empty");
-        Press(KeyCode.E, tank.GetComponentInChildren<InteractableButton_Tank>().OnIsRayed);
+        Game.Use(tank.GetComponentInChildren<InteractableButton_Tank>());
         Assert.Equal(2f, tank.CurrentTankAmount);
         Assert.Equal(1, Player.Inventory.GetItemCount("BioFuel"));
 
         Placeable_Extractor extractor = Place<Placeable_Extractor>("BiofuelExtractor", new Vector3(1.5f, 0.6f, 0f));
         Hold("Raw_Potato", 2);
-        Press(KeyCode.E, extractor.processingTank.OnIsRayed);
+        Game.Use(extractor.processingTank);
         Game.Seconds(1.5f);
         Assert.Equal(0f, extractor.outputTank.CurrentTankAmount);
-        Press(KeyCode.E, extractor.processingTank.OnIsRayed);
+        Game.Use(extractor.processingTank);
         Game.Seconds(1.5f);
         Assert.Equal(0f, extractor.processingTank.CurrentTankAmount);
         Assert.True(extractor.outputTank.IsFull);
         int fuel = Player.Inventory.GetItemCount("BioFuel");
-        Press(KeyCode.E, extractor.outputButton.OnIsRayed);
+        Game.Use(extractor.outputButton);
         Assert.Equal(fuel + 1, Player.Inventory.GetItemCount("BioFuel"));
         Assert.Equal(0f, extractor.outputTank.CurrentTankAmount);
         Assert.Empty(Game.Errors);
@@ -353,7 +339,7 @@ public class RaftTests
         BatteryCharger charger = Place<BatteryCharger>("BatteryCharger", new Vector3(0f, 0.6f, 1.5f));
         Hold("Battery");
         Player.Inventory.GetSelectedHotbarSlot().SetUses(10);
-        Press(KeyCode.E, charger.batteryL.OnIsRayed);
+        Game.Use(charger.batteryL);
         Assert.Equal(10, charger.batteryL.BatteryUses);
         Dravelin_Network network = ComponentManager<Dravelin_Network>.Value;
         Assert.True(charger.batteryL.OnBatteryMessage(new Message_Battery_OnOff(Messages.Battery_OnOff, network.NetworkIDManager, Player.steamID, charger.ObjectIndex, 10, true)));
@@ -361,13 +347,13 @@ public class RaftTests
         Assert.Equal(9, charger.batteryL.BatteryUses);
 
         Hold("BioFuel");
-        Press(KeyCode.E, charger.fuelTank.OnIsRayed);
+        Game.Use(charger.fuelTank);
         Assert.Equal(2f, charger.fuelTank.CurrentTankAmount);
         Game.Seconds(5f);
         Assert.Equal(17, charger.batteryL.BatteryUses);
         Assert.Equal(0f, charger.fuelTank.CurrentTankAmount);
         Hold();
-        Press(KeyCode.E, charger.batteryL.OnIsRayed);
+        Game.Use(charger.batteryL);
         Assert.True(charger.batteryL.BatterySlotIsEmpty);
         Assert.False(charger.batteryL.On);
         Assert.Equal(17, Player.Inventory.allSlots.Find(s => s.GetItemBase()?.UniqueName == "Battery").itemInstance.Uses);
@@ -380,7 +366,7 @@ public class RaftTests
         Load();
         string world = SaveAndLoad.CurrentGameFileName = "Raft world";
         Sail sail = Place<Sail>("Sail", new Vector3(1.5f, 0.6f, 0f));
-        Press(KeyCode.E, sail.OnIsRayed);
+        Game.Use(sail);
         CookingStand stand = Place<CookingStand>("CookingStand", new Vector3(0f, 0.6f, 1.5f));
         stand.fuel.AddFuel(1);
         Block damaged = Place<Block>("Foundation", new Vector3(3f, 0f, 0f));
@@ -417,20 +403,20 @@ public class RaftTests
         Assert.True(reciever.HasMaxAntennas());
 
         InteractableButton_Networked[] buttons = reciever.GetComponentsInChildren<InteractableButton_Networked>();
-        Press(KeyCode.E, buttons[2].OnIsRayed);
+        Game.Use(buttons[2]);
         Assert.False(reciever.battery.On);
         Hold("Battery");
-        Press(KeyCode.E, reciever.battery.OnIsRayed);
-        Press(KeyCode.E, buttons[2].OnIsRayed);
+        Game.Use(reciever.battery);
+        Game.Use(buttons[2]);
         Assert.True(reciever.battery.On);
         RecieverFrequency frequency = RecieverFrequency.AllFrequencies[2];
         foreach (int number in frequency.numbers)
         {
             for (int i = 0; i < number; i++)
             {
-                Press(KeyCode.E, buttons[1].OnIsRayed);
+                Game.Use(buttons[1]);
             }
-            Press(KeyCode.E, buttons[0].OnIsRayed);
+            Game.Use(buttons[0]);
         }
         Game.Frames(1);
         Assert.Same(frequency, reciever.TargetedFrequency);
@@ -448,29 +434,29 @@ public class RaftTests
     {
         Load();
         Door door = Place<Door>("Door", new Vector3(0f, 0.6f, 1.5f));
-        Press(KeyCode.E, door.OnIsRayed);
+        Game.Use(door);
         Assert.True(door.open);
-        Press(KeyCode.E, door.OnIsRayed);
+        Game.Use(door);
         Assert.False(door.open);
 
         Placeable_Interactable_OpenClose cupboard = Place<Placeable_Interactable_OpenClose>("Cupboard", new Vector3(1.5f, 0.6f, 1.5f));
         InteractableButton_Networked button = cupboard.GetComponentInChildren<InteractableButton_Networked>();
-        Press(KeyCode.E, button.OnIsRayed);
+        Game.Use(button);
         Assert.True(cupboard.GetComponent<Animator>().GetBool("Open"));
-        Press(KeyCode.E, button.OnIsRayed);
+        Game.Use(button);
         Assert.False(cupboard.GetComponent<Animator>().GetBool("Open"));
 
         Brick_Wet brick = Place<Brick_Wet>("Brick_Wet", new Vector3(1.5f, 0.2f, 0f));
-        Press(KeyCode.E, brick.OnIsRayed);
+        Game.Use(brick);
         Assert.False(brick.Complete);
         Game.Seconds(3f);
         Assert.True(brick.Complete);
-        Press(KeyCode.E, brick.OnIsRayed);
+        Game.Use(brick);
         Assert.Equal(1, Player.Inventory.GetItemCount("Brick_Dry"));
         Assert.True(brick == null);
 
         Block_Firework firework = Place<Block_Firework>("Firework", new Vector3(0f, 0.6f, -1.5f));
-        Press(KeyCode.E, ((IRaycastable)firework).OnIsRayed);
+        Game.Use(firework);
         Game.Seconds(1.2f);
         Firework rocket = Object.FindObjectOfType<Firework>();
         Assert.NotNull(rocket);
@@ -489,7 +475,7 @@ public class RaftTests
         Cropplot cropplot = Place<Cropplot>("Cropplot", new Vector3(1.5f, 0.6f, 0f));
         PlantationSlot slot = cropplot.plantationSlots[0];
         Hold("Seed_Potato");
-        Press(KeyCode.E, slot.OnIsRayed);
+        Game.Use(slot);
         Assert.True(slot.busy);
         Assert.Equal(0, Player.Inventory.GetItemCount("Seed_Potato"));
         Game.Seconds(4f);
@@ -497,18 +483,18 @@ public class RaftTests
 
         Sprinkler sprinkler = Place<Sprinkler>("Sprinkler", new Vector3(0f, 0.6f, -1.5f));
         Hold("Cup_Water");
-        Press(KeyCode.E, sprinkler.waterTank.OnIsRayed);
+        Game.Use(sprinkler.waterTank);
         Assert.Equal(1f, sprinkler.waterTank.CurrentTankAmount);
         Game.Seconds(3f);
         Assert.False(slot.plant.IsWatered);
         Hold("Battery");
-        Press(KeyCode.E, sprinkler.battery.OnIsRayed);
+        Game.Use(sprinkler.battery);
         Game.Seconds(2.2f);
         Assert.True(slot.plant.IsWatered);
         Assert.Equal(0f, sprinkler.waterTank.CurrentTankAmount);
         Game.Seconds(3.2f);
         Assert.True(slot.plant.FullyGrown());
-        Press(KeyCode.E, slot.OnIsRayed);
+        Game.Use(slot);
         Assert.False(slot.busy);
         Assert.Equal(2, Player.Inventory.GetItemCount("Raw_Potato"));
 
@@ -535,7 +521,7 @@ public class RaftTests
         Game.Seconds(2f);
         Assert.True(Helper.HitAtCursor(out RaycastHit hit, global::Player.UseDistance, LayerMasks.MASK_Block));
         Block block = hit.transform.GetComponentInParent<Block>();
-        Press(KeyCode.Mouse0, () => { });
+        Game.Press(KeyCode.Mouse0);
         Hold();
         Assert.Equal(1u, block.currentColorA.uniqueColorIndex);
         Assert.True(block.HasColor(block.currentColorA, block.currentColorA, 3, 0u));
@@ -592,7 +578,7 @@ public class RaftTests
         ResearchMenuItem cupboard = research.GetMenuItems().Find(menuItem => menuItem.GetItem().UniqueName == "Cupboard");
         Assert.DoesNotContain(research.GetMenuItems(), menuItem => menuItem.GetItem().UniqueName == "Foundation");
         Hold("Plank", 3);
-        Press(KeyCode.E, table.OnIsRayed);
+        Game.Use(table);
         Assert.Equal(MenuType.Inventory, CanvasHelper.ActiveMenu);
         Input.SetKey(KeyCode.LeftShift, true);
         ExecuteEvents.Execute(Player.Inventory.GetSlot(9).gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerDownHandler);
@@ -610,7 +596,7 @@ public class RaftTests
         Assert.True(cupboard.Learned);
 
         Game.Seconds(0.2f);
-        Press(KeyCode.E, () => { });
+        Game.Press(KeyCode.E);
         Assert.Equal(MenuType.None, CanvasHelper.ActiveMenu);
         Assert.False(table.IsOccupied);
         Assert.Empty(Game.Errors);
@@ -622,8 +608,7 @@ public class RaftTests
         Load();
         Storage_Small storage = Place<Storage_Small>("Storage_Small", new Vector3(0f, 0.6f, 1.5f));
         Hold("Plank", 5);
-        storage.OnIsRayed();
-        Press(KeyCode.E, storage.OnIsRayed);
+        Game.Use(storage);
         Assert.True(storage.IsOpen);
         Assert.Equal(MenuType.Inventory, CanvasHelper.ActiveMenu);
         Input.SetKey(KeyCode.LeftShift, true);
@@ -632,18 +617,18 @@ public class RaftTests
         Assert.Equal(5, storage.GetInventoryReference().GetItemCount("Plank"));
         Assert.Equal(0, Player.Inventory.GetItemCount("Plank"));
         Game.Seconds(0.2f);
-        Press(KeyCode.Tab, () => { });
+        Game.Press(KeyCode.Tab);
         Assert.False(storage.IsOpen);
         Assert.Equal(MenuType.None, CanvasHelper.ActiveMenu);
         Assert.False(storage.GetInventoryReference().gameObject.activeSelf);
         PlayerSeat chair = Place<PlayerSeat>("Chair", new Vector3(1.5f, 0.6f, 0f));
         Game.Frames(1);
-        Press(KeyCode.E, chair.OnIsRayed);
+        Game.Use(chair);
         AttachPlayer seat = chair.GetComponentInChildren<AttachPlayer>();
         Assert.Same(Player, seat.carriedPlayer);
-        Press(KeyCode.E, chair.OnIsRayed);
+        Game.Use(chair);
         Assert.Same(Player, seat.carriedPlayer);
-        Press(KeyCode.Space, () => { });
+        Game.Press(KeyCode.Space);
         Assert.Null(seat.carriedPlayer);
         Assert.Empty(Game.Errors);
     }
@@ -654,7 +639,7 @@ public class RaftTests
         Load();
         TrophyTextwriter sign = Place<TrophyTextwriter>("Sign", new Vector3(0f, 0.6f, 1.5f));
         Game.Frames(1);
-        Press(KeyCode.E, ((IRaycastable)sign).OnIsRayed);
+        Game.Use(sign);
         Assert.True(sign.GetIsBeingEdited());
         Assert.Equal(MenuType.TextWriter, CanvasHelper.ActiveMenu);
         InputField input = GameObject.Find("TextWriterInput").GetComponent<InputField>();
