@@ -493,7 +493,9 @@ public static partial class Scenes
     private static Block ThrowableAnchorStand()
     {
         Block block = BlockPrefab<Block>("Anchor_Throwable", new Vector3(0.5f, 0.5f, 0.5f));
-        Part<Anchor_Throwable_Stand>(block).Set("pickupModel", Child(block.transform, "Hook")).Set("ropeConnectionTransform", Child(block.transform, "RopePoint").transform)
+        Anchor_Throwable_Stand stand = Part<Anchor_Throwable_Stand>(block);
+        Anchor_Throwable_Stand_Pickup hook = AimablePart(Part<Anchor_Throwable_Stand_Pickup>(block, "Hook").Set("stand", stand), new Vector3(0f, 0.35f, 0f), new Vector3(0.3f, 0.2f, 0.3f));
+        stand.Set("pickupModel", hook.gameObject).Set("ropeConnectionTransform", Child(block.transform, "RopePoint").transform)
             .Set("rope", Part<Rope>(block, "Rope").Set("lineRenderer", Part<LineRenderer>(block, "Line")));
         return block;
     }

@@ -102,7 +102,7 @@ public static class Game
     }
 
     /// <summary>Turns the local player's view onto the target's collider (or its position) with the mouse axes, as a player
-    /// aims, and lets the mouse rest once the view has settled on it.</summary>
+    /// aims, and lets the mouse rest a moment once the view has settled on it.</summary>
     public static void AimAt(Component target)
     {
         Player player = ComponentManager<Dravelin_Network>.Value.GetLocalPlayer().GetComponent<Player>();
@@ -125,6 +125,7 @@ public static class Game
             }
             while (Quaternion.Angle(last, camera.rotation) > 0.01f);
         }
+        Frames(2);
     }
 
     /// <summary>Aims at the target and presses the key (held the given game time longer).</summary>

@@ -150,7 +150,7 @@ public class RaftTests
         Load();
         Anchor_Throwable_Stand stand = Place<Anchor_Throwable_Stand>("Anchor_Throwable", new Vector3(1.5f, 0.6f, 1.5f));
         Game.Frames(1);
-        Assert.True(stand.Deserialize(new Message_NetworkBehaviour_SteamID(Messages.ConnectThrowableAnchorStand, stand, Player.steamID), Player.steamID));
+        Game.Use(stand.PickupModel.transform);
         Assert.False(stand.PickupModel.activeSelf);
         Game.Press(KeyCode.Mouse0);
         Assert.True(stand.HasThrownAnchor);
