@@ -106,7 +106,6 @@ public class RaftTests
         Sail sail = Place<Sail>("Sail", new Vector3(1.5f, 0.6f, 0f));
         Game.Use(sail);
         Assert.True(sail.open);
-        Game.AimAt(sail);
         Input.SetAxis("Mouse X", 3f);
         Game.Press(KeyCode.R, 0.5f);
         Input.SetAxis("Mouse X", 0f);
