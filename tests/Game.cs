@@ -103,7 +103,7 @@ public static class Game
     }
 
     /// <summary>Turns the local player's view onto the target's collider (or its position) with the mouse axes, as a player
-    /// aims, and lets the mouse rest once the view has settled on it.</summary>
+    /// aims, and lets the mouse rest a moment once the view has settled on it.</summary>
     public static void AimAt(Component target)
     {
         Collider collider = target.GetComponent<Collider>();
@@ -130,6 +130,7 @@ public static class Game
             }
             while (Quaternion.Angle(last, camera.rotation) > 0.01f);
         }
+        Frames(2);
     }
 
     /// <summary>Aims at the target and presses the key (held the given game time longer).</summary>
