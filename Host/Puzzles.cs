@@ -21,7 +21,7 @@ public static partial class Scenes
         WaterLoggedHatch(landmark);
         WaterWell(landmark);
         SinkingPlatform(landmark);
-        Placed<VasagatanBomb>(landmark, "Bomb", new Vector3(16f, 2f, -14f)).Set("explosionDamage", 30).Set("explosionRadius", 4f).eventRef_explosion = "event:/Explosion";
+        Bomb(landmark);
         LaserChallenge(landmark);
         RotatablePiece(landmark, "ChallengePipe", new Vector3(-16f, 2f, -4f), new Vector3(2f, 0.5f, 0.5f), Vector3.up);
         ClawMachine(landmark);
@@ -238,6 +238,24 @@ public static partial class Scenes
         item.challengePipe = piece;
         item.connectedBehaviourID = piece;
         return piece;
+    }
+
+    /// <summary>The bomb goes off by the event of its detonator's press animation.</summary>
+    private static void Bomb(Transform landmark)
+    {
+        VasagatanBomb bomb = Placed<VasagatanBomb>(landmark, "Bomb", new Vector3(16f, 2f, -14f)).Set("explosionDamage", 30).Set("explosionRadius", 4f);
+        bomb.eventRef_explosion = "event:/Explosion";
+        Keypad detonator = Placed<Keypad>(landmark, "Detonator", new Vector3(20f, 2f, -13f));
+        detonator.Set("codeTextMesh", Add<TextMeshPro>(detonator.transform, "Code")).Set("correctString", "1");
+        Buttons(detonator.transform, (1, new Vector3(0f, 0.5f, 0f)));
+        Animator plunger = detonator.transform.Find("Button1").gameObject.AddComponent<Animator>();
+        plunger.AddTransition("Press", 0, ("Press", true));
+        plunger.GetComponent<InteractableButton_Networked>().Set("animator", plunger);
+        plunger.gameObject.AddComponent<AnimationEventCaller>().Set("anim", plunger).Set("connections", new List<AnimationConnection>
+        {
+            new AnimationConnection { layerName = "Base Layer", stateName = "Press", timeOfEvent = 0.5f, functionName = nameof(VasagatanBomb.Animation_Explosion), objectReciever = bomb.gameObject }
+        });
+        detonator.gameObject.AddComponent<LandmarkItem_Keypad>().connectedBehaviourID = detonator;
     }
 
     private static void LaserChallenge(Transform landmark)

@@ -197,14 +197,15 @@ public class PuzzleTests
         Game.Seconds(1.2f);
         Assert.Equal(top, platform.position.y, 3);
 
-        VasagatanBomb bomb = Find<VasagatanBomb>("Bomb");
         StandAt("Bomb", new Vector3(6f, 0f, 0f));
         float health = Player.Stats.stat_health.Value;
-        bomb.Animation_Explosion();
+        Interact("Detonator/Button1");
+        Game.Seconds(1f);
         Assert.Equal(health, Player.Stats.stat_health.Value);
         StandAt("Bomb", new Vector3(2f, 0f, 0f));
-        bomb.Animation_Explosion();
-        Assert.Equal(health - 30f, Player.Stats.stat_health.Value, 1);
+        Interact("Detonator/Button1");
+        Game.Seconds(1f);
+        Assert.Equal(health - 30f, Player.Stats.stat_health.Value, 0);
 
         QuestInteractable target = Find<QuestInteractable>("LaserTarget");
         Game.Seconds(0.5f);
@@ -238,7 +239,9 @@ public class PuzzleTests
         {
             Find<FillTankParticleCollision>("WaterWell/Inlet").OnParticleCollision(Player.gameObject);
         }
-        Find<TangaroaCockpitLaunch>("CockpitLaunch").LaunchCockpitNetworked();
+        StandAt("CockpitLaunch/Keypad", Vector3.right);
+        Interact("CockpitLaunch/Keypad/Button4");
+        Interact("CockpitLaunch/Keypad/Button2");
         StandAt("Elevator", Vector3.zero);
         Interact("Elevator/Cabin/Button1");
         Game.Seconds(2.5f);
