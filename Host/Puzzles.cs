@@ -203,7 +203,11 @@ public static partial class Scenes
         well.fillContainers = new List<FillContainerComponent> { Fill(well.transform, "Water", -4f) };
         well.pickupInWaterCollider = Add<BoxCollider>(well.transform, "PickupInWater");
         well.pickupInWaterCollider.enabled = false;
-        Add<FillTankParticleCollision>(well.transform, "Inlet").fillCounter = well.fillCounter;
+        FillTankParticleCollision inlet = Add<FillTankParticleCollision>(well.transform, "Inlet");
+        inlet.fillCounter = well.fillCounter;
+        BoxCollider opening = inlet.gameObject.AddComponent<BoxCollider>();
+        opening.isTrigger = true;
+        opening.size = new Vector3(2f, 0.1f, 2f);
         LandmarkItemWaterWell item = well.gameObject.AddComponent<LandmarkItemWaterWell>();
         item.waterWell = well;
         item.connectedBehaviourID = well;

@@ -41,7 +41,18 @@ public static partial class Scenes
     private static void WeatherPart(GameObject world)
     {
         WeatherManager manager = Add<WeatherManager>(world.transform, "WeatherManager");
-        Weather[] weathers = { Add<Weather>(manager.transform, "Calm"), Add<Weather>(manager.transform, "Storm") };
+        ParticleController rain = Add<ParticleController>(manager.transform, "Rain");
+        rain.particleParent = rain.transform;
+        rain.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+        ParticleSystem drops = rain.gameObject.AddComponent<ParticleSystem>();
+        ParticleSystem.ShapeModule shape = drops.shape;
+        shape.radius = 5f;
+        ParticleSystem.CollisionModule collision = drops.collision;
+        collision.enabled = true;
+        collision.collidesWith = LayerMask.GetMask("Default");
+        Weather storm = Add<Weather_Particle>(manager.transform, "Storm").Set("particleController", rain).Set("localOffsetFromPlayer", new Vector3(0f, 8f, 0f))
+            .Set("activeUnderWaterScript", Add<ActivateUnderWater>(manager.transform, "UnderWater"));
+        Weather[] weathers = { Add<Weather>(manager.transform, "Calm"), storm };
         foreach (Weather weather in weathers)
         {
             weather.so_weather = Resources.Load<SO_Weather>("Weather/" + weather.name);

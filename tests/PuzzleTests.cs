@@ -39,6 +39,18 @@ public class PuzzleTests
         Game.Use(landmark.Find(path), key);
     }
 
+    /// <summary>Stands by the well until the storm's rain has filled it to the amount, then walks out of the rain.</summary>
+    private static void RainInTheWell(float amount)
+    {
+        FillCounter counter = Find<Landmark_WaterWell>("WaterWell").fillCounter;
+        StandAt("WaterWell", new Vector3(0f, 0f, 2f));
+        for (int i = 0; i < 3000 && counter.CurrentAmount < amount; i++)
+        {
+            Game.Frames(1);
+        }
+        Player.transform.position += Vector3.forward * 12f;
+    }
+
     [Fact]
     public void TheClawGrabsOnlyOverItsPrizeTheElevatorRidesBetweenFloorsAndTheCockpitLaunchesOnItsCode()
     {
@@ -171,19 +183,12 @@ public class PuzzleTests
     {
         Load();
         Landmark_WaterWell well = Find<Landmark_WaterWell>("WaterWell");
-        FillTankParticleCollision inlet = Find<FillTankParticleCollision>("WaterWell/Inlet");
-        for (int i = 0; i < 5; i++)
-        {
-            inlet.OnParticleCollision(Player.gameObject);
-        }
+        RainInTheWell(5f);
         Game.Seconds(0.5f);
+        Assert.Equal(5f, well.fillCounter.CurrentAmount);
         Assert.Equal(-2f, landmark.Find("WaterWell/Water/Surface").localPosition.y, 2);
         Assert.True(landmark.Find("WaterWell/DryBottom").gameObject.activeSelf);
-        for (int i = 0; i < 6; i++)
-        {
-            inlet.OnParticleCollision(Player.gameObject);
-        }
-        Assert.Equal(10f, well.fillCounter.CurrentAmount);
+        RainInTheWell(10f);
         Assert.False(landmark.Find("WaterWell/DryBottom").gameObject.activeSelf);
         Assert.True(well.pickupInWaterCollider.enabled);
 
@@ -235,10 +240,7 @@ public class PuzzleTests
         Interact("ChallengePipe", KeyCode.R);
         StandAt("WaterLoggedHatch", new Vector3(0f, 0f, 1f));
         Interact("WaterLoggedHatch");
-        for (int i = 0; i < 4; i++)
-        {
-            Find<FillTankParticleCollision>("WaterWell/Inlet").OnParticleCollision(Player.gameObject);
-        }
+        RainInTheWell(4f);
         StandAt("CockpitLaunch/Keypad", Vector3.right);
         Interact("CockpitLaunch/Keypad/Button4");
         Interact("CockpitLaunch/Keypad/Button2");

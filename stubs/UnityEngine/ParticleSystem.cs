@@ -1,4 +1,6 @@
 // Stand-in for Unity's ParticleSystem: playback, emission and particle lifetimes advance with game time; nothing is drawn.
+// With its collision module on, each physics step in which it emitted sends OnParticleCollision(its GameObject) once to each collider on
+// its collision layers that its particles reach: within its shape's radius along its forward, up to start speed x start lifetime.
 using System;
 using System.Collections.Generic;
 
@@ -17,6 +19,12 @@ namespace UnityEngine
         private int maxParticlesValue = 1000;
         private bool emissionEnabled = true;
         private MinMaxCurve rateOverTimeValue = 10f;
+        private float shapeRadius = 1f;
+        private bool collisionEnabled;
+        private int collidesWithValue = ~0;
+        private int emitted;
+        private int collided;
+        private static readonly List<ParticleSystem> colliding = new List<ParticleSystem>();
 
         private bool playing;
         private bool paused;
@@ -29,6 +37,10 @@ namespace UnityEngine
         public MainModule main => new MainModule(this);
 
         public EmissionModule emission => new EmissionModule(this);
+
+        public ShapeModule shape => new ShapeModule(this);
+
+        public CollisionModule collision => new CollisionModule(this);
 
         public bool isPlaying => Advance() && playing && !paused;
 
@@ -113,6 +125,26 @@ namespace UnityEngine
             for (int i = 0; i < count && deaths.Count < maxParticlesValue; i++)
             {
                 deaths.Add(clock + startLifetimeValue.Pick());
+                emitted++;
+            }
+        }
+
+        private static void Collide()
+        {
+            colliding.RemoveAll(system => system == null);
+            foreach (ParticleSystem system in colliding.ToArray())
+            {
+                if (!system.collisionEnabled || !system.gameObject.activeInHierarchy || !system.Advance() || system.emitted == system.collided)
+                {
+                    continue;
+                }
+                system.collided = system.emitted;
+                Transform t = system.transform;
+                float range = system.startSpeedValue.constantMax * system.startLifetimeValue.constantMax;
+                foreach (RaycastHit hit in Physics.SphereCastAll(t.position, system.shapeRadius, t.forward, range, system.collidesWithValue, QueryTriggerInteraction.Collide))
+                {
+                    hit.collider.SendMessage("OnParticleCollision", system.gameObject, SendMessageOptions.DontRequireReceiver);
+                }
             }
         }
 
@@ -187,6 +219,48 @@ namespace UnityEngine
             public bool enabled { get => system.emissionEnabled; set => system.emissionEnabled = value; }
 
             public MinMaxCurve rateOverTime { get => system.rateOverTimeValue; set => system.rateOverTimeValue = value; }
+        }
+
+        public struct ShapeModule
+        {
+            private readonly ParticleSystem system;
+
+            internal ShapeModule(ParticleSystem system)
+            {
+                this.system = system;
+            }
+
+            public float radius { get => system.shapeRadius; set => system.shapeRadius = value; }
+        }
+
+        public struct CollisionModule
+        {
+            private readonly ParticleSystem system;
+
+            internal CollisionModule(ParticleSystem system)
+            {
+                this.system = system;
+            }
+
+            public bool enabled
+            {
+                get => system.collisionEnabled;
+                set
+                {
+                    system.collisionEnabled = value;
+                    if (value && !colliding.Contains(system))
+                    {
+                        if (colliding.Count == 0)
+                        {
+                            Engine.FixedStepDone -= Collide;
+                            Engine.FixedStepDone += Collide;
+                        }
+                        colliding.Add(system);
+                    }
+                }
+            }
+
+            public LayerMask collidesWith { get => system.collidesWithValue; set => system.collidesWithValue = value; }
         }
 
         public struct MinMaxCurve
