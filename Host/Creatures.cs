@@ -16,7 +16,7 @@ public static partial class Scenes
         CanvasHelper helper = Object.FindObjectOfType<CanvasHelper>();
         helper.Set("loadCircle", Add<UnityEngine.UI.Image>(helper.transform, "LoadCircle"));
         helper.Set("loadCircleAnimator", Add<Animator>(helper.transform, "LoadCircleAnimator")).Set("aimCircleAnimator", Add<Animator>(helper.transform, "AimCircleAnimator"));
-        CarryItem(go.transform);
+        CarryItem(raft.transform.Find("LockedPivot"));
         PickupItem egg = PickupPrefab("Egg");
         egg.itemInstance = new ItemInstance(Item("Egg"), 1, Item("Egg").MaxUses, "");
         go.GetComponent<ObjectManager>().Object_Chicken = new ObjectManager.ChickenObjects { eggPrefab = egg.networkID };
@@ -352,12 +352,12 @@ public static partial class Scenes
         go.SetActive(true);
     }
 
-    private static void CarryItem(Transform parent)
+    /// <summary>The crate lashed in the water at a corner of the raft (it drifts with the raft), which a player on the deck carries.</summary>
+    private static void CarryItem(Transform raft)
     {
-        GameObject crate = Child(parent, "Crate");
-        crate.transform.position = new Vector3(0f, 1f, -40f);
+        GameObject crate = Child(raft, "Crate");
+        crate.transform.localPosition = new Vector3(3f, 0f, -1.5f);
         crate.AddComponent<Rigidbody>().isKinematic = true;
-        crate.AddComponent<RaycastInteractable>();
         Carry carry = crate.AddComponent<Carry>().Set("colliders", new Collider[] { crate.AddComponent<BoxCollider>() });
         crate.AddComponent<RaycastInteractable>();
         Carry_Item item = crate.AddComponent<Carry_Item>().Set("objectToParent", crate.transform).Set("sceneObjectIndex", 9001u);

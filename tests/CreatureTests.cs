@@ -165,7 +165,10 @@ public class CreatureTests
         Until(() => machine.currentState.name == "GuardCave", 10f);
         Assert.InRange(Vector3.Distance(machine.transform.position, cave), 0f, 2f);
 
-        QuestProgressTracker.FinishQuestRPC(QuestType.MamaBearLurePlaced);
+        QuestInteractable lure = Object.FindObjectsOfType<QuestInteractable>().Single(quest => quest.name == "Lure");
+        Player.Inventory.AddItem("Raw_Meat", 1);
+        Player.transform.position = lure.transform.position + new Vector3(1.5f, 0.9f, 0f);
+        Game.Use(lure);
         Assert.Equal("MoveToPoint", machine.currentState.name);
         Until(() => machine.currentState.name == "EatLure", 10f);
         Assert.InRange(Vector3.Distance(machine.transform.position, ObjectManager.GetObjectOfInterest(ObjectOfInterestType.MamaBear_Lure).position), 0f, 2f);
@@ -312,26 +315,34 @@ public class CreatureTests
         Assert.Empty(Game.Errors);
     }
 
+    /// <summary>Steps to the middle of the raft, builds the block (its materials given) on the deck below the local position and steps away.</summary>
     private static T Place<T>(string item, Vector3 localPosition) where T : Component
     {
-        BlockCreator creator = Player.BlockCreator;
-        RGD_Block data = new RGD_Block(ItemManager.GetItemByName(item), localPosition, Vector3.zero);
-        creator.Deserialize(new Message_BlockCreator_Create(Messages.BlockCreator_Create, creator, data, -1, false), Player.steamID);
-        return BlockCreator.GetPlacedBlocks()[^1].GetComponentInChildren<T>();
+        foreach (CostMultiple cost in ItemManager.GetItemByName(item).settings_recipe.NewCost)
+        {
+            Player.Inventory.AddItem(cost.items[0].UniqueName, cost.amount);
+        }
+        Transform pivot = GameManager.Singleton.lockedPivot;
+        Player.transform.position = pivot.TransformPoint(new Vector3(0.75f, 1f, 0.75f));
+        Assert.True(Physics.Raycast(pivot.TransformPoint(localPosition), Vector3.down, out RaycastHit hit, 10f, LayerMasks.MASK_Block));
+        T placed = Game.Build(Player, item, pivot.InverseTransformPoint(hit.point)).GetComponentInChildren<T>();
+        StepAway();
+        return placed;
     }
 
-    /// <summary>Plants a seed in the slot as the player does, then steps away to the sea beside the raft.</summary>
+    /// <summary>Steps to the corner of the raft, out of the seagull's way.</summary>
+    private static void StepAway()
+    {
+        Player.transform.position = GameManager.Singleton.lockedPivot.TransformPoint(new Vector3(-0.6f, 1f, -0.6f));
+    }
+
+    /// <summary>Plants a seed in the slot as the player does, then steps away.</summary>
     private static void Plant(PlantationSlot slot, string seed = "Seed_Potato")
     {
         Network_Player player = Player;
-        player.transform.position = slot.transform.position + Vector3.up;
-        player.Inventory.AddItem(seed, 1);
-        Input.SetKey(KeyCode.Alpha2, true);
-        Game.Frames(1);
-        Input.ResetAll();
-        Game.Frames(1);
-        Interact(slot.OnIsRayed);
-        player.transform.position = new Vector3(0f, 0f, -30f);
+        Game.Hold(player, seed);
+        Game.Use(slot);
+        StepAway();
     }
 
     /// <summary>Runs frames until the condition holds, for at most the given time.</summary>
@@ -385,15 +396,17 @@ public class CreatureTests
     [Fact]
     public void AChickenIsCapturedCarriedTamedRenamedPutDownGrowsHungryAndLaysEggs()
     {
-        AI_NetworkBehaviour_Chicken chicken = Spawn<AI_NetworkBehaviour_Chicken>(AI_NetworkBehaviourType.Chicken, new Vector3(1f, 0f, 0f));
+        AI_NetworkBehaviour_Chicken chicken = SpawnAtTheLandmark<AI_NetworkBehaviour_Chicken>(AI_NetworkBehaviourType.Chicken, 0f);
         Random.InitState(9);
         Network_Player player = Player;
         AI_StateMachine_Domestic machine = chicken.GetComponent<AI_StateMachine_Domestic>();
         Assert.False(chicken.IsTamed);
         chicken.captureScript.IsCaptured = true;
         Assert.Equal("Captured", machine.currentState.name);
+        player.transform.position = chicken.transform.position + new Vector3(1.5f, 1f, 0f);
+        Game.Use(chicken.carryScript);
         player.transform.position = GameManager.Singleton.lockedPivot.TransformPoint(new Vector3(0.75f, 1.1f, 0.75f));
-        Interact(chicken.carryScript.OnIsRayed);
+        Game.Seconds(0.5f);
         Assert.Same(player.rightHandParent, chicken.transform.parent);
         Assert.Equal("Carried", machine.currentState.name);
         Assert.True(chicken.IsTamed);
@@ -439,12 +452,9 @@ public class CreatureTests
         Assert.Empty(Game.Errors);
     }
 
-    private static void Interact(System.Action rayed = null)
+    private static void Interact()
     {
-        Input.SetKey(KeyCode.E, true);
-        Game.Frames(1);
-        rayed?.Invoke();
-        Input.ResetAll();
+        Game.Press(KeyCode.E);
         Game.Seconds(0.5f);
     }
 
@@ -456,16 +466,21 @@ public class CreatureTests
         Network_Player player = Player;
         Carry_Item item = Object.FindObjectOfType<Carry_Item>();
         Assert.Same(item, NetworkIDManager.GetNetworkIDFromObjectIndex<Carry_Item>(9001u));
-        player.transform.position = item.transform.position + new Vector3(1f, 0f, 0f);
-        Interact(item.carryScript.OnIsRayed);
+        player.transform.position = GameManager.Singleton.lockedPivot.TransformPoint(new Vector3(2f, 1f, -0.5f));
+        Game.Use(item.carryScript);
+        Game.Seconds(0.5f);
         Assert.Same(player.rightHandParent, item.transform.parent);
         Assert.Same(item.carryScript, player.CarryingComponent.CarriedObject);
         Assert.True(item.GetComponent<Rigidbody>().isKinematic);
         Assert.False(item.GetComponent<Collider>().enabled);
 
+        Input.SetAxis("Mouse Y", 100f);
+        Game.Frames(1);
+        Input.SetAxis("Mouse Y", 0f);
+        Game.Seconds(0.5f);
         Interact();
         Assert.Null(player.CarryingComponent.CarriedObject);
-        Assert.Same(player.transform.parent, item.transform.parent);
+        Assert.Null(item.transform.parent);
         Assert.False(item.GetComponent<Rigidbody>().isKinematic);
         Assert.True(item.GetComponent<Collider>().enabled);
         Assert.Empty(Game.Errors);
