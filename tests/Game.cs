@@ -108,6 +108,7 @@ public static class Game
     {
         Collider collider = target.GetComponent<Collider>();
         AimAt(() => collider != null ? collider.bounds.center : target.transform.position);
+        Frames(2);
     }
 
     private static void AimAt(Func<Vector3> Point)
@@ -130,7 +131,6 @@ public static class Game
             }
             while (Quaternion.Angle(last, camera.rotation) > 0.01f);
         }
-        Frames(2);
     }
 
     /// <summary>Aims at the target and presses the key (held the given game time longer).</summary>

@@ -221,7 +221,7 @@ public class RaftTests
     public void RawFoodCooksOnAStandWithFuelAndIsCollected()
     {
         Load();
-        CookingStand stand = PlaceInView<CookingStand>("CookingStand", new Vector3(0f, 0.5f, 0f));
+        CookingStand stand = PlaceInView<CookingStand>("CookingStand", new Vector3(0f, 0.39f, 0f));
         Player.Inventory.AddItem("Plank", 2);
         Hold();
         Game.Use(stand);
@@ -277,7 +277,7 @@ public class RaftTests
     public void SaltWaterIsPurifiedOnAStandIntoAnEmptyCup()
     {
         Load();
-        CookingStand_Purifier stand = PlaceInView<CookingStand_Purifier>("PurifierStand", new Vector3(0f, 0.5f, 0f));
+        CookingStand_Purifier stand = PlaceInView<CookingStand_Purifier>("PurifierStand", new Vector3(0f, 0.39f, 0f));
         Player.Inventory.AddItem("Plank", 1);
         Hold();
         Game.Use(stand);
