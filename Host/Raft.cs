@@ -59,15 +59,34 @@ public static partial class Scenes
     /// <summary>The blocks BlockCreator builds, the foundation first.</summary>
     private static Block[] BlockPrefabs()
     {
-        return blockPrefabs ??= new[]
-        {
-            Foundation(), Sail(), StationaryAnchor(), ThrowableAnchorStand(), SteeringWheel(), MotorWheel(), EngineControls(),
+        return blockPrefabs ??= new[] { Foundation() }.Concat(Grounded(Sail(), StationaryAnchor(), ThrowableAnchorStand(), SteeringWheel(), MotorWheel(), EngineControls(),
             CookingStand<CookingStand>("CookingStand", "Raw_Mackerel", "Raw_Potato", "Raw_Meat"), CookingStand<CookingStand_Purifier>("PurifierStand", "Cup_SaltWater"), CookingPot(),
             FuelTank(), PipeBlock(), BiofuelExtractor(), ElectricPurifier(), BatteryCharger(), Reciever(), Antenna(), ResearchTable(),
-            Door(), Cupboard(), Storage(), Chair(), WetBrick(), Firework(), Scarecrow(), Sprinkler(), Cropplot(), Sign(),
+            Door(), Cupboard(), Storage(), Chair(), WetBrick(), Firework(), Scarecrow(), Sprinkler(), Cropplot(), Sign())).Concat(new[]
+        {
             TikiPiece<TikiPole_Piece>("Tiki_Feet", 0).block, TikiPiece<TikiPole_Piece>("Tiki_Mid1", 1).block, TikiPiece<TikiPole_Piece>("Tiki_Mid2", 2).block, TikiHead(), TikiTotem(), Recipe(), BedPrefab(),
             SharkBaitPrefab(), BirdsNestPrefab(), ChickenBlockPrefab(), ZiplineBasePrefab()
-        };
+        }).ToArray();
+    }
+
+    /// <summary>A block the hammer builds (but a pipe) stands a floor's height above the foundation it is built on: its body and the parts
+    /// that hold colliders are lowered so that the body rests on the foundation's top.</summary>
+    private static Block[] Grounded(params Block[] blocks)
+    {
+        foreach (Block block in blocks.Where(block => !block.buildableItem.settings_buildable.Placeable && block.GetComponent<BitmaskTile>() == null))
+        {
+            BoxCollider body = block.GetComponent<BoxCollider>();
+            Vector3 drop = Vector3.down * (BlockCreator.FloorHeight - 0.1f - body.size.y / 2f);
+            body.center += drop;
+            foreach (Transform part in block.transform)
+            {
+                if (part.GetComponentInChildren<Collider>() != null)
+                {
+                    part.localPosition += drop;
+                }
+            }
+        }
+        return blocks;
     }
 
     private static T BlockPrefab<T>(string item, Vector3 size, bool walkable = false) where T : Block

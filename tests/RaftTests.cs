@@ -45,12 +45,12 @@ public class RaftTests
         Game.Frames(1);
     }
 
-    /// <summary>Places the block on the spot in front of the player and looks at its part at the given local offset.</summary>
-    private static T PlaceInView<T>(string item, Vector3 partOffset) where T : Component
+    /// <summary>Places the block on the spot in front of the player and looks at its part of the given name.</summary>
+    private static T PlaceInView<T>(string item, string part) where T : Component
     {
         Transform camera = Network_Player.LocalPlayerCameraTransform;
         T placed = Place<T>(item, GameManager.Singleton.lockedPivot.InverseTransformPoint(camera.position + camera.forward.XZOnly().normalized * 1.5f));
-        Game.AimAt(placed.GetComponentsInChildren<Transform>().First(part => part.localPosition == partOffset));
+        Game.AimAt(placed.transform.Find(part));
         return placed;
     }
 
@@ -221,7 +221,7 @@ public class RaftTests
     public void RawFoodCooksOnAStandWithFuelAndIsCollected()
     {
         Load();
-        CookingStand stand = PlaceInView<CookingStand>("CookingStand", new Vector3(0f, 0.39f, 0f));
+        CookingStand stand = PlaceInView<CookingStand>("CookingStand", "Slot");
         Player.Inventory.AddItem("Plank", 2);
         Hold();
         Game.Use(stand);
@@ -277,7 +277,7 @@ public class RaftTests
     public void SaltWaterIsPurifiedOnAStandIntoAnEmptyCup()
     {
         Load();
-        CookingStand_Purifier stand = PlaceInView<CookingStand_Purifier>("PurifierStand", new Vector3(0f, 0.39f, 0f));
+        CookingStand_Purifier stand = PlaceInView<CookingStand_Purifier>("PurifierStand", "Slot");
         Player.Inventory.AddItem("Plank", 1);
         Hold();
         Game.Use(stand);
@@ -402,7 +402,7 @@ public class RaftTests
 
         Hold("BioFuel");
         Game.Use(charger.fuelTank);
-        Assert.Equal(2f, charger.fuelTank.CurrentTankAmount);
+        Assert.Equal(0, Player.Inventory.GetItemCount("BioFuel"));
         Game.Seconds(5f);
         Assert.Equal(17, charger.batteryL.BatteryUses);
         Assert.Equal(0f, charger.fuelTank.CurrentTankAmount);
@@ -421,7 +421,7 @@ public class RaftTests
         string world = SaveAndLoad.CurrentGameFileName = "Raft world";
         Sail sail = Place<Sail>("Sail", new Vector3(1.5f, 0.6f, 0f));
         Game.Use(sail);
-        CookingStand stand = Place<CookingStand>("CookingStand", new Vector3(0f, 0.6f, 1.5f));
+        CookingStand stand = Place<CookingStand>("CookingStand", new Vector3(1.5f, 0.6f, 1.5f));
         stand.fuel.AddFuel(1);
         Block damaged = Place<Block>("Foundation", new Vector3(-1.5f, 0f, 0f));
         damaged.SetHealth(30f);
