@@ -62,9 +62,9 @@ public static partial class Scenes
         return blockPrefabs ??= new[] { Foundation() }.Concat(Grounded(Sail(), StationaryAnchor(), ThrowableAnchorStand(), SteeringWheel(), MotorWheel(), EngineControls(),
             CookingStand<CookingStand>("CookingStand", "Raw_Mackerel", "Raw_Potato", "Raw_Meat"), CookingStand<CookingStand_Purifier>("PurifierStand", "Cup_SaltWater"), CookingPot(),
             FuelTank(), PipeBlock(), BiofuelExtractor(), ElectricPurifier(), BatteryCharger(), Reciever(), Antenna(), ResearchTable(),
-            Door(), Cupboard(), Storage(), Chair(), WetBrick(), Firework(), Scarecrow(), Sprinkler(), Cropplot(), Sign())).Concat(new[]
+            Door(), Cupboard(), Storage(), Chair(), WetBrick(), Firework(), Sprinkler(), Sign())).Concat(new[]
         {
-            TikiPiece<TikiPole_Piece>("Tiki_Feet", 0).block, TikiPiece<TikiPole_Piece>("Tiki_Mid1", 1).block, TikiPiece<TikiPole_Piece>("Tiki_Mid2", 2).block, TikiHead(), TikiTotem(), Recipe(), BedPrefab(),
+            Scarecrow(), Cropplot(), TikiPiece<TikiPole_Piece>("Tiki_Feet", 0).block, TikiPiece<TikiPole_Piece>("Tiki_Mid1", 1).block, TikiPiece<TikiPole_Piece>("Tiki_Mid2", 2).block, TikiHead(), TikiTotem(), Recipe(), BedPrefab(),
             SharkBaitPrefab(), BirdsNestPrefab(), ChickenBlockPrefab(), ZiplineBasePrefab()
         }).ToArray();
     }
