@@ -110,7 +110,7 @@ public static class Game
         AimAt(() => collider != null ? collider.bounds.center : target.transform.position);
     }
 
-    private static void AimAt(Func<Vector3> Point)
+    public static void AimAt(Func<Vector3> Point)
     {
         Player player = ComponentManager<Dravelin_Network>.Value.GetLocalPlayer().GetComponent<Player>();
         Transform camera = Network_Player.LocalPlayerCameraTransform;
@@ -145,6 +145,15 @@ public static class Game
     {
         player.Inventory.AddItem(item, 1);
         Press(KeyCode.Alpha1 + Array.FindIndex(player.Inventory.hotbar.GetComponentsInChildren<Slot>(), s => s.HasValidItemInstance() && s.itemInstance.UniqueName == item));
+    }
+
+    /// <summary>Puts the materials of the item's recipe into the player's inventory.</summary>
+    public static void GiveMaterials(Network_Player player, string item)
+    {
+        foreach (CostMultiple cost in ItemManager.GetItemByName(item).settings_recipe.NewCost)
+        {
+            player.Inventory.AddItem(cost.items[0].UniqueName, cost.amount);
+        }
     }
 
     /// <summary>Builds the item as a player does: a placeable is held on the hotbar; any other block is chosen with the hammer in

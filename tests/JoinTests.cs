@@ -67,10 +67,8 @@ public class JoinTests
     {
         HostJoinableGame();
         Network_Player host = Network.GetLocalPlayer();
-        BlockCreator creator = host.BlockCreator;
-        creator.Deserialize(new Message_BlockCreator_Create(Messages.BlockCreator_Create, creator,
-            new RGD_Block(ItemManager.GetItemByName("Bed"), new Vector3(1.5f, 0.8f, 3f), Vector3.zero), -1, false), host.steamID);
-        Bed bed = (Bed)BlockCreator.GetPlacedBlocks()[^1];
+        Game.GiveMaterials(host, "Bed");
+        Bed bed = (Bed)Game.Build(host, "Bed", new Vector3(1.5f, 0.1f, 0f));
 
         using (Joiner joiner = Joined(31005))
         {
@@ -164,13 +162,11 @@ public class JoinTests
         return ComponentManager<ChatManager>.Value.GetComponentsInChildren<ChatMessagePanel>().Select(panel => (panel.usernameText.text, panel.chatText.text)).ToArray();
     }
 
-    /// <summary>Stands the player a step from the point, on its level, looking at it.</summary>
+    /// <summary>Stands the player a step from the point, on its own level, and aims at it.</summary>
     private static void Face(Network_Player player, Vector3 point)
     {
-        Vector3 eye = Network_Player.LocalPlayerCameraTransform.position - player.transform.position;
-        player.transform.position = point - eye + Vector3.back * 1.5f;
-        player.transform.rotation = Quaternion.identity;
-        Game.Frames(1);
+        player.transform.position = new Vector3(point.x, player.transform.position.y, point.z) + Vector3.back * 1.5f;
+        Game.AimAt(() => point);
     }
 
     /// <summary>A joiner that typed the right password: both sides see both players and the joiner has the world.</summary>

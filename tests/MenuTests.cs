@@ -362,9 +362,8 @@ public class MenuTests
         Game.Load(Scenes.MainScene);
         Game.Seconds(1f);
         Network_Player player = ComponentManager<Network_Player>.Value;
-        RGD_Block data = new RGD_Block(ItemManager.GetItemByName("ResearchTable"), new Vector3(0f, 0.6f, 1.5f), Vector3.zero);
-        player.BlockCreator.Deserialize(new Message_BlockCreator_Create(Messages.BlockCreator_Create, player.BlockCreator, data, -1, false), player.steamID);
-        ResearchTable table = BlockCreator.GetPlacedBlocks()[^1].GetComponentInChildren<ResearchTable>();
+        Game.GiveMaterials(player, "ResearchTable");
+        ResearchTable table = Game.Build(player, "ResearchTable", new Vector3(0f, 0.1f, 1.5f)).GetComponentInChildren<ResearchTable>();
         Game.Use(table);
         Assert.Equal(MenuType.Inventory, CanvasHelper.ActiveMenu);
         Assert.True(GameObject.Find("PlayerInventory") && GameObject.Find("Research"));

@@ -423,9 +423,8 @@ public class PlayerTests
     public void SleepingInABedAndRespawningAtIt()
     {
         Network_Player player = LoadPlayer();
-        RGD_Block placed = new RGD_Block(ItemManager.GetItemByName("Bed"), new Vector3(1.5f, 0.8f, 0f), Vector3.zero);
-        player.BlockCreator.Deserialize(new Message_BlockCreator_Create(Messages.BlockCreator_Create, player.BlockCreator, placed, -1, false), player.steamID);
-        Bed bed = (Bed)BlockCreator.GetPlacedBlocks()[^1];
+        Game.GiveMaterials(player, "Bed");
+        Bed bed = (Bed)Game.Build(player, "Bed", new Vector3(1.5f, 0.1f, 0f));
         Game.Use(bed);
         Game.Frames(10);
         Assert.True(player.BedComponent.Sleeping && bed.Busy);
@@ -453,23 +452,18 @@ public class PlayerTests
     public void RidingAZiplineFromEndToEndAndDetaching()
     {
         Network_Player player = LoadPlayer();
-        MeshPathBase Build(Vector3 localPosition)
+        MeshPathBase Build(Vector3 localPoint)
         {
-            RGD_Block data = new RGD_Block(ItemManager.GetItemByName("ZiplineBase"), localPosition, Vector3.zero);
-            player.BlockCreator.Deserialize(new Message_BlockCreator_Create(Messages.BlockCreator_Create, player.BlockCreator, data, -1, false), player.steamID);
-            return BlockCreator.GetPlacedBlocks()[^1].GetComponent<MeshPathBase>();
+            Game.GiveMaterials(player, "ZiplineBase");
+            return Game.Build(player, "ZiplineBase", localPoint).GetComponent<MeshPathBase>();
         }
-        MeshPathBase high = Build(new Vector3(0f, 6f, 0f));
-        MeshPathBase low = Build(new Vector3(0f, 1f, 15f));
-        player.transform.SetParent(null);
-        foreach (MeshPathBase meshPathBase in new[] { high, low })
-        {
-            player.transform.position = meshPathBase.transform.position + Vector3.up * 1.4f;
-            Game.Use(meshPathBase);
-        }
+        MeshPathBase high = Build(new Vector3(1.5f, 0.1f, 0f));
+        MeshPathBase low = Build(new Vector3(0f, 0.1f, 1.5f));
+        Game.Use(high);
+        Game.Use(low);
         MeshPath_Zipline path = (MeshPath_Zipline)MeshPath.GetConnection(high, low).path;
         player.Inventory.AddItem("ZiplineTool", 1);
-        Drag(player.Inventory.GetSlot(1), player.Inventory.equipSlots[0]);
+        Drag(player.Inventory.allSlots.Find(s => s.HasValidItemInstance() && s.itemInstance.UniqueName == "ZiplineTool"), player.Inventory.equipSlots[0]);
         player.transform.position = high.transform.position + Vector3.up * 1.4f;
         int ziplined = AchievementHandler.Stat_player_zipline_distance;
         Game.Use(path);
@@ -480,7 +474,7 @@ public class PlayerTests
         Assert.False(player.ZiplinePlayer.IsAttachedToZipline);
         Assert.True(player.PersonController.enabled);
         Assert.Equal(9, player.Inventory.equipSlots[0].itemInstance.Uses);
-        Assert.True(AchievementHandler.Stat_player_zipline_distance - ziplined >= 15);
+        Assert.True(AchievementHandler.Stat_player_zipline_distance - ziplined >= (int)Vector3.Distance(high.connectPoint.position, low.connectPoint.position));
         Assert.Empty(Game.Errors);
     }
 }

@@ -387,9 +387,9 @@ public class WorldTests
         }
         Enter("9");
         Assert.Equal("9", keypad.CurrentCode);
-        Enter("999");
+        Enter("991");
         Assert.Equal("Wrong", keypad.CurrentCode);
-        Enter("1");
+        Game.Press(KeyCode.E);
         Assert.Equal("Wrong", keypad.CurrentCode);
         Game.Seconds(1.1f);
         Assert.Equal(string.Empty, keypad.CurrentCode);
