@@ -78,10 +78,10 @@ public class JoinTests
 
             Network.hostNetwork.DamageEntity(remote.Stats, null, 200f, remote.transform.position);
             Until(() => remote.PlayerScript.IsDead, "the joiner to go down", () => joiner.Output);
-            Face(host, remote.transform.position);
+            Face(host, remote.transform);
             Game.Press(KeyCode.E);
             Assert.Same(remote, host.RessurectComponent.CarriedPlayer);
-            Face(host, bed.transform.position);
+            Face(host, bed.transform);
             Game.Press(KeyCode.E);
             // The joiner finds the bed by the index the host gave it and is revived in it.
             Until(() => !remote.PlayerScript.IsDead && remote.BedComponent.Sleeping && bed.Busy, "the joiner to be revived in the bed", () => joiner.Output);
@@ -162,11 +162,12 @@ public class JoinTests
         return ComponentManager<ChatManager>.Value.GetComponentsInChildren<ChatMessagePanel>().Select(panel => (panel.usernameText.text, panel.chatText.text)).ToArray();
     }
 
-    /// <summary>Stands the player a step from the point, on its own level, and aims at it.</summary>
-    private static void Face(Network_Player player, Vector3 point)
+    /// <summary>Stands the player a step from the target, on its own level, and aims at it.</summary>
+    private static void Face(Network_Player player, Transform target)
     {
-        player.transform.position = new Vector3(point.x, player.transform.position.y, point.z) + Vector3.back * 1.5f;
-        Game.AimAt(() => point);
+        Vector3 away = player.transform.position - target.position;
+        player.transform.position = new Vector3(target.position.x, player.transform.position.y, target.position.z) + new Vector3(away.x, 0f, away.z).normalized * 1.5f;
+        Game.AimAt(() => target.position);
     }
 
     /// <summary>A joiner that typed the right password: both sides see both players and the joiner has the world.</summary>
