@@ -81,6 +81,8 @@ public class JoinTests
             Face(host, remote.transform);
             Game.Press(KeyCode.E);
             Assert.Same(remote, host.RessurectComponent.CarriedPlayer);
+            // The host carries the joiner back aboard, where the raft drifts on with it.
+            host.transform.SetParent(GameManager.Singleton.lockedPivot);
             Face(host, bed.transform);
             Game.Press(KeyCode.E);
             // The joiner finds the bed by the index the host gave it and is revived in it.
@@ -162,12 +164,18 @@ public class JoinTests
         return ComponentManager<ChatManager>.Value.GetComponentsInChildren<ChatMessagePanel>().Select(panel => (panel.usernameText.text, panel.chatText.text)).ToArray();
     }
 
-    /// <summary>Stands the player a step from the target, on its own level, and aims at it.</summary>
+    /// <summary>Stands the player a step from the target, its feet at the target's level, and aims at it (again while the
+    /// drifting raft has carried the player out of reach).</summary>
     private static void Face(Network_Player player, Transform target)
     {
-        Vector3 away = player.transform.position - target.position;
-        player.transform.position = new Vector3(target.position.x, player.transform.position.y, target.position.z) + new Vector3(away.x, 0f, away.z).normalized * 1.5f;
-        Game.AimAt(() => target.position);
+        int tries = 0;
+        do
+        {
+            Vector3 away = player.transform.position - target.position;
+            player.transform.position = target.position + Vector3.up * 0.9f + new Vector3(away.x, 0f, away.z).normalized * 1.5f;
+            Game.AimAt(() => target.position);
+        }
+        while (Vector3.Distance(Network_Player.LocalPlayerCameraTransform.position, target.position) > Player.UseDistance - 0.25f && ++tries < 4);
     }
 
     /// <summary>A joiner that typed the right password: both sides see both players and the joiner has the world.</summary>
