@@ -67,10 +67,8 @@ public class JoinTests
     {
         HostJoinableGame();
         Network_Player host = Network.GetLocalPlayer();
-        BlockCreator creator = host.BlockCreator;
-        creator.Deserialize(new Message_BlockCreator_Create(Messages.BlockCreator_Create, creator,
-            new RGD_Block(ItemManager.GetItemByName("Bed"), new Vector3(1.5f, 0.8f, 3f), Vector3.zero), -1, false), host.steamID);
-        Bed bed = (Bed)BlockCreator.GetPlacedBlocks()[^1];
+        Game.GiveMaterials(host, "Bed");
+        Bed bed = (Bed)Game.Build(host, "Bed", new Vector3(1.5f, 0.1f, 0f));
 
         using (Joiner joiner = Joined(31005))
         {
@@ -80,10 +78,12 @@ public class JoinTests
 
             Network.hostNetwork.DamageEntity(remote.Stats, null, 200f, remote.transform.position);
             Until(() => remote.PlayerScript.IsDead, "the joiner to go down", () => joiner.Output);
-            Face(host, remote.transform.position);
+            Face(host, remote.transform);
             Game.Press(KeyCode.E);
             Assert.Same(remote, host.RessurectComponent.CarriedPlayer);
-            Face(host, bed.transform.position);
+            // The host carries the joiner back aboard, where the raft drifts on with it.
+            host.transform.SetParent(GameManager.Singleton.lockedPivot);
+            Face(host, bed.transform);
             Game.Press(KeyCode.E);
             // The joiner finds the bed by the index the host gave it and is revived in it.
             Until(() => !remote.PlayerScript.IsDead && remote.BedComponent.Sleeping && bed.Busy, "the joiner to be revived in the bed", () => joiner.Output);
@@ -164,13 +164,18 @@ public class JoinTests
         return ComponentManager<ChatManager>.Value.GetComponentsInChildren<ChatMessagePanel>().Select(panel => (panel.usernameText.text, panel.chatText.text)).ToArray();
     }
 
-    /// <summary>Stands the player a step from the point, on its level, looking at it.</summary>
-    private static void Face(Network_Player player, Vector3 point)
+    /// <summary>Stands the player a step from the target, its feet at the target's level, and aims at it (again while the
+    /// drifting raft has carried the player out of reach).</summary>
+    private static void Face(Network_Player player, Transform target)
     {
-        Vector3 eye = Network_Player.LocalPlayerCameraTransform.position - player.transform.position;
-        player.transform.position = point - eye + Vector3.back * 1.5f;
-        player.transform.rotation = Quaternion.identity;
-        Game.Frames(1);
+        int tries = 0;
+        do
+        {
+            Vector3 away = player.transform.position - target.position;
+            player.transform.position = target.position + Vector3.up * 0.9f + new Vector3(away.x, 0f, away.z).normalized * 1.5f;
+            Game.AimAt(() => target.position);
+        }
+        while (Vector3.Distance(Network_Player.LocalPlayerCameraTransform.position, target.position) > Player.UseDistance - 0.25f && ++tries < 4);
     }
 
     /// <summary>A joiner that typed the right password: both sides see both players and the joiner has the world.</summary>
