@@ -11,7 +11,7 @@ public static partial class Scenes
     static partial void MainSceneCreatures(Raft raft)
     {
         GameObject go = new GameObject("Entities");
-        go.AddComponent<Network_Host_Entities>().Set("sceneObjectIndex", 9000u).Set("aiPrefabs", creaturePrefabs ??= new AI_NetworkBehaviour[] { BoarPrefab(), MeleePrefab<AI_NetworkBehaviour_Bear, AI_StateMachine_Bear, AI_State_Chase, AI_State_Bear_MeleeAttack>("Bear", AI_NetworkBehaviourType.Bear, 200f, 3f, 20f).network, RatPrefab(), MamaBearPrefab(), SharkPrefab(), ButlerBotPrefab(), PufferFishPrefab(), StoneBirdPrefab(), BeeSwarmPrefab(), ChickenPrefab() });
+        go.AddComponent<Network_Host_Entities>().Set("sceneObjectIndex", 9000u).Set("aiPrefabs", creaturePrefabs ??= new AI_NetworkBehaviour[] { BoarPrefab(), BearPrefab(), RatPrefab(), MamaBearPrefab(), SharkPrefab(), ButlerBotPrefab(), PufferFishPrefab(), StoneBirdPrefab(), BeeSwarmPrefab(), ChickenPrefab() });
         go.AddComponent<ObjectManager>();
         CanvasHelper helper = Object.FindObjectOfType<CanvasHelper>();
         helper.Set("loadCircle", Add<UnityEngine.UI.Image>(helper.transform, "LoadCircle"));
@@ -126,9 +126,53 @@ public static partial class Scenes
         return (network, machine);
     }
 
+    /// <summary>Gives the beast the game's jump attack in place of the plain jump: it leaps at the player when the event
+    /// of its JumpAttack animation comes, hurting him with the damage box it carries; a player too close is bitten.</summary>
+    private static (AI_State_Chase chase, AI_State_MeleeAttack attack, J jump) JumpAttack<J>(AI_StateMachine_Animal machine, float range, float reach, float damage) where J : AI_State_MeleeAttack_Jump
+    {
+        Transform states = machine.transform.Find("States");
+        Object.DestroyImmediate(states.Find("Jump").gameObject);
+        var chase = states.Find("Chase").GetComponent<AI_State_Chase>();
+        var attack = states.Find("Attack").GetComponent<AI_State_MeleeAttack>().Set("outOfRangeState", chase);
+        DamageBox box = Add<DamageBox>(machine.movement.model, "JumpDamage");
+        BoxCollider boxCollider = box.gameObject.AddComponent<BoxCollider>();
+        boxCollider.isTrigger = true;
+        boxCollider.enabled = false;
+        boxCollider.size = new Vector3(1f, 1f, reach);
+        boxCollider.center = new Vector3(0f, 0.5f, reach / 2f);
+        box.Set("colliders", new Collider[] { boxCollider });
+        var jump = State<J>(states, "JumpAttack", ("startAttackRange", range), ("effectiveAttackRange", range), ("abortAttackRange", range + 2f), ("attackAngle", 0f), ("attackDamage", damage),
+            ("noTargetState", states.Find("Walk").GetComponent<AI_State>()), ("outOfRangeState", chase), ("animatorController", machine.animController), ("attackAnimationParameter", "JumpAttack"),
+            ("damageBox", box), ("toCloseToJumpState", attack), ("minJumpDistance", 2f));
+        jump.transform.localPosition = new Vector3(0f, 0.5f, 0f);
+        Animator animator = machine.animController.animator;
+        animator.AddTransition("JumpAttack", 0, ("JumpAttack", true));
+        animator.gameObject.AddComponent<AnimationEventCaller>().Set("anim", animator).Set("connections", new System.Collections.Generic.List<AnimationConnection>
+        {
+            new AnimationConnection { layerName = "Base Layer", stateName = "JumpAttack", timeOfEvent = 0.3f, functionName = "AnimationEvent", functionParameter = "JumpAttack", objectReciever = animator.gameObject }
+        });
+        return (chase, attack, jump);
+    }
+
+    /// <summary>The bear: in reach it bites a player standing still and leaps at one moving away.</summary>
+    private static AI_NetworkBehaviour_Bear BearPrefab()
+    {
+        (AI_NetworkBehaviour_Bear bear, AI_StateMachine_Bear machine) = MeleePrefab<AI_NetworkBehaviour_Bear, AI_StateMachine_Bear, AI_State_Chase, AI_State_Bear_MeleeAttack>("Bear", AI_NetworkBehaviourType.Bear, 200f, 3f, 20f);
+        (AI_State_Chase chase, AI_State_MeleeAttack attack, AI_State_Bear_MeleeAttack_Jump jump) = JumpAttack<AI_State_Bear_MeleeAttack_Jump>(machine, 8f, 3f, 20f);
+        MovementDeltaTracker tracker = machine.gameObject.AddComponent<MovementDeltaTracker>();
+        tracker.trackedTransform = machine.transform;
+        AI_State_Bear_Decide_AttackState decide = State<AI_State_Bear_Decide_AttackState>(machine.transform.Find("States"), "Decide", ("deltaTracker", tracker));
+        decide.jumpAttack = jump;
+        decide.randomizeAttackState = attack;
+        chase.Set("inRangeState", decide);
+        return bear;
+    }
+
     private static AI_NetworkBehaviour_Animal RatPrefab()
     {
         (AI_NetworkBehaviour_Animal rat, AI_StateMachine_Rat machine) = MeleePrefab<AI_NetworkBehaviour_Animal, AI_StateMachine_Rat, AI_State_Chase, AI_State_Rat_MeleeAttack>("Rat", AI_NetworkBehaviourType.Rat, 30f, 1.5f, 5f);
+        (AI_State_Chase chase, _, AI_State_Rat_MeleeAttack_Jump jump) = JumpAttack<AI_State_Rat_MeleeAttack_Jump>(machine, 6f, 1.5f, 5f);
+        chase.Set("inRangeDistance", 5f).Set("inRangeState", jump);
         machine.landJumpParticles = Add<ParticleSystem>(machine.transform, "LandJump");
         machine.takeDamageParticles = Add<ParticleSystem>(machine.transform, "TakeDamage");
         return rat;

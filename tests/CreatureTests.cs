@@ -136,25 +136,44 @@ public class CreatureTests
     }
 
     [Fact]
-    public void TheBearAndTheRatAttackInMeleeAndJump()
+    public void TheBearBitesAStillPlayerAndLeapsAtOneWalkingAway()
     {
-        foreach (AI_NetworkBehaviourType type in new[] { AI_NetworkBehaviourType.Bear, AI_NetworkBehaviourType.Rat })
+        AI_StateMachine machine = SpawnAtTheLandmark<AI_NetworkBehaviour>(AI_NetworkBehaviourType.Bear, 8f).GetComponent<AI_StateMachine>();
+        Network_Player player = Player;
+        float entered = 0f;
+        machine.OnEnterState += state => entered = player.Stats.stat_health.Value;
+        Vector3 point = player.transform.position;
+        for (int i = 0; i < 5f / Engine.FrameTime && player.Stats.stat_health.Value > 90f; i++)
         {
-            AI_StateMachine machine = Spawn<AI_NetworkBehaviour>(type, new Vector3(30f, 0f, 0f)).GetComponent<AI_StateMachine>();
-            Network_Player player = Player;
-            List<(string name, Vector3 position)> states = new List<(string, Vector3)>();
-            machine.OnEnterState += state => states.Add((state.name, machine.transform.position));
-            Game.Seconds(1f);
-            Stand(player, machine.transform.position + new Vector3(0f, 0f, 8f), 5f);
-            Assert.Equal(new[] { "Chase", "Attack" }, states.ConvertAll(s => s.name));
-            Assert.True(player.Stats.stat_health.Value < 95f);
-
-            Stand(player, machine.transform.position + new Vector3(0f, 0f, 8f), 1.5f);
-            Assert.Equal(new[] { "Jump", "Chase" }, states.GetRange(2, 2).ConvertAll(s => s.name));
-            Vector3 leap = states[3].position - states[2].position;
-            Assert.InRange(new Vector3(leap.x, 0f, leap.z).magnitude, 3.9f, 4.1f);
-            Assert.Empty(Game.Errors);
+            Stand(player, point, Engine.FrameTime);
         }
+        Assert.Equal("Attack", machine.currentState.name);
+
+        Vector3 aside = Vector3.Cross(point - machine.transform.position, Vector3.up);
+        aside = new Vector3(aside.x, 0f, aside.z).normalized * 2.5f * Engine.FrameTime;
+        for (int i = 0; i < 7f / Engine.FrameTime && !(machine.currentState.name == "JumpAttack" && player.Stats.stat_health.Value < entered - 10f); i++)
+        {
+            Stand(player, point += aside, Engine.FrameTime);
+        }
+        Assert.Equal("JumpAttack", machine.currentState.name);
+        Assert.True(player.Stats.stat_health.Value < entered - 10f);
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
+    public void TheRatFromItsSpawnerLeapsAtAPlayerAtJumpRangeAndHurtsHim()
+    {
+        AI_StateMachine machine = SpawnAtTheLandmark<AI_NetworkBehaviour>(AI_NetworkBehaviourType.Rat, 4f).GetComponent<AI_StateMachine>();
+        Network_Player player = Player;
+        Until(() => machine.currentState.name == "JumpAttack", 1f);
+        float landed = 0f;
+        machine.OnEnterState += state => landed = player.Stats.stat_health.Value;
+        Stand(player, player.transform.position, 2f);
+        Assert.Equal("Attack", machine.currentState.name);
+        Assert.InRange(Vector3.Distance(machine.transform.position, player.FeetPosition), 0f, 1f);
+        Assert.InRange(landed, 1f, 99f);
+        Assert.True(player.Stats.stat_health.Value < landed);
+        Assert.Empty(Game.Errors);
     }
 
     [Fact]
