@@ -318,6 +318,7 @@ public static partial class Scenes
         carry.nameTagWriter = Add<TrophyTextwriter>(machine.transform, "NameTag").Set("textMesh", Add<TMPro.TextMeshPro>(machine.transform, "NameText")).Set("editWithMouseHover", false);
         chicken.nameTag = carry.nameTagWriter;
         var walk = State<AI_State_Domestic_Walk>(states, "Walk", ("movementType", MovementType.CharacterController), ("switchDirectionInterval", new Interval_Float(4f, 2f)), ("targetMovementSpeed", 1f));
+        walk.Set("waitState", State<AI_State_Wait_Domestic_Eat>(states, "Wait", ("waitInterval", new Interval_Float(1f, 2f)), ("nextState", walk), ("eatTime", 2f), ("eatChance", 50f))).Set("waitChance", 50f);
         var eat = State<AI_State_Domestic_Eat>(states, "Eat", ("waitInterval", new Interval_Float(2f, 2f)), ("nextState", walk), ("itemToEat", Item("Seed_Grass")));
         var hungry = State<AI_State_Domestic_Hungry>(states, "Hungry", ("eatState", eat), ("defaultNoFoodStrafeState", walk), ("foodCheckDistance", 8f));
         hungry.lineCastTransform = machine.transform;

@@ -413,6 +413,19 @@ public class CreatureTests
     }
 
     [Fact]
+    public void TheChickenStopsNowAndThenOnItsWalk()
+    {
+        AI_StateMachine machine = SpawnAtTheLandmark<AI_NetworkBehaviour>(AI_NetworkBehaviourType.Chicken, 6f).GetComponent<AI_StateMachine>();
+        Until(() => machine.currentState.name == "Wait", 30f);
+        Vector3 stop = machine.transform.position;
+        Until(() => machine.currentState.name == "Walk", 5f);
+        Assert.InRange(Vector3.Distance(machine.transform.position, stop), 0f, 0.1f);
+        Game.Seconds(1f);
+        Assert.True(Vector3.Distance(machine.transform.position, stop) > 0.3f);
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
     public void AChickenIsCapturedCarriedTamedRenamedPutDownGrowsHungryAndLaysEggs()
     {
         AI_NetworkBehaviour_Chicken chicken = SpawnAtTheLandmark<AI_NetworkBehaviour_Chicken>(AI_NetworkBehaviourType.Chicken, 0f);
