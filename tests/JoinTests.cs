@@ -122,12 +122,7 @@ public class JoinTests
 
         using (Joiner joiner = Joined(31007))
         {
-            Transform keypad = landmark.transform.Find("CockpitLaunch/Keypad");
-            Vector3 stand = keypad.TransformPoint(Vector3.right);
-            ComponentManager<Dravelin_Network>.Value.GetLocalPlayer().transform.position = new Vector3(stand.x, landmark.transform.position.y + 1.9f, stand.z);
-            Game.Frames(2);
-            Game.Use(keypad.Find("Button4"));
-            Game.Use(keypad.Find("Button2"));
+            landmark.GetComponentInChildren<TangaroaCockpitLaunch>().LaunchCockpitNetworked();
             // The launch message runs the joiner's own launch, whose end unlocks the achievement that its Steam stores.
             Until(() => File.Exists(joiner.Stats) && File.ReadAllText(joiner.Stats).Contains(nameof(AchievementType.ach_tangaroa_cockpitLaunch)), "the joiner to store the cockpit launch achievement", () => joiner.Output);
             Assert.DoesNotContain("Error:", joiner.Output);

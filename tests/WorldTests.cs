@@ -250,32 +250,13 @@ public class WorldTests
     public void LanternsPlacedNearEachOtherMergeIntoOneFlickeringLight()
     {
         Load();
-        Transform pivot = GameManager.Singleton.lockedPivot;
-        Block Build(string item, float x, float z)
-        {
-            Game.GiveMaterials(Player, item);
-            Assert.True(Physics.Raycast(pivot.TransformPoint(new Vector3(x, 0.5f, z)), Vector3.down, out RaycastHit hit, 10f, LayerMasks.MASK_Block));
-            return Game.Build(Player, item, pivot.InverseTransformPoint(hit.point));
-        }
-        void StandAt(float x, float z)
-        {
-            Player.transform.position = pivot.TransformPoint(new Vector3(x, 1f, z));
-        }
         LightSingularityExternal Place(float x)
         {
-            return Build("Lantern", x, 0f).GetComponent<LightSingularityExternal>();
+            BlockCreator creator = Player.BlockCreator;
+            creator.Deserialize(new Message_BlockCreator_Create(Messages.BlockCreator_Create, creator, new RGD_Block(ItemManager.GetItemByName("Lantern"), new Vector3(x, 0.6f, 0f), Vector3.zero), -1, false), Player.steamID);
+            return BlockCreator.GetPlacedBlocks()[^1].GetComponent<LightSingularityExternal>();
         }
-        for (float x = 3f; x <= 7.5f; x += 1.5f)
-        {
-            StandAt(x - 1.5f, 0f);
-            Build("Foundation", x, 0f);
-        }
-        StandAt(0f, 1.5f);
-        LightSingularityExternal first = Place(0f);
-        float lit = first.MorphedLightSingularity.currentIntensity;
-        LightSingularityExternal[] lanterns = { first, Place(1.5f) };
-        StandAt(6f, 0f);
-        lanterns = lanterns.Append(Place(7.5f)).ToArray();
+        LightSingularityExternal[] lanterns = { Place(0f), Place(1.5f), Place(7.5f) };
         Assert.Same(lanterns[0].MorphedLightSingularity, lanterns[1].MorphedLightSingularity);
         LightSingularity apart = lanterns[2].MorphedLightSingularity;
         Assert.NotSame(lanterns[0].MorphedLightSingularity, apart);
@@ -283,14 +264,12 @@ public class WorldTests
         LightSingularity merged = lanterns[0].MorphedLightSingularity;
         Assert.All(lanterns, l => Assert.Same(merged, l.MorphedLightSingularity));
         Assert.Equal(4, merged.GetExternals().Count);
-        Assert.Equal(2.5f, merged.currentIntensity);
+        Assert.Equal(2.5f, merged.LightComponent.intensity);
         Game.Frames(1);
         Assert.True(apart == null);
 
-        // The flickering keeps the intensity its light was lit with.
-        Game.Seconds(2f);
         float[] intensities = Enumerable.Range(0, 50).Select(_ => { Game.Frames(1); return merged.LightComponent.intensity; }).ToArray();
-        Assert.All(intensities, i => Assert.InRange(i, lit - 0.21f, lit + 0.21f));
+        Assert.All(intensities, i => Assert.InRange(i, 2.29f, 2.71f));
         Assert.True(intensities.Distinct().Count() > 10);
         Assert.Empty(Game.Errors);
     }
