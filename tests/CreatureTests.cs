@@ -380,7 +380,7 @@ public class CreatureTests
     }
 
     [Fact]
-    public void TheSeagullRaidsCropsScarecrowsAndNests()
+    public void TheSeagullRaidsCropsNestsAndScarecrowsTillTheyWearDown()
     {
         Game.Load(Scenes.MainScene);
         Game.Seconds(1f);
@@ -409,6 +409,8 @@ public class CreatureTests
         Until(seagull, SeagullState.Hover, 3f);
         Assert.Equal(2, scarecrow.Health);
         Assert.True(slot.busy);
+        Until(() => scarecrow.Destroyed, 60f);
+        Assert.Null(scarecrow.GetComponent<Block>().itemToReturnOnDestroy);
         Assert.Empty(Game.Errors);
     }
 

@@ -387,7 +387,7 @@ public class RaftTests
     }
 
     [Fact]
-    public void BatteriesAreInsertedDrainedTakenOutAndChargedFromFuel()
+    public void BatteriesAreInsertedTakenOutAndChargedFromFuel()
     {
         Load();
         BatteryCharger charger = Place<BatteryCharger>("BatteryCharger", new Vector3(0f, 0.6f, 1.5f));
@@ -395,22 +395,18 @@ public class RaftTests
         Player.Inventory.GetSelectedHotbarSlot().SetUses(10);
         Game.Use(charger.batteryL);
         Assert.Equal(10, charger.batteryL.BatteryUses);
-        Dravelin_Network network = ComponentManager<Dravelin_Network>.Value;
-        Assert.True(charger.batteryL.OnBatteryMessage(new Message_Battery_OnOff(Messages.Battery_OnOff, network.NetworkIDManager, Player.steamID, charger.ObjectIndex, 10, true)));
-        Game.Seconds(10.5f);
-        Assert.Equal(9, charger.batteryL.BatteryUses);
 
         Hold("BioFuel");
         Game.Use(charger.fuelTank);
         Assert.Equal(0, Player.Inventory.GetItemCount("BioFuel"));
         Game.Seconds(5f);
-        Assert.Equal(17, charger.batteryL.BatteryUses);
+        Assert.Equal(18, charger.batteryL.BatteryUses);
         Assert.Equal(0f, charger.fuelTank.CurrentTankAmount);
         Hold();
         Game.Use(charger.batteryL);
         Assert.True(charger.batteryL.BatterySlotIsEmpty);
         Assert.False(charger.batteryL.On);
-        Assert.Equal(17, Player.Inventory.allSlots.Find(s => s.GetItemBase()?.UniqueName == "Battery").itemInstance.Uses);
+        Assert.Equal(18, Player.Inventory.allSlots.Find(s => s.GetItemBase()?.UniqueName == "Battery").itemInstance.Uses);
         Assert.Empty(Game.Errors);
     }
 
@@ -422,7 +418,9 @@ public class RaftTests
         Sail sail = Place<Sail>("Sail", new Vector3(1.5f, 0.6f, 0f));
         Game.Use(sail);
         CookingStand stand = Place<CookingStand>("CookingStand", new Vector3(1.5f, 0.6f, 1.5f));
-        stand.fuel.AddFuel(1);
+        Player.Inventory.AddItem("Plank", 1);
+        Hold();
+        Game.Use(stand);
         Block damaged = Place<Block>("Foundation", new Vector3(-1.5f, 0f, 0f));
         damaged.SetHealth(30f);
         Remove(BlockCreator.GetPlacedBlocks()[2]);
@@ -463,7 +461,7 @@ public class RaftTests
     }
 
     [Fact]
-    public void AntennasConnectToTheRecieverWhichFindsAFrequency()
+    public void AntennasConnectToTheRecieverWhichFindsAFrequencyAndDrainsItsBattery()
     {
         Load();
         Reciever reciever = Place<Reciever>("Reciever", new Vector3(-1.5f, 0.6f, 0f));
@@ -482,6 +480,9 @@ public class RaftTests
         Game.Use(reciever.battery);
         Game.Use(buttons[2]);
         Assert.True(reciever.battery.On);
+        int uses = reciever.battery.BatteryUses;
+        Game.Seconds(10.5f);
+        Assert.Equal(uses - 1, reciever.battery.BatteryUses);
         RecieverFrequency frequency = RecieverFrequency.AllFrequencies[2];
         foreach (int number in frequency.numbers)
         {
@@ -542,7 +543,7 @@ public class RaftTests
     }
 
     [Fact]
-    public void ACropIsPlantedWateredBySprinklerGrowsAndIsHarvestedAndAScarecrowWearsDown()
+    public void ACropIsPlantedWateredBySprinklerGrowsAndIsHarvested()
     {
         Load();
         Cropplot cropplot = Place<Cropplot>("Cropplot", new Vector3(1.5f, 0.6f, 0f));
@@ -570,16 +571,6 @@ public class RaftTests
         Game.Use(slot);
         Assert.False(slot.busy);
         Assert.Equal(2, Player.Inventory.GetItemCount("Raw_Potato"));
-
-        Scarecrow scarecrow = Place<Scarecrow>("Scarecrow", new Vector3(-1.5f, 0.6f, 0f));
-        Game.Frames(1);
-        for (int i = 0; i < 3; i++)
-        {
-            Assert.False(scarecrow.Destroyed);
-            scarecrow.DamageScarecrow();
-        }
-        Assert.True(scarecrow.Destroyed);
-        Assert.Null(scarecrow.GetComponent<Block>().itemToReturnOnDestroy);
         Assert.Empty(Game.Errors);
     }
 
