@@ -62,28 +62,25 @@ public static partial class Scenes
         return blockPrefabs ??= new[] { Foundation() }.Concat(Grounded(Sail(), StationaryAnchor(), ThrowableAnchorStand(), SteeringWheel(), MotorWheel(), EngineControls(),
             CookingStand<CookingStand>("CookingStand", "Raw_Mackerel", "Raw_Potato", "Raw_Meat"), CookingStand<CookingStand_Purifier>("PurifierStand", "Cup_SaltWater"), CookingPot(),
             FuelTank(), PipeBlock(), BiofuelExtractor(), ElectricPurifier(), BatteryCharger(), Reciever(), Antenna(), ResearchTable(),
-            Door(), Cupboard(), Storage(), Chair(), WetBrick(), Firework(), Sprinkler(), Sign())).Concat(new[]
+            Door(), Cupboard(), Storage(), Chair(), WetBrick(), Firework(), Sprinkler(), Sign(), Scarecrow(), Cropplot(), TikiTotem(), BedPrefab(), BirdsNestPrefab(), ZiplineBasePrefab())).Concat(new[]
         {
-            Scarecrow(), Cropplot(), TikiPiece<TikiPole_Piece>("Tiki_Feet", 0).block, TikiPiece<TikiPole_Piece>("Tiki_Mid1", 1).block, TikiPiece<TikiPole_Piece>("Tiki_Mid2", 2).block, TikiHead(), TikiTotem(), Recipe(), BedPrefab(),
-            SharkBaitPrefab(), BirdsNestPrefab(), ChickenBlockPrefab(), ZiplineBasePrefab()
+            TikiPiece<TikiPole_Piece>("Tiki_Feet", 0).block, TikiPiece<TikiPole_Piece>("Tiki_Mid1", 1).block, TikiPiece<TikiPole_Piece>("Tiki_Mid2", 2).block, TikiHead(), Recipe(),
+            SharkBaitPrefab(), ChickenBlockPrefab()
         }).ToArray();
     }
 
-    /// <summary>A block the hammer builds (but a pipe) stands a floor's height above the foundation it is built on: its body and the parts
-    /// that hold colliders are lowered so that the body rests on the foundation's top.</summary>
+    /// <summary>A block the hammer builds (but a pipe) stands on the floor of the foundation it is built on: its body and its parts
+    /// (but the pipe joint, which stays on the block's grid point) are raised so that the body rests on the foundation's top.</summary>
     private static Block[] Grounded(params Block[] blocks)
     {
         foreach (Block block in blocks.Where(block => !block.buildableItem.settings_buildable.Placeable && block.GetComponent<BitmaskTile>() == null))
         {
             BoxCollider body = block.GetComponent<BoxCollider>();
-            Vector3 drop = Vector3.down * (BlockCreator.FloorHeight - 0.1f - body.size.y / 2f);
-            body.center += drop;
-            foreach (Transform part in block.transform)
+            Vector3 rise = Vector3.up * (0.1f + body.size.y / 2f);
+            body.center += rise;
+            foreach (Transform part in block.transform.Cast<Transform>().Where(part => part.GetComponent<Pipe>() == null))
             {
-                if (part.GetComponentInChildren<Collider>() != null)
-                {
-                    part.localPosition += drop;
-                }
+                part.localPosition += rise;
             }
         }
         return blocks;

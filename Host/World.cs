@@ -165,7 +165,7 @@ public static partial class Scenes
             return;
         }
         BlockCreator creator = player.GetComponentInChildren<BlockCreator>(true);
-        Block lantern = BlockPrefab<Block>("Lantern", new Vector3(0.3f, 0.5f, 0.3f));
+        Block lantern = Grounded(BlockPrefab<Block>("Lantern", new Vector3(0.3f, 0.5f, 0.3f)))[0];
         LightSingularityExternal light = lantern.gameObject.AddComponent<LightSingularityExternal>();
         light.lightOffsetPosition = Child(lantern.transform, "LightPoint").transform;
         light.lightOffsetPosition.localPosition = new Vector3(0f, 0.3f, 0f);

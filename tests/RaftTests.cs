@@ -125,7 +125,7 @@ public class RaftTests
         Player.Inventory.AddItem("Rope", 2);
         Block wheel = Game.Build(Player, "SteeringWheel", new Vector3(1.5f, 0.1f, 0f));
         Assert.Equal("SteeringWheel", wheel.buildableItem.UniqueName);
-        Assert.Equal(new Vector3(1.5f, BlockCreator.FloorHeight, 0f), wheel.transform.localPosition);
+        Assert.Equal(new Vector3(1.5f, 0f, 0f), wheel.transform.localPosition);
         Assert.Equal(0, Player.Inventory.GetItemCount("Plank") + Player.Inventory.GetItemCount("Rope"));
         Assert.NotNull(Game.Build(Player, "Sail", new Vector3(0f, 0.1f, 1.5f)));
         Assert.Empty(Game.Errors);

@@ -250,26 +250,32 @@ public class WorldTests
     public void LanternsPlacedNearEachOtherMergeIntoOneFlickeringLight()
     {
         Load();
-        LightSingularityExternal Place(float x)
+        Block Build(string item, float x, float z)
         {
-            BlockCreator creator = Player.BlockCreator;
-            creator.Deserialize(new Message_BlockCreator_Create(Messages.BlockCreator_Create, creator, new RGD_Block(ItemManager.GetItemByName("Lantern"), new Vector3(x, 0.6f, 0f), Vector3.zero), -1, false), Player.steamID);
-            return BlockCreator.GetPlacedBlocks()[^1].GetComponent<LightSingularityExternal>();
+            Game.GiveMaterials(Player, item);
+            Player.transform.position = GameManager.Singleton.lockedPivot.TransformPoint(new Vector3(System.Math.Max(x - 1.5f, 0.75f), 1f, z));
+            return Game.Build(Player, item, new Vector3(x, item == "Foundation" ? -0.2f : 0.1f, z));
         }
-        LightSingularityExternal[] lanterns = { Place(0f), Place(1.5f), Place(7.5f) };
+        LightSingularityExternal Place(float x, float z = 0f) => Build("Lantern", x, z).GetComponent<LightSingularityExternal>();
+        Build("Foundation", 3f, 0f);
+        Build("Foundation", 4.5f, 0f);
+        Build("Foundation", 6f, 0f);
+        LightSingularityExternal[] lanterns = { Place(0f, 1.5f), Place(0f), Place(6f) };
         Assert.Same(lanterns[0].MorphedLightSingularity, lanterns[1].MorphedLightSingularity);
         LightSingularity apart = lanterns[2].MorphedLightSingularity;
         Assert.NotSame(lanterns[0].MorphedLightSingularity, apart);
-        lanterns = lanterns.Append(Place(4.5f)).ToArray();
+        lanterns = lanterns.Append(Place(3f)).ToArray();
         LightSingularity merged = lanterns[0].MorphedLightSingularity;
         Assert.All(lanterns, l => Assert.Same(merged, l.MorphedLightSingularity));
         Assert.Equal(4, merged.GetExternals().Count);
-        Assert.Equal(2.5f, merged.LightComponent.intensity);
+        Assert.Equal(2.5f, merged.currentIntensity);
         Game.Frames(1);
         Assert.True(apart == null);
 
+        // The flicker keeps to the intensity the light had when the first lantern lit it (1.5 + 1 / 4).
+        Game.Seconds(2f);
         float[] intensities = Enumerable.Range(0, 50).Select(_ => { Game.Frames(1); return merged.LightComponent.intensity; }).ToArray();
-        Assert.All(intensities, i => Assert.InRange(i, 2.29f, 2.71f));
+        Assert.All(intensities, i => Assert.InRange(i, 1.54f, 1.96f));
         Assert.True(intensities.Distinct().Count() > 10);
         Assert.Empty(Game.Errors);
     }

@@ -153,9 +153,9 @@ public class BlockCreator : MonoBehaviour_Network
 		{
 			localPosition = lockedPivot.InverseTransformPoint(hit.point + hit.normal * (BlockSize / 2f));
 			localPosition.x = Mathf.RoundToInt(localPosition.x / BlockSize) * BlockSize;
-			localPosition.y = Mathf.RoundToInt(localPosition.y / FloorHeight) * FloorHeight;
+			localPosition.y = Mathf.RoundToInt(lockedPivot.InverseTransformPoint(hit.point).y / FloorHeight) * FloorHeight;
 			localPosition.z = Mathf.RoundToInt(localPosition.z / BlockSize) * BlockSize;
-			canBuild = GetBlockAtLocalPosition(localPosition, null) == null;
+			canBuild = GetBlockAtLocalPosition(localPosition, null, GetBlockPrefab(buildItem).IsWalkable()) == null;
 		}
 		if (!aimingWithPlaceable && !Cheat.UseGodMode && !buildItem.settings_recipe.HasEnoughResourcesToCraft(playerNetwork.Inventory))
 		{
@@ -202,12 +202,12 @@ public class BlockCreator : MonoBehaviour_Network
 		return block.IsWalkable() && (getRamps || block.CompareTag("Foundation"));
 	}
 
-	private static Block GetBlockAtLocalPosition(Vector3 localPosition, Block exclude)
+	private static Block GetBlockAtLocalPosition(Vector3 localPosition, Block exclude, bool walkable)
 	{
 		SnapBuildPosition(ref localPosition);
 		foreach (Block block in placedBlocks)
 		{
-			if (block == null || block == exclude)
+			if (block == null || block == exclude || block.IsWalkable() != walkable)
 			{
 				continue;
 			}
@@ -419,7 +419,7 @@ public class BlockCreator : MonoBehaviour_Network
 		data.RestoreBlock(block);
 		if (block is FoundationArmor)
 		{
-			Block foundation = GetBlockAtLocalPosition(block.transform.localPosition, block);
+			Block foundation = GetBlockAtLocalPosition(block.transform.localPosition, block, true);
 			if (foundation != null)
 			{
 				foundation.Reinforced = true;
