@@ -227,7 +227,9 @@ public static partial class Scenes
         Transform states = machine.transform.Find("States");
         BoxCollider pickupCollider = Add<BoxCollider>(machine.transform, "PickupCollider");
         pickupCollider.gameObject.SetActive(false);
-        machine.deadState = State<AI_State_Revive>(states, "Revive", ("reviveTimer", new TimerEventer(5f)), ("doneRevivingState", states.Find("Walk").GetComponent<AI_State>()), ("pickupColliderToReset", pickupCollider));
+        var revive = State<AI_State_Revive>(states, "Revive", ("reviveTimer", new TimerEventer(5f)), ("doneRevivingState", states.Find("Walk").GetComponent<AI_State>()), ("pickupColliderToReset", pickupCollider));
+        Object.DestroyImmediate(states.Find("Dead").gameObject);
+        machine.deadState = State<AI_State_ButlerBot_Dead>(states, "Dead", ("removeBodyTime", 5f), ("decayState", revive), ("pickupColliderToReset", pickupCollider));
         return bot;
     }
 
@@ -311,6 +313,11 @@ public static partial class Scenes
         movement.waterFloat = machine.gameObject.AddComponent<WaterFloatDomesticRigidbody>();
         movement.useGravity = true;
         machine.gameObject.AddComponent<CaptureAnimal>();
+        Rigidbody ragdoll = Add<Rigidbody>(machine.transform, "Ragdoll");
+        ragdoll.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.4f, 0.4f, 0.4f);
+        machine.gameObject.AddComponent<RagdollManager>().Set("animator", machine.animController.animator).mainRigidbody = ragdoll;
+        Object.DestroyImmediate(states.Find("Dead").gameObject);
+        machine.deadState = State<AI_State_Dead_Domestic>(states, "Dead", ("createRigidBodyAtTop", false));
         BoxCollider carryCollider = Add<BoxCollider>(machine.transform, "CarryCollider");
         carryCollider.size = new Vector3(1.2f, 1.2f, 1.2f);
         carryCollider.gameObject.AddComponent<RaycastInteractable>();

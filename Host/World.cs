@@ -90,7 +90,8 @@ public static partial class Scenes
         landmark.terrainPointGenerator.Set("validPoints", new List<Vector3> { new Vector3(5f, 1f, 0f), new Vector3(-5f, 1f, 3f), new Vector3(0f, 1f, -6f) });
         GameObject ground = Child(landmark.transform, "Ground");
         ground.layer = LayerMask.NameToLayer("Obstruction");
-        ground.AddComponent<BoxCollider>().size = new Vector3(40f, 2f, 40f);
+        TerrainCollider terrain = ground.AddComponent<TerrainCollider>();
+        terrain.localBounds = new Bounds(Vector3.zero, new Vector3(40f, 2f, 40f));
         IslandRegion(landmark.transform);
         DamageArea_Tick thorns = Add<DamageArea_Tick>(landmark.transform, "Thorns").Set("boundsType", EnvironmentProbeBoundsType.Box).Set("debuff", BuffManager.GetBuffFromIndex(2));
         thorns.transform.localPosition = new Vector3(-10f, 2f, -10f);
@@ -138,6 +139,16 @@ public static partial class Scenes
         cave.AddComponent<BoxCollider>().size = new Vector3(20f, 2f, 40f);
         Object.FindObjectOfType<ObjectManager>().Set("objectsOfInterest", new[] { Interest(cave.transform, ObjectOfInterestType.MamaBear_Cave, new Vector3(0f, 1f, 10f)), Interest(cave.transform, ObjectOfInterestType.MamaBear_Lure, new Vector3(0f, 1f, -10f)) });
         MamaBearLure(cave.transform);
+        BoxCollider caveFloor = Child(landmark.transform, "CaveFloor").AddComponent<BoxCollider>();
+        caveFloor.gameObject.layer = ground.layer;
+        caveFloor.transform.localPosition = new Vector3(0f, -4f, 12f);
+        caveFloor.size = new Vector3(8f, 1f, 8f);
+        BoxCollider mouth = Child(landmark.transform, "CaveEntrance").AddComponent<BoxCollider>();
+        mouth.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
+        mouth.transform.localPosition = new Vector3(0f, 0f, 12f);
+        mouth.isTrigger = true;
+        mouth.size = new Vector3(4f, 4f, 4f);
+        mouth.gameObject.AddComponent<LandmarkCaveEntrance>().Set("terrainCollider", terrain);
         Spikes(landmark.transform);
         Charger(landmark.transform);
         foreach (Vector3 point in new[] { new Vector3(-15f, 1f, 15f), new Vector3(15f, 1f, 15f) })

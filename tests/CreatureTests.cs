@@ -254,11 +254,15 @@ public class CreatureTests
         AI_NetworkBehaviour_ButlerBot bot = Spawn<AI_NetworkBehaviour_ButlerBot>(AI_NetworkBehaviourType.ButlerBot, new Vector3(60f, 0f, 0f));
         AI_StateMachine_Animal machine = bot.GetComponent<AI_StateMachine_Animal>();
         Damage(bot, 60f);
-        Assert.Equal("Revive", machine.currentState.name);
+        Assert.Equal("Dead", machine.currentState.name);
         Assert.True(bot.networkEntity.IsDead);
         Assert.True(machine.transform.Find("Screen_Stunned").gameObject.activeSelf);
+        Assert.True(machine.transform.Find("PickupCollider").gameObject.activeSelf);
+        Game.Seconds(5.5f);
+        Assert.Equal("Revive", machine.currentState.name);
         Game.Seconds(5.5f);
         Assert.Equal("Walk", machine.currentState.name);
+        Assert.False(machine.transform.Find("PickupCollider").gameObject.activeSelf);
         Assert.Equal(50f, bot.networkEntity.stat_health.Value);
 
         Damage(bot, 60f);
@@ -268,7 +272,7 @@ public class CreatureTests
         Game.Reload();
         Game.Frames(2);
         bot = NetworkIDManager.GetNetworkIDFromObjectIndex<AI_NetworkBehaviour>(index) as AI_NetworkBehaviour_ButlerBot;
-        Assert.Equal("Revive", bot.GetComponent<AI_StateMachine_Animal>().currentState.name);
+        Assert.Equal("Dead", bot.GetComponent<AI_StateMachine_Animal>().currentState.name);
         Assert.Empty(Game.Errors);
     }
 
@@ -411,6 +415,23 @@ public class CreatureTests
         Assert.True(slot.busy);
         Until(() => scarecrow.Destroyed, 60f);
         Assert.Null(scarecrow.GetComponent<Block>().itemToReturnOnDestroy);
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
+    public void AKilledChickenGoesLimpAndCanNoLongerBeCarried()
+    {
+        AI_NetworkBehaviour_Chicken chicken = SpawnAtTheLandmark<AI_NetworkBehaviour_Chicken>(AI_NetworkBehaviourType.Chicken, 0f);
+        AI_StateMachine_Domestic machine = chicken.GetComponent<AI_StateMachine_Domestic>();
+        chicken.captureScript.IsCaptured = true;
+        Damage(chicken, 20f);
+        Assert.Same(machine.deadState, machine.currentState);
+        Assert.False(machine.transform.Find("Ragdoll").GetComponent<Rigidbody>().isKinematic);
+        Assert.False(chicken.captureScript.IsCapturable);
+        Player.transform.position = chicken.transform.position + new Vector3(1.5f, 1f, 0f);
+        Game.Use(chicken.carryScript);
+        Game.Frames(2);
+        Assert.NotSame(Player.rightHandParent, chicken.transform.parent);
         Assert.Empty(Game.Errors);
     }
 

@@ -140,6 +140,22 @@ public class WorldTests
     }
 
     [Fact]
+    public void ThePlayerDropsThroughTheCaveEntranceIntoTheCaveButNotThroughTheGroundBesideIt()
+    {
+        Landmark landmark = AtTheLandmark(mode: GameMode.Peaceful);
+        Player.transform.SetParent(null);
+        foreach (float x in new[] { 6f, 0f })
+        {
+            Player.transform.position = landmark.transform.TransformPoint(new Vector3(x, 1.9f, 8f));
+            Game.AimAt(() => landmark.transform.TransformPoint(new Vector3(x, 1.9f, 30f)));
+            Game.Press(KeyCode.W, 1f);
+            Game.Seconds(2f);
+            Assert.Equal(x == 0f, landmark.transform.InverseTransformPoint(Player.transform.position).y < -2f);
+        }
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
     public void ALoadedWorldWithTheCaravanIslandNoteGetsItsBlueprintResearched()
     {
         Item_Base blueprint = ItemManager.GetItemByIndex(373);
