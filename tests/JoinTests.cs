@@ -63,6 +63,24 @@ public class JoinTests
     }
 
     [Fact]
+    public void TheStartRunsTheWorldForTheGivenTimeAndQuits()
+    {
+        ProcessStartInfo start = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, RedirectStandardError = true };
+        foreach (string arg in new[] { Path.Combine(AppContext.BaseDirectory, "Host.dll"), Scenes.MainScene, "2" })
+        {
+            start.ArgumentList.Add(arg);
+        }
+        start.Environment["STEAM_ID"] = "76561198000031020";
+        start.Environment["RAFT_DATA_PATH"] = Path.Combine(Game.DataPath, "Start");
+        using Process process = Process.Start(start);
+        System.Threading.Tasks.Task<string> errors = process.StandardError.ReadToEndAsync();
+        string output = process.StandardOutput.ReadToEnd();
+        Assert.True(process.WaitForExit(60000));
+        Assert.Equal(0, process.ExitCode);
+        Assert.DoesNotContain("Error", output + errors.Result);
+    }
+
+    [Fact]
     public void TheJoinerHasTheHostsBlocksChatsAndIsCarriedDownedToTheHostsBed()
     {
         HostJoinableGame();
