@@ -9,8 +9,16 @@ public static partial class Scenes
 
     static partial void MainSceneRaft(Raft raft, Canvas canvas, CanvasHelper helper)
     {
-        Child(raft.transform, "RaftBounds").AddComponent<RaftBounds>();
+        RaftBounds bounds = Child(raft.transform, "RaftBounds").AddComponent<RaftBounds>();
         raft.gameObject.AddComponent<RaftVelocityManager>();
+        GameObject hull = Engine.CreatePrefab("RaftCollider");
+        hull.AddComponent<BoxCollider>();
+        GameObject pools = new GameObject("PoolManager");
+        pools.SetActive(false);
+        pools.AddComponent<PoolManager>().Set("pools", new[] { new PoolManager.Pool { name = "RaftCollider", prefab = hull } });
+        pools.SetActive(true);
+        Child(raft.transform, "RaftCollision").AddComponent<RaftCollisionManager>().Set("colliderPoolName", "RaftCollider").Set("body", raft.GetComponent<Rigidbody>())
+            .Set("buoyancy", raft.GetComponent<Buoyancy>()).Set("raftBounds", bounds).Set("blockParent", raft.transform.Find("LockedPivot"));
         new GameObject("PipeGroupManager").AddComponent<PipeGroupManager>();
         new GameObject("TileBitmaskManager").AddComponent<TileBitmaskManager>();
         new GameObject("LiquidFuelManager").AddComponent<LiquidFuelManager>().fuelTypes = Resources.LoadAll<SO_FuelValue>("FuelValues");

@@ -76,6 +76,27 @@ public class RaftTests
     }
 
     [Fact]
+    public void TheHullUnderTheFoundationsGrowsAndShrinksWithThem()
+    {
+        Load();
+        // The hull's collider under the line of foundations at x: its length, the z of its centre and its height.
+        Vector3 Line(float x)
+        {
+            BoxCollider line = Raft.transform.Find("RaftCollision").GetComponentsInChildren<BoxCollider>().Single(box => box.transform.localPosition.x == x);
+            return new Vector3(line.size.z, line.transform.localPosition.z, line.size.y);
+        }
+        Assert.Equal(new Vector3(3f, 0.75f, 0.5f), Line(0f));
+        Place<Block>("Foundation", new Vector3(3f, 0f, 0f));
+        Assert.Equal(new Vector3(1.5f, 0f, 0.5f), Line(3f));
+        Place<Block>("Foundation", new Vector3(3f, 0f, 1.5f));
+        Assert.Equal(new Vector3(3f, 0.75f, 0.5f), Line(3f));
+        Player.transform.position = GameManager.Singleton.lockedPivot.TransformPoint(new Vector3(1.5f, 1f, 0.75f));
+        Remove(BlockCreator.GetPlacedBlocks().Find(block => block.transform.localPosition == new Vector3(3f, 0f, 0f)));
+        Assert.Equal(new Vector3(1.5f, 1.5f, 0.5f), Line(3f));
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
     public void TheRaftFloatsWithItsFoundationsAndDrifts()
     {
         Load();
