@@ -133,14 +133,23 @@ public class JoinTests
     [Fact]
     public void TheHostsCockpitLaunchRunsOnTheJoinerAndUnlocksItsAchievement()
     {
-        HostJoinableGame();
+        // Peaceful: no boar of the landmark charges the host at the keypad.
+        HostJoinableGame(GameMode.Peaceful);
         Landmark landmark = WorldManager.AllLandmarks.Single();
         Game.SailToTheLandmarkOrNearestChunkPoint(ComponentManager<Raft>.Value.transform);
         Until(() => landmark.isSpawned, "the landmark to spawn");
 
         using (Joiner joiner = Joined(31007))
         {
-            landmark.GetComponentInChildren<TangaroaCockpitLaunch>().LaunchCockpitNetworked();
+            Transform keypad = landmark.transform.Find("CockpitLaunch/Keypad");
+            Vector3 stand = keypad.TransformPoint(Vector3.right);
+            Network_Player player = Network.GetLocalPlayer();
+            player.transform.SetParent(null);
+            player.transform.position = new Vector3(stand.x, landmark.transform.position.y + 1.9f, stand.z);
+            Game.Frames(2);
+            // The host types the launch code on the keypad.
+            Game.Use(keypad.Find("Button4"));
+            Game.Use(keypad.Find("Button2"));
             // The launch message runs the joiner's own launch, whose end unlocks the achievement that its Steam stores.
             Until(() => File.Exists(joiner.Stats) && File.ReadAllText(joiner.Stats).Contains(nameof(AchievementType.ach_tangaroa_cockpitLaunch)), "the joiner to store the cockpit launch achievement", () => joiner.Output);
             Assert.DoesNotContain("Error:", joiner.Output);
@@ -167,10 +176,10 @@ public class JoinTests
         Assert.Empty(Game.Errors);
     }
 
-    /// <summary>Hosts a new game from the menu that anyone with the password "pw" may join.</summary>
-    private static void HostJoinableGame()
+    /// <summary>Hosts a new game of the mode from the menu that anyone with the password "pw" may join.</summary>
+    private static void HostJoinableGame(GameMode mode = GameMode.Normal)
     {
-        Game.Load(Scenes.MainMenuScene);
+        Game.Load(Scenes.MainMenuScene, mode: mode);
         GameManager.IsInNewGame = true;
         SaveAndLoad.CurrentGameFileName = "Joined world";
         Network.HostGame(RequestJoinAuthSetting.ALLOW_ALL, "pw");
