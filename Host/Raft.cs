@@ -116,9 +116,7 @@ public static partial class Scenes
     {
         part.transform.localPosition = localPosition;
         part.gameObject.layer = LayerMask.NameToLayer("Item");
-        part.gameObject.AddComponent<BoxCollider>().size = size;
-        part.gameObject.AddComponent<RaycastInteractable>();
-        return part;
+        return Usable(part, size);
     }
 
     private static Block Sail()

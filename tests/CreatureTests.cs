@@ -341,10 +341,7 @@ public class CreatureTests
     /// <summary>Steps to the middle of the raft, builds the block (its materials given) on the deck below the local position and steps away.</summary>
     private static T Place<T>(string item, Vector3 localPosition) where T : Component
     {
-        foreach (CostMultiple cost in ItemManager.GetItemByName(item).settings_recipe.NewCost)
-        {
-            Player.Inventory.AddItem(cost.items[0].UniqueName, cost.amount);
-        }
+        Game.GiveMaterials(Player, item);
         Transform pivot = GameManager.Singleton.lockedPivot;
         Player.transform.position = pivot.TransformPoint(new Vector3(0.75f, 1f, 0.75f));
         Assert.True(Physics.Raycast(pivot.TransformPoint(localPosition), Vector3.down, out RaycastHit hit, 10f, LayerMasks.MASK_Block));

@@ -23,10 +23,7 @@ public class RaftTests
     /// grid spot above that surface, a placeable where it is aimed).</summary>
     private static T Place<T>(string item, Vector3 localPosition) where T : Component
     {
-        foreach (CostMultiple cost in ItemManager.GetItemByName(item).settings_recipe.NewCost)
-        {
-            Player.Inventory.AddItem(cost.items[0].UniqueName, cost.amount);
-        }
+        Game.GiveMaterials(Player, item);
         Transform pivot = GameManager.Singleton.lockedPivot;
         Assert.True(Physics.Raycast(pivot.TransformPoint(localPosition), Vector3.down, out RaycastHit hit, 10f, LayerMasks.MASK_Block));
         T placed = Game.Build(Player, item, pivot.InverseTransformPoint(hit.point)).GetComponentInChildren<T>();
