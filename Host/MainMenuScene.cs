@@ -8,7 +8,7 @@ public static partial class Scenes
 {
     private static void BuildMainMenuScene()
     {
-        CreateNetwork();
+        Dravelin_Network network = CreateNetwork();
         SoundManagerPart();
         CreateSettings();
         new GameObject("EventSystem").AddComponent<EventSystem>();
@@ -47,7 +47,7 @@ public static partial class Scenes
         Button(exit.transform, "ExitYes", exit, nameof(ExitGameBox.Button_ExitYes));
         Button(exit.transform, "ExitNo", exit, nameof(ExitGameBox.Button_ExitNo));
 
-        menu.joinGameBox = JoinGameBoxPart(canvas.transform);
+        menu.joinGameBox = JoinGameBoxPart(canvas.transform, network);
         menu.Set("characterBox", character).Set("versionText", Add<Text>(canvas.transform, "Version"));
         foreach (MenuBox shown in new MenuBox[] { newGame, LoadGameBoxPart(canvas.transform, friends.options), menu.joinGameBox, character, Box<CreditsBox>(canvas.transform, "CreditsBox"), exit })
         {

@@ -9,11 +9,11 @@ using UnityEngine.UI;
 public static partial class Scenes
 {
     /// <summary>The persistent network object that both scenes hold (Unity keeps the first one across loads).</summary>
-    public static void CreateNetwork()
+    public static Dravelin_Network CreateNetwork()
     {
         if (ComponentManager<Dravelin_Network>.Value != null)
         {
-            return;
+            return ComponentManager<Dravelin_Network>.Value;
         }
         GameObject go = new GameObject("Network");
         Dravelin_Network network = go.AddComponent<Dravelin_Network>();
@@ -25,10 +25,11 @@ public static partial class Scenes
         {
             go.AddComponent<Keyboard>();
         }
+        return network;
     }
 
     /// <summary>The menu's box for joining a game, with the password box and the connecting box it opens.</summary>
-    private static JoinGameBox JoinGameBoxPart(Transform canvas)
+    private static JoinGameBox JoinGameBoxPart(Transform canvas, Dravelin_Network network)
     {
         JoinGameBox join = Box<JoinGameBox>("JoinGameBox");
         JoinPasswordBox password = Box<JoinPasswordBox>("JoinPasswordBox");
@@ -36,7 +37,7 @@ public static partial class Scenes
         password.Set("inputfield_Password", Add<InputField>(password.transform, "Password")).Set("joinGameBox", join);
         ConnectingBox connecting = Box<ConnectingBox>("ConnectingBox");
         connecting.button_ok = Button(connecting.transform, "Ok", connecting.gameObject, nameof(GameObject.SetActive), false).gameObject;
-        Button cancel = Button(connecting.transform, "Cancel", ComponentManager<Dravelin_Network>.Value, nameof(Dravelin_Network.CancelTryingToConnect));
+        Button cancel = Button(connecting.transform, "Cancel", network, nameof(Dravelin_Network.CancelTryingToConnect));
         cancel.onClick.AddPersistentListener(connecting.gameObject, nameof(GameObject.SetActive), false);
         connecting.button_cancel = cancel.gameObject;
         connecting.connectingText = UIText(connecting.transform, "Text");

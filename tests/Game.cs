@@ -1,13 +1,17 @@
 // Starts the program as Host does, once for the whole test run, and drives its player loop.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Xunit;
+using Xunit.Abstractions;
+using Xunit.Sdk;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
+[assembly: TestCollectionOrderer("Game+StartFirst", "Tests")]
 
 public static class Game
 {
@@ -77,6 +81,17 @@ public static class Game
         network.HostGame(RequestJoinAuthSetting.ALLOW_NONE, string.Empty);
         UnityEngine.Random.InitState(Seed);
         SceneManager.LoadScene(Scenes.MainScene);
+    }
+
+    /// <summary>Runs MenuTests.AtTheStart before the other tests, as the program starts, and the rest in xunit's order.</summary>
+    public class StartFirst : ITestCollectionOrderer
+    {
+        private readonly ITestCollectionOrderer order = new DefaultTestCollectionOrderer();
+
+        public IEnumerable<ITestCollection> OrderTestCollections(IEnumerable<ITestCollection> collections)
+        {
+            return order.OrderTestCollections(collections).OrderBy(c => c.DisplayName.EndsWith(nameof(MenuTests.AtTheStart)) ? 0 : 1);
+        }
     }
 
     public static void Frames(int count)

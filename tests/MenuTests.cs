@@ -116,27 +116,6 @@ public class MenuTests
         Assert.False(System.IO.Directory.Exists(SaveAndLoad.WorldPath + world));
         Assert.DoesNotContain(load.GetComponentsInChildren<LoadGame_Selection>(), s => s.WorldName == world);
 
-        Click("JoinGame");
-        Assert.True(Find<JoinGameBox>("JoinGameBox").IsOpen);
-        InputField hostID = Find<InputField>("JoinGameBox/HostID");
-        CSteamID unreachable = new CSteamID(76561198000000998UL);
-        foreach (string id in new[] { "raft", SteamUser.GetSteamID().ToString(), unreachable.ToString() })
-        {
-            hostID.text = id;
-            Assert.Equal(id == unreachable.ToString(), Find<Button>("JoinGameBox/Join").interactable);
-        }
-        Assert.Equal(SteamFriends.GetFriendPersonaName(unreachable), Find<Text>("JoinGameBox/HostName").text);
-        Click(Find<Button>("JoinGameBox/Join").gameObject);
-        ConnectingBox connecting = Find<ConnectingBox>("ConnectingBox");
-        Assert.StartsWith("Menu/Connecting... ", connecting.connectingText.text);
-        Click(connecting.button_cancel);
-        Assert.False(connecting.gameObject.activeSelf || ComponentManager<Dravelin_Network>.Value.HostID.IsValid());
-        Click(Find<Button>("JoinGameBox/Join").gameObject);
-        Game.Seconds(10.1f);
-        Assert.Equal("Menu/ConnectTimeout", connecting.connectingText.text);
-        Assert.True(connecting.button_ok.activeSelf && !connecting.button_cancel.activeSelf);
-        Click(connecting.button_ok);
-        Assert.False(connecting.gameObject.activeSelf);
         foreach ((int model, string name) in new[] { (1, "Sailor"), (0, "") })
         {
             Click("Character");
@@ -384,6 +363,40 @@ public class MenuTests
         Input.ResetAll();
         Game.Frames(1);
         Assert.False(KeybindInterface.AssigningKey);
+    }
+
+    /// <summary>Runs first (see Game.StartFirst), in the menu that the program starts with.</summary>
+    public class AtTheStart
+    {
+        [Fact]
+        public void TheJoinBoxJoinsAnAbsentHostCancelsAndJoinsAgainUntilItTimesOut()
+        {
+            Assert.Null(ComponentManager<Dravelin_Network>.Value);
+            Game.Load(Scenes.MainMenuScene);
+            Click("JoinGame");
+            Assert.True(Find<JoinGameBox>("JoinGameBox").IsOpen);
+            InputField hostID = Find<InputField>("JoinGameBox/HostID");
+            CSteamID unreachable = new CSteamID(76561198000000998UL);
+            foreach (string id in new[] { "raft", SteamUser.GetSteamID().ToString(), unreachable.ToString() })
+            {
+                hostID.text = id;
+                Assert.Equal(id == unreachable.ToString(), Find<Button>("JoinGameBox/Join").interactable);
+            }
+            Assert.Equal(SteamFriends.GetFriendPersonaName(unreachable), Find<Text>("JoinGameBox/HostName").text);
+            Click(Find<Button>("JoinGameBox/Join").gameObject);
+            ConnectingBox connecting = Find<ConnectingBox>("ConnectingBox");
+            Assert.StartsWith("Menu/Connecting... ", connecting.connectingText.text);
+            Click(connecting.button_cancel);
+            Assert.False(connecting.gameObject.activeSelf || ComponentManager<Dravelin_Network>.Value.HostID.IsValid());
+            Click(Find<Button>("JoinGameBox/Join").gameObject);
+            Assert.True(connecting.gameObject.activeSelf);
+            Game.Seconds(10.1f);
+            Assert.Equal("Menu/ConnectTimeout", connecting.connectingText.text);
+            Assert.True(connecting.button_ok.activeSelf && !connecting.button_cancel.activeSelf);
+            Click(connecting.button_ok);
+            Assert.False(connecting.gameObject.activeSelf);
+            Assert.Empty(Game.Errors);
+        }
     }
 
     private static T Find<T>(string path)
