@@ -211,7 +211,7 @@ public static partial class Scenes
         var circle = State<AI_State_CirculateSpawn_Water>(states, "Circle", ("circulationRadius", 15f), ("pointDistance", 2f), ("targetMovementSpeed", 4f), ("minYPoint", -3f), ("maxYPoint", -1.5f), ("movementType", MovementType.Translate_Simple));
         machine.biteRaftState = State<AI_State_Attack_Block_Shark>(states, "BiteRaft", ("attackDoneState", circle), ("attackBlockDamage", 10));
         machine.biteBaitState = State<AI_State_Attack_Block_Shark>(states, "BiteBait", ("attackDoneState", circle), ("attackSharkBait", true));
-        machine.Set("attackRaftInterval", new Interval_Float(4f, 4f)).Set("startState", circle);
+        machine.Set("startState", circle);
         machine.damageTakenState = circle;
         return shark;
     }

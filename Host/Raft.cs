@@ -201,6 +201,7 @@ public static partial class Scenes
         Block block = BlockPrefab<Block>("CookingPot", new Vector3(1f, 1f, 1f));
         CookingTable_Pot pot = AimablePart(Part<CookingTable_Pot>(block, "Pot"), new Vector3(0f, 0.6f, 0.2f), new Vector3(0.6f, 0.2f, 0.5f));
         pot.Set("finishedModel", Child(pot.transform, "Food")).Set("gooModel", Child(pot.transform, "Goo")).Set("pickupFoodItem", ItemAsset("Bowl_Empty"))
+            .Set("fallbackRecipe", Resources.Load<SO_CookingTable_Recipe>("CookingPot_RecipeAssets/Goo"))
             .Set("anim", Part<Animator>(block)).Set("eventEmitter_cooking", Part<FMODUnity.StudioEventEmitter>(block));
         string[] ingredients = { "Raw_Mackerel", "Raw_Potato" };
         for (int i = 0; i < ingredients.Length; i++)

@@ -13,6 +13,11 @@ public static partial class Scenes
     {
         Engine.RegisterScene(MainMenuScene, BuildMainMenuScene);
         Engine.RegisterScene(MainScene, BuildMainScene);
+        // The project's layer collision matrix: a thrown hook meets nothing but the ground (Obstruction).
+        for (int layer = 0; layer < 32; layer++)
+        {
+            Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Anchor"), layer, layer != LayerMask.NameToLayer("Obstruction"));
+        }
     }
 
     /// <summary>Sets an inspector field (public or [SerializeField] private, in the class or a base class).</summary>

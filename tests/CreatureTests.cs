@@ -212,11 +212,15 @@ public class CreatureTests
         Assert.Equal("Circle", machine.currentState.name);
         Assert.True(swum > 6f);
 
-        Game.Seconds(2f);
-        Assert.Same(machine.biteRaftState, machine.currentState);
+        float waited = 3f;
+        for (; waited < 95f && machine.currentState != machine.biteRaftState; waited += Engine.FrameTime)
+        {
+            Game.Frames(1);
+        }
+        Assert.InRange(waited, 45f, 90.1f);
         Block target = machine.biteRaftState.currentTargetBlock;
         Assert.Equal("Foundation", target.buildableItem.UniqueName);
-        for (int i = 0; i < 20f / Engine.FrameTime && !machine.biteRaftState.isBitingRaft; i++)
+        for (int i = 0; i < 60f / Engine.FrameTime && !machine.biteRaftState.isBitingRaft; i++)
         {
             Game.Frames(1);
         }

@@ -230,8 +230,12 @@ public class RaftTests
         Game.Seconds(4f);
         Assert.True(stand.FullyAnchored);
         Assert.True(Raft.IsAnchored);
+        Vector3 hook = stand.GetThrownAnchor().position;
+        Assert.True(hook.y <= GameManager.OceanBottom && Vector3.Distance(hook, Player.transform.position) > 40f, hook.ToString());
         Assert.True(Drift(10f).magnitude < 6f);
         Assert.False(stand.block.canBeRemoved);
+        Remove(stand.block);
+        Assert.True(stand != null && Raft.IsAnchored);
         Assert.Empty(Game.Errors);
     }
 
@@ -288,6 +292,17 @@ public class RaftTests
         Assert.Equal(2, Player.Inventory.GetItemCount("Bowl_FishStew"));
         Assert.Equal(1, Player.Inventory.GetItemCount("Bowl_Empty"));
         Assert.Null(pot.CurrentRecipe);
+
+        Player.Inventory.AddItem("Plank", 1);
+        Game.Use(fuel);
+        Hold("Raw_Mackerel");
+        Game.Use(slots[0]);
+        Game.Use(pot);
+        Game.Seconds(3.5f);
+        Assert.True(pot.transform.Find("Goo").gameObject.activeSelf);
+        Hold("Bowl_Empty");
+        Game.Use(pot);
+        Assert.Equal(1, Player.Inventory.GetItemCount("Bowl_Goo"));
         Assert.Empty(Game.Errors);
     }
 

@@ -477,6 +477,7 @@ namespace UnityEngine
     {
         private const int DefaultRaycastLayers = ~(1 << 2);
         private static readonly HashSet<(Collider, Collider)> ignoredPairs = new HashSet<(Collider, Collider)>();
+        private static readonly HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
         private static Dictionary<(Collider, Collider), bool> contacts = new Dictionary<(Collider, Collider), bool>();
         private static bool hooked;
 
@@ -553,6 +554,19 @@ namespace UnityEngine
             else
             {
                 ignoredPairs.Remove(Pair(collider1, collider2));
+            }
+        }
+
+        // The layer collision matrix of the project's settings: colliders of the two layers neither touch nor trigger.
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            if (ignore)
+            {
+                ignoredLayers.Add((Math.Min(layer1, layer2), Math.Max(layer1, layer2)));
+            }
+            else
+            {
+                ignoredLayers.Remove((Math.Min(layer1, layer2), Math.Max(layer1, layer2)));
             }
         }
 
@@ -636,7 +650,9 @@ namespace UnityEngine
 
         internal static bool Ignored(Collider a, Collider b)
         {
-            return ignoredPairs.Contains(Pair(a, b));
+            int layerA = a.gameObject.layer;
+            int layerB = b.gameObject.layer;
+            return ignoredPairs.Contains(Pair(a, b)) || ignoredLayers.Contains((Math.Min(layerA, layerB), Math.Max(layerA, layerB)));
         }
 
         private static (Collider, Collider) Pair(Collider a, Collider b)

@@ -44,7 +44,7 @@ public class Axe : UsableTool
 		if (MyInput.GetButtonDown("RMB") && Helper.HitAtCursor(out RaycastHit hit, Player.UseDistance, LayerMasks.MASK_Block))
 		{
 			Block block = hit.transform.GetComponentInParent<Block>();
-			if (block != null)
+			if (block != null && block.canBeRemoved)
 			{
 				SendToOthers(new Message_BlockCreator_RemoveBlock(Messages.Axe_RemoveBlock, playerNetwork, block));
 				DestroyBlock(block);
