@@ -35,7 +35,7 @@ public static partial class Scenes
         ChunkManager chunks = new GameObject("ChunkManager").AddComponent<ChunkManager>();
         Landmark landmark = SmallIsland(chunks.transform);
         PlayerWorldParts(PlayerPrefab());
-        chunks.Set("spawnRules", new List<ChunkSpawnRule> { new ChunkSpawnRule { spawnChancePerChunk = 1f, landmarks = { landmark } } });
+        chunks.Set("spawnRules", new List<ChunkSpawnRule> { new ChunkSpawnRule { chunkPointType = ChunkPointType.Landmark_RadioTower, isFrequencyPoint = true, spawnChancePerChunk = 1f, landmarks = { landmark } } });
     }
 
     private static void WeatherPart(GameObject world)

@@ -501,17 +501,23 @@ public class RaftTests
         int uses = reciever.battery.BatteryUses;
         Game.Seconds(10.5f);
         Assert.Equal(uses - 1, reciever.battery.BatteryUses);
-        RecieverFrequency frequency = RecieverFrequency.AllFrequencies[2];
-        foreach (int number in frequency.numbers)
+        int[] dialled = new int[3];
+        foreach (RecieverFrequency frequency in new[] { RecieverFrequency.AllFrequencies[2], RecieverFrequency.AllFrequencies[0] })
         {
-            for (int i = 0; i < number; i++)
+            for (int i = 0; i < 3; i++)
             {
-                Game.Use(buttons[1]);
+                for (; dialled[i] != frequency.numbers[i]; dialled[i] = (dialled[i] + 1) % 10)
+                {
+                    Game.Use(buttons[1]);
+                }
+                Game.Use(buttons[0]);
             }
-            Game.Use(buttons[0]);
+            Game.Frames(1);
+            Assert.Same(frequency, reciever.TargetedFrequency);
+            Reciever_Dot[] dots = reciever.GetRecieverRadarDots();
+            Assert.NotEmpty(dots);
+            Assert.Equal(frequency.chunkPointType == ChunkPointType.Landmark_RadioTower ? dots.Length : 0, dots.Count(dot => dot.targetedByReciever));
         }
-        Game.Frames(1);
-        Assert.Same(frequency, reciever.TargetedFrequency);
         Assert.All(antennas, antenna => Assert.True(antenna.HasValidConnection));
 
         third.transform.localPosition = new Vector3(3f, 3f, 0f);
