@@ -118,6 +118,8 @@ public static partial class Scenes
         tape.networked_button = tape.GetComponentInChildren<InteractableButton_Networked>();
         tape.interactRequirement = new QuestEventBase.InteractRequirementItem { questItem = QuestItemAsset(QuestItemType.Tangaroa_Token) };
         tape.itemExtract = new QuestEventBase.InteractRequirementItem { questItem = QuestItemAsset(QuestItemType.Tangaroa_Tape) };
+        // The token slot, whose requirement MissingQuestItemFixer reads to give back the tokens of an opened box
+        Add<QuestEventBase>(tape.transform, "TokenSlot").interactRequirement.Add(tape.interactRequirement);
         tape.Set("requirementLabel", Add<TextMeshProUGUI>(tape.transform, "Cost")).Set("requirementImage", Add<Image>(tape.transform, "CostImage"))
             .Set("outputImage", Add<Image>(tape.transform, "Image")).Set("outputCountLabel", Add<TextMeshProUGUI>(tape.transform, "Count"));
         machine.Set("animator", machine.gameObject.AddComponent<Animator>()).Set("vendingElements", new[] { tape })

@@ -1,4 +1,6 @@
+using System.IO;
 using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using Xunit;
 
@@ -232,6 +234,7 @@ public class PuzzleTests
         {
             Interact("ClawMachine/" + button);
         }
+        Game.Use(Find<PickupItem>("ClawMachine/Prize"));
         StandAt("TokenBox", new Vector3(0f, 0f, 1f));
         Interact("TokenBox");
         StandAt("VendingMachine", new Vector3(0f, 0f, 1.5f));
@@ -260,12 +263,47 @@ public class PuzzleTests
         Assert.Equal(90f, landmark.Find("ChallengePipe/Model").localEulerAngles.y, 1);
         Assert.True(landmark.Find("WaterLoggedHatch/Room/WaterPlane").gameObject.activeSelf);
         Assert.Equal(1f, Find<LandmarkItem_WaterLoggedHatch>("WaterLoggedHatch").fillComponent.CurrentNormalizedValue);
-        Assert.True(Find<PickupItem>("ClawMachine/Prize").canBePickedUp);
+        Assert.False(landmark.Find("ClawMachine/Prize").gameObject.activeSelf);
+        StandAt("ClawMachine", new Vector3(0f, 0f, 2f));
+        Game.Use(landmark.Find("ClawMachine/Output"));
+        Assert.Equal(3, Player.Inventory.GetItemCount("Plank"));
         Assert.Equal(0.4f, Find<Landmark_WaterWell>("WaterWell").fillCounter.NormalizedAmount, 3);
         Assert.True(Vector3.Distance(cockpit, landmark.Find("CockpitLaunch/Cockpit").localPosition) < 0.05f);
         Assert.True(landmark.Find("CockpitLaunch/Cockpit/Flotation").gameObject.activeSelf);
         Assert.Equal(1, Find<Elevator>("Elevator").CurrentFloor);
         Assert.Equal(6f, landmark.Find("Elevator/Cabin").localPosition.y, 3);
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
+    public void AnOlderSaveWithoutItsQuestItemsGetsTheOpenedBoxsTokensBackAfterLoading()
+    {
+        Load();
+        StandAt("TokenBox", new Vector3(0f, 0f, 1f));
+        Interact("TokenBox");
+        SaveAndLoad.CurrentGameFileName = "Older world";
+        ComponentManager<SaveAndLoad>.Value.SaveGame(false);
+        string file = Directory.GetFiles(SaveAndLoad.WorldPath + "Older world", "*.rgd", SearchOption.AllDirectories).Single();
+        RGD_Game game;
+        using (FileStream stream = File.OpenRead(file))
+        {
+            game = (RGD_Game)new BinaryFormatter().Deserialize(stream);
+        }
+        game.behaviours = game.behaviours.Where(rgd => rgd.Type != RGDType.QuestItemManager).ToArray();
+        using (FileStream stream = File.Create(file))
+        {
+            new BinaryFormatter().Serialize(stream, game);
+        }
+
+        Game.Reload();
+        Game.Seconds(0.5f);
+        landmark = WorldManager.AllLandmarks.Single().transform;
+        Assert.False(QuestItemManager.HasQuestItem(QuestItemType.Tangaroa_Token, 1));
+        Game.Seconds(6f);
+        Assert.True(QuestItemManager.HasQuestItem(QuestItemType.Tangaroa_Token, 2));
+        StandAt("VendingMachine", new Vector3(0f, 0f, 1.5f));
+        Interact("VendingMachine/Tape/Button0");
+        Assert.True(landmark.Find("VendingMachine/Button9").gameObject.activeSelf);
         Assert.Empty(Game.Errors);
     }
 }

@@ -63,7 +63,7 @@ public class RGD_Landmark : RGD
 
         foreach (RGD_LandmarkItem rgdItem in landmarkItems)
         {
-            LandmarkItem item = landmark.GetLandmarkItemByLocalPosition(rgdItem.localPosition.Value);
+            LandmarkItem item = Array.Find(landmark.landmarkItems ?? new LandmarkItem[0], i => Vector3.Distance(i.localLandmarkPosition, rgdItem.localPosition.Value) <= 0.01f);
             if (item != null)
             {
                 rgdItem.RestoreLandmarkItem(item);
