@@ -215,7 +215,7 @@ public class PuzzleTests
         QuestInteractable target = Find<QuestInteractable>("LaserTarget");
         Game.Seconds(0.5f);
         Assert.Equal(0, target.CurrentObjectStateIndex);
-        StandAt("Mirror", new Vector3(0f, 0f, -1.5f));
+        StandAt("Mirror", new Vector3(0f, 0f, -2.2f));
         Interact("Mirror", KeyCode.R);
         Game.Seconds(0.5f);
         Assert.Equal(1, target.CurrentObjectStateIndex);

@@ -557,7 +557,8 @@ namespace UnityEngine
         }
 
         // Sweeps the box of the given half-size along the ray: every collider whose bounds, grown by that size,
-        // the ray enters within maxDistance; nearest first. A cast starting inside a collider hits it at distance 0.
+        // the ray enters within maxDistance; nearest first. A cast starting inside a collider hits it at distance 0;
+        // a ray (no size) passes out of a collider it starts inside.
         private static List<RaycastHit> Cast(Vector3 origin, Vector3 direction, Vector3 grow, float maxDistance, int layerMask, QueryTriggerInteraction query)
         {
             List<RaycastHit> hits = new List<RaycastHit>();
@@ -570,6 +571,10 @@ namespace UnityEngine
             {
                 Bounds shape = collider.bounds;
                 Bounds swept = new Bounds(shape.center, shape.size + grow * 2f);
+                if (grow == Vector3.zero && StrictlyInside(shape, origin))
+                {
+                    continue;
+                }
                 if (swept.IntersectRay(ray, out float distance) && distance <= maxDistance)
                 {
                     Vector3 center = ray.GetPoint(distance);
@@ -579,6 +584,13 @@ namespace UnityEngine
             }
             hits.Sort((a, b) => a.distance.CompareTo(b.distance));
             return hits;
+        }
+
+        private static bool StrictlyInside(Bounds box, Vector3 point)
+        {
+            Vector3 lo = box.min;
+            Vector3 hi = box.max;
+            return point.x > lo.x && point.x < hi.x && point.y > lo.y && point.y < hi.y && point.z > lo.z && point.z < hi.z;
         }
 
         private static bool First(List<RaycastHit> hits, out RaycastHit hitInfo)
