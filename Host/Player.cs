@@ -48,7 +48,7 @@ public static partial class Scenes
             .Set("particlesBreak", Engine.CreatePrefab("StoneBreak").AddComponent<ParticleSystem>()));
         SweepNet net = ItemInHand<SweepNet>(player, "SweepNet");
         net.useRange = 3f;
-        net.captureLayer = ~LayerMask.GetMask("LocalPlayer");
+        net.captureLayer = ~LayerMask.GetMask("LocalPlayer", "Ignore Raycast");
         net.captureTag = "BeeSwarm";
         Animator animator = player.GetComponentInChildren<PlayerAnimator>(true).anim;
         animator.AddTransition("Sweep", 0, ("AnimationIndex", 3), ("ItemHit", true));

@@ -388,35 +388,54 @@ public class PlayerTests
         Assert.Empty(Game.Errors);
     }
 
+    /// <summary>Holds the key frame by frame until the condition holds, for at most 200 frames.</summary>
+    private static void HoldUntil(KeyCode key, System.Func<bool> condition)
+    {
+        Input.SetKey(key, true);
+        for (int frame = 0; frame < 200 && !condition(); frame++)
+        {
+            Game.Frames(1);
+        }
+        Input.SetKey(key, false);
+        Game.Frames(1);
+    }
+
     [Fact]
     public void TheSweepNetCatchesABeeSwarmUpClose()
     {
-        Network_Player player = LoadPlayer();
-        player.Inventory.AddItem("SweepNet", 1);
-        Transform camera = player.Camera.transform;
-        AI_NetworkBehaviour swarm = ComponentManager<Network_Host_Entities>.Value.CreateAINetworkBehaviour(AI_NetworkBehaviourType.BugSwarm_Bee, camera.position + camera.forward * 5f);
-        Game.Press(KeyCode.Alpha2);
-        Game.Use(swarm, KeyCode.Mouse0, 0.6f);
-        Assert.False(swarm.networkEntity.IsDead);
+        foreach (bool inside in new[] { false, true })
+        {
+            Network_Player player = LoadPlayer(GameMode.Peaceful);
+            Landmark landmark = WorldManager.AllLandmarks.Single();
+            Game.SailToTheLandmarkOrNearestChunkPoint(ComponentManager<Raft>.Value.transform);
+            HoldUntil(KeyCode.None, () => landmark.isSpawned);
+            LandmarkEntitySpawner spawner = landmark.spawners.Single(s => s.spawnabeEntityTypes[0] == AI_NetworkBehaviourType.BugSwarm_Bee);
+            Bounds area = spawner.GetComponent<Collider>().bounds;
+            Vector3 inward = landmark.transform.position - spawner.transform.position;
+            Vector3 side = Mathf.Abs(inward.x) > Mathf.Abs(inward.z) ? Vector3.right * System.Math.Sign(inward.x) : Vector3.forward * System.Math.Sign(inward.z);
+            Transform camera = player.Camera.transform;
+            player.transform.SetParent(null);
+            player.transform.position = spawner.transform.position + side * 6f + Vector3.up * 0.9f;
+            Game.Hold(player, "SweepNet");
+            Game.AimAt(spawner);
+            HoldUntil(KeyCode.W, () => spawner.spawnedEntityBehaviour != null);
+            AI_NetworkBehaviour swarm = spawner.spawnedEntityBehaviour;
+            Game.Press(KeyCode.S, 0.5f);
+            Game.Use(swarm, KeyCode.Mouse0, 0.6f);
+            Assert.False(swarm.networkEntity.IsDead);
 
-        Input.SetKey(KeyCode.W, true);
-        for (int frame = 0; frame < 100 && Vector3.Distance(camera.position, swarm.transform.position) > 2f; frame++)
-        {
-            Game.Frames(1);
-        }
-        Input.SetKey(KeyCode.W, false);
-        Input.SetKey(KeyCode.Mouse0, true);
-        for (int frame = 0; frame < 40 && !swarm.networkEntity.IsDead; frame++)
-        {
             Game.AimAt(swarm);
-            Game.Frames(1);
+            HoldUntil(KeyCode.W, () => area.Contains(camera.position + side * (inside ? 0.5f : -0.5f)));
+            for (int swing = 0; swing < 10 && !swarm.networkEntity.IsDead; swing++)
+            {
+                Game.Use(swarm, KeyCode.Mouse0, 0.6f);
+            }
+            Assert.Equal(inside, area.Contains(camera.position));
+            Assert.True(swarm.networkEntity.IsDead);
+            Assert.Equal(2, player.Inventory.GetItemCount("Raw_Meat"));
+            Assert.Equal(19, player.Inventory.GetSelectedHotbarSlot().itemInstance.Uses);
+            Assert.Empty(Game.Errors);
         }
-        Input.SetKey(KeyCode.Mouse0, false);
-        Game.Frames(1);
-        Assert.True(swarm.networkEntity.IsDead);
-        Assert.Equal(2, player.Inventory.GetItemCount("Raw_Meat"));
-        Assert.Equal(19, player.Inventory.GetSelectedHotbarSlot().itemInstance.Uses);
-        Assert.Empty(Game.Errors);
     }
 
     [Fact]
