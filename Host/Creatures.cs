@@ -35,8 +35,9 @@ public static partial class Scenes
         return state;
     }
 
-    /// <summary>The parts every animal has: its network behaviour, entity with health, movement, animator, states and
-    /// the body that is butchered (yielding the given item) once it is dead.</summary>
+    /// <summary>The parts every animal has: its network behaviour, entity with health, movement, animator, states, the body
+    /// that weapons hit (on the Ragdoll layer) and the collider by which it is butchered (yielding the given item), which
+    /// the game enables once it is dead.</summary>
     private static (T network, S machine, Transform states) Animal<T, S>(string name, AI_NetworkBehaviourType type, float health, string meat)
         where T : AI_NetworkBehaviour_Animal where S : AI_StateMachine_Animal
     {
@@ -44,7 +45,10 @@ public static partial class Scenes
         Transform states = Child(root.transform, "States").transform;
         Transform model = Child(root.transform, "Model").transform;
         Stat_Health stat = Add<Stat_Health>(root.transform, "Health").Set("maxValue", health).Set("startValue", health);
-        root.AddComponent<BoxCollider>();
+        root.AddComponent<BoxCollider>().enabled = false;
+        BoxCollider body = Add<BoxCollider>(root.transform, "Body");
+        body.center = new Vector3(0f, 0.5f, 0f);
+        body.gameObject.layer = LayerMask.NameToLayer("Ragdoll");
         AI_Movement movement = root.AddComponent<AI_Movement>();
         movement.agent = root.AddComponent<NavMeshAgent>();
         movement.model = model;
@@ -114,7 +118,7 @@ public static partial class Scenes
         where T : AI_NetworkBehaviour_Animal where S : AI_StateMachine_Animal where C : AI_State_Chase where A : AI_State_MeleeAttack
     {
         (T network, S machine, Transform states) = Animal<T, S>(name, type, health, "Raw_Meat");
-        var walk = State<AI_State_CirculateSpawn>(states, "Walk", ("playerDistance", 10f), ("circulationRadius", 5f), ("pointDistance", 0.5f), ("movementType", MovementType.Translate_Simple));
+        var walk = State<AI_State_CirculateSpawn>(states, "Walk", ("playerDistance", 10f), ("circulationRadius", 5f), ("pointDistance", 0.5f), ("movementType", MovementType.NavmeshAgent));
         var chase = State<C>(states, "Chase", ("inRangeDistance", reach), ("lostTargetState", walk));
         var attack = State<A>(states, "Attack", ("startAttackRange", reach + 2f), ("effectiveAttackRange", reach + 2.5f), ("abortAttackRange", reach + 2f), ("attackAngle", 0f), ("attackDamage", damage), ("noTargetState", walk), ("animatorController", machine.animController));
         var jump = State<AI_State_Jump>(states, "Jump", ("length", 4f), ("jumpTime", 1f), ("movementType", MovementType.Translate_Simple), ("heightCurve", new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 1f), new Keyframe(1f, 0f))), ("timeCurve", AnimationCurve.Linear(0f, 0f, 1f, 1f)), ("nextState", chase));
@@ -268,6 +272,9 @@ public static partial class Scenes
         (AI_NetworkBehaviour_BugSwarm swarm, AI_StateMachine_BugSwarm machine, Transform states) = Animal<AI_NetworkBehaviour_BugSwarm, AI_StateMachine_BugSwarm>("BeeSwarm", AI_NetworkBehaviourType.BugSwarm_Bee, 20f, "Raw_Meat");
         swarm.damageFrequency = 5f;
         swarm.tag = "BeeSwarm";
+        // The net catches the live swarm by the collider that holds its pickup.
+        Object.DestroyImmediate(swarm.transform.Find("Body").gameObject);
+        swarm.GetComponent<BoxCollider>().enabled = true;
         machine.particleController = machine.gameObject.AddComponent<ParticleController>();
         machine.particleController.particleParent = Child(machine.transform, "Particles").transform;
         Add<ParticleSystem>(machine.particleController.particleParent, "Bees");

@@ -19,9 +19,9 @@ public class CreatureTests
 
     /// <summary>Sails to the landmark and has the player walk into the trigger of the creature's spawner, then step the
     /// given distance away on the island.</summary>
-    private static T SpawnAtTheLandmark<T>(AI_NetworkBehaviourType type, float away) where T : AI_NetworkBehaviour
+    private static T SpawnAtTheLandmark<T>(AI_NetworkBehaviourType type, float away, GameMode mode = GameMode.Normal) where T : AI_NetworkBehaviour
     {
-        Game.Load(Scenes.MainScene);
+        Game.Load(Scenes.MainScene, 5, mode);
         Game.SailToTheLandmarkOrNearestChunkPoint(ComponentManager<Raft>.Value.transform);
         Landmark landmark = WorldManager.AllLandmarks.Single();
         Until(() => landmark.isSpawned, 2.1f);
@@ -39,58 +39,90 @@ public class CreatureTests
         ComponentManager<Network_Host>.Value.DamageEntity(behaviour.networkEntity, null, damage, behaviour.transform.position, Vector3.up, EntityType.Player);
     }
 
-    [Fact]
-    public void AnAnimalTakesDamageDiesIsButcheredAndRemoved()
+    /// <summary>Stands the player beside the creature, aims at its body and holds E until it is gone or the time is up.</summary>
+    private static void HoldEAt(AI_NetworkBehaviour creature, float seconds)
     {
-        AI_NetworkBehaviour_Boar boar = SpawnAtTheLandmark<AI_NetworkBehaviour_Boar>(AI_NetworkBehaviourType.Boar, 16f);
-        AI_StateMachine_Boar machine = boar.boarSM;
-        Assert.Same(boar, NetworkIDManager.GetNetworkIDFromObjectIndex<AI_NetworkBehaviour>(boar.ObjectIndex));
-        Assert.Equal("Walk", machine.currentState.name);
-
-        Damage(boar, 40f);
-        Assert.Equal(60f, boar.networkEntity.stat_health.Value);
-        Assert.Equal("Runaway", machine.currentState.name);
-        Damage(boar, 80f);
-        Assert.True(boar.networkEntity.IsDead);
-        Assert.Same(machine.deadState, machine.currentState);
-
-        int meat = Player.Inventory.GetItemCount("Raw_Meat");
-        Player.transform.position = boar.transform.position + new Vector3(-2f, 1f, 0f);
-        Game.AimAt(boar);
+        Player.transform.position = creature.transform.position + new Vector3(-2f, 1f, 0f);
+        Game.AimAt(creature);
         Input.SetKey(KeyCode.E, true);
-        Until(() => boar == null, 4f);
+        for (int i = 0; i < seconds / Engine.FrameTime && creature != null; i++)
+        {
+            Game.Frames(1);
+        }
         Input.ResetAll();
         Game.Frames(2);
-        Assert.True(boar == null);
-        Assert.Equal(meat + 2, Player.Inventory.GetItemCount("Raw_Meat"));
-        Assert.Empty(Game.Errors);
     }
 
     [Fact]
-    public void TheBoarWandersSpotsChasesChargesImpalesIsStunnedAndFlees()
+    public void ABoarAtTheLandmarkIsShotDeadWithTheBowAndButcheredByHoldingEAtItsBody()
     {
-        AI_NetworkBehaviour_Boar boar = Spawn<AI_NetworkBehaviour_Boar>(AI_NetworkBehaviourType.Boar, new Vector3(40f, 0f, 0f));
+        AI_NetworkBehaviour_Boar boar = SpawnAtTheLandmark<AI_NetworkBehaviour_Boar>(AI_NetworkBehaviourType.Boar, 6f, GameMode.Peaceful);
         Network_Player player = Player;
-        Vector3 spawn = boar.transform.position;
+        Assert.Same(boar, NetworkIDManager.GetNetworkIDFromObjectIndex<AI_NetworkBehaviour>(boar.ObjectIndex));
+        player.Inventory.AddItem("Arrow_Stone", 20);
+        Game.Hold(player, "Bow");
+        Transform camera = player.Camera.transform;
+        Collider body = boar.transform.Find("Body").GetComponent<Collider>();
+        for (int shot = 0; shot < 20 && !boar.networkEntity.IsDead; shot++)
+        {
+            Input.SetKey(KeyCode.Mouse0, true);
+            Game.Seconds(1f);
+            // Above the body by the fall of the arrow (20 m/s) on its way.
+            Game.AimAt(() => body.bounds.center + Vector3.up * 0.0123f * (body.bounds.center - camera.position).sqrMagnitude);
+            Input.SetKey(KeyCode.Mouse0, false);
+            Game.Seconds(0.3f);
+        }
+        Assert.Same(boar.boarSM.deadState, boar.boarSM.currentState);
+
+        Until(() => boar.boarSM.movement.agent.velocity == Vector3.zero, 5f);
+        HoldEAt(boar, 4f);
+        Assert.True(boar == null);
+        Assert.Equal(2, player.Inventory.GetItemCount("Raw_Meat"));
+        Assert.Empty(Game.Errors);
+    }
+
+    /// <summary>Runs frames until the condition holds (for at most the given time), the creature on the island's ground
+    /// all the while; returns the way it went.</summary>
+    private static float OnTheGround(Component creature, float seconds, System.Func<bool> condition = null)
+    {
+        Bounds island = WorldManager.AllLandmarks.Single().transform.Find("Ground").GetComponent<Collider>().bounds;
+        float way = 0f;
+        for (int i = 0; i < seconds / Engine.FrameTime && (condition == null || !condition()); i++)
+        {
+            Vector3 from = creature.transform.position;
+            Game.Frames(1);
+            Vector3 at = creature.transform.position;
+            way += Vector3.Distance(from, at);
+            Assert.InRange(at.y, island.max.y - 0.1f, island.max.y + 0.3f);
+            Assert.InRange(at.x, island.min.x, island.max.x);
+            Assert.InRange(at.z, island.min.z, island.max.z);
+        }
+        Assert.True(condition == null || condition());
+        return way;
+    }
+
+    [Fact]
+    public void TheBoarWandersSpotsChasesChargesImpalesIsStunnedAndRunsAwayOnTheIslandsGround()
+    {
+        AI_NetworkBehaviour_Boar boar = SpawnAtTheLandmark<AI_NetworkBehaviour_Boar>(AI_NetworkBehaviourType.Boar, 16f);
+        Network_Player player = Player;
         AI_StateMachine_Boar machine = boar.boarSM;
+        StepAway();
         List<string> states = new List<string>();
         machine.OnEnterState += state => states.Add(state.name);
         Network_Player impaled = null;
         machine.attachPlayer.OnStartCarryPlayer += carried => impaled = carried;
-        Game.Seconds(3f);
+        Assert.True(OnTheGround(boar, 3f) > 3f);
         Assert.Empty(states);
         Assert.Equal("Walk", machine.currentState.name);
-        Assert.True(Vector3.Distance(boar.transform.position, spawn) > 0.5f);
 
-        player.transform.position = machine.transform.position + new Vector3(0f, 0f, 12f);
-        Until(() => states.Contains("Runaway"), 10f);
+        player.transform.position = machine.transform.position + new Vector3(0f, 1f, -12f);
+        OnTheGround(boar, 10f, () => states.Contains("Runaway"));
         Assert.Equal(new[] { "Chase", "ChargeUp", "Charge", "Slide", "Stunned", "Runaway" }, states);
         Assert.Same(player, impaled);
         Assert.False(machine.attachPlayer.HasPlayerAttached);
         Assert.True(player.PersonController.enabled);
-        float distance = Vector3.Distance(machine.transform.position, player.transform.position);
-        Game.Seconds(1f);
-        Assert.True(Vector3.Distance(machine.transform.position, player.transform.position) > distance + 2f);
+        OnTheGround(boar, 8f, () => machine.currentState.name == "Walk");
         Assert.Empty(Game.Errors);
     }
 
@@ -161,18 +193,33 @@ public class CreatureTests
     }
 
     [Fact]
-    public void TheRatFromItsSpawnerLeapsAtAPlayerAtJumpRangeAndHurtsHim()
+    public void TheRatFromItsSpawnerWandersOnTheGroundLeapsAtAStillPlayerAndHurtsHimAndGivesNothingToE()
     {
-        AI_StateMachine machine = SpawnAtTheLandmark<AI_NetworkBehaviour>(AI_NetworkBehaviourType.Rat, 4f).GetComponent<AI_StateMachine>();
+        AI_NetworkBehaviour rat = SpawnAtTheLandmark<AI_NetworkBehaviour>(AI_NetworkBehaviourType.Rat, 16f);
+        AI_StateMachine machine = rat.GetComponent<AI_StateMachine>();
         Network_Player player = Player;
-        Until(() => machine.currentState.name == "JumpAttack", 1f);
+        StepAway();
+        Assert.InRange(OnTheGround(machine, 8f), 4f, 9f);
+        Assert.Equal("Walk", machine.currentState.name);
+
+        Vector3 outwards = (machine.transform.position - WorldManager.AllLandmarks.Single().transform.position).XZOnly().normalized;
+        Vector3 point = machine.transform.position + outwards * 4f + Vector3.up;
+        List<string> states = new List<string>();
         float landed = 0f;
-        machine.OnEnterState += state => landed = player.Stats.stat_health.Value;
-        Stand(player, player.transform.position, 2f);
-        Assert.Equal("Attack", machine.currentState.name);
-        Assert.InRange(Vector3.Distance(machine.transform.position, player.FeetPosition), 0f, 1f);
+        machine.OnEnterState += state =>
+        {
+            states.Add(state.name);
+            landed = player.Stats.stat_health.Value;
+        };
+        Stand(player, point, 3f);
+        Assert.Equal(new[] { "Chase", "JumpAttack", "Attack" }, states);
+        Assert.InRange(machine.transform.position.DistanceXZ(player.FeetPosition), 0f, 1f);
         Assert.InRange(landed, 1f, 99f);
         Assert.True(player.Stats.stat_health.Value < landed);
+
+        HoldEAt(rat, 1.5f);
+        Assert.True(rat != null);
+        Assert.Equal(0, player.Inventory.GetItemCount("Raw_Meat"));
         Assert.Empty(Game.Errors);
     }
 
@@ -487,10 +534,14 @@ public class CreatureTests
         PlantationSlot slot = Place<Cropplot>("Cropplot", new Vector3(1.5f, 0.6f, 0f)).plantationSlots[0];
         Plant(slot, "Seed_Grass");
         player.transform.position = slot.transform.position + Vector3.up;
-        chicken.transform.position = slot.transform.position + new Vector3(2f, 0f, 0f);
         slot.cropplot.Water();
         List<string> states = new List<string>();
         machine.OnEnterState += state => states.Add(state.name);
+        for (int i = 0; i < 10f / Engine.FrameTime && !(slot.plant.FullyGrown() && machine.currentState.name == "Hungry"); i++)
+        {
+            chicken.transform.position = slot.transform.position + new Vector3(2f, 0f, 0f);
+            Game.Frames(1);
+        }
         Until(() => !slot.busy, 15f);
         Assert.Equal(new[] { "Hungry", "Eat", "Walk" }, states.TakeLast(3));
         Assert.InRange(chicken.transform.position.DistanceXZ(slot.transform.position), 0f, 2f);

@@ -63,7 +63,7 @@ public class PlayerTests
     [Fact]
     public void TheThornsPoisonAPlayerWhoWalksIntoThem()
     {
-        Network_Player player = LoadPlayer();
+        Network_Player player = LoadPlayer(GameMode.Peaceful);
         Landmark landmark = WorldManager.AllLandmarks.Single();
         Game.SailToTheLandmarkOrNearestChunkPoint(ComponentManager<Raft>.Value.transform);
         for (int frame = 0; frame < 200 && !landmark.isSpawned; frame++)

@@ -1,4 +1,4 @@
-// Stand-in for Unity's navigation: no baked mesh, the whole world is walkable; an agent walks straight to its destination.
+// Stand-in for Unity's navigation: no baked mesh, the tops of the solids are walkable; an agent walks straight to its destination.
 using System;
 
 namespace UnityEngine.AI
@@ -36,10 +36,20 @@ namespace UnityEngine.AI
     {
         public const int AllAreas = -1;
 
-        // Every point lies on the (imaginary) mesh, so the nearest point is the point itself.
+        // The walkable ground is the top of each solid (not a trigger, nor a walker: a character controller or an agent's own
+        // colliders); the nearest point is the nearest such top right above or below the point, within maxDistance of it.
         public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
         {
-            hit = new NavMeshHit { position = sourcePosition, distance = 0f, hit = maxDistance >= 0f };
+            hit = new NavMeshHit { position = sourcePosition, distance = float.PositiveInfinity };
+            foreach (RaycastHit ground in Physics.RaycastAll(sourcePosition + Vector3.up * maxDistance, Vector3.down, maxDistance * 2f, ~0, QueryTriggerInteraction.Ignore))
+            {
+                Vector3 top = new Vector3(sourcePosition.x, ground.collider.bounds.max.y, sourcePosition.z);
+                float distance = Vector3.Distance(top, sourcePosition);
+                if (!(ground.collider is CharacterController) && ground.collider.GetComponentInParent<NavMeshAgent>() == null && distance <= Math.Min(maxDistance, hit.distance))
+                {
+                    hit = new NavMeshHit { position = top, distance = distance, hit = true };
+                }
+            }
             return hit.hit;
         }
 
