@@ -272,9 +272,10 @@ public static partial class Scenes
         (AI_NetworkBehaviour_BugSwarm swarm, AI_StateMachine_BugSwarm machine, Transform states) = Animal<AI_NetworkBehaviour_BugSwarm, AI_StateMachine_BugSwarm>("BeeSwarm", AI_NetworkBehaviourType.BugSwarm_Bee, 20f, "Raw_Meat");
         swarm.damageFrequency = 5f;
         swarm.tag = "BeeSwarm";
-        // The net catches the live swarm by the collider that holds its pickup.
+        // The net catches the live swarm by the collider that holds its pickup, on the layer that E's ray passes by.
         Object.DestroyImmediate(swarm.transform.Find("Body").gameObject);
         swarm.GetComponent<BoxCollider>().enabled = true;
+        swarm.gameObject.layer = LayerMask.NameToLayer("Ragdoll");
         machine.particleController = machine.gameObject.AddComponent<ParticleController>();
         machine.particleController.particleParent = Child(machine.transform, "Particles").transform;
         Add<ParticleSystem>(machine.particleController.particleParent, "Bees");

@@ -226,7 +226,7 @@ public class CreatureTests
     [Fact]
     public void TheMamaBearGuardsItsCaveAndGoesForTheLure()
     {
-        AI_StateMachine machine = SpawnAtTheLandmark<AI_NetworkBehaviour>(AI_NetworkBehaviourType.MamaBear, 20f).GetComponent<AI_StateMachine>();
+        AI_StateMachine machine = SpawnAtTheLandmark<AI_NetworkBehaviour>(AI_NetworkBehaviourType.MamaBear, 20f, GameMode.Peaceful).GetComponent<AI_StateMachine>();
         Vector3 cave = ObjectManager.GetObjectOfInterest(ObjectOfInterestType.MamaBear_Cave).position;
         Until(() => machine.currentState.name == "GuardCave", 10f);
         Assert.InRange(Vector3.Distance(machine.transform.position, cave), 0f, 2f);
