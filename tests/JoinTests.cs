@@ -198,11 +198,13 @@ public class JoinTests
         int tries = 0;
         do
         {
-            Vector3 away = player.transform.position - target.position;
-            player.transform.position = target.position + Vector3.up * 0.9f + new Vector3(away.x, 0f, away.z).normalized * 1.5f;
+            // Beside the target, never inside it (a ray passes out of a collider it starts in).
+            Vector3 away = (player.transform.position - target.position).XZOnly();
+            player.transform.position = target.position + Vector3.up * 0.9f + (away.sqrMagnitude > 0.01f ? away.normalized : Vector3.forward) * 1.5f;
             Game.AimAt(() => target.position);
         }
-        while (Vector3.Distance(Network_Player.LocalPlayerCameraTransform.position, target.position) > Player.UseDistance - 0.25f && ++tries < 4);
+        while ((Vector3.Distance(Network_Player.LocalPlayerCameraTransform.position, target.position) > Player.UseDistance - 0.25f
+            || Vector3.Distance(Network_Player.LocalPlayerCameraTransform.position, target.position) < 0.75f) && ++tries < 4);
     }
 
     /// <summary>A joiner that typed the right password: both sides see both players and the joiner has the world.</summary>
