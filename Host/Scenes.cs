@@ -14,9 +14,11 @@ public static partial class Scenes
         Engine.RegisterScene(MainMenuScene, BuildMainMenuScene);
         Engine.RegisterScene(MainScene, BuildMainScene);
         // The project's layer collision matrix: a thrown hook meets nothing but the ground (Obstruction).
+        int anchor = LayerMask.NameToLayer("Anchor");
+        int obstruction = LayerMask.NameToLayer("Obstruction");
         for (int layer = 0; layer < 32; layer++)
         {
-            Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Anchor"), layer, layer != LayerMask.NameToLayer("Obstruction"));
+            Physics.IgnoreLayerCollision(anchor, layer, layer != obstruction);
         }
     }
 

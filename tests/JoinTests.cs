@@ -196,15 +196,16 @@ public class JoinTests
     private static void Face(Network_Player player, Transform target)
     {
         int tries = 0;
+        float distance;
         do
         {
             // Beside the target, never inside it (a ray passes out of a collider it starts in).
             Vector3 away = (player.transform.position - target.position).XZOnly();
             player.transform.position = target.position + Vector3.up * 0.9f + (away.sqrMagnitude > 0.01f ? away.normalized : Vector3.forward) * 1.5f;
             Game.AimAt(() => target.position);
+            distance = Vector3.Distance(Network_Player.LocalPlayerCameraTransform.position, target.position);
         }
-        while ((Vector3.Distance(Network_Player.LocalPlayerCameraTransform.position, target.position) > Player.UseDistance - 0.25f
-            || Vector3.Distance(Network_Player.LocalPlayerCameraTransform.position, target.position) < 0.75f) && ++tries < 4);
+        while ((distance > Player.UseDistance - 0.25f || distance < 0.75f) && ++tries < 4);
     }
 
     /// <summary>A joiner that typed the right password: both sides see both players and the joiner has the world.</summary>

@@ -562,11 +562,11 @@ namespace UnityEngine
         {
             if (ignore)
             {
-                ignoredLayers.Add((Math.Min(layer1, layer2), Math.Max(layer1, layer2)));
+                ignoredLayers.Add(LayerPair(layer1, layer2));
             }
             else
             {
-                ignoredLayers.Remove((Math.Min(layer1, layer2), Math.Max(layer1, layer2)));
+                ignoredLayers.Remove(LayerPair(layer1, layer2));
             }
         }
 
@@ -662,9 +662,12 @@ namespace UnityEngine
 
         internal static bool Ignored(Collider a, Collider b)
         {
-            int layerA = a.gameObject.layer;
-            int layerB = b.gameObject.layer;
-            return ignoredPairs.Contains(Pair(a, b)) || ignoredLayers.Contains((Math.Min(layerA, layerB), Math.Max(layerA, layerB)));
+            return ignoredPairs.Contains(Pair(a, b)) || ignoredLayers.Contains(LayerPair(a.gameObject.layer, b.gameObject.layer));
+        }
+
+        private static (int, int) LayerPair(int a, int b)
+        {
+            return (Math.Min(a, b), Math.Max(a, b));
         }
 
         private static (Collider, Collider) Pair(Collider a, Collider b)
