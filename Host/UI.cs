@@ -68,6 +68,15 @@ public static partial class Scenes
         SO_ColorValue white = Resources.Load<SO_ColorValue>("ColorValues/White");
         colors.primaryColorPicker = Add<ColorPicker>(panel.transform, "PrimaryColor").Set("selectedColorValue", white);
         colors.secondaryColorPicker = Add<ColorPicker>(panel.transform, "SecondaryColor").Set("selectedColorValue", white);
+        foreach (ColorPicker picker in new[] { colors.primaryColorPicker, colors.secondaryColorPicker })
+        {
+            foreach (SO_ColorValue color in Resources.LoadAll<SO_ColorValue>("ColorValues"))
+            {
+                Button button = Add<Button>(picker.transform, color.name);
+                button.gameObject.AddComponent<Image>().color = color.buttonColor;
+                button.onClick.AddPersistentListener(picker, nameof(ColorPicker.SelectButtonFromColor), color);
+            }
+        }
         return panel;
     }
 

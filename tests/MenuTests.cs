@@ -346,6 +346,7 @@ public class MenuTests
         Game.Use(table);
         Assert.Equal(MenuType.Inventory, CanvasHelper.ActiveMenu);
         Assert.True(GameObject.Find("PlayerInventory") && GameObject.Find("Research"));
+        Assert.Contains(GameObject.Find("MenuItems").GetComponentsInChildren<ResearchMenuItem>(), item => item.GetItem().UniqueName == "Cupboard");
         Game.Seconds(0.2f);
         Game.Press(KeyCode.Escape);
         Assert.Equal(MenuType.None, CanvasHelper.ActiveMenu);

@@ -624,10 +624,22 @@ public class RaftTests
         Game.Seconds(2f);
         Assert.True(Helper.HitAtCursor(out RaycastHit hit, global::Player.UseDistance, LayerMasks.MASK_Block));
         Block block = hit.transform.GetComponentInParent<Block>();
+        Input.SetKey(KeyCode.Mouse1, true);
+        Game.Frames(2);
+        ExecuteEvents.Execute(GameObject.Find("PrimaryColor").transform.Find("Orange").gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+        Input.SetKey(KeyCode.Mouse1, false);
+        Game.Frames(2);
+        Player.Inventory.AddItem("Color_Red", 1);
+        Game.Press(KeyCode.Mouse0);
+        Assert.Null(block.currentColorA);
+        Assert.Equal(1, Player.Inventory.GetItemCount("Color_Red"));
+
+        Player.Inventory.AddItem("Color_Yellow", 1);
         Game.Press(KeyCode.Mouse0);
         Hold();
-        Assert.Equal(1u, block.currentColorA.uniqueColorIndex);
+        Assert.Equal("Orange", block.currentColorA.name);
         Assert.True(block.HasColor(block.currentColorA, block.currentColorA, 3, 0u));
+        Assert.Equal(new[] { 0, 0 }, new[] { "Color_Red", "Color_Yellow" }.Select(Player.Inventory.GetItemCount));
         Assert.Empty(Game.Errors);
     }
 

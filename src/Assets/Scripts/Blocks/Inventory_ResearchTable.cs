@@ -42,6 +42,7 @@ public class Inventory_ResearchTable : Inventory
     {
         base.Start();
         network = ComponentManager<Dravelin_Network>.Value;
+        SortMenuItems();
     }
 
     public void SetTable(ResearchTable table)
