@@ -118,8 +118,12 @@ public static partial class Scenes
         tape.networked_button = tape.GetComponentInChildren<InteractableButton_Networked>();
         tape.interactRequirement = new QuestEventBase.InteractRequirementItem { questItem = QuestItemAsset(QuestItemType.Tangaroa_Token) };
         tape.itemExtract = new QuestEventBase.InteractRequirementItem { questItem = QuestItemAsset(QuestItemType.Tangaroa_Tape) };
-        // The token slot, whose requirement MissingQuestItemFixer reads to give back the tokens of an opened box
-        Add<QuestEventBase>(tape.transform, "TokenSlot").interactRequirement.Add(tape.interactRequirement);
+        // The token slot, whose requirement MissingQuestItemFixer reads to give back the tokens of an opened box: filled once the
+        // machine has taken tokens for the tape, and saved with the landmark, so that spent tokens are not given back
+        QuestEventBase slot = Placed<QuestEventBase>(tape.transform, "TokenSlot", new Vector3(0.5f, 1f, 1f));
+        slot.interactRequirement.Add(tape.interactRequirement);
+        slot.gameObject.AddComponent<LandmarkItem_Quest>().connectedBehaviourID = slot;
+        tape.networked_button.OnButtonPressed += () => slot.SetObjectState(1);
         tape.Set("requirementLabel", Add<TextMeshProUGUI>(tape.transform, "Cost")).Set("requirementImage", Add<Image>(tape.transform, "CostImage"))
             .Set("outputImage", Add<Image>(tape.transform, "Image")).Set("outputCountLabel", Add<TextMeshProUGUI>(tape.transform, "Count"));
         machine.Set("animator", machine.gameObject.AddComponent<Animator>()).Set("vendingElements", new[] { tape })

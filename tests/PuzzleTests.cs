@@ -276,7 +276,7 @@ public class PuzzleTests
     }
 
     [Fact]
-    public void AnOlderSaveWithoutItsQuestItemsGetsTheOpenedBoxsTokensBackAfterLoading()
+    public void AnOlderSaveWithoutItsQuestItemsGetsTheOpenedBoxsUnspentTokensBackAfterLoadingButTokensSpentAtTheMachineStaySpent()
     {
         Load();
         StandAt("TokenBox", new Vector3(0f, 0f, 1f));
@@ -302,8 +302,22 @@ public class PuzzleTests
         Game.Seconds(6f);
         Assert.True(QuestItemManager.HasQuestItem(QuestItemType.Tangaroa_Token, 2));
         StandAt("VendingMachine", new Vector3(0f, 0f, 1.5f));
+        for (int i = 0; i < 2; i++)
+        {
+            Interact("VendingMachine/Tape/Button0");
+            Interact("VendingMachine/Button9");
+        }
         Interact("VendingMachine/Tape/Button0");
-        Assert.True(landmark.Find("VendingMachine/Button9").gameObject.activeSelf);
+        Assert.False(landmark.Find("VendingMachine/Button9").gameObject.activeSelf);
+        ComponentManager<SaveAndLoad>.Value.SaveGame(false);
+
+        Game.Reload();
+        Game.Seconds(6.5f);
+        landmark = WorldManager.AllLandmarks.Single().transform;
+        Assert.Equal((0, 2), (QuestItemManager.GetQuestItemFromType(QuestItemType.Tangaroa_Token).itemCount, QuestItemManager.GetQuestItemFromType(QuestItemType.Tangaroa_Tape).itemCount));
+        StandAt("VendingMachine", new Vector3(0f, 0f, 1.5f));
+        Interact("VendingMachine/Tape/Button0");
+        Assert.False(landmark.Find("VendingMachine/Button9").gameObject.activeSelf);
         Assert.Empty(Game.Errors);
     }
 }
