@@ -236,6 +236,13 @@ public class RaftTests
         Assert.False(stand.block.canBeRemoved);
         Remove(stand.block);
         Assert.True(stand != null && Raft.IsAnchored);
+        Transform thrown = stand.GetThrownAnchor();
+        Game.Use(stand);
+        Game.Frames(1);
+        Assert.True(stand == null && thrown == null);
+        Assert.False(Raft.IsAnchored);
+        Assert.True(Drift(2f).magnitude > 0.5f);
+        Assert.Equal(0, Player.Inventory.GetItemCount("Anchor_Throwable"));
         Assert.Empty(Game.Errors);
     }
 

@@ -304,8 +304,13 @@ public class Anchor_Throwable_Stand : MonoBehaviour_Network, IRaycastable
 
     public void OnIsRayed()
     {
-        if (hasThrownAnchor || IsConnected() || !MyInput.GetButtonDown("Interact") || !Helper.LocalPlayerIsWithinDistance(transform.position, Player.UseDistance))
+        if ((hasThrownAnchor && !fullyAnchored) || IsConnected() || !MyInput.GetButtonDown("Interact") || !Helper.LocalPlayerIsWithinDistance(transform.position, Player.UseDistance))
         {
+            return;
+        }
+        if (fullyAnchored)
+        {
+            DestroyStand();
             return;
         }
         Network_Player localPlayer = ComponentManager<Network_Player>.Value;
