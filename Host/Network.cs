@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Concurrent;
+using System.Globalization;
 using System.Linq;
 using System.Threading;
 using UnityEngine;
@@ -61,9 +62,9 @@ public static partial class Scenes
         }
     }
 
-    /// <summary>The keyboard of a process started with the connect argument: each line read from standard input is typed
-    /// into the open join password box, whose Join button is then clicked, or in the game into the chat, opened and sent
-    /// with Return.</summary>
+    /// <summary>The keyboard and mouse of a process started with the connect argument: each line read from standard input is
+    /// typed into the open join password box, whose Join button is then clicked, or in the game into the chat, opened and sent
+    /// with Return; in the game a line "{E}" presses that key, and "{Mouse X 12.5}" moves that mouse axis for a frame.</summary>
     private class Keyboard : MonoBehaviour
     {
         private static readonly ConcurrentQueue<string> lines = new ConcurrentQueue<string>();
@@ -92,7 +93,7 @@ public static partial class Scenes
             }
             else if (chat != null && !typing && lines.TryDequeue(out line))
             {
-                StartCoroutine(Chat(chat.GetComponentInChildren<InputField>(true), line));
+                StartCoroutine(line.StartsWith("{") ? Move(line.Trim('{', '}').Split(' ')) : Chat(chat.GetComponentInChildren<InputField>(true), line));
             }
         }
 
@@ -102,6 +103,25 @@ public static partial class Scenes
             yield return Press(KeyCode.Return);
             field.text = line;
             yield return Press(KeyCode.Return);
+            typing = false;
+        }
+
+        private IEnumerator Move(string[] words)
+        {
+            typing = true;
+            if (words.Length == 1)
+            {
+                yield return Press(Enum.Parse<KeyCode>(words[0]));
+            }
+            else
+            {
+                // Moved once this frame's updates have run, so that exactly one update reads it.
+                string axis = words[0] + " " + words[1];
+                yield return null;
+                Input.SetAxis(axis, float.Parse(words[2], CultureInfo.InvariantCulture));
+                yield return null;
+                Input.SetAxis(axis, 0f);
+            }
             typing = false;
         }
 

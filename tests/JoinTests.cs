@@ -176,6 +176,37 @@ public class JoinTests
         Assert.Empty(Game.Errors);
     }
 
+    [Fact]
+    public void TheJoinerLetsGoOfTheHostsThrownAnchor()
+    {
+        HostJoinableGame();
+        Network_Player host = Network.GetLocalPlayer();
+        Raft raft = ComponentManager<Raft>.Value;
+        Game.GiveMaterials(host, "Anchor_Throwable");
+        // On the foundation in front of the spawn point, where the joiner will stand; the host throws from beside it.
+        Anchor_Throwable_Stand stand = Game.Build(host, "Anchor_Throwable", new Vector3(0f, 0.1f, 1.5f)).GetComponentInChildren<Anchor_Throwable_Stand>();
+        host.transform.localPosition = new Vector3(1.5f, host.transform.localPosition.y, 0f);
+
+        using (Joiner joiner = Joined(31010))
+        {
+            Network_Player remote = Network.remoteUsers[joiner.Id];
+            Game.Use(stand);
+            Game.Press(KeyCode.Mouse0);
+            Until(() => raft.IsAnchored, "the thrown anchor to hold the raft");
+            // The joiner turns its camera (level at the start) to the stand, waits for the mouse look to follow, and presses E.
+            Transform camera = remote.CameraTransform;
+            Vector3 look = Quaternion.LookRotation(stand.transform.position - camera.position).eulerAngles;
+            joiner.Type(FormattableString.Invariant($"{{Mouse X {Mathf.DeltaAngle(camera.eulerAngles.y, look.y) / host.PlayerScript.mouseLookXScript.Sensitivity}}}"));
+            joiner.Type(FormattableString.Invariant($"{{Mouse Y {-Mathf.DeltaAngle(0f, look.x) / host.PlayerScript.mouseLookYScript.Sensitivity}}}"));
+            Stopwatch clock = Stopwatch.StartNew();
+            Until(() => clock.Elapsed.TotalSeconds > 3, "the joiner's camera to turn");
+            joiner.Type("{E}");
+            Until(() => stand == null && !raft.IsAnchored, "the joiner's E to free the raft", () => joiner.Output);
+            Assert.DoesNotContain("Error:", joiner.Output);
+        }
+        Assert.Empty(Game.Errors);
+    }
+
     /// <summary>Hosts a new game of the mode from the menu that anyone with the password "pw" may join.</summary>
     private static void HostJoinableGame(GameMode mode = GameMode.Normal)
     {

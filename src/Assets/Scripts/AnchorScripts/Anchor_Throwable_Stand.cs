@@ -304,13 +304,18 @@ public class Anchor_Throwable_Stand : MonoBehaviour_Network, IRaycastable
 
     public void OnIsRayed()
     {
-        if ((hasThrownAnchor && !fullyAnchored) || IsConnected() || !MyInput.GetButtonDown("Interact") || !Helper.LocalPlayerIsWithinDistance(transform.position, Player.UseDistance))
+        if (!MyInput.GetButtonDown("Interact") || !Helper.LocalPlayerIsWithinDistance(transform.position, Player.UseDistance))
         {
             return;
         }
+        // A holding anchor is let go with its stand (other players' copies still name the thrower as connected).
         if (fullyAnchored)
         {
             DestroyStand();
+            return;
+        }
+        if (hasThrownAnchor || IsConnected())
+        {
             return;
         }
         Network_Player localPlayer = ComponentManager<Network_Player>.Value;
