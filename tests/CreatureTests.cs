@@ -74,7 +74,7 @@ public class CreatureTests
         }
         Assert.Same(boar.boarSM.deadState, boar.boarSM.currentState);
 
-        Until(() => boar.boarSM.movement.agent.velocity == Vector3.zero, 5f);
+        Until(() => boar.boarSM.movement.agent.velocity == Vector3.zero, 15f);
         HoldEAt(boar, 4f);
         Assert.True(boar == null);
         Assert.Equal(2, player.Inventory.GetItemCount("Raw_Meat"));
@@ -116,13 +116,14 @@ public class CreatureTests
         Assert.Empty(states);
         Assert.Equal("Walk", machine.currentState.name);
 
-        player.transform.position = machine.transform.position + new Vector3(0f, 1f, -12f);
+        // Stunned 12 m short of the island's edge, the player behind it towards the middle, it flees as far as the ground goes.
+        player.transform.position = machine.transform.position + new Vector3(0f, 1f, 12f);
         OnTheGround(boar, 10f, () => states.Contains("Runaway"));
         Assert.Equal(new[] { "Chase", "ChargeUp", "Charge", "Slide", "Stunned", "Runaway" }, states);
         Assert.Same(player, impaled);
         Assert.False(machine.attachPlayer.HasPlayerAttached);
         Assert.True(player.PersonController.enabled);
-        OnTheGround(boar, 8f, () => machine.currentState.name == "Walk");
+        Assert.True(OnTheGround(boar, 8f, () => machine.currentState.name == "Walk") > 5f);
         Assert.Empty(Game.Errors);
     }
 

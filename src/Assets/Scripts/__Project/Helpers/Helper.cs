@@ -301,7 +301,7 @@ public static class Helper
     {
         Vector3 direction = (to - from).normalized;
         Vector3 start = checkType == NavCheckType.AFTER ? to + direction * distance : to;
-        Vector3 end = checkType == NavCheckType.AFTER ? to : from;
+        Vector3 end = from;
         float length = Vector3.Distance(start, end);
         for (float travelled = 0f; travelled <= length; travelled += checkStep)
         {
