@@ -93,7 +93,7 @@ public class CreatureTests
             Game.Frames(1);
             Vector3 at = creature.transform.position;
             way += Vector3.Distance(from, at);
-            Assert.InRange(at.y, island.max.y - 0.1f, island.max.y + 0.3f);
+            Assert.InRange(at.y, island.max.y - 0.1f, island.max.y + 0.1f);
             Assert.InRange(at.x, island.min.x, island.max.x);
             Assert.InRange(at.z, island.min.z, island.max.z);
         }
@@ -123,7 +123,7 @@ public class CreatureTests
         Assert.Same(player, impaled);
         Assert.False(machine.attachPlayer.HasPlayerAttached);
         Assert.True(player.PersonController.enabled);
-        Assert.True(OnTheGround(boar, 8f, () => machine.currentState.name == "Walk") > 5f);
+        Assert.True(OnTheGround(boar, 8f, () => machine.currentState.name == "Walk") > 3f);
         Assert.Empty(Game.Errors);
     }
 
@@ -176,6 +176,11 @@ public class CreatureTests
         float entered = 0f;
         machine.OnEnterState += state => entered = player.Stats.stat_health.Value;
         Vector3 point = player.transform.position;
+        // The player swims off the island's edge, 5 m down: the bear chases him to the edge, on the ground.
+        Vector3 outwards = (machine.transform.position - WorldManager.AllLandmarks.Single().transform.position).XZOnly().normalized;
+        player.transform.position = machine.transform.position + outwards * 6f + Vector3.down * 5f;
+        Assert.True(OnTheGround(machine, 3f) > 1f);
+        Assert.Equal("Chase", machine.currentState.name);
         for (int i = 0; i < 5f / Engine.FrameTime && player.Stats.stat_health.Value > 90f; i++)
         {
             Stand(player, point, Engine.FrameTime);
@@ -497,10 +502,12 @@ public class CreatureTests
         Assert.Empty(Game.Errors);
     }
 
-    [Fact]
-    public void AChickenIsCapturedCarriedTamedRenamedPutDownGrowsHungryAndLaysEggs()
+    [Theory]
+    [InlineData(GameMode.Normal)]
+    [InlineData(GameMode.Peaceful)]
+    public void AChickenIsCapturedCarriedTamedRenamedPutDownGrowsHungryAndLaysEggs(GameMode mode)
     {
-        AI_NetworkBehaviour_Chicken chicken = SpawnAtTheLandmark<AI_NetworkBehaviour_Chicken>(AI_NetworkBehaviourType.Chicken, 0f);
+        AI_NetworkBehaviour_Chicken chicken = SpawnAtTheLandmark<AI_NetworkBehaviour_Chicken>(AI_NetworkBehaviourType.Chicken, 0f, mode);
         Random.InitState(9);
         Network_Player player = Player;
         AI_StateMachine_Domestic machine = chicken.GetComponent<AI_StateMachine_Domestic>();

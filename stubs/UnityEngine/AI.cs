@@ -1,4 +1,4 @@
-// Stand-in for Unity's navigation: no baked mesh, the tops of the solids are walkable; an agent walks straight to its destination.
+// Stand-in for Unity's navigation: no baked mesh, the tops of the solids are walkable; an agent walks straight to its destination, on them.
 using System;
 
 namespace UnityEngine.AI
@@ -68,6 +68,7 @@ namespace UnityEngine.AI
         private Vector3 simulatedPosition;
         private float currentSpeed;
         private bool followTransform = true;
+        private const float GroundReach = 2f;
 
         public float speed = 3.5f;
         public float angularSpeed = 120f;
@@ -135,7 +136,7 @@ namespace UnityEngine.AI
             {
                 return false;
             }
-            this.target = target;
+            this.target = NavMesh.SamplePosition(target, out NavMeshHit ground, GroundReach, NavMesh.AllAreas) ? ground.position : target;
             hasTarget = true;
             return true;
         }
@@ -175,8 +176,15 @@ namespace UnityEngine.AI
             currentSpeed = Mathf.MoveTowards(currentSpeed, speed, acceleration * dt);
             Vector3 direction = toTarget.normalized;
             float step = Math.Min(currentSpeed * dt, remaining);
-            velocity = direction * (step / dt);
-            nextPosition = from + direction * step;
+            // It keeps to the walkable ground: a step off it is not taken.
+            if (!NavMesh.SamplePosition(from + direction * step, out NavMeshHit ground, GroundReach, NavMesh.AllAreas))
+            {
+                currentSpeed = 0f;
+                velocity = Vector3.zero;
+                return;
+            }
+            velocity = (ground.position - from) / dt;
+            nextPosition = ground.position;
             Vector3 flat = new Vector3(direction.x, 0f, direction.z);
             if (updateRotation && flat.sqrMagnitude > 1e-8f)
             {
