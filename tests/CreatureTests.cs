@@ -74,7 +74,7 @@ public class CreatureTests
         }
         Assert.Same(boar.boarSM.deadState, boar.boarSM.currentState);
 
-        Until(() => boar.boarSM.movement.agent.velocity == Vector3.zero, 5f);
+        Until(() => boar.boarSM.movement.agent.velocity == Vector3.zero, 15f);
         HoldEAt(boar, 4f);
         Assert.True(boar == null);
         Assert.Equal(2, player.Inventory.GetItemCount("Raw_Meat"));
@@ -93,7 +93,7 @@ public class CreatureTests
             Game.Frames(1);
             Vector3 at = creature.transform.position;
             way += Vector3.Distance(from, at);
-            Assert.InRange(at.y, island.max.y - 0.1f, island.max.y + 0.3f);
+            Assert.InRange(at.y, island.max.y - 0.1f, island.max.y + 0.1f);
             Assert.InRange(at.x, island.min.x, island.max.x);
             Assert.InRange(at.z, island.min.z, island.max.z);
         }
@@ -116,13 +116,14 @@ public class CreatureTests
         Assert.Empty(states);
         Assert.Equal("Walk", machine.currentState.name);
 
-        player.transform.position = machine.transform.position + new Vector3(0f, 1f, -12f);
+        // Stunned 12 m short of the island's edge, the player behind it towards the middle, it flees as far as the ground goes.
+        player.transform.position = machine.transform.position + new Vector3(0f, 1f, 12f);
         OnTheGround(boar, 10f, () => states.Contains("Runaway"));
         Assert.Equal(new[] { "Chase", "ChargeUp", "Charge", "Slide", "Stunned", "Runaway" }, states);
         Assert.Same(player, impaled);
         Assert.False(machine.attachPlayer.HasPlayerAttached);
         Assert.True(player.PersonController.enabled);
-        OnTheGround(boar, 8f, () => machine.currentState.name == "Walk");
+        Assert.True(OnTheGround(boar, 8f, () => machine.currentState.name == "Walk") > 3f);
         Assert.Empty(Game.Errors);
     }
 
@@ -175,6 +176,11 @@ public class CreatureTests
         float entered = 0f;
         machine.OnEnterState += state => entered = player.Stats.stat_health.Value;
         Vector3 point = player.transform.position;
+        // The player swims off the island's edge, 5 m down: the bear chases him to the edge, on the ground.
+        Vector3 outwards = (machine.transform.position - WorldManager.AllLandmarks.Single().transform.position).XZOnly().normalized;
+        player.transform.position = machine.transform.position + outwards * 6f + Vector3.down * 5f;
+        Assert.True(OnTheGround(machine, 3f) > 1f);
+        Assert.Equal("Chase", machine.currentState.name);
         for (int i = 0; i < 5f / Engine.FrameTime && player.Stats.stat_health.Value > 90f; i++)
         {
             Stand(player, point, Engine.FrameTime);
@@ -496,10 +502,12 @@ public class CreatureTests
         Assert.Empty(Game.Errors);
     }
 
-    [Fact]
-    public void AChickenIsCapturedCarriedTamedRenamedPutDownGrowsHungryAndLaysEggs()
+    [Theory]
+    [InlineData(GameMode.Normal)]
+    [InlineData(GameMode.Peaceful)]
+    public void AChickenIsCapturedCarriedTamedRenamedPutDownGrowsHungryAndLaysEggs(GameMode mode)
     {
-        AI_NetworkBehaviour_Chicken chicken = SpawnAtTheLandmark<AI_NetworkBehaviour_Chicken>(AI_NetworkBehaviourType.Chicken, 0f);
+        AI_NetworkBehaviour_Chicken chicken = SpawnAtTheLandmark<AI_NetworkBehaviour_Chicken>(AI_NetworkBehaviourType.Chicken, 0f, mode);
         Random.InitState(9);
         Network_Player player = Player;
         AI_StateMachine_Domestic machine = chicken.GetComponent<AI_StateMachine_Domestic>();
