@@ -68,9 +68,10 @@ public static partial class Scenes
         SO_ColorValue white = Resources.Load<SO_ColorValue>("ColorValues/White");
         colors.primaryColorPicker = Add<ColorPicker>(panel.transform, "PrimaryColor").Set("selectedColorValue", white);
         colors.secondaryColorPicker = Add<ColorPicker>(panel.transform, "SecondaryColor").Set("selectedColorValue", white);
+        SO_ColorValue[] colorValues = Resources.LoadAll<SO_ColorValue>("ColorValues");
         foreach (ColorPicker picker in new[] { colors.primaryColorPicker, colors.secondaryColorPicker })
         {
-            foreach (SO_ColorValue color in Resources.LoadAll<SO_ColorValue>("ColorValues"))
+            foreach (SO_ColorValue color in colorValues)
             {
                 Button button = Add<Button>(picker.transform, color.name);
                 button.gameObject.AddComponent<Image>().color = color.buttonColor;
