@@ -96,11 +96,11 @@ public class JoinTests
 
             Network.hostNetwork.DamageEntity(remote.Stats, null, 200f, remote.transform.position);
             Until(() => remote.PlayerScript.IsDead, "the joiner to go down", () => joiner.Output);
+            // The host steps aboard, where the joiner lies, so that both drift on with the raft while the host aims.
+            host.transform.SetParent(GameManager.Singleton.lockedPivot);
             Face(host, remote.transform);
             Game.Press(KeyCode.E);
             Assert.Same(remote, host.RessurectComponent.CarriedPlayer);
-            // The host carries the joiner back aboard, where the raft drifts on with it.
-            host.transform.SetParent(GameManager.Singleton.lockedPivot);
             Face(host, bed.transform);
             Game.Press(KeyCode.E);
             // The joiner finds the bed by the index the host gave it and is revived in it.
