@@ -82,10 +82,11 @@ public class CreatureTests
     }
 
     /// <summary>Runs frames until the condition holds (for at most the given time), the creature on the island's ground
-    /// all the while; returns the way it went.</summary>
+    /// all the while: on top of its own square or the cave's box, turned with the landmark; returns the way it went.</summary>
     private static float OnTheGround(Component creature, float seconds, System.Func<bool> condition = null)
     {
-        Bounds island = WorldManager.AllLandmarks.Single().transform.Find("Ground").GetComponent<Collider>().bounds;
+        Transform landmark = WorldManager.AllLandmarks.Single().transform;
+        float top = landmark.Find("Ground").GetComponent<Collider>().bounds.max.y;
         float way = 0f;
         for (int i = 0; i < seconds / Engine.FrameTime && (condition == null || !condition()); i++)
         {
@@ -93,9 +94,10 @@ public class CreatureTests
             Game.Frames(1);
             Vector3 at = creature.transform.position;
             way += Vector3.Distance(from, at);
-            Assert.InRange(at.y, island.max.y - 0.1f, island.max.y + 0.1f);
-            Assert.InRange(at.x, island.min.x, island.max.x);
-            Assert.InRange(at.z, island.min.z, island.max.z);
+            Vector3 onIsland = landmark.Find("Ground").InverseTransformPoint(at);
+            Vector3 inCave = landmark.Find("MamaBearCave").InverseTransformPoint(at);
+            Assert.InRange(at.y, top - 0.1f, top + 0.1f);
+            Assert.True(Mathf.Abs(onIsland.x) <= 20f && Mathf.Abs(onIsland.z) <= 20f || Mathf.Abs(inCave.x) <= 10f && Mathf.Abs(inCave.z) <= 20f, $"{at} is off the ground");
         }
         Assert.True(condition == null || condition());
         return way;
@@ -116,8 +118,9 @@ public class CreatureTests
         Assert.Empty(states);
         Assert.Equal("Walk", machine.currentState.name);
 
-        // Stunned 12 m short of the island's edge, the player behind it towards the middle, it flees as far as the ground goes.
-        player.transform.position = machine.transform.position + new Vector3(0f, 1f, 12f);
+        // The player 12 m from it towards the island's middle: it charges him, is stunned past him and flees on.
+        Vector3 inwards = (WorldManager.AllLandmarks.Single().transform.position - machine.transform.position).XZOnly().normalized;
+        player.transform.position = machine.transform.position + inwards * 12f + Vector3.up;
         OnTheGround(boar, 10f, () => states.Contains("Runaway"));
         Assert.Equal(new[] { "Chase", "ChargeUp", "Charge", "Slide", "Stunned", "Runaway" }, states);
         Assert.Same(player, impaled);

@@ -37,7 +37,8 @@ namespace UnityEngine.AI
         public const int AllAreas = -1;
 
         // The walkable ground is the top of each solid (not a trigger, nor a walker: a character controller or an agent's own
-        // colliders); the nearest point is the nearest such top right above or below the point, within maxDistance of it.
+        // colliders); the nearest point is the nearest such top right above or below the point, within maxDistance of it, where
+        // the point lies over the solid's own shape, turned with it (not only within its world box).
         public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
         {
             hit = new NavMeshHit { position = sourcePosition, distance = float.PositiveInfinity };
@@ -45,7 +46,9 @@ namespace UnityEngine.AI
             {
                 Vector3 top = new Vector3(sourcePosition.x, ground.collider.bounds.max.y, sourcePosition.z);
                 float distance = Vector3.Distance(top, sourcePosition);
-                if (!(ground.collider is CharacterController) && ground.collider.GetComponentInParent<NavMeshAgent>() == null && distance <= Math.Min(maxDistance, hit.distance))
+                Bounds shape = ground.collider.LocalShape();
+                Vector3 local = ground.collider.transform.InverseTransformPoint(sourcePosition);
+                if (shape.Contains(new Vector3(local.x, shape.center.y, local.z)) && !(ground.collider is CharacterController) && ground.collider.GetComponentInParent<NavMeshAgent>() == null && distance <= Math.Min(maxDistance, hit.distance))
                 {
                     hit = new NavMeshHit { position = top, distance = distance, hit = true };
                 }
