@@ -86,7 +86,9 @@ public class CreatureTests
     private static float OnTheGround(Component creature, float seconds, System.Func<bool> condition = null)
     {
         Transform landmark = WorldManager.AllLandmarks.Single().transform;
-        float top = landmark.Find("Ground").GetComponent<Collider>().bounds.max.y;
+        Transform island = landmark.Find("Ground");
+        Transform cave = landmark.Find("MamaBearCave");
+        float top = island.GetComponent<Collider>().bounds.max.y;
         float way = 0f;
         for (int i = 0; i < seconds / Engine.FrameTime && (condition == null || !condition()); i++)
         {
@@ -94,8 +96,8 @@ public class CreatureTests
             Game.Frames(1);
             Vector3 at = creature.transform.position;
             way += Vector3.Distance(from, at);
-            Vector3 onIsland = landmark.Find("Ground").InverseTransformPoint(at);
-            Vector3 inCave = landmark.Find("MamaBearCave").InverseTransformPoint(at);
+            Vector3 onIsland = island.InverseTransformPoint(at);
+            Vector3 inCave = cave.InverseTransformPoint(at);
             Assert.InRange(at.y, top - 0.1f, top + 0.1f);
             Assert.True(Mathf.Abs(onIsland.x) <= 20f && Mathf.Abs(onIsland.z) <= 20f || Mathf.Abs(inCave.x) <= 10f && Mathf.Abs(inCave.z) <= 20f, $"{at} is off the ground");
         }
