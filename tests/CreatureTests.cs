@@ -81,14 +81,20 @@ public class CreatureTests
         Assert.Empty(Game.Errors);
     }
 
+    /// <summary>Whether the point lies over the island's ground: over its own square or the cave's box, turned with the landmark.</summary>
+    private static bool OverTheIsland(Vector3 at)
+    {
+        Transform landmark = WorldManager.AllLandmarks.Single().transform;
+        Vector3 onIsland = landmark.Find("Ground").InverseTransformPoint(at);
+        Vector3 inCave = landmark.Find("MamaBearCave").InverseTransformPoint(at);
+        return Mathf.Abs(onIsland.x) <= 20.01f && Mathf.Abs(onIsland.z) <= 20.01f || Mathf.Abs(inCave.x) <= 10.01f && Mathf.Abs(inCave.z) <= 20.01f;
+    }
+
     /// <summary>Runs frames until the condition holds (for at most the given time), the creature on the island's ground
     /// all the while: on top of its own square or the cave's box, turned with the landmark; returns the way it went.</summary>
     private static float OnTheGround(Component creature, float seconds, System.Func<bool> condition = null)
     {
-        Transform landmark = WorldManager.AllLandmarks.Single().transform;
-        Transform island = landmark.Find("Ground");
-        Transform cave = landmark.Find("MamaBearCave");
-        float top = island.GetComponent<Collider>().bounds.max.y;
+        float top = WorldManager.AllLandmarks.Single().transform.Find("Ground").GetComponent<Collider>().bounds.max.y;
         float way = 0f;
         for (int i = 0; i < seconds / Engine.FrameTime && (condition == null || !condition()); i++)
         {
@@ -96,10 +102,8 @@ public class CreatureTests
             Game.Frames(1);
             Vector3 at = creature.transform.position;
             way += Vector3.Distance(from, at);
-            Vector3 onIsland = island.InverseTransformPoint(at);
-            Vector3 inCave = cave.InverseTransformPoint(at);
             Assert.InRange(at.y, top - 0.1f, top + 0.1f);
-            Assert.True(Mathf.Abs(onIsland.x) <= 20f && Mathf.Abs(onIsland.z) <= 20f || Mathf.Abs(inCave.x) <= 10f && Mathf.Abs(inCave.z) <= 20f, $"{at} is off the ground");
+            Assert.True(OverTheIsland(at), $"{at} is off the ground");
         }
         Assert.True(condition == null || condition());
         return way;
@@ -204,7 +208,7 @@ public class CreatureTests
     }
 
     [Fact]
-    public void TheRatFromItsSpawnerWandersOnTheGroundLeapsAtAStillPlayerAndHurtsHimAndGivesNothingToE()
+    public void TheRatFromItsSpawnerWandersLeapsAtAPlayerOnlyOntoTheIslandsGroundEvenBeyondItsEdgeAndGivesNothingToE()
     {
         AI_NetworkBehaviour rat = SpawnAtTheLandmark<AI_NetworkBehaviour>(AI_NetworkBehaviourType.Rat, 16f);
         AI_StateMachine machine = rat.GetComponent<AI_StateMachine>();
@@ -213,8 +217,10 @@ public class CreatureTests
         Assert.InRange(OnTheGround(machine, 8f), 4f, 9f);
         Assert.Equal("Walk", machine.currentState.name);
 
-        Vector3 outwards = (machine.transform.position - WorldManager.AllLandmarks.Single().transform.position).XZOnly().normalized;
-        Vector3 point = machine.transform.position + outwards * 4f + Vector3.up;
+        // The player stands 1.5 m beyond the island's edge by the rat's spawner, where the island's turned box holds him up:
+        // the rat leaps at him onto the edge, not off the ground, and bites him there.
+        Transform island = WorldManager.AllLandmarks.Single().transform.Find("Ground");
+        Vector3 local = island.InverseTransformPoint(machine.transform.position);
         List<string> states = new List<string>();
         float landed = 0f;
         machine.OnEnterState += state =>
@@ -222,11 +228,35 @@ public class CreatureTests
             states.Add(state.name);
             landed = player.Stats.stat_health.Value;
         };
-        Stand(player, point, 3f);
-        Assert.Equal(new[] { "Chase", "JumpAttack", "Attack" }, states);
+        void StandOffTheGroundNoMoreThanASecond(float z)
+        {
+            Vector3 point = island.TransformPoint(new Vector3(local.x, local.y, z)) + Vector3.up;
+            states.Clear();
+            float offTheGround = 0f;
+            for (int i = 0; i < 3f / Engine.FrameTime; i++)
+            {
+                Stand(player, point, Engine.FrameTime);
+                offTheGround = OverTheIsland(machine.transform.position) ? 0f : offTheGround + Engine.FrameTime;
+                Assert.True(offTheGround <= 1f, $"{machine.transform.position} is off the ground");
+            }
+            Assert.Equal(new[] { "Chase", "JumpAttack", "Attack" }, states);
+            Assert.InRange(landed, 1f, 99f);
+            Assert.True(player.Stats.stat_health.Value < landed);
+        }
+        StandOffTheGroundNoMoreThanASecond(-21.5f);
+        Assert.InRange(island.InverseTransformPoint(machine.transform.position).z, -20.01f, -19f);
+
+        // Out of the leap's reach of the ground, 4 m beyond, the rat leaps to his feet; once he stands still on the island,
+        // it is back on the ground within a second and leaps at him again.
+        Stand(player, island.TransformPoint(new Vector3(local.x, local.y, -24f)) + Vector3.up, 3f);
         Assert.InRange(machine.transform.position.DistanceXZ(player.FeetPosition), 0f, 1f);
-        Assert.InRange(landed, 1f, 99f);
-        Assert.True(player.Stats.stat_health.Value < landed);
+        StandOffTheGroundNoMoreThanASecond(-15f);
+        Assert.InRange(machine.transform.position.DistanceXZ(player.FeetPosition), 0f, 1f);
+
+        // Left alone, it wanders on the ground again.
+        StepAway();
+        OnTheGround(machine, 10f, () => machine.currentState.name == "Walk");
+        Assert.True(OnTheGround(machine, 5f) > 1f);
 
         HoldEAt(rat, 1.5f);
         Assert.True(rat != null);

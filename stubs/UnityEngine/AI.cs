@@ -37,18 +37,19 @@ namespace UnityEngine.AI
         public const int AllAreas = -1;
 
         // The walkable ground is the top of each solid (not a trigger, nor a walker: a character controller or an agent's own
-        // colliders); the nearest point is the nearest such top right above or below the point, within maxDistance of it, where
-        // the point lies over the solid's own shape, turned with it (not only within its world box).
+        // colliders), over the solid's own shape, turned with it (not only within its world box); the nearest point is the
+        // nearest point of such a top within maxDistance of the point, in any direction.
         public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
         {
             hit = new NavMeshHit { position = sourcePosition, distance = float.PositiveInfinity };
-            foreach (RaycastHit ground in Physics.RaycastAll(sourcePosition + Vector3.up * maxDistance, Vector3.down, maxDistance * 2f, ~0, QueryTriggerInteraction.Ignore))
+            foreach (Collider ground in Physics.OverlapSphere(sourcePosition, maxDistance, ~0, QueryTriggerInteraction.Ignore))
             {
-                Vector3 top = new Vector3(sourcePosition.x, ground.collider.bounds.max.y, sourcePosition.z);
+                Bounds shape = ground.LocalShape();
+                Vector3 local = ground.transform.InverseTransformPoint(sourcePosition);
+                Vector3 top = ground.transform.TransformPoint(new Vector3(Mathf.Clamp(local.x, shape.min.x, shape.max.x), shape.max.y, Mathf.Clamp(local.z, shape.min.z, shape.max.z)));
+                top.y = ground.bounds.max.y;
                 float distance = Vector3.Distance(top, sourcePosition);
-                Bounds shape = ground.collider.LocalShape();
-                Vector3 local = ground.collider.transform.InverseTransformPoint(sourcePosition);
-                if (shape.Contains(new Vector3(local.x, shape.center.y, local.z)) && !(ground.collider is CharacterController) && ground.collider.GetComponentInParent<NavMeshAgent>() == null && distance <= Math.Min(maxDistance, hit.distance))
+                if (!(ground is CharacterController) && ground.GetComponentInParent<NavMeshAgent>() == null && distance <= Math.Min(maxDistance, hit.distance))
                 {
                     hit = new NavMeshHit { position = top, distance = distance, hit = true };
                 }
@@ -72,6 +73,7 @@ namespace UnityEngine.AI
         private float currentSpeed;
         private bool followTransform = true;
         private const float GroundReach = 2f;
+        private const float ReturnReach = 10f;
 
         public float speed = 3.5f;
         public float angularSpeed = 120f;
@@ -166,6 +168,12 @@ namespace UnityEngine.AI
 
         private void Update()
         {
+            // Like Unity's agent it never leaves the walkable ground: one carried off it (by a leap, a charge or a push) is put
+            // back onto the nearest ground.
+            if (NavMesh.SamplePosition(nextPosition, out NavMeshHit stand, ReturnReach, NavMesh.AllAreas) && stand.distance > 0f)
+            {
+                nextPosition = stand.position;
+            }
             float dt = Time.deltaTime;
             Vector3 from = nextPosition;
             Vector3 toTarget = target - from;
