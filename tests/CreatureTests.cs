@@ -81,13 +81,18 @@ public class CreatureTests
         Assert.Empty(Game.Errors);
     }
 
-    /// <summary>Whether the point lies over the island's ground: over its own square or the cave's box, turned with the landmark.</summary>
-    private static bool OverTheIsland(Vector3 at)
+    /// <summary>Tells whether a point lies over the island's ground: over its own square or the cave's box, turned with the landmark.</summary>
+    private static System.Func<Vector3, bool> OverTheIsland()
     {
         Transform landmark = WorldManager.AllLandmarks.Single().transform;
-        Vector3 onIsland = landmark.Find("Ground").InverseTransformPoint(at);
-        Vector3 inCave = landmark.Find("MamaBearCave").InverseTransformPoint(at);
-        return Mathf.Abs(onIsland.x) <= 20.01f && Mathf.Abs(onIsland.z) <= 20.01f || Mathf.Abs(inCave.x) <= 10.01f && Mathf.Abs(inCave.z) <= 20.01f;
+        Transform island = landmark.Find("Ground");
+        Transform cave = landmark.Find("MamaBearCave");
+        return at =>
+        {
+            Vector3 onIsland = island.InverseTransformPoint(at);
+            Vector3 inCave = cave.InverseTransformPoint(at);
+            return Mathf.Abs(onIsland.x) <= 20.01f && Mathf.Abs(onIsland.z) <= 20.01f || Mathf.Abs(inCave.x) <= 10.01f && Mathf.Abs(inCave.z) <= 20.01f;
+        };
     }
 
     /// <summary>Runs frames until the condition holds (for at most the given time), the creature on the island's ground
@@ -95,6 +100,7 @@ public class CreatureTests
     private static float OnTheGround(Component creature, float seconds, System.Func<bool> condition = null)
     {
         float top = WorldManager.AllLandmarks.Single().transform.Find("Ground").GetComponent<Collider>().bounds.max.y;
+        System.Func<Vector3, bool> overTheIsland = OverTheIsland();
         float way = 0f;
         for (int i = 0; i < seconds / Engine.FrameTime && (condition == null || !condition()); i++)
         {
@@ -103,7 +109,7 @@ public class CreatureTests
             Vector3 at = creature.transform.position;
             way += Vector3.Distance(from, at);
             Assert.InRange(at.y, top - 0.1f, top + 0.1f);
-            Assert.True(OverTheIsland(at), $"{at} is off the ground");
+            Assert.True(overTheIsland(at), $"{at} is off the ground");
         }
         Assert.True(condition == null || condition());
         return way;
@@ -221,6 +227,7 @@ public class CreatureTests
         // the rat leaps at him onto the edge, not off the ground, and bites him there.
         Transform island = WorldManager.AllLandmarks.Single().transform.Find("Ground");
         Vector3 local = island.InverseTransformPoint(machine.transform.position);
+        System.Func<Vector3, bool> overTheIsland = OverTheIsland();
         List<string> states = new List<string>();
         float landed = 0f;
         machine.OnEnterState += state =>
@@ -236,7 +243,7 @@ public class CreatureTests
             for (int i = 0; i < 3f / Engine.FrameTime; i++)
             {
                 Stand(player, point, Engine.FrameTime);
-                offTheGround = OverTheIsland(machine.transform.position) ? 0f : offTheGround + Engine.FrameTime;
+                offTheGround = overTheIsland(machine.transform.position) ? 0f : offTheGround + Engine.FrameTime;
                 Assert.True(offTheGround <= 1f, $"{machine.transform.position} is off the ground");
             }
             Assert.Equal(new[] { "Chase", "JumpAttack", "Attack" }, states);
