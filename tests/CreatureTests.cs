@@ -143,6 +143,28 @@ public class CreatureTests
     }
 
     [Fact]
+    public void ABoarChargingAPlayerOnTheLaserTargetSlidesUnderHimOnTheGroundAndWalksOnAfterItsFlight()
+    {
+        AI_NetworkBehaviour_Boar boar = SpawnAtTheLandmark<AI_NetworkBehaviour_Boar>(AI_NetworkBehaviourType.Boar, 10f);
+        AI_StateMachine_Boar machine = boar.boarSM;
+        List<string> states = new List<string>();
+        machine.OnEnterState += state => states.Add(state.name);
+
+        // The player stands on the laser target, a 1 m box 4.5 m over the ground, too small to carry ground: the boar's charge
+        // at him ends on the ground under him, where it slides and is stunned.
+        Player.transform.position = WorldManager.AllLandmarks.Single().transform.Find("LaserTarget").position + Vector3.up * 1.5f;
+        OnTheGround(boar, 15f, () => states.Contains("Stunned"));
+        Assert.Equal(new[] { "Charge", "Slide", "Stunned" }, states.SkipWhile(state => state != "Charge"));
+
+        // He steps away: it runs away and walks on.
+        StepAway();
+        states.Clear();
+        OnTheGround(boar, 15f, () => machine.currentState.name == "Walk");
+        Assert.Equal(new[] { "Runaway", "Walk" }, states);
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
     public void ACreatureAndItsStateMachineAreSavedAndRestoredWithTheWorld()
     {
         AI_NetworkBehaviour_Boar boar = Spawn<AI_NetworkBehaviour_Boar>(AI_NetworkBehaviourType.Boar, new Vector3(60f, 0f, 20f));

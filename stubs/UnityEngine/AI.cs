@@ -38,13 +38,21 @@ namespace UnityEngine.AI
 
         // The walkable ground is the top of each solid (not a trigger, nor a walker: a character controller or an agent's own
         // colliders), over the solid's own shape, turned with it (not only within its world box); the nearest point is the
-        // nearest point of such a top within maxDistance of the point, in any direction.
+        // nearest point of such a top within maxDistance of the point, in any direction. As Unity's default agent is 1 m across,
+        // a solid no more than that across either way of its own shape carries no ground.
+        private const float AgentWidth = 1f;
+
         public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
         {
             hit = new NavMeshHit { position = sourcePosition, distance = float.PositiveInfinity };
             foreach (Collider ground in Physics.OverlapSphere(sourcePosition, maxDistance, ~0, QueryTriggerInteraction.Ignore))
             {
                 Bounds shape = ground.LocalShape();
+                Vector3 scale = ground.transform.lossyScale;
+                if (Math.Abs(shape.size.x * scale.x) <= AgentWidth || Math.Abs(shape.size.z * scale.z) <= AgentWidth)
+                {
+                    continue;
+                }
                 Vector3 local = ground.transform.InverseTransformPoint(sourcePosition);
                 Vector3 top = ground.transform.TransformPoint(new Vector3(Mathf.Clamp(local.x, shape.min.x, shape.max.x), shape.max.y, Mathf.Clamp(local.z, shape.min.z, shape.max.z)));
                 top.y = ground.bounds.max.y;
