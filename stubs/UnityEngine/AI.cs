@@ -35,13 +35,12 @@ namespace UnityEngine.AI
     public static class NavMesh
     {
         public const int AllAreas = -1;
+        private const float AgentWidth = 1f;
 
         // The walkable ground is the top of each solid (not a trigger, nor a walker: a character controller or an agent's own
         // colliders), over the solid's own shape, turned with it (not only within its world box); the nearest point is the
         // nearest point of such a top within maxDistance of the point, in any direction. As Unity's default agent is 1 m across,
         // a solid no more than that across either way of its own shape carries no ground.
-        private const float AgentWidth = 1f;
-
         public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
         {
             hit = new NavMeshHit { position = sourcePosition, distance = float.PositiveInfinity };
