@@ -48,7 +48,8 @@ namespace UnityEngine.AI
             {
                 Bounds shape = ground.LocalShape();
                 Vector3 scale = ground.transform.lossyScale;
-                if (Math.Abs(shape.size.x * scale.x) <= AgentWidth || Math.Abs(shape.size.z * scale.z) <= AgentWidth)
+                if (ground is CharacterController || ground.GetComponentInParent<NavMeshAgent>() != null
+                    || Math.Abs(shape.size.x * scale.x) <= AgentWidth || Math.Abs(shape.size.z * scale.z) <= AgentWidth)
                 {
                     continue;
                 }
@@ -56,7 +57,7 @@ namespace UnityEngine.AI
                 Vector3 top = ground.transform.TransformPoint(new Vector3(Mathf.Clamp(local.x, shape.min.x, shape.max.x), shape.max.y, Mathf.Clamp(local.z, shape.min.z, shape.max.z)));
                 top.y = ground.bounds.max.y;
                 float distance = Vector3.Distance(top, sourcePosition);
-                if (!(ground is CharacterController) && ground.GetComponentInParent<NavMeshAgent>() == null && distance <= Math.Min(maxDistance, hit.distance))
+                if (distance <= Math.Min(maxDistance, hit.distance))
                 {
                     hit = new NavMeshHit { position = top, distance = distance, hit = true };
                 }
