@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UltimateWater;
 using UnityEngine;
+using UnityEngine.AI;
 using UnityEngine.AzureSky;
 
 public static partial class Scenes
@@ -148,6 +149,9 @@ public static partial class Scenes
         mouth.transform.localPosition = new Vector3(0f, 0f, 12f);
         mouth.isTrigger = true;
         mouth.size = new Vector3(4f, 4f, 4f);
+        NavMeshLink link = mouth.gameObject.AddComponent<NavMeshLink>();
+        link.startPoint = new Vector3(0f, 1f, -3f);
+        link.endPoint = new Vector3(0f, -3.5f, 0f);
         mouth.gameObject.AddComponent<LandmarkCaveEntrance>().Set("terrainCollider", terrain);
         Spikes(landmark.transform);
         Charger(landmark.transform);

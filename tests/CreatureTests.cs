@@ -165,6 +165,30 @@ public class CreatureTests
     }
 
     [Fact]
+    public void ABoarFollowsAPlayerDownIntoTheCaveThroughItsMouthAndWalksOnAfterItsFlight()
+    {
+        AI_NetworkBehaviour_Boar boar = SpawnAtTheLandmark<AI_NetworkBehaviour_Boar>(AI_NetworkBehaviourType.Boar, 10f);
+        AI_StateMachine_Boar machine = boar.boarSM;
+        List<string> states = new List<string>();
+        machine.OnEnterState += state => states.Add(state.name);
+        Transform landmark = WorldManager.AllLandmarks.Single().transform;
+
+        // The player walks into the cave's mouth and drops onto its floor: the boar follows him down by the mouth's link and
+        // charges him there.
+        Player.transform.position = landmark.TransformPoint(new Vector3(0f, 1.9f, 8f));
+        Game.AimAt(() => landmark.TransformPoint(new Vector3(0f, 1.9f, 30f)));
+        Game.Press(KeyCode.W, 1f);
+        Until(() => states.Contains("Stunned") && landmark.InverseTransformPoint(boar.transform.position).y < -3f, 15f);
+
+        // He steps away: it runs away, wherever it flees to, and walks on.
+        StepAway();
+        states.Clear();
+        Until(() => machine.currentState.name == "Walk", 20f);
+        Assert.Equal(new[] { "Runaway", "Walk" }, states.SkipWhile(state => state != "Runaway"));
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
     public void ACreatureAndItsStateMachineAreSavedAndRestoredWithTheWorld()
     {
         AI_NetworkBehaviour_Boar boar = Spawn<AI_NetworkBehaviour_Boar>(AI_NetworkBehaviourType.Boar, new Vector3(60f, 0f, 20f));

@@ -1,5 +1,6 @@
-// Stand-in for Unity's navigation: no baked mesh, the tops of the solids are walkable; an agent walks straight to its destination, on them.
+// Stand-in for Unity's navigation: no baked mesh, the tops of the solids are walkable; an agent walks straight to its destination, on them, or by a link.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine.AI
 {
@@ -43,7 +44,14 @@ namespace UnityEngine.AI
         // a solid no more than that across either way of its own shape carries no ground.
         public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
         {
+            return SampleGround(sourcePosition, out hit, maxDistance) != null;
+        }
+
+        // The solid whose top holds that nearest point, or null.
+        internal static Collider SampleGround(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance)
+        {
             hit = new NavMeshHit { position = sourcePosition, distance = float.PositiveInfinity };
+            Collider nearest = null;
             foreach (Collider ground in Physics.OverlapSphere(sourcePosition, maxDistance, ~0, QueryTriggerInteraction.Ignore))
             {
                 Bounds shape = ground.LocalShape();
@@ -60,9 +68,10 @@ namespace UnityEngine.AI
                 if (distance <= Math.Min(maxDistance, hit.distance))
                 {
                     hit = new NavMeshHit { position = top, distance = distance, hit = true };
+                    nearest = ground;
                 }
             }
-            return hit.hit;
+            return nearest;
         }
 
         public static bool CalculatePath(Vector3 sourcePosition, Vector3 targetPosition, int areaMask, NavMeshPath path)
@@ -80,6 +89,9 @@ namespace UnityEngine.AI
         private Vector3 simulatedPosition;
         private float currentSpeed;
         private bool followTransform = true;
+        private bool crossing;
+        private Vector3 linkFrom;
+        private Vector3 linkTo;
         private const float GroundReach = 2f;
         private const float ReturnReach = 10f;
 
@@ -149,8 +161,29 @@ namespace UnityEngine.AI
             {
                 return false;
             }
-            this.target = NavMesh.SamplePosition(target, out NavMeshHit ground, GroundReach, NavMesh.AllAreas) ? ground.position : target;
+            bool onGround = NavMesh.SamplePosition(target, out NavMeshHit ground, GroundReach, NavMesh.AllAreas);
+            this.target = onGround ? ground.position : target;
             hasTarget = true;
+            // A link (the cave's mouth) joins two grounds that a straight walk can't: an agent that stands on the ground of one
+            // of its ends, with its destination on ground nearer the height of the other end, walks to the near end and is carried
+            // to the far one.
+            Collider under = NavMesh.SampleGround(nextPosition, out _, GroundReach);
+            crossing = false;
+            foreach (NavMeshLink link in NavMeshLink.Enabled)
+            {
+                Collider start = NavMesh.SampleGround(link.transform.TransformPoint(link.startPoint), out NavMeshHit startHit, GroundReach);
+                Collider end = NavMesh.SampleGround(link.transform.TransformPoint(link.endPoint), out NavMeshHit endHit, GroundReach);
+                if (onGround && start != end && (under == start || under == end))
+                {
+                    linkFrom = under == start ? startHit.position : endHit.position;
+                    linkTo = under == start ? endHit.position : startHit.position;
+                    crossing = Math.Abs(this.target.y - linkTo.y) < Math.Abs(this.target.y - linkFrom.y);
+                    if (crossing)
+                    {
+                        break;
+                    }
+                }
+            }
             return true;
         }
 
@@ -182,10 +215,15 @@ namespace UnityEngine.AI
             {
                 nextPosition = stand.position;
             }
+            if (hasTarget && crossing && Vector3.Distance(nextPosition, linkFrom) < 0.01f)
+            {
+                nextPosition = linkTo;
+                crossing = false;
+            }
             float dt = Time.deltaTime;
             Vector3 from = nextPosition;
-            Vector3 toTarget = target - from;
-            float remaining = toTarget.magnitude - stoppingDistance;
+            Vector3 toTarget = (crossing ? linkFrom : target) - from;
+            float remaining = toTarget.magnitude - (crossing ? 0f : stoppingDistance);
             if (!hasTarget || isStopped || remaining <= 1e-4f || dt <= 0f)
             {
                 currentSpeed = 0f;
@@ -212,7 +250,21 @@ namespace UnityEngine.AI
         }
     }
 
-    public class NavMeshLink : Behaviour
+    public class NavMeshLink : MonoBehaviour
     {
+        internal static readonly List<NavMeshLink> Enabled = new List<NavMeshLink>();
+
+        public Vector3 startPoint;
+        public Vector3 endPoint;
+
+        private void OnEnable()
+        {
+            Enabled.Add(this);
+        }
+
+        private void OnDisable()
+        {
+            Enabled.Remove(this);
+        }
     }
 }
