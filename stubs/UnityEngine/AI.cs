@@ -164,16 +164,20 @@ namespace UnityEngine.AI
             bool onGround = NavMesh.SamplePosition(target, out NavMeshHit ground, GroundReach, NavMesh.AllAreas);
             this.target = onGround ? ground.position : target;
             hasTarget = true;
+            crossing = false;
+            if (!onGround)
+            {
+                return true;
+            }
             // A link (the cave's mouth) joins two grounds that a straight walk can't: an agent that stands on the ground of one
             // of its ends, with its destination on ground nearer the height of the other end, walks to the near end and is carried
             // to the far one.
             Collider under = NavMesh.SampleGround(nextPosition, out _, GroundReach);
-            crossing = false;
             foreach (NavMeshLink link in NavMeshLink.Enabled)
             {
                 Collider start = NavMesh.SampleGround(link.transform.TransformPoint(link.startPoint), out NavMeshHit startHit, GroundReach);
                 Collider end = NavMesh.SampleGround(link.transform.TransformPoint(link.endPoint), out NavMeshHit endHit, GroundReach);
-                if (onGround && start != end && (under == start || under == end))
+                if (start != end && (under == start || under == end))
                 {
                     linkFrom = under == start ? startHit.position : endHit.position;
                     linkTo = under == start ? endHit.position : startHit.position;
