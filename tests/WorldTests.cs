@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 public class WorldTests
@@ -106,6 +107,44 @@ public class WorldTests
         Assert.All(TreasuresOf(landmark).Zip(treasures), pair => Assert.True(Vector3.Distance(pair.First.transform.position, pair.Second) < 0.01f));
         Assert.True(QuestProgressTracker.HasFinishedQuest(QuestType.RadioTowerReached));
         Assert.All(landmark.spawners.Take(4), s => Assert.NotNull(s.spawnedEntityBehaviour));
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
+    public void AGameLoadedFromTheMainMenuPutsTheRaftBackBesideTheLandmarkTurnedAsItWasSavedWithThePlayerOnTheIsland()
+    {
+        Landmark landmark = AtTheLandmark(mode: GameMode.Peaceful);
+        Transform raft = ComponentManager<Raft>.Value.transform;
+        raft.position += new Vector3(2000f, 0f, 0f);
+        Assert.True(Within(1.1f, () => !landmark.isSpawned));
+        Game.SailToTheLandmarkOrNearestChunkPoint(raft);
+        Assert.True(Within(2.1f, () => landmark.isSpawned));
+        raft.rotation = Quaternion.Euler(0f, 40f, 0f);
+        Player.transform.SetParent(null);
+        Player.transform.position = landmark.transform.Find("TokenBox").TransformPoint(new Vector3(0f, 0f, 1f)) + Vector3.up * 0.9f;
+        Game.Seconds(1f);
+        (Vector3 raftPosition, Vector3 landmarkPosition, Vector3 playerPosition) = (raft.position, landmark.transform.position, Player.transform.position);
+        SaveAndLoad.CurrentGameFileName = "Raft world";
+        Game.Press(KeyCode.Escape);
+        GameObject.Find("SaveButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        ComponentManager<PauseMenu>.Value.ExitToMainMenuButton();
+        ComponentManager<PauseMenu>.Value.Button_YesExit();
+        Game.Seconds(0.5f);
+        foreach (string button in new[] { "LoadGame", "Raft world", "LoadSelectedGame" })
+        {
+            GameObject target = button == "Raft world" ? Object.FindObjectsOfType<LoadGame_Selection>().First(s => s.WorldName == button).gameObject : GameObject.Find(button);
+            ExecuteEvents.Execute(target, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+        }
+        Game.Seconds(4f);
+        raft = ComponentManager<Raft>.Value.transform;
+        landmark = WorldManager.AllLandmarks.Single();
+        Assert.InRange(raft.position.DistanceXZ(raftPosition), 0f, 5f);
+        Assert.Equal(40f, raft.eulerAngles.y, 1);
+        Assert.True(landmark.isSpawned && landmark.gameObject.activeSelf);
+        Assert.Equal(landmarkPosition, landmark.transform.position);
+        Assert.InRange(Player.transform.position.DistanceXZ(playerPosition), 0f, 0.5f);
+        Game.Use(landmark.transform.Find("TokenBox"));
+        Assert.True(QuestItemManager.HasQuestItem(QuestItemType.Tangaroa_Token, 1));
         Assert.Empty(Game.Errors);
     }
 

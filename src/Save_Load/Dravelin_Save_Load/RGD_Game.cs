@@ -14,4 +14,6 @@ public class RGD_Game
     public RGD_ResearchTableWorld researchTable;
     public RGD_NoteBook noteBook;
     public string weather;
+    public SerializableVector3 raftPosition;
+    public float raftRotationY;
 }

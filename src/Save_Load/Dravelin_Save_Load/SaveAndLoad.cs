@@ -86,6 +86,7 @@ public class SaveAndLoad : MonoBehaviour
             network.RPC(new Message(Messages.Save), Target.Other, EP2PSend.k_EP2PSendReliable, NetworkChannel.Channel_Game);
         }
 
+        Transform raft = ComponentManager<Raft>.Value.transform;
         List<RGD> behaviours = new List<RGD>();
         foreach (MonoBehaviour_ID id in FindObjectsOfType<MonoBehaviour_ID>())
         {
@@ -105,7 +106,9 @@ public class SaveAndLoad : MonoBehaviour
             player = new RGD_Player(localPlayer),
             researchTable = new RGD_ResearchTableWorld(ComponentManager<Inventory_ResearchTable>.Value),
             noteBook = new RGD_NoteBook(ComponentManager<NoteBook>.Value),
-            weather = ComponentManager<WeatherManager>.Value?.GetCurrentWeather()?.name
+            weather = ComponentManager<WeatherManager>.Value?.GetCurrentWeather()?.name,
+            raftPosition = new SerializableVector3(raft.position),
+            raftRotationY = raft.eulerAngles.y
         };
 
         string versionFolder = WorldPath + CurrentGameFileName + "/" + DateTime.Now.ToString("yyyyMMdd-HHmmss-fff") + "/";
@@ -153,6 +156,11 @@ public class SaveAndLoad : MonoBehaviour
 
     public void RestoreGame()
     {
+        // The raft (its body, buoyancy and follow parent in the scene) goes back to its saved place before what lies around it or on it.
+        if (loadedGame.raftPosition != null)
+        {
+            ComponentManager<Raft>.Value.transform.SetPositionAndRotation(loadedGame.raftPosition.Value, Quaternion.Euler(0f, loadedGame.raftRotationY, 0f));
+        }
         foreach (RGD rgd in loadedGame.behaviours.OrderBy(rgd => rgd.SortingOrder))
         {
             RestoreRGD(rgd);

@@ -64,7 +64,7 @@ public class ChunkManager : MonoBehaviour_ID_Network
 
         updateTimer -= Time.deltaTime;
         Raft raft = ComponentManager<Raft>.Value;
-        if (updateTimer > 0f || raft == null)
+        if (updateTimer > 0f || raft == null || SaveAndLoad.IsGameLoading)
         {
             return;
         }
