@@ -130,11 +130,10 @@ public class WorldTests
         ComponentManager<PauseMenu>.Value.ExitToMainMenuButton();
         ComponentManager<PauseMenu>.Value.Button_YesExit();
         Game.Seconds(0.5f);
-        foreach (string button in new[] { "LoadGame", "Raft world", "LoadSelectedGame" })
-        {
-            GameObject target = button == "Raft world" ? Object.FindObjectsOfType<LoadGame_Selection>().First(s => s.WorldName == button).gameObject : GameObject.Find(button);
-            ExecuteEvents.Execute(target, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
-        }
+        static void Click(GameObject target) => ExecuteEvents.Execute(target, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+        Click(GameObject.Find("LoadGame"));
+        Click(Object.FindObjectsOfType<LoadGame_Selection>().First(s => s.WorldName == "Raft world").gameObject);
+        Click(GameObject.Find("LoadSelectedGame"));
         Game.Seconds(4f);
         raft = ComponentManager<Raft>.Value.transform;
         landmark = WorldManager.AllLandmarks.Single();
