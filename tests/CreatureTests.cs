@@ -593,6 +593,7 @@ public class CreatureTests
     [Theory]
     [InlineData(GameMode.Normal)]
     [InlineData(GameMode.Peaceful)]
+    [InlineData(GameMode.Creative)]
     public void AChickenIsCapturedCarriedTamedRenamedPutDownGrowsHungryAndLaysEggs(GameMode mode)
     {
         AI_NetworkBehaviour_Chicken chicken = SpawnAtTheLandmark<AI_NetworkBehaviour_Chicken>(AI_NetworkBehaviourType.Chicken, 0f, mode);
