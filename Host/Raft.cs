@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -328,7 +329,7 @@ public static partial class Scenes
         Reciever_Dot dot = Engine.CreatePrefab("RecieverDot").AddComponent<Reciever_Dot>();
         dot.gameObject.AddComponent<RectTransform>();
         dot.Set("dotNumberText", Add<Text>(dot.transform, "Number")).Set("dotImage", dot.gameObject.AddComponent<Image>());
-        reciever.Set("dotPrefab", dot).Set("radarParent", Add<RectTransform>(reciever.transform, "Radar"));
+        reciever.Set("dotPrefab", dot).Set("radarParent", Add<RectTransform>(reciever.transform, "Radar")).Set("frequencyText", Add<TextMeshPro>(reciever.transform, "Frequency"));
         return block;
     }
 

@@ -22,6 +22,7 @@ public static partial class Scenes
         note.networkID.spawnType = ObjectSpawnType.GameObject;
         note.transform.SetParent(Object.FindObjectOfType<GameManager>().lockedPivot);
         note.transform.localPosition = new Vector3(1.5f, 0.15f, 1.5f);
+        note.gameObject.AddComponent<FrequencyTextMeshPro>().Set("frequencyText", Add<TextMeshPro>(note.transform, "Frequency"));
     }
 
     static partial void PlayerPrefabUI(Network_Player player)
@@ -37,6 +38,8 @@ public static partial class Scenes
             Child(bookPage.transform, "Note" + (page + 1)).AddComponent<Animator>().gameObject.AddComponent<NoteBookNote_Enhancer>()
                 .gameObject.AddComponent<NoteBookNote>().noteIndex = (int)page + 1;
         }
+        Transform firstNote = book.GetComponentInChildren<NoteBookNote>(true).transform;
+        firstNote.gameObject.AddComponent<FrequencyTextMeshProUI>().Set("frequencyText", Add<TextMeshProUGUI>(firstNote, "Frequency"));
         Add<Button>(book.transform, "NextPage").onClick.AddPersistentListener(noteBook, nameof(NoteBookUI.Button_NextPage));
         Add<Button>(book.transform, "PreviousPage").onClick.AddPersistentListener(noteBook, nameof(NoteBookUI.Button_PreviousPage));
         noteBook.Set("bookObject", book);

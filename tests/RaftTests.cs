@@ -550,6 +550,48 @@ public class RaftTests
     }
 
     [Fact]
+    public void TheNoteShowsTheRadioTowersFrequencyOfTheLoadedWorldWhichTheRecieverShowsAsItIsDialled()
+    {
+        Load();
+        SaveAndLoad.CurrentGameFileName = "Raft radio world";
+        ComponentManager<PauseMenu>.Value.Button_SaveGame();
+        string saved = RecieverFrequency.AllFrequencies[0].ToString();
+        // A new start of the program draws other frequencies; the loaded world brings back its own.
+        RecieverFrequency.AllFrequencies[0].numbers = RecieverFrequency.AllFrequencies[0].numbers.Select(n => (n + 1) % 10).ToArray();
+        Game.Reload();
+        Game.Frames(5);
+        NoteBookNotePickup note = Object.FindObjectOfType<NoteBookNotePickup>();
+        Assert.Equal(saved, note.GetComponentInChildren<TMPro.TextMeshPro>().text);
+        Game.Use(note);
+        Game.Press(KeyCode.N);
+        string page = GameObject.Find("Note1").GetComponentInChildren<TMPro.TextMeshProUGUI>().text;
+        Assert.Equal(saved, page);
+        Game.Press(KeyCode.N);
+
+        Reciever reciever = Place<Reciever>("Reciever", new Vector3(-1.5f, 0.6f, 0f));
+        Place<Reciever_Antenna>("Antenna", new Vector3(0f, 0.6f, -1.5f));
+        Place<Reciever_Antenna>("Antenna", new Vector3(-1.5f, 0.6f, 3f));
+        Place<Reciever_Antenna>("Antenna", new Vector3(3f, 0.6f, 0f));
+        InteractableButton_Networked[] buttons = reciever.GetComponentsInChildren<InteractableButton_Networked>();
+        Hold("Battery");
+        Game.Use(reciever.battery);
+        Game.Use(buttons[2]);
+        TMPro.TextMeshPro shown = reciever.GetComponentInChildren<TMPro.TextMeshPro>();
+        for (int i = 0; i < 3; i++)
+        {
+            while (shown.text[i] != page[i])
+            {
+                Game.Use(buttons[1]);
+            }
+            Game.Use(buttons[0]);
+        }
+        Game.Frames(1);
+        Assert.Equal(page, shown.text);
+        Assert.Equal(ChunkPointType.Landmark_RadioTower, reciever.TargetedFrequency.chunkPointType);
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
     public void DoorsAndCupboardsOpenAndCloseBricksDryAndFireworksExplode()
     {
         Load();

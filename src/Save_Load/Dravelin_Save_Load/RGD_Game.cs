@@ -16,4 +16,5 @@ public class RGD_Game
     public string weather;
     public SerializableVector3 raftPosition;
     public float raftRotationY;
+    public RGD_RecieverFrequencies recieverFrequencies;
 }

@@ -60,6 +60,8 @@ public class SaveAndLoad : MonoBehaviour
         GameManager.TimePlayed = loadedGame.timePlayed;
         GameManager.FriendlyFire = loadedGame.friendlyFire;
         GameModeValueManager.SelectCurrentGameMode(loadedGame.gameMode);
+        // Before the scene's first Start, so the notes that show the radio tower's frequency show the saved one.
+        loadedGame.recieverFrequencies?.RestoreFrequencies();
     }
 
     private void Start()
@@ -108,7 +110,8 @@ public class SaveAndLoad : MonoBehaviour
             noteBook = new RGD_NoteBook(ComponentManager<NoteBook>.Value),
             weather = ComponentManager<WeatherManager>.Value?.GetCurrentWeather()?.name,
             raftPosition = new SerializableVector3(raft.position),
-            raftRotationY = raft.eulerAngles.y
+            raftRotationY = raft.eulerAngles.y,
+            recieverFrequencies = new RGD_RecieverFrequencies()
         };
 
         string versionFolder = WorldPath + CurrentGameFileName + "/" + DateTime.Now.ToString("yyyyMMdd-HHmmss-fff") + "/";
