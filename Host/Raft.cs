@@ -199,19 +199,20 @@ public static partial class Scenes
 
     private static Block CookingPot()
     {
-        Block block = BlockPrefab<Block>("CookingPot", new Vector3(1f, 1f, 1f));
-        CookingTable_Pot pot = AimablePart(Part<CookingTable_Pot>(block, "Pot"), new Vector3(0f, 0.6f, 0.2f), new Vector3(0.6f, 0.2f, 0.5f));
+        Block_CookingTable_Pot block = BlockPrefab<Block_CookingTable_Pot>("CookingPot", new Vector3(1f, 1f, 1f));
+        CookingTable_Pot pot = Part<CookingTable_Pot>(block);
+        block.Set("cookingPot", pot);
         pot.Set("finishedModel", Child(pot.transform, "Food")).Set("gooModel", Child(pot.transform, "Goo")).Set("pickupFoodItem", ItemAsset("Bowl_Empty"))
             .Set("fallbackRecipe", Resources.Load<SO_CookingTable_Recipe>("CookingPot_RecipeAssets/Goo"))
             .Set("anim", Part<Animator>(block)).Set("eventEmitter_cooking", Part<FMODUnity.StudioEventEmitter>(block));
         string[] ingredients = { "Raw_Mackerel", "Raw_Potato" };
         for (int i = 0; i < ingredients.Length; i++)
         {
-            CookingTable_Slot slot = AimablePart(Add<CookingTable_Slot>(pot.transform, "Slot" + i).Set("index", i), new Vector3(i * 0.3f - 0.15f, 0.15f, 0.1f), new Vector3(0.2f, 0.1f, 0.3f));
+            CookingTable_Slot slot = AimablePart(Add<CookingTable_Slot>(pot.transform, "Slot" + i).Set("index", i), new Vector3(i * 0.3f - 0.15f, 0.75f, 0.3f), new Vector3(0.2f, 0.1f, 0.3f));
             ItemModelConnection model = new ItemModelConnection { item = ItemAsset(ingredients[i]), model = Child(slot.transform, ingredients[i]) };
             slot.Set("objectEnabler", slot.gameObject.AddComponent<ItemObjectEnabler>().Set("itemConnections", new[] { model }));
         }
-        AimablePart(FuelPart(pot.transform, 2).gameObject.AddComponent<FuelNetwork>().Set("reciever", pot), new Vector3(0f, -0.05f, -0.55f), new Vector3(0.6f, 0.1f, 0.2f));
+        AimablePart(FuelPart(pot.transform, 2).gameObject.AddComponent<FuelNetwork>().Set("reciever", pot), new Vector3(0f, 0.55f, -0.35f), new Vector3(0.6f, 0.1f, 0.2f));
         return block;
     }
 

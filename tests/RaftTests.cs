@@ -481,6 +481,35 @@ public class RaftTests
     }
 
     [Fact]
+    public void ACookingPotSavedWhileCookingIsBackCookingAfterALoadAndItsFoodIsTakenWithABowl()
+    {
+        Load();
+        SaveAndLoad.CurrentGameFileName = "Raft pot world";
+        CookingTable_Pot pot = Place<CookingTable_Pot>("CookingPot", new Vector3(0f, 0.6f, 1.5f));
+        CookingTable_Slot[] slots = pot.GetComponentsInChildren<CookingTable_Slot>();
+        Player.Inventory.AddItem("Plank", 1);
+        Game.Use(pot.GetComponentInChildren<FuelNetwork>());
+        Hold("Raw_Mackerel");
+        Game.Use(slots[0]);
+        Hold("Raw_Potato");
+        Game.Use(slots[1]);
+        Game.Use(pot);
+        Game.Seconds(1f);
+        ComponentManager<PauseMenu>.Value.Button_SaveGame();
+        Assert.Empty(Game.Errors);
+        Game.Reload();
+        Game.Frames(5);
+
+        pot = Object.FindObjectOfType<CookingTable_Pot>();
+        Assert.Equal((1u, 0u, true), (pot.CurrentRecipe.RecipeIndex, pot.Portions, pot.Fuel.IsBurning()));
+        Game.Seconds(3.5f);
+        Hold("Bowl_Empty");
+        Game.Use(pot);
+        Assert.Equal(1, Player.Inventory.GetItemCount("Bowl_FishStew"));
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
     public void AFuelTanksContentsAndAWetBrickAreSavedAndRestored()
     {
         Load();
