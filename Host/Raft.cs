@@ -376,6 +376,7 @@ public static partial class Scenes
         Block_Firework block = BlockPrefab<Block_Firework>("Firework", new Vector3(0.3f, 1f, 0.3f));
         block.Set("fireworkModel", Child(block.transform, "Rocket")).Set("fuseParticle", Part<ParticleSystem>(block, "Fuse"))
             .Set("emitter_fuse", Part<FMODUnity.StudioEventEmitter>(block)).Set("fuseTime", 1f);
+        Part<PlaceableFirework>(block);
         Part<RaycastInteractable>(block);
         return block;
     }

@@ -193,18 +193,42 @@ public class JoinTests
             Game.Use(stand);
             Game.Press(KeyCode.Mouse0);
             Until(() => raft.IsAnchored, "the thrown anchor to hold the raft");
-            // The joiner turns its camera (level at the start) to the stand, waits for the mouse look to follow, and presses E.
-            Transform camera = remote.CameraTransform;
-            Vector3 look = Quaternion.LookRotation(stand.transform.position - camera.position).eulerAngles;
-            joiner.Type(FormattableString.Invariant($"{{Mouse X {Mathf.DeltaAngle(camera.eulerAngles.y, look.y) / host.PlayerScript.mouseLookXScript.Sensitivity}}}"));
-            joiner.Type(FormattableString.Invariant($"{{Mouse Y {-Mathf.DeltaAngle(0f, look.x) / host.PlayerScript.mouseLookYScript.Sensitivity}}}"));
-            Stopwatch clock = Stopwatch.StartNew();
-            Until(() => clock.Elapsed.TotalSeconds > 3, "the joiner's camera to turn");
+            TurnTo(joiner, remote, stand.transform.position);
             joiner.Type("{E}");
             Until(() => stand == null && !raft.IsAnchored, "the joiner's E to free the raft", () => joiner.Output);
             Assert.DoesNotContain("Error:", joiner.Output);
         }
         Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
+    public void TheJoinersELightsTheHostsFireworkWhichLaunches()
+    {
+        HostJoinableGame();
+        Network_Player host = Network.GetLocalPlayer();
+        Game.GiveMaterials(host, "Firework");
+        Block_Firework firework = (Block_Firework)Game.Build(host, "Firework", new Vector3(0f, 0.1f, 1.5f));
+
+        using (Joiner joiner = Joined(31011))
+        {
+            TurnTo(joiner, Network.remoteUsers[joiner.Id], firework.transform.position);
+            joiner.Type("{E}");
+            Until(() => UnityEngine.Object.FindObjectOfType<Firework>() != null, "the joiner's E to launch the host's firework", () => joiner.Output);
+            Until(() => firework == null, "the spent firework block to be removed");
+            Assert.DoesNotContain("Error:", joiner.Output);
+        }
+        Assert.Empty(Game.Errors);
+    }
+
+    /// <summary>The joiner turns its camera (level at the start) to the point and waits for the mouse look to follow.</summary>
+    private static void TurnTo(Joiner joiner, Network_Player remote, Vector3 point)
+    {
+        Transform camera = remote.CameraTransform;
+        Vector3 look = Quaternion.LookRotation(point - camera.position).eulerAngles;
+        joiner.Type(FormattableString.Invariant($"{{Mouse X {Mathf.DeltaAngle(camera.eulerAngles.y, look.y) / remote.PlayerScript.mouseLookXScript.Sensitivity}}}"));
+        joiner.Type(FormattableString.Invariant($"{{Mouse Y {-Mathf.DeltaAngle(0f, look.x) / remote.PlayerScript.mouseLookYScript.Sensitivity}}}"));
+        Stopwatch clock = Stopwatch.StartNew();
+        Until(() => clock.Elapsed.TotalSeconds > 3, "the joiner's camera to turn");
     }
 
     /// <summary>Hosts a new game of the mode from the menu that anyone with the password "pw" may join.</summary>
