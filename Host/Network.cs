@@ -64,7 +64,8 @@ public static partial class Scenes
 
     /// <summary>The keyboard and mouse of a process started with the connect argument: each line read from standard input is
     /// typed into the open join password box, whose Join button is then clicked, or in the game into the chat, opened and sent
-    /// with Return; in the game a line "{E}" presses that key, and "{Mouse X 12.5}" moves that mouse axis for a frame.</summary>
+    /// with Return; in the game a line "{E}" presses that key, "{E 1.5}" holds it for that game time, and "{Mouse X 12.5}" moves
+    /// that mouse axis for a frame.</summary>
     private class Keyboard : MonoBehaviour
     {
         private static readonly ConcurrentQueue<string> lines = new ConcurrentQueue<string>();
@@ -109,9 +110,9 @@ public static partial class Scenes
         private IEnumerator Move(string[] words)
         {
             typing = true;
-            if (words.Length == 1)
+            if (words.Length < 3)
             {
-                yield return Press(Enum.Parse<KeyCode>(words[0]));
+                yield return Press(Enum.Parse<KeyCode>(words[0]), words.Length == 1 ? 0f : float.Parse(words[1], CultureInfo.InvariantCulture));
             }
             else
             {
@@ -125,10 +126,11 @@ public static partial class Scenes
             typing = false;
         }
 
-        private static IEnumerator Press(KeyCode key)
+        private static IEnumerator Press(KeyCode key, float seconds = 0f)
         {
             Input.SetKey(key, true);
             yield return null;
+            yield return new WaitForSeconds(seconds);
             Input.SetKey(key, false);
             yield return null;
         }

@@ -19,12 +19,12 @@ public static partial class Scenes
         new GameObject("BedManager").AddComponent<BedManager>();
         BedPrefab();
         ZiplineBasePrefab();
-        PickupItem harvest = PickupPrefab("PotatoPlant");
+        PickupItem harvest = PickupPrefab("PotatoPlant", typeof(PickupItem_Networked_Channeling));
         harvest.tag = "NotPickupable";
         harvest.GetComponent<BoxCollider>().center = new Vector3(0f, 0.5f, 0f);
         harvest.yieldHandler = harvest.gameObject.AddComponent<YieldHandler>()
             .Set("yieldAsset", new[] { new Cost { item = Item("Raw_Potato") }, new Cost { item = Item("Raw_Potato"), amount = 2 } });
-        harvest.gameObject.AddComponent<PickupChanneling>().Set("collectLastYieldFromPickupScript", true).pickupItem = harvest;
+        harvest.GetComponent<PickupChanneling>().Set("collectLastYieldFromPickupScript", true).pickupItem = harvest;
     }
 
     static partial void PlayerPrefabItems(Network_Player player)
@@ -176,13 +176,13 @@ public static partial class Scenes
     }
 
     /// <summary>A pickup prefab holding an item: a networked PickupItem that the player's ray finds.</summary>
-    public static PickupItem PickupPrefab(string name)
+    public static PickupItem PickupPrefab(string name, System.Type networkType = null)
     {
         GameObject go = Engine.CreatePrefab(name);
         go.AddComponent<BoxCollider>();
         go.AddComponent<RaycastInteractable>();
         PickupItem pickup = go.AddComponent<PickupItem>();
-        pickup.networkID = go.AddComponent<PickupItem_Networked>();
+        pickup.networkID = (PickupItem_Networked)go.AddComponent(networkType ?? typeof(PickupItem_Networked));
         return pickup;
     }
 }

@@ -220,15 +220,65 @@ public class JoinTests
         Assert.Empty(Game.Errors);
     }
 
-    /// <summary>The joiner turns its camera (level at the start) to the point and waits for the mouse look to follow.</summary>
+    [Fact]
+    public void TheJoinerHarvestsThePotatoPlantOnTheIslandWhichIsGoneForTheHost()
+    {
+        HostJoinableGame(GameMode.Peaceful);
+        Landmark landmark = WorldManager.AllLandmarks.Single();
+        Transform raft = ComponentManager<Raft>.Value.transform;
+        Game.SailToTheLandmarkOrNearestChunkPoint(raft);
+        Until(() => landmark.isSpawned, "the landmark to spawn");
+        // The host anchors the raft beside the island's edge, 20 m from its middle, in line with the plant on the island.
+        PickupChanneling plant = landmark.GetComponentInChildren<PickupChanneling>();
+        raft.position = landmark.transform.TransformPoint(new Vector3(-23f, 0f, -2f)).XZOnly() + Vector3.up * raft.position.y;
+        Network_Player host = Network.GetLocalPlayer();
+        Game.GiveMaterials(host, "Anchor_Stationary");
+        Game.Use(Game.Build(host, "Anchor_Stationary", new Vector3(-1.5f, 0.1f, 0f)));
+
+        using (Joiner joiner = Joined(31012))
+        {
+            Network_Player remote = Network.remoteUsers[joiner.Id];
+            // The joiner walks onto the island up to the plant, looking level, then looks down at it and holds E; the host's
+            // copy of the joiner first settles on the way the joiner faces.
+            Wait(2);
+            for (int tries = 0; tries < 4 && remote.transform.position.DistanceXZ(plant.transform.position) > 2f; tries++)
+            {
+                TurnTo(joiner, remote, new Vector3(plant.transform.position.x, remote.CameraTransform.position.y, plant.transform.position.z));
+                float walk = (remote.transform.position.DistanceXZ(plant.transform.position) - 1.5f) / 4.5f + 0.3f;
+                joiner.Type(FormattableString.Invariant($"{{W {walk}}}"));
+                // Until the walk, timed in the joiner's game time, has ended.
+                Vector3 from;
+                do
+                {
+                    from = remote.transform.position;
+                    Wait(1);
+                }
+                while (Vector3.Distance(from, remote.transform.position) > 0.5f);
+            }
+            TurnTo(joiner, remote, plant.transform.position);
+            joiner.Type("{E 4}");
+            // Each of the two pulls of the harvest reaches the host: the first takes one yield, the last takes the plant.
+            Until(() => plant.ItemsRemaining == 1, "the joiner's first pull to reach the host", () => joiner.Output);
+            Until(() => plant == null, "the joiner's last pull to take the host's plant", () => joiner.Output);
+            Assert.DoesNotContain("Error:", joiner.Output);
+        }
+        Assert.Empty(Game.Errors);
+    }
+
+    /// <summary>The joiner turns its camera (level until then) to the point and waits for the mouse look to follow.</summary>
     private static void TurnTo(Joiner joiner, Network_Player remote, Vector3 point)
     {
         Transform camera = remote.CameraTransform;
         Vector3 look = Quaternion.LookRotation(point - camera.position).eulerAngles;
         joiner.Type(FormattableString.Invariant($"{{Mouse X {Mathf.DeltaAngle(camera.eulerAngles.y, look.y) / remote.PlayerScript.mouseLookXScript.Sensitivity}}}"));
         joiner.Type(FormattableString.Invariant($"{{Mouse Y {-Mathf.DeltaAngle(0f, look.x) / remote.PlayerScript.mouseLookYScript.Sensitivity}}}"));
+        Wait(3);
+    }
+
+    private static void Wait(double seconds)
+    {
         Stopwatch clock = Stopwatch.StartNew();
-        Until(() => clock.Elapsed.TotalSeconds > 3, "the joiner's camera to turn");
+        Until(() => clock.Elapsed.TotalSeconds > seconds, "time to pass");
     }
 
     /// <summary>Hosts a new game of the mode from the menu that anyone with the password "pw" may join.</summary>
@@ -313,7 +363,7 @@ public class JoinTests
             Stats = Path.Combine(DataPath, "steam_stats_" + Id + ".json");
             string connect = Dravelin_Network.CONNECT + Network.LocalSteamID + (password == null ? "" : ":PW");
             ProcessStartInfo start = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, RedirectStandardError = true, RedirectStandardInput = true };
-            foreach (string arg in new[] { Path.Combine(AppContext.BaseDirectory, "Host.dll"), connect, Scenes.MainMenuScene, "60" })
+            foreach (string arg in new[] { Path.Combine(AppContext.BaseDirectory, "Host.dll"), connect, Scenes.MainMenuScene, "120" })
             {
                 start.ArgumentList.Add(arg);
             }

@@ -85,6 +85,7 @@ public enum Messages : short
     Paddle,
     PaintBlock,
     PickupChannel,
+    PickupManager_RemovePickup,
     Ping,
     PlantManagerCreate,
     PlantManager_HarvestPlant,
