@@ -798,4 +798,16 @@ public class RaftTests
         Assert.True(totem.transform.Find("Mask").gameObject.activeSelf);
         Assert.Empty(Game.Errors);
     }
+
+    [Fact]
+    public void TheCalendarShowsTheDayAndTurnsAfterMidnight()
+    {
+        Load();
+        TMPro.TextMeshPro day = Place<Calendar>("Calendar", new Vector3(0f, 0.6f, 1.5f)).GetComponentInChildren<TMPro.TextMeshPro>();
+        Assert.Equal("0", day.text);
+        ComponentManager<UnityEngine.AzureSky.AzureSkyController>.Value.timeOfDay.hour = 23.9f;
+        Game.Seconds(6f);
+        Assert.Equal("1", day.text);
+        Assert.Empty(Game.Errors);
+    }
 }
