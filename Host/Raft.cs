@@ -74,7 +74,7 @@ public static partial class Scenes
         {
             TikiPiece<TikiPole_Piece>("Tiki_Feet", 0).block, TikiPiece<TikiPole_Piece>("Tiki_Mid1", 1).block, TikiPiece<TikiPole_Piece>("Tiki_Mid2", 2).block, TikiHead(), Recipe(),
             SharkBaitPrefab(), ChickenBlockPrefab()
-        }).Concat(Grounded(Calendar())).ToArray();
+        }).Concat(Grounded(Calendar(), Clock())).ToArray();
     }
 
     /// <summary>A block the hammer builds (but a pipe) stands on the floor of the foundation it is built on: its body and its parts
@@ -478,6 +478,13 @@ public static partial class Scenes
     {
         Block block = BlockPrefab<Block>("Calendar", new Vector3(0.6f, 0.8f, 0.1f));
         Part<Calendar>(block).Set("textMesh", Part<TMPro.TextMeshPro>(block, "Day"));
+        return block;
+    }
+
+    private static Block Clock()
+    {
+        Block block = BlockPrefab<Block>("Clock", new Vector3(0.6f, 0.6f, 0.1f));
+        Part<Clock>(block).Set("pointer", Child(block.transform, "Pointer").transform);
         return block;
     }
 

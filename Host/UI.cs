@@ -104,7 +104,7 @@ public static partial class Scenes
             ("Navigation", new[] { "Sail", "SteeringWheel", "Anchor_Stationary", "Anchor_Throwable", "MotorWheel", "EngineControls", "Reciever", "Antenna" }),
             ("FoodWater", new[] { "CookingStand", "CookingPot", "PurifierStand", "ElectricPurifier", "Cropplot", "Sprinkler", "Scarecrow", "Birdsnest" }),
             ("Mechanics", new[] { "FuelTank", "BiofuelExtractor", "Pipe", "BatteryCharger", "ZiplineBase" }),
-            ("Other", new[] { "ResearchTable", "Door", "Cupboard", "Storage_Small", "Chair", "Bed", "Sign", "Lantern", "Calendar" })
+            ("Other", new[] { "ResearchTable", "Door", "Cupboard", "Storage_Small", "Chair", "Bed", "Sign", "Lantern", "Calendar", "Clock" })
         })
         {
             BuildMenuItem_SelectMainCategory main = Add<BuildMenuItem_SelectMainCategory>(panel, category);

@@ -810,4 +810,17 @@ public class RaftTests
         Assert.Equal("1", day.text);
         Assert.Empty(Game.Errors);
     }
+
+    [Fact]
+    public void TheClocksPointerTurnsWithTheTimeOfDay()
+    {
+        Load();
+        Transform pointer = Place<Clock>("Clock", new Vector3(0f, 0.6f, 1.5f)).transform.Find("Pointer");
+        ComponentManager<UnityEngine.AzureSky.AzureSkyController>.Value.timeOfDay.hour = 15f;
+        Game.Frames(1);
+        Assert.Equal(90f, pointer.localEulerAngles.z, 0);
+        Game.Seconds(10f);
+        Assert.Equal(96f, pointer.localEulerAngles.z, 0);
+        Assert.Empty(Game.Errors);
+    }
 }
