@@ -118,6 +118,7 @@ public static partial class Scenes
         LandmarkItem potato = Object.Instantiate(Resources.Load<PickupChanneling>("PotatoPlant"), landmark.transform).gameObject.AddComponent<LandmarkItem_PickupItem>();
         potato.connectedBehaviourID = potato.GetComponent<PickupItem_Networked>();
         potato.transform.localPosition = new Vector3(-4f, 1f, -2f);
+        BlueprintPickup(landmark.transform);
         LandmarkEntityCollection spawners = Add<LandmarkEntityCollection>(landmark.transform, "Spawners");
         spawners.spawners = new[]
         {
@@ -160,6 +161,17 @@ public static partial class Scenes
             Child(landmark.transform, "UnstuckPoint").AddComponent<Unstuck_Point>().transform.localPosition = point;
         }
         return landmark;
+    }
+
+    /// <summary>A pickup that gives a blueprint not yet researched, drawn from its dropper, once 10 minutes have been played.</summary>
+    private static void BlueprintPickup(Transform landmark)
+    {
+        PickupItem_Networked pickup = Pickup(Child(landmark, "Blueprint"), ObjectSpawnType.GameObject);
+        pickup.transform.localPosition = new Vector3(-2f, 1f, 4f);
+        pickup.GetComponent<YieldHandler>().Set("yieldAsset", new Cost[0]);
+        RandomDropper dropper = pickup.gameObject.AddComponent<RandomDropper>().Set("randomDropperAsset", Resources.Load<SO_RandomDropper>("RandomDropper/Blueprints"));
+        pickup.PickupItem.specificPickups = new Pickup_Specific[] { pickup.gameObject.AddComponent<Pickup_Specific_Blueprint>().Set("requiredTimePlayed", 10f).Set("blueprintDropper", dropper) };
+        pickup.gameObject.AddComponent<LandmarkItem_PickupItem>().connectedBehaviourID = pickup;
     }
 
     private static void Spikes(Transform landmark)

@@ -459,4 +459,21 @@ public class WorldTests
         Assert.True(door.Find("Open").gameObject.activeSelf && !door.Find("Closed").gameObject.activeSelf);
         Assert.Empty(Game.Errors);
     }
+
+    [Fact]
+    public void ThePickupOnTheLandmarkGivesABlueprintNotYetResearchedOnceEnoughTimeIsPlayed()
+    {
+        Landmark landmark = AtTheLandmark(mode: GameMode.Peaceful);
+        Inventory_ResearchTable research = ComponentManager<Inventory_ResearchTable>.Value;
+        Assert.DoesNotContain(ItemManager.GetAllItems(), item => item.settings_recipe.IsBlueprint && research.HasBeenResearched(item));
+        PickupItem pickup = landmark.transform.Find("Blueprint").GetComponent<PickupItem>();
+        Player.transform.SetParent(null);
+        Player.transform.position = pickup.transform.position + new Vector3(0f, 0.9f, 1.5f);
+        GameManager.TimePlayed = 600f;
+        Game.Use(pickup);
+        Assert.False(pickup.gameObject.activeSelf);
+        Item_Base blueprint = Player.Inventory.allSlots.Select(slot => slot.GetItemBase()).Single(item => item != null && item.settings_recipe.IsBlueprint);
+        Assert.True(research.HasBeenResearched(blueprint));
+        Assert.Empty(Game.Errors);
+    }
 }
