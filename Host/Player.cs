@@ -56,6 +56,14 @@ public static partial class Scenes
         {
             new AnimationConnection { layerName = "Base Layer", stateName = "Sweep", timeOfEvent = 0.5f, functionName = "AnimationEvent", functionParameter = "AnimationSweep", objectReciever = animator.gameObject }
         });
+        // The health drink's use adds bonus health: its channel's end plays Drink until the animator's next change (Idle, listed first,
+        // then takes over), and the drink's own event caller, which runs right after its use, sends OnUse while the drink is still in hand.
+        GameObject drink = player.rightHandParent.Find("HealthDrink").gameObject;
+        drink.AddComponent<AddBonusHealthComponent>().Set("amount", 20f);
+        animator.AddTransition("Idle", animator.GetLayerIndex("Drink"), ("ItemHitTrigger", false));
+        animator.AddTransition("Drink", animator.GetLayerIndex("Drink"), ("ItemHitTrigger", true));
+        drink.AddComponent<AnimationEventCaller>().Set("anim", animator)
+            .Set("connections", new List<AnimationConnection> { new AnimationConnection { layerName = "Drink", stateName = "Drink", functionName = "OnUse", objectReciever = drink } });
         ThrowableComponent_Bow bow = ItemInHand<ThrowableComponent_Bow>(player, "Bow");
         bow.Set("throwPoint", throwPoint).Set("ammoItem", Item("Arrow_Stone")).Set("throwablePrefab", ThrowablePrefab<Arrow>("Throwable_Arrow", 10f))
             .Set("bowAnimator", bow.gameObject.AddComponent<Animator>()).Set("emitter_drawBow", bow.gameObject.AddComponent<FMODUnity.StudioEventEmitter>())

@@ -496,4 +496,19 @@ public class PlayerTests
         Assert.True(AchievementHandler.Stat_player_zipline_distance - ziplined >= (int)Vector3.Distance(high.connectPoint.position, low.connectPoint.position));
         Assert.Empty(Game.Errors);
     }
+
+    [Fact]
+    public void EachHealthDrinkUsedAddsBonusHealth()
+    {
+        Network_Player player = LoadPlayer();
+        player.Inventory.AddItem("HealthDrink", 1);
+        Game.Hold(player, "HealthDrink");
+        Assert.Equal(0f, player.Stats.stat_BonusHealth.Value);
+        Game.Press(KeyCode.Mouse0, 0.5f);
+        Assert.Equal(0f, player.Stats.stat_BonusHealth.Value);
+        Game.Press(KeyCode.Mouse0, 2.2f);
+        Assert.Equal(0, player.Inventory.GetItemCount("HealthDrink"));
+        Assert.Equal(40f, player.Stats.stat_BonusHealth.Value);
+        Assert.Empty(Game.Errors);
+    }
 }
