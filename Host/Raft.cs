@@ -74,7 +74,7 @@ public static partial class Scenes
         {
             TikiPiece<TikiPole_Piece>("Tiki_Feet", 0).block, TikiPiece<TikiPole_Piece>("Tiki_Mid1", 1).block, TikiPiece<TikiPole_Piece>("Tiki_Mid2", 2).block, TikiHead(), Recipe(),
             SharkBaitPrefab(), ChickenBlockPrefab()
-        }).Concat(Grounded(Calendar(), Clock())).ToArray();
+        }).Concat(Grounded(Calendar(), Clock(), ColorMachine())).ToArray();
     }
 
     /// <summary>A block the hammer builds (but a pipe) stands on the floor of the foundation it is built on: its body and its parts
@@ -479,6 +479,15 @@ public static partial class Scenes
         Block block = BlockPrefab<Block>("Calendar", new Vector3(0.6f, 0.8f, 0.1f));
         Part<Calendar>(block).Set("textMesh", Part<TMPro.TextMeshPro>(block, "Day"));
         return block;
+    }
+
+    /// <summary>A stand whose ColorMachine fuels it while the raft moves: it turns flower seeds into the paints of their colours.</summary>
+    private static Block ColorMachine()
+    {
+        Block stand = CookingStand<CookingStand>("ColorMachine", "Seed_Flower_Red", "Seed_Flower_Yellow", "Seed_Flower_Blue", "Seed_Flower_White", "Seed_Flower_Black");
+        Part<ColorMachine>(stand).Set("animator", Part<Animator>(stand)).Set("waterSpeedInterval", new Interval_Float(1f, 0f))
+            .Set("barrelSpeedInterval", new Interval_Float(1f, 0f)).Set("barrelTransform", Child(stand.transform, "Barrel").transform);
+        return stand;
     }
 
     private static Block Clock()

@@ -103,7 +103,7 @@ public static partial class Scenes
             ("Foundations", new[] { "Foundation" }),
             ("Navigation", new[] { "Sail", "SteeringWheel", "Anchor_Stationary", "Anchor_Throwable", "MotorWheel", "EngineControls", "Reciever", "Antenna" }),
             ("FoodWater", new[] { "CookingStand", "CookingPot", "PurifierStand", "ElectricPurifier", "Cropplot", "Sprinkler", "Scarecrow", "Birdsnest" }),
-            ("Mechanics", new[] { "FuelTank", "BiofuelExtractor", "Pipe", "BatteryCharger", "ZiplineBase" }),
+            ("Mechanics", new[] { "FuelTank", "BiofuelExtractor", "Pipe", "BatteryCharger", "ZiplineBase", "ColorMachine" }),
             ("Other", new[] { "ResearchTable", "Door", "Cupboard", "Storage_Small", "Chair", "Bed", "Sign", "Lantern", "Calendar", "Clock" })
         })
         {

@@ -823,4 +823,39 @@ public class RaftTests
         Assert.Equal(96f, pointer.localEulerAngles.z, 0);
         Assert.Empty(Game.Errors);
     }
+
+    [Fact]
+    public void TheColorMachineMakesPaintWhileTheRaftMovesAndStopsWhenItIsAnchored()
+    {
+        Load();
+        CookingStand machine = PlaceInView<CookingStand>("ColorMachine", "Slot");
+        Hold("Seed_Flower_Red");
+        Game.Use(machine);
+        Game.Seconds(3.5f);
+        Assert.True(machine.cookingSlots[0].IsComplete);
+        Assert.True(machine.GetComponent<Animator>().GetFloat("WheelSpeed") > 0.9f);
+        Game.Use(machine.cookingSlots[0]);
+        Assert.Equal(1, Player.Inventory.GetItemCount("Color_Red"));
+
+        Hold("PaintBrush");
+        Input.SetKey(KeyCode.Mouse1, true);
+        Game.Frames(2);
+        ExecuteEvents.Execute(GameObject.Find("PrimaryColor").transform.Find("Red").gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+        Input.SetKey(KeyCode.Mouse1, false);
+        Game.Frames(2);
+        Game.AimAt(BlockCreator.GetPlacedBlocks()[0]);
+        Game.Press(KeyCode.Mouse0);
+        Assert.Equal("Red", BlockCreator.GetPlacedBlocks()[0].currentColorA?.name);
+        Assert.Equal(0, Player.Inventory.GetItemCount("Color_Red"));
+
+        Game.Use(Place<Anchor_Stationary>("Anchor_Stationary", new Vector3(-1.5f, 0.6f, 1.5f)));
+        Game.Seconds(5f);
+        Assert.False(Raft.Moving);
+        Hold("Seed_Flower_Blue");
+        Game.Use(machine);
+        Game.Seconds(3.5f);
+        Assert.False(machine.fuel.IsBurning() || machine.cookingSlots[0].IsComplete);
+        Assert.True(machine.GetComponent<Animator>().GetFloat("WheelSpeed") < 0.1f);
+        Assert.Empty(Game.Errors);
+    }
 }
