@@ -869,4 +869,64 @@ public class RaftTests
         Assert.True(totem.transform.Find("Mask").gameObject.activeSelf);
         Assert.Empty(Game.Errors);
     }
+
+    [Fact]
+    public void TheCalendarShowsTheDayAndTurnsAfterMidnight()
+    {
+        Load();
+        TMPro.TextMeshPro day = Place<Calendar>("Calendar", new Vector3(0f, 0.6f, 1.5f)).GetComponentInChildren<TMPro.TextMeshPro>();
+        Assert.Equal("0", day.text);
+        ComponentManager<UnityEngine.AzureSky.AzureSkyController>.Value.timeOfDay.hour = 23.9f;
+        Game.Seconds(6f);
+        Assert.Equal("1", day.text);
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
+    public void TheClocksPointerTurnsWithTheTimeOfDay()
+    {
+        Load();
+        Transform pointer = Place<Clock>("Clock", new Vector3(0f, 0.6f, 1.5f)).transform.Find("Pointer");
+        ComponentManager<UnityEngine.AzureSky.AzureSkyController>.Value.timeOfDay.hour = 15f;
+        Game.Frames(1);
+        Assert.Equal(90f, pointer.localEulerAngles.z, 0);
+        Game.Seconds(10f);
+        Assert.Equal(96f, pointer.localEulerAngles.z, 0);
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
+    public void TheColorMachineMakesPaintWhileTheRaftMovesAndStopsWhenItIsAnchored()
+    {
+        Load();
+        CookingStand machine = PlaceInView<CookingStand>("ColorMachine", "Slot");
+        Hold("Seed_Flower_Red");
+        Game.Use(machine);
+        Game.Seconds(3.5f);
+        Assert.True(machine.cookingSlots[0].IsComplete);
+        Assert.True(machine.GetComponent<Animator>().GetFloat("WheelSpeed") > 0.9f);
+        Game.Use(machine.cookingSlots[0]);
+        Assert.Equal(1, Player.Inventory.GetItemCount("Color_Red"));
+
+        Hold("PaintBrush");
+        Input.SetKey(KeyCode.Mouse1, true);
+        Game.Frames(2);
+        ExecuteEvents.Execute(GameObject.Find("PrimaryColor").transform.Find("Red").gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+        Input.SetKey(KeyCode.Mouse1, false);
+        Game.Frames(2);
+        Game.AimAt(BlockCreator.GetPlacedBlocks()[0]);
+        Game.Press(KeyCode.Mouse0);
+        Assert.Equal("Red", BlockCreator.GetPlacedBlocks()[0].currentColorA?.name);
+        Assert.Equal(0, Player.Inventory.GetItemCount("Color_Red"));
+
+        Game.Use(Place<Anchor_Stationary>("Anchor_Stationary", new Vector3(-1.5f, 0.6f, 1.5f)));
+        Game.Seconds(5f);
+        Assert.False(Raft.Moving);
+        Hold("Seed_Flower_Blue");
+        Game.Use(machine);
+        Game.Seconds(3.5f);
+        Assert.False(machine.fuel.IsBurning() || machine.cookingSlots[0].IsComplete);
+        Assert.True(machine.GetComponent<Animator>().GetFloat("WheelSpeed") < 0.1f);
+        Assert.Empty(Game.Errors);
+    }
 }
