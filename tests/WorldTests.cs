@@ -474,6 +474,8 @@ public class WorldTests
         Assert.False(pickup.gameObject.activeSelf);
         Item_Base blueprint = Player.Inventory.allSlots.Select(slot => slot.GetItemBase()).Single(item => item != null && item.settings_recipe.IsBlueprint);
         Assert.True(research.HasBeenResearched(blueprint));
+        // As a new run's recipes start unlearned.
+        blueprint.settings_recipe.BlueprintItem.settings_recipe.Learned = false;
         Assert.Empty(Game.Errors);
     }
 }
