@@ -192,7 +192,7 @@ public static partial class Scenes
 
     private static AI_NetworkBehaviour MamaBearPrefab()
     {
-        (AI_NetworkBehaviour_Bear bear, AI_StateMachine_MamaBear machine) = MeleePrefab<AI_NetworkBehaviour_Bear, AI_StateMachine_MamaBear, AI_State_Chase, AI_State_Bear_MeleeAttack>("MamaBear", AI_NetworkBehaviourType.MamaBear, 400f, 3f, 30f);
+        (AI_NetworkBehaviour_Bear bear, AI_StateMachine_MamaBear machine) = MeleePrefab<AI_NetworkBehaviour_Bear, AI_StateMachine_MamaBear, AI_State_Chase_MamaBear, AI_State_Bear_MeleeAttack>("MamaBear", AI_NetworkBehaviourType.MamaBear, 400f, 3f, 30f);
         Transform states = machine.transform.Find("States");
         var moveTo = State<AI_State_MoveToPoint_MamaBear>(states, "MoveToPoint", ("movementSpeed", 4f), ("reachPointDistance", 2f), ("movementType", MovementType.NavmeshAgent),
             ("reachCaveState", State<AI_State_MamaBear_GuardCave>(states, "GuardCave")), ("reachLureState", State<AI_State_MamaBear_EatLure>(states, "EatLure")));

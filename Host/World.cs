@@ -132,8 +132,9 @@ public static partial class Scenes
             TriggerSpawner(spawners.transform, 9, AI_NetworkBehaviourType.StoneBird, new Vector3(-18f, 1f, -10f)),
             TriggerSpawner(spawners.transform, 10, AI_NetworkBehaviourType.BugSwarm_Bee, new Vector3(18f, 1f, -9f)),
             TriggerSpawner(spawners.transform, 11, AI_NetworkBehaviourType.PufferFish, new Vector3(0f, -1f, -26f)),
-            TriggerSpawner(spawners.transform, 12, AI_NetworkBehaviourType.MamaBear, new Vector3(0f, 1f, 26f)),
+            Spawner<LandmarkEntitySpawner_UniqueQuest>(spawners.transform, 12, true, AI_NetworkBehaviourType.MamaBear).Set("questType", QuestType.MamaBearKilled),
         };
+        spawners.spawners[^1].transform.localPosition = new Vector3(0f, 1f, 26f);
         GameObject cave = Child(landmark.transform, "MamaBearCave");
         cave.transform.localPosition = new Vector3(0f, 0f, 40f);
         cave.layer = ground.layer;

@@ -17,15 +17,15 @@ public class CreatureTests
         return behaviour;
     }
 
-    /// <summary>Sails to the landmark and has the player walk into the trigger of the creature's spawner, then step the
-    /// given distance away on the island.</summary>
+    /// <summary>Sails to the landmark and has the player walk into the trigger of the creature's spawner (the mama bear's
+    /// spawns her as the landmark appears), then step the given distance away on the island.</summary>
     private static T SpawnAtTheLandmark<T>(AI_NetworkBehaviourType type, float away, GameMode mode = GameMode.Normal) where T : AI_NetworkBehaviour
     {
         Game.Load(Scenes.MainScene, 5, mode);
         Game.SailToTheLandmarkOrNearestChunkPoint(ComponentManager<Raft>.Value.transform);
         Landmark landmark = WorldManager.AllLandmarks.Single();
         Until(() => landmark.isSpawned, 2.1f);
-        LandmarkEntitySpawner spawner = landmark.spawners.First(s => s is LandmarkEntitySpawner_Trigger && s.spawnabeEntityTypes[0] == type);
+        LandmarkEntitySpawner spawner = landmark.spawners.Last(s => s.spawnabeEntityTypes[0] == type);
         Player.transform.SetParent(null);
         Player.transform.position = spawner.transform.position + Vector3.up;
         Until(() => spawner.spawnedEntityBehaviour != null, 0.1f);
@@ -39,10 +39,11 @@ public class CreatureTests
         ComponentManager<Network_Host>.Value.DamageEntity(behaviour.networkEntity, null, damage, behaviour.transform.position, Vector3.up, EntityType.Player);
     }
 
-    /// <summary>Stands the player beside the creature, aims at its body and holds E until it is gone or the time is up.</summary>
+    /// <summary>Stands the player beside the creature on the island's side, aims at its body and holds E until it is gone or the time is up.</summary>
     private static void HoldEAt(AI_NetworkBehaviour creature, float seconds)
     {
-        Player.transform.position = creature.transform.position + new Vector3(-2f, 1f, 0f);
+        Vector3 inwards = (WorldManager.AllLandmarks.Single().transform.position - creature.transform.position).XZOnly().normalized;
+        Player.transform.position = creature.transform.position + inwards * 2f + Vector3.up;
         Game.AimAt(creature);
         Input.SetKey(KeyCode.E, true);
         for (int i = 0; i < seconds / Engine.FrameTime && creature != null; i++)
@@ -59,11 +60,25 @@ public class CreatureTests
         AI_NetworkBehaviour_Boar boar = SpawnAtTheLandmark<AI_NetworkBehaviour_Boar>(AI_NetworkBehaviourType.Boar, 6f, GameMode.Peaceful);
         Network_Player player = Player;
         Assert.Same(boar, NetworkIDManager.GetNetworkIDFromObjectIndex<AI_NetworkBehaviour>(boar.ObjectIndex));
-        player.Inventory.AddItem("Arrow_Stone", 20);
+        ShootDead(boar, 20);
+        Assert.Same(boar.boarSM.deadState, boar.boarSM.currentState);
+
+        Until(() => boar.boarSM.movement.agent.velocity == Vector3.zero, 15f);
+        HoldEAt(boar, 4f);
+        Assert.True(boar == null);
+        Assert.Equal(2, player.Inventory.GetItemCount("Raw_Meat"));
+        Assert.Empty(Game.Errors);
+    }
+
+    /// <summary>Holds the bow and shoots stone arrows at the creature's body until it is dead or the arrows are spent.</summary>
+    private static void ShootDead(AI_NetworkBehaviour creature, int arrows)
+    {
+        Network_Player player = Player;
+        player.Inventory.AddItem("Arrow_Stone", arrows);
         Game.Hold(player, "Bow");
         Transform camera = player.Camera.transform;
-        Collider body = boar.transform.Find("Body").GetComponent<Collider>();
-        for (int shot = 0; shot < 20 && !boar.networkEntity.IsDead; shot++)
+        Collider body = creature.transform.Find("Body").GetComponent<Collider>();
+        for (int shot = 0; shot < arrows && !creature.networkEntity.IsDead; shot++)
         {
             Input.SetKey(KeyCode.Mouse0, true);
             Game.Seconds(1f);
@@ -72,13 +87,6 @@ public class CreatureTests
             Input.SetKey(KeyCode.Mouse0, false);
             Game.Seconds(0.3f);
         }
-        Assert.Same(boar.boarSM.deadState, boar.boarSM.currentState);
-
-        Until(() => boar.boarSM.movement.agent.velocity == Vector3.zero, 15f);
-        HoldEAt(boar, 4f);
-        Assert.True(boar == null);
-        Assert.Equal(2, player.Inventory.GetItemCount("Raw_Meat"));
-        Assert.Empty(Game.Errors);
     }
 
     /// <summary>Tells whether a point lies over the island's ground: over its own square or the cave's box, turned with the landmark.</summary>
@@ -317,6 +325,15 @@ public class CreatureTests
         Assert.Empty(Game.Errors);
     }
 
+    /// <summary>The player lays raw meat on the lure before the mama bear's cave.</summary>
+    private static void PlaceTheLure()
+    {
+        QuestInteractable lure = Object.FindObjectsOfType<QuestInteractable>().Single(quest => quest.name == "Lure");
+        Player.Inventory.AddItem("Raw_Meat", 1);
+        Player.transform.position = lure.transform.position + new Vector3(1.5f, 0.9f, 0f);
+        Game.Use(lure);
+    }
+
     [Fact]
     public void TheMamaBearGuardsItsCaveAndGoesForTheLure()
     {
@@ -325,13 +342,46 @@ public class CreatureTests
         Until(() => machine.currentState.name == "GuardCave", 10f);
         Assert.InRange(Vector3.Distance(machine.transform.position, cave), 0f, 2f);
 
-        QuestInteractable lure = Object.FindObjectsOfType<QuestInteractable>().Single(quest => quest.name == "Lure");
-        Player.Inventory.AddItem("Raw_Meat", 1);
-        Player.transform.position = lure.transform.position + new Vector3(1.5f, 0.9f, 0f);
-        Game.Use(lure);
+        PlaceTheLure();
         Assert.Equal("MoveToPoint", machine.currentState.name);
         Until(() => machine.currentState.name == "EatLure", 10f);
         Assert.InRange(Vector3.Distance(machine.transform.position, ObjectManager.GetObjectOfInterest(ObjectOfInterestType.MamaBear_Lure).position), 0f, 2f);
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
+    public void AMamaBearShotDeadAfterTheLureGivesUpHerChaseAndIsNotBackWhenThePlayerWalksIntoHerCaveAgainNorAfterALoad()
+    {
+        AI_NetworkBehaviour bear = SpawnAtTheLandmark<AI_NetworkBehaviour>(AI_NetworkBehaviourType.MamaBear, 22f, GameMode.Peaceful);
+        AI_StateMachine machine = bear.GetComponent<AI_StateMachine>();
+        Vector3 spot = Player.transform.position;
+        Until(() => machine.currentState.name == "GuardCave", 10f);
+        PlaceTheLure();
+        Until(() => machine.currentState.name == "EatLure", 10f);
+
+        // Shot from 22 m off her spawn, beyond her chase's reach once the lure is placed, she never gets to attack the player.
+        List<string> states = new List<string>();
+        machine.OnEnterState += state => states.Add(state.name);
+        Player.transform.position = spot;
+        ShootDead(bear, 60);
+        Assert.True(bear.networkEntity.IsDead);
+        Assert.DoesNotContain("Attack", states);
+
+        // The player walks from the island into her cave, over the spot where she appeared, now and after a save and a load.
+        void WalkIntoHerCave()
+        {
+            Transform landmark = WorldManager.AllLandmarks.Single().transform;
+            Player.transform.position = landmark.TransformPoint(new Vector3(0f, 1.9f, 16f));
+            Game.AimAt(() => landmark.TransformPoint(new Vector3(0f, 1.9f, 40f)));
+            Game.Press(KeyCode.W, 4f);
+            Assert.DoesNotContain(Object.FindObjectsOfType<AI_NetworkBehaviour>(), a => a.behaviourType == AI_NetworkBehaviourType.MamaBear && !a.networkEntity.IsDead);
+        }
+        WalkIntoHerCave();
+        SaveAndLoad.CurrentGameFileName = "World without the mama bear";
+        ComponentManager<SaveAndLoad>.Value.SaveGame(false);
+        Game.Reload();
+        Game.Seconds(1f);
+        WalkIntoHerCave();
         Assert.Empty(Game.Errors);
     }
 
@@ -633,6 +683,7 @@ public class CreatureTests
         Game.Seconds(1f);
         Assert.Equal("Walk", machine.currentState.name);
         PlantationSlot slot = Place<Cropplot>("Cropplot", new Vector3(1.5f, 0.6f, 0f)).plantationSlots[0];
+        chicken.transform.position = slot.transform.position + new Vector3(2f, 0f, 0f);
         Plant(slot, "Seed_Grass");
         player.transform.position = slot.transform.position + Vector3.up;
         slot.cropplot.Water();

@@ -153,7 +153,7 @@ public class WorldTests
         Landmark landmark = AtTheLandmark(mode: GameMode.Peaceful);
         Player.transform.SetParent(null);
         LandmarkEntitySpawner[] spawners = landmark.spawners.Where(s => s.spawnerIndex > 4).ToArray();
-        foreach (LandmarkEntitySpawner spawner in spawners)
+        foreach (LandmarkEntitySpawner spawner in spawners.OfType<LandmarkEntitySpawner_Trigger>())
         {
             Assert.Null(spawner.spawnedEntityBehaviour);
             Vector3 inward = landmark.transform.position - spawner.transform.position;
