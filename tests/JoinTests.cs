@@ -211,6 +211,8 @@ public class JoinTests
 
         using (Joiner joiner = Joined(31011))
         {
+            // The host's copy of the joiner first settles on the way the joiner faces.
+            Wait(2);
             TurnTo(joiner, Network.remoteUsers[joiner.Id], firework.transform.position);
             joiner.Type("{E}");
             Until(() => UnityEngine.Object.FindObjectOfType<Firework>() != null, "the joiner's E to launch the host's firework", () => joiner.Output);
