@@ -480,7 +480,7 @@ public static partial class Scenes
     private static Block Calendar()
     {
         Block block = BlockPrefab<Block>("Calendar", new Vector3(0.6f, 0.8f, 0.1f));
-        Part<Calendar>(block).Set("textMesh", Part<TMPro.TextMeshPro>(block, "Day"));
+        Part<Calendar>(block).Set("textMesh", Part<TextMeshPro>(block, "Day"));
         return block;
     }
 

@@ -134,10 +134,7 @@ public class JoinTests
     public void TheHostsCockpitLaunchRunsOnTheJoinerAndUnlocksItsAchievement()
     {
         // Peaceful: no boar of the landmark charges the host at the keypad.
-        HostJoinableGame(GameMode.Peaceful);
-        Landmark landmark = WorldManager.AllLandmarks.Single();
-        Game.SailToTheLandmarkOrNearestChunkPoint(ComponentManager<Raft>.Value.transform);
-        Until(() => landmark.isSpawned, "the landmark to spawn");
+        Landmark landmark = HostJoinableGameAtTheLandmark(GameMode.Peaceful);
 
         using (Joiner joiner = Joined(31007))
         {
@@ -160,11 +157,8 @@ public class JoinTests
     [Fact]
     public void TheJoinersRaftFollowsTheHostsToTheLandmarkWhoseAchievementItUnlocks()
     {
-        HostJoinableGame();
-        Landmark landmark = WorldManager.AllLandmarks.Single();
+        Landmark landmark = HostJoinableGameAtTheLandmark();
         Transform raft = ComponentManager<Raft>.Value.transform;
-        Game.SailToTheLandmarkOrNearestChunkPoint(raft);
-        Until(() => landmark.isSpawned, "the landmark to spawn");
 
         using (Joiner joiner = Joined(31009))
         {
@@ -225,11 +219,8 @@ public class JoinTests
     [Fact]
     public void TheJoinerHarvestsThePotatoPlantOnTheIslandWhichIsGoneForTheHost()
     {
-        HostJoinableGame(GameMode.Peaceful);
-        Landmark landmark = WorldManager.AllLandmarks.Single();
+        Landmark landmark = HostJoinableGameAtTheLandmark(GameMode.Peaceful);
         Transform raft = ComponentManager<Raft>.Value.transform;
-        Game.SailToTheLandmarkOrNearestChunkPoint(raft);
-        Until(() => landmark.isSpawned, "the landmark to spawn");
         // The host anchors the raft beside the island's edge, 20 m from its middle, in line with the plant on the island.
         PickupChanneling plant = landmark.GetComponentInChildren<PickupChanneling>();
         raft.position = landmark.transform.TransformPoint(new Vector3(-23f, 0f, -2f)).XZOnly() + Vector3.up * raft.position.y;
@@ -291,6 +282,16 @@ public class JoinTests
         SaveAndLoad.CurrentGameFileName = "Joined world";
         Network.HostGame(RequestJoinAuthSetting.ALLOW_ALL, "pw");
         Game.Frames(5);
+    }
+
+    /// <summary>Hosts a joinable game of the mode and sails the raft up to the landmark until it has spawned.</summary>
+    private static Landmark HostJoinableGameAtTheLandmark(GameMode mode = GameMode.Normal)
+    {
+        HostJoinableGame(mode);
+        Landmark landmark = WorldManager.AllLandmarks.Single();
+        Game.SailToTheLandmarkOrNearestChunkPoint(ComponentManager<Raft>.Value.transform);
+        Until(() => landmark.isSpawned, "the landmark to spawn");
+        return landmark;
     }
 
     private static (string, string)[] Chats()
