@@ -82,8 +82,16 @@ public class CreatureTests
         {
             Input.SetKey(KeyCode.Mouse0, true);
             Game.Seconds(1f);
-            // Above the body by the fall of the arrow (20 m/s) on its way.
-            Game.AimAt(() => body.bounds.center + Vector3.up * 0.0123f * (body.bounds.center - camera.position).sqrMagnitude);
+            // Above the body by the fall of the arrow (20 m/s) on its way along the aim.
+            Game.AimAt(() =>
+            {
+                Vector3 aim = body.bounds.center;
+                for (int i = 0; i < 3; i++)
+                {
+                    aim = body.bounds.center + Vector3.up * 0.0123f * (aim - camera.position).sqrMagnitude;
+                }
+                return aim;
+            });
             Input.SetKey(KeyCode.Mouse0, false);
             Game.Seconds(0.3f);
         }
@@ -277,9 +285,10 @@ public class CreatureTests
         Assert.InRange(OnTheGround(machine, 8f), 4f, 9f);
         Assert.Equal("Walk", machine.currentState.name);
 
-        // The player stands 1.5 m beyond the island's edge by the rat's spawner, where the island's turned box holds him up:
-        // the rat leaps at him onto the edge, not off the ground, and bites him there.
+        // The player stands 1.5 m beyond the island's edge by the rat's spawner, where the island's turned box holds him up,
+        // as it walks towards him within its leap's reach: the rat leaps at him onto the edge, not off the ground, and bites him there.
         Transform island = WorldManager.AllLandmarks.Single().transform.Find("Ground");
+        OnTheGround(machine, 30f, () => island.InverseTransformDirection(machine.movement.model.forward).z < -0.8f && island.InverseTransformPoint(machine.transform.position).z is > -19f and < -16.5f);
         Vector3 local = island.InverseTransformPoint(machine.transform.position);
         System.Func<Vector3, bool> overTheIsland = OverTheIsland();
         List<string> states = new List<string>();

@@ -33,6 +33,8 @@ public static class Game
             started = true;
             Environment.SetEnvironmentVariable("RAFT_DATA_PATH", DataPath);
             Scenes.Register();
+            // The radio's digits are drawn once a run, as the first scene touches them; drawn here, no test's seeded draws depend on the tests before it.
+            _ = RecieverFrequency.AllFrequencies;
             Application.logMessageReceived += (message, stackTrace, type) =>
             {
                 if (type == LogType.Error || type == LogType.Exception)
@@ -139,12 +141,13 @@ public static class Game
             Input.SetAxis("Mouse X", 0f);
             Input.SetAxis("Mouse Y", 0f);
             Quaternion last;
+            int settle = 0;
             do
             {
                 last = camera.rotation;
                 Frames(1);
             }
-            while (Quaternion.Angle(last, camera.rotation) > 0.01f);
+            while (Quaternion.Angle(last, camera.rotation) > 0.01f && ++settle < 60);
         }
     }
 
