@@ -883,6 +883,25 @@ public class RaftTests
     }
 
     [Fact]
+    public void SleepingThroughTheNightFromTheEveningTurnsTheCalendarAndFromAfterMidnightDoesNot()
+    {
+        Load();
+        TMPro.TextMeshPro day = Place<Calendar>("Calendar", new Vector3(0f, 0.6f, 1.5f)).GetComponentInChildren<TMPro.TextMeshPro>();
+        Bed bed = Place<Bed>("Bed", new Vector3(1.5f, 0.6f, 0f));
+        UnityEngine.AzureSky.AzureSkyController sky = ComponentManager<UnityEngine.AzureSky.AzureSkyController>.Value;
+        foreach ((float bedtime, string dayAfter) in new[] { (21f, "1"), (3f, "1") })
+        {
+            sky.timeOfDay.hour = bedtime;
+            Game.Use(bed);
+            Game.Frames(10);
+            Assert.Equal(6f, sky.timeOfDay.hour, 0);
+            Assert.Equal(dayAfter, day.text);
+            Game.Press(KeyCode.Space);
+        }
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
     public void TheClocksPointerTurnsWithTheTimeOfDay()
     {
         Load();

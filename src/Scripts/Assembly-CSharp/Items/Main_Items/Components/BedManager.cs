@@ -57,6 +57,10 @@ public class BedManager : MonoBehaviour_Network
                 return;
             }
         }
+        if (hour >= canSleepAfterTime)
+        {
+            WorldManager.DayCounter++;
+        }
         skyController.timeOfDay.hour = wakeUpTime;
     }
 
