@@ -202,6 +202,9 @@ public class JoinTests
         Network_Player host = Network.GetLocalPlayer();
         Game.GiveMaterials(host, "Firework");
         Block_Firework firework = (Block_Firework)Game.Build(host, "Firework", new Vector3(0f, 0.1f, 1.5f));
+        // The host stands 0.8 m beside the firework.
+        Vector3 deck = firework.transform.position;
+        host.transform.position = new Vector3(deck.x + 0.8f, host.transform.position.y, deck.z);
 
         using (Joiner joiner = Joined(31011))
         {
@@ -209,7 +212,12 @@ public class JoinTests
             Wait(2);
             TurnTo(joiner, Network.remoteUsers[joiner.Id], firework.transform.position);
             joiner.Type("{E}");
-            Until(() => UnityEngine.Object.FindObjectOfType<Firework>() != null, "the joiner's E to launch the host's firework", () => joiner.Output);
+            Firework rocket = null;
+            Until(() => (rocket = UnityEngine.Object.FindObjectOfType<Firework>()) != null, "the joiner's E to launch the host's firework", () => joiner.Output);
+            Vector3 burst = rocket.transform.position;
+            // Follows the rocket each frame until it bursts (it never sinks under the sea).
+            Until(() => rocket == null || (burst = rocket.transform.position).y < 0f, "the rocket to burst");
+            Assert.True(burst.y - deck.y > 5f, "the rocket burst " + (burst.y - deck.y) + " m above the deck");
             Until(() => firework == null, "the spent firework block to be removed");
             Assert.DoesNotContain("Error:", joiner.Output);
         }
