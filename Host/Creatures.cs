@@ -418,7 +418,13 @@ public static partial class Scenes
         GameObject crate = Child(raft, "Crate");
         crate.transform.localPosition = new Vector3(3f, 0f, -1.5f);
         crate.AddComponent<Rigidbody>().isKinematic = true;
-        Carry carry = crate.AddComponent<Carry>().Set("colliders", new Collider[] { crate.AddComponent<BoxCollider>() });
+        // Lashed, the crate is only a trigger (the ray finds it, and nothing built on the raft can touch it); the carry turns its solid
+        // box on where it is dropped.
+        BoxCollider box = crate.AddComponent<BoxCollider>();
+        box.enabled = false;
+        BoxCollider lashing = crate.AddComponent<BoxCollider>();
+        lashing.isTrigger = true;
+        Carry carry = crate.AddComponent<Carry>().Set("colliders", new Collider[] { box, lashing });
         crate.AddComponent<RaycastInteractable>();
         Carry_Item item = crate.AddComponent<Carry_Item>().Set("objectToParent", crate.transform).Set("sceneObjectIndex", 9001u);
         item.carryScript = carry;

@@ -218,6 +218,41 @@ public class RaftTests
     }
 
     [Fact]
+    public void ARaftWidenedByARingOfFoundationsStaysWhereItIsAnchored()
+    {
+        Load();
+        Vector3[] start = BlockCreator.GetPlacedBlocks().Select(block => block.transform.localPosition).ToArray();
+        float[] steps = { -1.5f, 0f, 1.5f };
+        foreach (Vector3 cell in start.SelectMany(c => steps.SelectMany(x => steps.Select(z => c + new Vector3(x, 0f, z)))).Distinct().Except(start).ToList())
+        {
+            Place<Block>("Foundation", cell);
+        }
+        Assert.Equal(16, BlockCreator.FoundationCount);
+        SteeringWheel wheel = Place<SteeringWheel>("SteeringWheel", new Vector3(1.5f, 0.6f, 0f));
+        Anchor_Stationary anchor = Place<Anchor_Stationary>("Anchor_Stationary", new Vector3(1.5f, 0.6f, 1.5f));
+        // A touch of the wheel: the raft turns, slowly at first.
+        Game.Use(wheel, KeyCode.Mouse0, 0.2f);
+        Game.Use(anchor);
+        Game.Seconds(10f);
+        Assert.True(Raft.IsAnchored);
+        Assert.True(Drift(30f).magnitude < 1f);
+        // The crate lashed at the corner, under the foundation built there, is carried and dropped on the deck.
+        Carry carry = Object.FindObjectOfType<Carry>();
+        Player.transform.position = GameManager.Singleton.lockedPivot.TransformPoint(new Vector3(2f, 1f, -0.5f));
+        Game.Use(carry);
+        Game.Seconds(0.5f);
+        Assert.Same(carry, Player.CarryingComponent.CarriedObject);
+        Input.SetAxis("Mouse Y", 100f);
+        Game.Frames(1);
+        Input.SetAxis("Mouse Y", 0f);
+        Game.Seconds(0.5f);
+        Game.Press(KeyCode.E);
+        Game.Seconds(0.5f);
+        Assert.Null(Player.CarryingComponent.CarriedObject);
+        Assert.Empty(Game.Errors);
+    }
+
+    [Fact]
     public void AThrownAnchorHoldsTheRaft()
     {
         Load();
