@@ -52,7 +52,8 @@ public static partial class Scenes
         Firework firework = Engine.CreatePrefab("FireworkRocket").AddComponent<Rigidbody>().gameObject.AddComponent<Firework>();
         firework.GetComponent<Rigidbody>().useGravity = false;
         firework.lifeTimeInterval = new Interval_Float(1f, 1f);
-        firework.Set("fireworkCollider", firework.gameObject.AddComponent<BoxCollider>().Set("size", new Vector3(0.15f, 0.15f, 0.5f))).Set("defaultColor", Resources.Load<SO_ColorValue>("ColorValues/White"))
+        firework.Set("fireworkCollider", firework.gameObject.AddComponent<BoxCollider>().Set("size", new Vector3(0.15f, 0.15f, 0.5f)))
+            .Set("defaultColor", Resources.Load<SO_ColorValue>("ColorValues/White"))
             .Set("particleSystemPrefabs", new[] { Engine.CreatePrefab("FireworkExplosion").AddComponent<ParticleSystem>() });
         Add<Firework_Hand>(player.transform, "FireworkHand").Set("fireworkPrefab", firework);
 
