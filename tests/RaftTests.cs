@@ -223,7 +223,7 @@ public class RaftTests
         Load();
         Vector3[] start = BlockCreator.GetPlacedBlocks().Select(block => block.transform.localPosition).ToArray();
         float[] steps = { -1.5f, 0f, 1.5f };
-        foreach (Vector3 cell in start.SelectMany(c => steps.SelectMany(x => steps.Select(z => c + new Vector3(x, 0f, z)))).Distinct().Except(start).ToList())
+        foreach (Vector3 cell in start.SelectMany(c => steps.SelectMany(x => steps.Select(z => c + new Vector3(x, 0f, z)))).Distinct().Except(start))
         {
             Place<Block>("Foundation", cell);
         }
@@ -924,13 +924,14 @@ public class RaftTests
         TMPro.TextMeshPro day = Place<Calendar>("Calendar", new Vector3(0f, 0.6f, 1.5f)).GetComponentInChildren<TMPro.TextMeshPro>();
         Bed bed = Place<Bed>("Bed", new Vector3(1.5f, 0.6f, 0f));
         UnityEngine.AzureSky.AzureSkyController sky = ComponentManager<UnityEngine.AzureSky.AzureSkyController>.Value;
-        foreach ((float bedtime, string dayAfter) in new[] { (21f, "1"), (3f, "1") })
+        // A night slept from 21:00 counts its day; a sleep begun at 03:00, after midnight, counts none.
+        foreach (float bedtime in new[] { 21f, 3f })
         {
             sky.timeOfDay.hour = bedtime;
             Game.Use(bed);
             Game.Frames(10);
             Assert.Equal(6f, sky.timeOfDay.hour, 0);
-            Assert.Equal(dayAfter, day.text);
+            Assert.Equal("1", day.text);
             Game.Press(KeyCode.Space);
         }
         Assert.Empty(Game.Errors);
