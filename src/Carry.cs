@@ -147,6 +147,7 @@ public class Carry : MonoBehaviour, IRaycastable {
         {
             return;
         }
+        cooldownTimer = 0.2f;
         CarryingPlayer = null;
         player.CarryingComponent.CarriedObject = null;
         if (player.IsLocalPlayer)

@@ -242,13 +242,15 @@ public class RaftTests
         Game.Use(carry);
         Game.Seconds(0.5f);
         Assert.Same(carry, Player.CarryingComponent.CarriedObject);
-        Input.SetAxis("Mouse Y", 100f);
-        Game.Frames(1);
-        Input.SetAxis("Mouse Y", 0f);
-        Game.Seconds(0.5f);
+        Vector3 deck = GameManager.Singleton.lockedPivot.TransformPoint(new Vector3(0.5f, 0f, -0.5f));
+        Game.AimAt(() => deck);
         Game.Press(KeyCode.E);
         Game.Seconds(0.5f);
         Assert.Null(Player.CarryingComponent.CarriedObject);
+        Assert.True(Vector3.Distance(carry.transform.position, deck) < 1f, carry.transform.position + " " + deck);
+        Game.Use(carry);
+        Game.Seconds(0.5f);
+        Assert.Same(carry, Player.CarryingComponent.CarriedObject);
         Assert.Empty(Game.Errors);
     }
 
