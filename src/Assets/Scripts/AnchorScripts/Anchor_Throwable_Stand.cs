@@ -369,7 +369,7 @@ public class Anchor_Throwable_Stand : MonoBehaviour_Network, IRaycastable
                 return false;
 
             case Messages.ThrowableStandCreate:
-                if (thrownAnchor != null) Destroy(thrownAnchor);
+                if (thrownAnchor != null) Destroy(thrownAnchor.gameObject);
                 Message_ThrowableStandCreate onPickupMsg = msg as Message_ThrowableStandCreate;
                 pickupModel.SetActive(true);
                 pickupModel.transform.SetParent(null);
