@@ -90,7 +90,7 @@ public class AI_State_Dead_Ragdoll : AI_State_Dead
 
 	private void HandleRagdollFloating()
 	{
-		if (!stateMachine.movement.waterFloat.setToSurface) {
+		if (stateMachine.movement.waterFloat != null && !stateMachine.movement.waterFloat.setToSurface) {
 
 			if (!Dravelin_Network.IsHost && ragdollManager != null && !ragdollManager.mainRigidbody.isKinematic) {
 				ragdollManager.mainRigidbody.isKinematic = true;
