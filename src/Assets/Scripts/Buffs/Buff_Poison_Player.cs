@@ -24,6 +24,7 @@ public class Buff_Poison_Player : Buff_Poison
             }
         }
         
-        FMODUnity.RuntimeManager.PlayOneShotSafe(buffAsset.eventRef_sound, networkPlayer.transform.position, "damage");
+        if (networkPlayer != null)
+            FMODUnity.RuntimeManager.PlayOneShotSafe(buffAsset.eventRef_sound, networkPlayer.transform.position, "damage");
     }
 }
