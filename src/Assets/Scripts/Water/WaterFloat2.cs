@@ -73,6 +73,8 @@ public class WaterFloatDravelin2 : MonoBehaviour
             previousPosition = initialPosition = transform.position;
         }
 
+        spawnedInOrUnderOxygenRegion = false;
+
         if (!floatTowardsSurfaceInOxygenRegion)
         {
             //if we spawn in an oxygen region then we wont start floating
