@@ -81,6 +81,7 @@ public class Weather_Particle : Weather, SceneEventInterface
         }
 
         isActive = true;
+        CancelInvoke("HideParticles");
 
         yield return base.StartWeather();
 
