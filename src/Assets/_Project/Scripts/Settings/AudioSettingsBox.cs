@@ -113,11 +113,11 @@ public class AudioSettingsBox : OptionsMenuBox
 
         RGD_Settings_Audio audio = settings.audio;
 
-        MasterVolume = audio.masterVolume * masterVolumeSlider.MaxValue;
-        MusicVolume = audio.musicVolume * masterVolumeSlider.MaxValue;
-        AmbienceVolume = audio.ambienceVolume * masterVolumeSlider.MaxValue;
-        SFXVolume = audio.sfxVolume * masterVolumeSlider.MaxValue;
-        UIVolume = audio.uiVolume * masterVolumeSlider.MaxValue;
+        MasterVolume = audio.masterVolume;
+        MusicVolume = audio.musicVolume;
+        AmbienceVolume = audio.ambienceVolume;
+        SFXVolume = audio.sfxVolume;
+        UIVolume = audio.uiVolume;
 
         musicRateDropdown.value = audio.musicRateDropdownIndex;
 
