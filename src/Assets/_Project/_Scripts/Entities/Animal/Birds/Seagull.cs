@@ -472,6 +472,11 @@ public class Seagull : MonoBehaviour_NetworkTick
                 {
                     currentNest.Occuppied = false;
                 }
+                if (targetScarecrow != null)
+                {
+                    targetScarecrow.Occupied = false;
+                }
+                targetScarecrow = null;
                 CancelInvoke();
                 StopAllCoroutines();
 
