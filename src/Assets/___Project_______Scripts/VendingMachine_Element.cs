@@ -37,7 +37,7 @@ public class VendingMachine_Element : MonoBehaviour
 		if (requirement != null)
 		{
 			requirementLabel.text = "X" + requirement.amount;
-			requirementImage.sprite = requirement.questItem.itemImage;
+			requirementImage.sprite = (requirement.IsQuestItem ? requirement.questItem.itemImage : requirement.inventoryItem.settings_Inventory.Sprite);
 		}
 		if (output != null)
 		{
