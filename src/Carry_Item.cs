@@ -198,6 +198,11 @@ public class Carry_Item : MonoBehaviour_ID_Network
 
     private void SetStopCarriedOffsets(Network_Player player)
     {
+        if (objectToParent == null)
+        {
+            return;
+        }
+
         objectToParent.transform.SetParent(player.transform.parent);
         objectToParent.transform.position = player.transform.position - player.transform.up * 0.9f;
         objectToParent.transform.rotation = Quaternion.Euler(Vector3.zero);
