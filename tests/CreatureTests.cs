@@ -441,7 +441,7 @@ public class CreatureTests
         Game.Frames(1);
         Input.ResetAll();
         Assert.Equal(0, player.Inventory.GetItemCount("SharkBait"));
-        Assert.Contains(bait, BlockCreator.GetPlacedBlocks());
+        Assert.Single(BlockCreator.GetPlacedBlocks(), block => block == bait);
         Game.Seconds(1f);
         Assert.Equal(0f, bait.transform.position.y);
         Assert.Same(bait, machine.biteBaitState.currentTargetBlock);

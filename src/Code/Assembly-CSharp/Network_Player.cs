@@ -1184,7 +1184,6 @@ public class Network_Player : MonoBehaviour_NetworkTick
 				{
 					SharkBaitThrower.currentSharkBait.ObjectIndex = SaveAndLoad.GetUniqueObjectIndex();
 					msgSharkBait.sharkBaitObjectIndex = SharkBaitThrower.currentSharkBait.ObjectIndex;
-					global::BlockCreator.GetPlacedBlocks().Add(sharkBaitThrower.currentSharkBait);
 				}
 				else
 				{
