@@ -169,11 +169,11 @@ public class MouseLook : MonoBehaviour
     {
         if (isChild)
         {
-            targetRotY = Mathf.Clamp(transform.localEulerAngles.x, minimumY, maximumY);
+            targetRotY = Mathf.Clamp(Mathf.DeltaAngle(0f, transform.localEulerAngles.x), minimumY, maximumY);
         }
         else
         {
-            targetRotY = Mathf.Clamp(transform.eulerAngles.x, minimumY, maximumY);
+            targetRotY = Mathf.Clamp(Mathf.DeltaAngle(0f, transform.eulerAngles.x), minimumY, maximumY);
         }
     }
 
@@ -224,10 +224,10 @@ public class MouseLook : MonoBehaviour
         switch (axes)
         {
             case RotationAxes.MouseX:
-                applyingRotations.x = rotY;
+                applyingRotations.y = rotX;
                 break;
             case RotationAxes.MouseY:
-                applyingRotations.y = rotX;
+                applyingRotations.x = rotY;
                 break;
             case RotationAxes.MouseXAndY:
                 applyingRotations.x = rotY;
