@@ -24,7 +24,10 @@ public class PlaceableAnimalEntity : Block
             SpawnEntityType();
         }
 
-        gameObject.SetActiveSafe(false);
+        if (!Dravelin_Network.IsHost)
+        {
+            gameObject.SetActiveSafe(false);
+        }
     }
 
     public override void OnFinishedPlacement()

@@ -710,6 +710,7 @@ public class CreatureTests
 
         Place<PlaceableAnimalEntity>("Placeable_Chicken", new Vector3(0f, 0.6f, 1.5f));
         Game.Seconds(1.5f);
+        Assert.DoesNotContain(BlockCreator.GetPlacedBlocks(), block => block is PlaceableAnimalEntity);
         AI_NetworkBehaviour_Chicken placed = Object.FindObjectsOfType<AI_NetworkBehaviour_Chicken>().Single(animal => animal != chicken);
         Assert.True(placed.IsTamed);
         Assert.Equal(DomesticStateType.Raft, placed.DomesticState);
