@@ -15,6 +15,9 @@ public class Randomizer
     [SerializeField]
     private float totalWeight = 0;
 
+    [NonSerialized]
+    private System.Random activeGenerator;
+
     public float TotalWeight
     {
         get
@@ -116,7 +119,10 @@ public class Randomizer
         float totalWeight = TotalWeight;
         float randomValue = (float)(randomGenerator.NextDouble() * totalWeight); // [0 .. totalWeight)
 
-        return GetRandomItem<T>(randomValue);
+        activeGenerator = randomGenerator;
+        T randomItem = GetRandomItem<T>(randomValue);
+        activeGenerator = null;
+        return randomItem;
     }
     public T GetRandomItem<T>(float randomValue)
     {
@@ -143,7 +149,7 @@ public class Randomizer
                     }
                     else
                     {
-                        return cat.randomizer.GetRandomItem<T>();
+                        return activeGenerator != null ? cat.randomizer.GetRandomItem<T>(activeGenerator) : cat.randomizer.GetRandomItem<T>();
                     }
                 }
                 if (currentRandomItem.obj is T)
