@@ -211,7 +211,7 @@ public class AI_Movement : MonoBehaviour {
 
                 groundMaterial = Helper.ObjectIsOnLayer(groundHit.transform.gameObject, LayerMasks.MASK_GroundMask_NonRaft) ? 2 : 1;
                 if (snapToGround) {
-                    float distance = groundHit.point.y - model.transform.position.y + snapOffset;
+                    float distance = groundHit.point.y - transform.position.y + snapOffset;
                     model.localPosition = new Vector3(0, distance, 0);
                 }
             }
@@ -430,8 +430,8 @@ public class AI_Movement : MonoBehaviour {
             customHitInfo.right.ray = new Ray(rayStart, (self.forward + self.right * 0.5f));
 
 
-            customHitInfo.left.DoRay(obstructionLayer);
-            customHitInfo.right.DoRay(obstructionLayer);
+            customHitInfo.hitLeft = customHitInfo.left.DoRay(obstructionLayer);
+            customHitInfo.hitRight = customHitInfo.right.DoRay(obstructionLayer);
             if (customHitInfo.hitFront == false) {
                 customHitInfo.ResetBoolHits(false);
             }
@@ -444,14 +444,14 @@ public class AI_Movement : MonoBehaviour {
             customHitInfo.down.DebugRay();
         }
         if (customHitInfo.hitLeft) {
-            self.Rotate(self.up, Time.deltaTime * avoidCollisionRotationSpeed.GetValueFromNormalized(customHitInfo.left.HitNormalDistance()));
+            self.Rotate(self.up, Time.deltaTime * avoidCollisionRotationSpeed.GetValueFromNormalized(customHitInfo.left.HitNormalDistance()), Space.World);
         }
         else if (customHitInfo.hitRight) {
-            self.Rotate(self.up, -Time.deltaTime * avoidCollisionRotationSpeed.GetValueFromNormalized(customHitInfo.right.HitNormalDistance()));
+            self.Rotate(self.up, -Time.deltaTime * avoidCollisionRotationSpeed.GetValueFromNormalized(customHitInfo.right.HitNormalDistance()), Space.World);
         }
         if (customHitInfo.hitFront) {
             int turnDir = turnUpFronCollision ? -1 : 1;
-            self.Rotate(self.right, Time.deltaTime * avoidCollisionSpeedFront.GetValueFromNormalized(customHitInfo.forward.HitNormalDistance(rayLengthFront)) * turnDir);
+            self.Rotate(self.right, Time.deltaTime * avoidCollisionSpeedFront.GetValueFromNormalized(customHitInfo.forward.HitNormalDistance(rayLengthFront)) * turnDir, Space.World);
         }
         else if (customHitInfo.hitFront == false && customHitInfo.hitRight == false && customHitInfo.hitLeft == false) {
             MoveLook_Translate(self, position, movementSpeed, rotationSpeed);
@@ -489,15 +489,15 @@ public class AI_Movement : MonoBehaviour {
             customHitInfo.down.DebugRay();
         }
         if (customHitInfo.hitLeft) {
-            self.Rotate(self.up, Time.deltaTime * avoidCollisionRotationSpeed.GetValueFromNormalized(customHitInfo.left.HitNormalDistance()));
+            self.Rotate(self.up, Time.deltaTime * avoidCollisionRotationSpeed.GetValueFromNormalized(customHitInfo.left.HitNormalDistance()), Space.World);
         }
         else if (customHitInfo.hitRight) {
-            self.Rotate(self.up, -Time.deltaTime * avoidCollisionRotationSpeed.GetValueFromNormalized(customHitInfo.right.HitNormalDistance()));
+            self.Rotate(self.up, -Time.deltaTime * avoidCollisionRotationSpeed.GetValueFromNormalized(customHitInfo.right.HitNormalDistance()), Space.World);
         }
         if (customHitInfo.hitFront) {
             int turnDir = turnUpFronCollision ? -1 : 1;
 
-            self.Rotate(self.right, Time.deltaTime * avoidCollisionSpeedFront.GetValueFromNormalized(customHitInfo.forward.HitNormalDistance(rayLengthFront)) * turnDir);
+            self.Rotate(self.right, Time.deltaTime * avoidCollisionSpeedFront.GetValueFromNormalized(customHitInfo.forward.HitNormalDistance(rayLengthFront)) * turnDir, Space.World);
         }
         else if (customHitInfo.hitFront == false && customHitInfo.hitRight == false && customHitInfo.hitLeft == false) {
             MoveLook_Rigid(self, position, movementSpeed, rotationSpeed, rigid);
