@@ -247,7 +247,7 @@ public class AI_State_Boar_ChargeTowards : AI_State
 		}
 		else 
 		{ 
-			return true; 
+			return false; 
 		}
 
 		return false;
