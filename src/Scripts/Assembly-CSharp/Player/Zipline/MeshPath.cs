@@ -40,7 +40,7 @@ public class MeshPath : MonoBehaviour
         {
             float t = (float)i / segments;
             Vector3 point = Vector3.Lerp(startPosition, endPosition, t);
-            point.y += slack * distance * SagPerMeter * 4f * t * (1f - t);
+            point.y -= slack * distance * SagPerMeter * 4f * t * (1f - t);
             pathPoints.Add(point);
         }
         return pathPoints;

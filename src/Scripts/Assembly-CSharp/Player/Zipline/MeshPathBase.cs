@@ -20,7 +20,7 @@ public class MeshPathBase : MonoBehaviour_ID_Network, IRaycastable, IBlockPlaced
     [SerializeField]
     private string termStartDraggingRope = string.Empty;
     [SerializeField]
-    private float defaultSlack = -0.5f;
+    private float defaultSlack = 0.5f;
 
     private CanvasHelper canvas;
 
