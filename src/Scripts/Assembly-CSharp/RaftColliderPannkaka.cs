@@ -111,9 +111,23 @@ public class RaftColliderPannkaka : MonoBehaviour
 	private void PreWarmAllBlocks()
 	{
 		allBlocks.Clear();
+		for (int k = 0; k < allLines.Count; k++)
+		{
+			if (allLines[k].lineCollider != null)
+			{
+				Object.Destroy(allLines[k].lineCollider);
+			}
+		}
 		allLines.Clear();
 		mergedBlocks.Clear();
 		unmergedBlocks.Clear();
+		for (int j = 0; j < mergeDatas.Count; j++)
+		{
+			if (mergeDatas[j].mergeCollider != null)
+			{
+				Object.Destroy(mergeDatas[j].mergeCollider);
+			}
+		}
 		mergeDatas.Clear();
 		List<Vector3> blockPositions = collManager.GetBlockPositions();
 		for (int i = 0; i < blockPositions.Count; i++)
@@ -195,6 +209,12 @@ public class RaftColliderPannkaka : MonoBehaviour
 		size.x = (float)p_mergeData.averageLenght * 1.5f;
 		size.z = (float)p_mergeData.mergedLines.Count * 1.5f;
 		boxCollider.size = size;
+		if (p_mergeData.mergedLines.Count > 0)
+		{
+			Vector3 vector = (p_mergeData.mergedLines[0].startBlock.pos + p_mergeData.mergedLines[p_mergeData.mergedLines.Count - 1].startBlock.pos) / 2f;
+			vector += Vector3.right * ((float)(p_mergeData.averageLenght - 1) * 1.5f / 2f);
+			boxCollider.center = pannkaksParent.InverseTransformPoint(blockParent.TransformPoint(vector));
+		}
 		p_mergeData.mergeCollider = boxCollider;
 	}
 
@@ -225,6 +245,10 @@ public class RaftColliderPannkaka : MonoBehaviour
 		for (int i = 0; i < p_lines.Count; i++)
 		{
 			num += p_lines[i].blocksInLine.Count;
+		}
+		if (count == 0)
+		{
+			return 0;
 		}
 		Debug.Log("Amount of blocks" + num + "calculated avergeLine" + num / count);
 		return num / count;
