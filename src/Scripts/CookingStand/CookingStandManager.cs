@@ -66,7 +66,7 @@ public class CookingStandManager : MonoBehaviour_Network, SceneEventInterface
 
                 //determine if we need to forward full amount, or until the fuel is expected to run out
                 //also determine if we might have had too much fuel for the burning items, in essense this will basically reset this element
-                float realForwardSec = (fuelBurnSecLeft < maxCookingTimeSec ? fuelBurnSecLeft : maxCookingTimeSec);
+                float realForwardSec = (timeToForward < maxCookingTimeSec ? timeToForward : maxCookingTimeSec);
                 stand.fuel.IncrementTimer(realForwardSec);
             }
         }
