@@ -31,9 +31,6 @@ public class Item_ApplyBuff : UseableItem
     protected override void HandleChannelDelay()
     {
         base.HandleChannelDelay();
-
-        if (playerNetwork.IsLocalPlayer)
-            playerNetwork.Inventory.RemoveItem(itemToConsume.UniqueName, 1);
     }
 
     private void TriggerEffect()
