@@ -31,9 +31,6 @@ public class Item_HealingSalve : UseableItem
     protected override void HandleChannelDelay()
     {
         base.HandleChannelDelay();
-
-        if (playerNetwork.IsLocalPlayer)
-            playerNetwork.Inventory.RemoveItem(healingItemToConsume.UniqueName, 1);
     }
 
     private void TriggerHeal()
