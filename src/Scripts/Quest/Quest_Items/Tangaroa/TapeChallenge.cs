@@ -80,6 +80,12 @@ public class TapeChallenge : MonoBehaviour
         water = ComponentManager<Network_Water>.Value;
     }
 
+    private void OnDestroy()
+    {
+        SaveAndLoad.LoadComplete -= UpdateChallengeState;
+        Dravelin_Network.OnWorldReceivedLate -= UpdateChallengeState;
+    }
+
     public void Update()
     {
         if (ChallengeComplete)
