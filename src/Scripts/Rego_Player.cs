@@ -70,7 +70,7 @@ public class RGD_Player : SerializableBehaviour
         if (this.parentedToRaft)
         {
             player.transform.SetParent(GameManager.Singleton.lockedPivot);
-            if (this.Position.Value == Vector3.positiveInfinity)
+            if (this.Position.Value.Equals(Vector3.positiveInfinity))
             {
                 if (respawnBed != null)
                 {
@@ -95,7 +95,7 @@ public class RGD_Player : SerializableBehaviour
             {
                 worldShiftManager.shiftCounter = worldShiftManager.recievedShiftCount;
 
-                if (this.RaftOffset.Value == Vector3.positiveInfinity)
+                if (this.RaftOffset.Value.Equals(Vector3.positiveInfinity))
                 {
                     if (respawnBed != null)
                     {
