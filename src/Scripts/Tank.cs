@@ -238,7 +238,7 @@ public class Tank : MonoBehaviour, IRaycastable, IBlockPlaced
 
             displayText.HideDisplayTexts();
 
-            if (fuelValueToRemove == -1)
+            if (toPlaceFuel.fuelValueOfType == -1)
             {
                 return;
             }
