@@ -134,7 +134,7 @@ public class LandmarkEntitySpawner : MonoBehaviour
 
         entityType = rgdSpawner.spawnedEntityData.networkBehaviourType;
         RGD_AI_NetworkBehaviour data = rgdSpawner.spawnedEntityData;
-        spawnedEntityBehaviour = networkHostEntities.CreateAINetworkBehaviour(data.networkBehaviourType, data.position.Value, -data.scaleSize, data.aiObjectIndex, data.aiEntityObjectIndex, this);
+        spawnedEntityBehaviour = networkHostEntities.CreateAINetworkBehaviour(data.networkBehaviourType, data.position.Value, data.scaleSize, data.aiObjectIndex, data.aiEntityObjectIndex, this);
         data.RestoreAINetworkBehaviour(spawnedEntityBehaviour);
     }
     #endregion
