@@ -114,9 +114,10 @@ public class Binoculars : UsableTool
 		SetRenderState(true);
 
 		if (canvas == null) canvas = ComponentManager<CanvasHelper>.Value;
+		bool zoomed = canvas != null && canvas.binocularImage != null && canvas.binocularImage.activeSelf;
 		if (canvas != null && canvas.binocularImage != null) canvas.binocularImage.SetActive(false);
 		if (playerNetwork != null && playerNetwork.Camera != null) playerNetwork.Camera.fieldOfView = defaultFOV;
-		if (settings != null) settings.controls.MouseSensitivity = defaultMouseSensitivity;
+		if (settings != null && zoomed) settings.controls.MouseSensitivity = defaultMouseSensitivity;
 	}
 
 	private void SetState(bool state)
@@ -155,6 +156,7 @@ public class Binoculars : UsableTool
 		yield return StartCoroutine(canvas.genericBlackFade.FadeToAlpha(1, fadeSpeed));
 
 		SetRenderState(false);
+		if (!canvas.binocularImage.activeSelf) defaultMouseSensitivity = settings.controls.MouseSensitivity;
 		canvas.binocularImage.SetActive(true);
 
 		playerNetwork.Camera.fieldOfView = targetFOV = activeFOV;
