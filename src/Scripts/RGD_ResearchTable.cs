@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 
-#region Rego_ResearchTable
+#region RGD_ResearchTable
 [Serializable]
 public class RGD_ResearchTable : RGD_Block
 {

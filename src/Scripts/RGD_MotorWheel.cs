@@ -2,7 +2,7 @@ using System;
 using System.Runtime.Serialization;
 using UnityEngine;
 
-#region Rego_MotorWheel
+#region RGD_MotorWheel
 [Serializable]
 public class RGD_MotorWheel : RGD_Block
 {

@@ -2,7 +2,7 @@ using System;
 using System.Runtime.Serialization;
 using UnityEngine;
 
-#region Rego_RecieverFrequencies
+#region RGD_RecieverFrequencies
 [Serializable]
 public class RGD_RecieverFrequencies : SerializableBehaviour
 {

@@ -2,7 +2,7 @@ using System;
 using System.Runtime.Serialization;
 using UnityEngine;
 
-#region Rego_Player
+#region RGD_Player
 [Serializable]
 public class RGD_Player : SerializableBehaviour
 {

@@ -2,7 +2,7 @@ using System;
 using System.Runtime.Serialization;
 using UnityEngine;
 
-#region Rego_MeshPath
+#region RGD_MeshPath
 [Serializable]
 public class RGD_MeshPath : SerializableBehaviour
 {

@@ -2,7 +2,7 @@ using System;
 using System.Runtime.Serialization;
 using UnityEngine;
 
-#region Rego_RadioPlayer
+#region RGD_RadioPlayer
 [Serializable]
 public class RGD_RadioPlayer : SerializableBehaviour
 {

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Runtime.Serialization;
 using UnityEngine;
 
-#region Rego_Reciever
+#region RGD_Reciever
 [Serializable]
 public class RGD_Reciever : RGD_Block
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Runtime.Serialization;
 using UnityEngine;
 
-#region Rego_ResearchTableWorld
+#region RGD_ResearchTableWorld
 [Serializable]
 public class RGD_ResearchTableWorld : SerializableBehaviour
 {

@@ -2,7 +2,7 @@ using System;
 using System.Runtime.Serialization;
 using UnityEngine;
 
-#region Rego_PickupItem
+#region RGD_PickupItem
 [Serializable]
 public class RGD_PickupItem
 {

@@ -2,7 +2,7 @@ using System;
 using System.Runtime.Serialization;
 using UnityEngine;
 
-#region Rego_NetworkBehaviour
+#region RGD_NetworkBehaviour
 [Serializable]
 public class RGD_NetworkBehaviour : RGD
 {
