@@ -12,6 +12,11 @@ public class EarlyAccessBlueprintFixer : MonoBehaviour
 		}
 	}
 
+	private void OnDestroy()
+	{
+		SaveAndLoad.LoadComplete -= this.OnLoadComplete;
+	}
+
 	// Token: 0x0600284B RID: 10315 RVA: 0x000DAD04 File Offset: 0x000D8F04
 	private void OnLoadComplete()
 	{
