@@ -12,6 +12,11 @@ public class MissingQuestItemFixer : MonoBehaviour
 		}
 	}
 
+	private void OnDestroy()
+	{
+		Dravelin_Network.OnWorldReceivedLate -= new Action(OnWorldRecievedLate);
+	}
+
 	private void OnWorldRecievedLate()
 	{
 		if (Dravelin_Network.IsHost)
