@@ -228,6 +228,11 @@ public class JoinTests
     public void TheJoinerHarvestsThePotatoPlantOnTheIslandWhichIsGoneForTheHost()
     {
         Landmark landmark = HostJoinableGameAtTheLandmark(GameMode.Peaceful);
+        // A bear that the raft woke on its way past the island would hunt the joiner down before the harvest.
+        foreach (AI_NetworkBehaviour_Bear bear in UnityEngine.Object.FindObjectsOfType<AI_NetworkBehaviour_Bear>())
+        {
+            Network.hostNetwork.DamageEntity(bear.networkEntity, null, 1000f, bear.transform.position, Vector3.up, EntityType.Player);
+        }
         Transform raft = ComponentManager<Raft>.Value.transform;
         // The host anchors the raft beside the island's edge, 20 m from its middle, in line with the plant on the island.
         PickupChanneling plant = landmark.GetComponentInChildren<PickupChanneling>();
