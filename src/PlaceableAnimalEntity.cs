@@ -23,8 +23,7 @@ public class PlaceableAnimalEntity : Block
         {
             SpawnEntityType();
         }
-
-        if (!Dravelin_Network.IsHost)
+        else
         {
             gameObject.SetActiveSafe(false);
         }
