@@ -619,7 +619,7 @@ public partial class Dravelin_Network : MonoBehaviour, SceneEventInterface
             if (SteamNetworking.ReadP2PPacket(data, size, out messageSize, out remoteID, (int)NetworkChannel.Channel_Session))
             {
                 var memoryStream = new MemoryStream(data);
-                Packet packet = new BinaryFormatter().Deserialize(memoryStream) as Packet;
+                Packet packet = new BinaryFormatter { Binder = new SessionPacketBinder() }.Deserialize(memoryStream) as Packet;
 
                 //Logic to handle packages sent directly to this user
                 Packet_Single packetSingle = null;
@@ -1874,6 +1874,22 @@ public partial class Dravelin_Network : MonoBehaviour, SceneEventInterface
     }
 
     #endregion CALLBACK HANDLERS
+
+    /// <summary>
+    /// Anyone may send on the session channel, so its packets are only read as this game's own packet and message types
+    /// </summary>
+    private class SessionPacketBinder : System.Runtime.Serialization.SerializationBinder
+    {
+        public override Type BindToType(string assemblyName, string typeName)
+        {
+            Type type = Type.GetType(typeName + ", " + assemblyName);
+            if (type == null || type.Assembly != typeof(Packet).Assembly)
+            {
+                throw new System.Runtime.Serialization.SerializationException("Dravelin_Network: " + typeName + " is not read on the session channel");
+            }
+            return type;
+        }
+    }
 
     /// <summary>
     /// One fragment of a reliable packet that exceeds the size limit, fragments are combined to recreate the original packet.
