@@ -85,6 +85,16 @@ public class PlayerTests
         Game.Seconds(4.1f);
         Assert.InRange(stats.stat_health.Value, left - 21f, left - 15f);
         Assert.True(ComponentManager<ScreenEffectManager>.Value.screenImage_Poison.image.enabled);
+
+        // Walked into again once left empty, the thorns hurt on entering and tick at once.
+        float outside = stats.stat_health.Value;
+        Input.SetKey(KeyCode.W, true);
+        for (int frame = 0; frame < 150 && stats.stat_health.Value > outside - 5f; frame++)
+        {
+            Game.Frames(1);
+        }
+        Input.SetKey(KeyCode.W, false);
+        Assert.InRange(stats.stat_health.Value, outside - 21f, outside - 19f);
         Assert.Empty(Game.Errors);
     }
 

@@ -83,6 +83,7 @@ public class AreaZone_PlayerCounter : AreaZone
                 }
             }
 
+            List<Network_Player> previous = playersInArea;
             if (playersInArea.Count != temp.Count) // assumption as the list generation logic can be complicated
             {
                 playersInArea = temp;
@@ -96,10 +97,16 @@ public class AreaZone_PlayerCounter : AreaZone
                     if (item == null || temp.Contains(item))
                         continue;
 
+                    playersInArea = temp;
                     OnPlayersInAreaChanged?.Invoke();
-                    OnRemovePlayer(item);
                     break;
                 }
+            }
+
+            foreach (var item in previous)
+            {
+                if (item != null && !temp.Contains(item))
+                    OnRemovePlayer(item);
             }
         }
     }
