@@ -449,6 +449,16 @@ public class CreatureTests
         Game.Seconds(10f);
         Assert.True(bait == null);
         Assert.NotSame(machine.biteBaitState, machine.currentState);
+
+        // Back at the raft, she bites on from the foundation's health, not from a whole one.
+        float bitten = target.Health;
+        for (waited = 0f; waited < 150f && !machine.biteRaftState.isBitingRaft; waited += Engine.FrameTime)
+        {
+            Game.Frames(1);
+        }
+        Assert.Same(target, machine.biteRaftState.currentTargetBlock);
+        Game.Seconds(2.6f);
+        Assert.Equal(bitten - 10f, target.Health);
         Assert.Empty(Game.Errors);
     }
 

@@ -105,7 +105,7 @@ public class AI_State_Attack_Block_Shark : AI_State_Attack_Block
 		currentTargetBlock = block;
 		foundBlockToAttack = true;
 		attackProgress = 0f;
-		damageDealt = 0f;
+		damageDealt = block.MaxHealth - block.Health;
 		if (isBitingRaft)
 		{
 			SetBiting(true);
