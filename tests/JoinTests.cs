@@ -101,6 +101,8 @@ public class JoinTests
             Face(host, remote.transform);
             Game.Press(KeyCode.E);
             Assert.Same(remote, host.RessurectComponent.CarriedPlayer);
+            // Aboard again (the joiner may have lain in the sea off the raft's back edge, where the raft drifted on from them).
+            host.transform.SetParent(GameManager.Singleton.lockedPivot);
             Face(host, bed.transform);
             Game.Press(KeyCode.E);
             // The joiner finds the bed by the index the host gave it and is revived in it.
