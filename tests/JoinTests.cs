@@ -230,11 +230,6 @@ public class JoinTests
     public void TheJoinerHarvestsThePotatoPlantOnTheIslandWhichIsGoneForTheHost()
     {
         Landmark landmark = HostJoinableGameAtTheLandmark(GameMode.Peaceful);
-        // A bear that the raft woke on its way past the island would hunt the joiner down before the harvest.
-        foreach (AI_NetworkBehaviour_Bear bear in UnityEngine.Object.FindObjectsOfType<AI_NetworkBehaviour_Bear>())
-        {
-            Network.hostNetwork.DamageEntity(bear.networkEntity, null, 1000f, bear.transform.position, Vector3.up, EntityType.Player);
-        }
         Transform raft = ComponentManager<Raft>.Value.transform;
         // The host anchors the raft beside the island's edge, 20 m from its middle, in line with the plant on the island.
         PickupChanneling plant = landmark.GetComponentInChildren<PickupChanneling>();
@@ -246,9 +241,15 @@ public class JoinTests
         using (Joiner joiner = Joined(31012))
         {
             Network_Player remote = Network.remoteUsers[joiner.Id];
-            // The joiner walks onto the island up to the plant, looking level, then looks down at it and holds E; the host's
-            // copy of the joiner first settles on the way the joiner faces.
+            // The host's copy of the joiner first settles on the joiner's place and the way he faces. On its way in from the
+            // world's origin it wakes the island's bear, which, like the mama bear, would hunt the joiner down before the
+            // harvest: the host fells them.
             Wait(2);
+            foreach (AI_NetworkBehaviour_Bear bear in UnityEngine.Object.FindObjectsOfType<AI_NetworkBehaviour_Bear>())
+            {
+                Network.hostNetwork.DamageEntity(bear.networkEntity, null, 1000f, bear.transform.position, Vector3.up, EntityType.Player);
+            }
+            // The joiner walks onto the island up to the plant, looking level, then looks down at it and holds E.
             for (int tries = 0; tries < 4 && remote.transform.position.DistanceXZ(plant.transform.position) > 2f; tries++)
             {
                 TurnTo(joiner, remote, new Vector3(plant.transform.position.x, remote.CameraTransform.position.y, plant.transform.position.z));
